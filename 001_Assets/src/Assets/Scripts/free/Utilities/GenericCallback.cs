@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public abstract class GenericCallback : MonoBehaviour
+{
+	// INTERFACE
+	public abstract void call();
+}

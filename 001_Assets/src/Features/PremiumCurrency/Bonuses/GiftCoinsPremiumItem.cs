@@ -1,0 +1,20 @@
+using UnityEngine;
+
+public class GiftCoinsPremiumItem : PremiumItem
+{
+    [SerializeField] private int m_gift_coins_added = 5;
+    public int GiftCoinsAmount { get; set; }
+
+    public override int DozerDollarCost
+    {
+        get
+        {
+            return ABVariables.PREMIUM_CURRENCY_COST_GIFT_COIN.Value;
+        }
+    }
+
+    public override void apply_effects()
+    {
+        MonoBehaviourSingleton<CoinManager>.Instance.add_gift_coin_to_player(m_gift_coins_added);
+    }
+}

@@ -1,0 +1,9 @@
+namespace AnimationOrTweenGC
+{
+  public enum Direction
+  {
+    Reverse = -1,
+    Toggle = 0,
+    Forward = 1
+  }
+}

@@ -1,0 +1,8 @@
+namespace AnimationOrTweenGC
+{
+  public enum EnableCondition
+  {
+    DoNothing = 0,
+    EnableThenPlay = 1
+  }
+}

@@ -1,0 +1,4 @@
+public interface IWeightedObject
+{
+  float Weight { get; }
+}

@@ -1,0 +1,5 @@
+public enum JackpotSlotMachineWeightType
+{
+  Default = 0,
+  FreeSpinsSequence = 1
+}

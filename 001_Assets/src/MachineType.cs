@@ -1,0 +1,6 @@
+public enum MachineType
+{
+  Invalid = 0,
+  First = 1,
+  Second = 2
+}

@@ -1,0 +1,7 @@
+public enum SlotMachineAnimationEndType
+{
+  Invalid = 0,
+  Default = 1,
+  Anticipation01 = 2,
+  Anticipation02 = 3
+}

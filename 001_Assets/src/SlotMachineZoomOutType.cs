@@ -1,0 +1,6 @@
+public enum SlotMachineZoomOutType
+{
+  Invalid = 0,
+  Default = 1,
+  Snap = 2
+}

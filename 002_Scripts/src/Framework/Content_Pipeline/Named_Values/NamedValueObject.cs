@@ -1,0 +1,54 @@
+using UnityEngine;
+
+[System.Serializable]
+public class NamedValueObject : NamedValueBase
+{
+	[SerializeField] GameObject m_value;
+
+	public NamedValueObject(string name, GameObject initial_value = null)
+	{
+		Name = name;
+		Value = initial_value;
+	}
+
+	public GameObject Value
+	{
+		get
+		{
+			return m_value;
+		}
+
+		set
+		{
+			if (m_value != value)
+			{
+				m_value = value;
+				if (on_changed_event != null)
+				{
+					on_changed_event(this);
+				}
+			}
+		}
+	}
+
+	public override System.Type Type
+	{
+		get { return typeof(GameObject); }
+	}
+
+	public void set_time_tracked_value(GameObject new_value)
+	{
+		Value = new_value;
+		m_last_change_time = Time.time;
+	}
+
+	public void on_changed_listener(NamedValueObject update_from)
+	{
+		Value = update_from.Value;
+	}
+
+	public static implicit operator GameObject(NamedValueObject cast_from)
+	{
+		return cast_from.Value;
+	}
+}

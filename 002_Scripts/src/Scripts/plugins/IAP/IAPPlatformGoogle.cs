@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class TransactionInfoGoogle : TransactionInfo
+{
+	public GoogleSkuInfo SKUInfo { get; set; }
+}

@@ -6,5 +6,9 @@ public enum IncentiveRewardType
   ImpulseSave = 3,
   ImpulseSpawn = 4,
   DailyGift = 5,
-  MysteryBox = 6
+  MysteryBox = 6,
+  SpinWheel = 7,
+  AnyPuzzlePrize = 8,
+  SeasonalPrize = 9,
+  PrimaryCurrency = Coins
 }

@@ -20,5 +20,6 @@ public enum JackpotSlotMachineIconType
   LetterO = 17,
   LetterT = 18,
   Double = 19,
-  Nothing = 20
+  Nothing = 20,
+  GameCircus = 21
 }

@@ -15,5 +15,7 @@ public enum PlayerResourceChangeSource
   DailyGift = 12,
   MysteryBox = 13,
   JackpotDice = 14,
-  Puzzle = 15
+  Puzzle = 15,
+  SpinWheel = 16,
+  None = -1
 }

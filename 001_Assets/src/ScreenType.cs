@@ -1,6 +1,9 @@
 public enum ScreenType
 {
   Invalid = 0,
+  None = Invalid,
+  NONE = Invalid,
+  INVALID = Invalid,
   Main = 1,
   Puzzle = 2,
   Prize = 3,

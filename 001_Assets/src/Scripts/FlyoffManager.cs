@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Choreography = FlyoffChoreography.Choreography;
 
 // Handles all resource flyoffs (+dozer dollars, +coins, etc.)
 public class FlyoffManager : MonoBehaviourSingleton<FlyoffManager> {
@@ -122,7 +121,7 @@ public class FlyoffManager : MonoBehaviourSingleton<FlyoffManager> {
     /// <returns>Reference to the spawned flyoff.</returns>
     /// <param name="resource_id">ID of the resource flyoff to spawn and play.</param>
     /// <param name="options">Options to use when playing the flyoffs.</param>
-    public FlyoffBase show_flyoff(ResourceID resource_id, Choreography.Options options) {
+    public FlyoffBase show_flyoff(ResourceID resource_id, Choreography.Options options = default(Choreography.Options)) {
         FlyoffBase flyoff = null;
         List<FlyoffBase> resource_flyoffs = null;
 

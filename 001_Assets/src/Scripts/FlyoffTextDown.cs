@@ -1,5 +1,4 @@
 using UnityEngine;
-using Choreography = FlyoffChoreography.Choreography;
 
 // Flyoff variant that goes downward toward the destination
 // If the destination is above the origin, use the shifted bezier path

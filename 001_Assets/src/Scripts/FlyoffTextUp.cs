@@ -1,5 +1,4 @@
 using UnityEngine;
-using Choreography = FlyoffChoreography.Choreography;
 
 // Generic flyoff variant that goes upward towards the destination
 // If the destination is below the origin, just offset the bezier path

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Spin;
 
 /// <summary>
 /// Kind of lame, but allows callbacks to be created and centralized rather than the current

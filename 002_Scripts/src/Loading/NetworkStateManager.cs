@@ -55,7 +55,7 @@ public class NetworkStateManager : MonoBehaviour
 	private static readonly YieldInstruction NTP_DATA_POLL_YIELD                       = new WaitForSeconds(NTP_DATA_POLL_SECS);
 
 	private static NetworkStateManager  s_instance              = null;
-	private static Timer                s_timer                 = null;
+	private static System.Threading.Timer s_timer                 = null;
 	private static Byte[]               s_ntp_data              = null;
 	private static DateTime             s_network_date          = new DateTime();
 	private static String               s_current_ntp_hostname  = String.Empty;
@@ -417,7 +417,7 @@ public class NetworkStateManager : MonoBehaviour
 
 			if (!async_result.IsCompleted) {
 				dispose_timer();
-				s_timer = new Timer(on_timeout, connect, TIMEOUT, -1);
+				s_timer = new System.Threading.Timer(on_timeout, connect, TIMEOUT, -1);
 			}
 		}
 		catch (Exception ex)

@@ -15,6 +15,11 @@ public abstract class Machine : MonoBehaviour
     private const string COIN_SELECTOR_KEY = "CoinSelector";
     private const int STARTING_LAYOUT_UNASSIGNED = -1;
 
+    // A/B variable names of the chip weights: "ChipWeights.<group>.Initial" and ".Max" (as "CoinWeights" for coins).
+    public const string ChipWeightsABVarPrefix = "ChipWeights";
+    public const string ChipWeightsInitialSubVarSuffix = "Initial";
+    public const string ChipWeightsMaxSubVarSuffix = "Max";
+
     // Contents.
     [SerializeField] protected string m_identifier;
     [SerializeField] protected MachineType m_machine_type;
@@ -64,6 +69,7 @@ public abstract class Machine : MonoBehaviour
     public static event Action<Machine> on_machine_startup_event;
     public static event Action<Machine> on_machine_shutdown_event;
     public static event Action<bool> on_machine_highlight_updated_event;
+    public static event Action on_walls_raised_event;
 
     // Accessors.
     public Plow Plow { get; private set; }
@@ -426,6 +432,30 @@ public abstract class Machine : MonoBehaviour
                 wall.raise();
             }
         }
+
+        if (on_walls_raised_event != null)
+        {
+            on_walls_raised_event();
+        }
+    }
+
+    // Whether a coin wall is up (a fully lowered wall is inactive).
+    public bool get_coin_wall_status()
+    {
+        if (m_walls == null)
+        {
+            return false;
+        }
+
+        foreach (var wall in m_walls)
+        {
+            if (wall != null && wall.gameObject.activeSelf)
+            {
+                return true;
+            }
+        }
+
+        return false;
     }
 
 
@@ -558,6 +588,11 @@ public abstract class Machine : MonoBehaviour
         get { return m_machine_type; }
     }
 
+    public IEnumerable<PremiumItem> AvailablePremiumPowers
+    {
+        get { return m_available_premium_powers; }
+    }
+
     public ReadOnlyCollection<LevelBonus> OrderedLevelUpBonuses
     {
         get { return m_ordered_level_up_bonuses.AsReadOnly(); }
@@ -669,7 +704,7 @@ public abstract class Machine : MonoBehaviour
 
     // Create a collectable by name in code for random generation and power abilities like coin bonus.
     // This item is NOT added to the item storage; the caller MUST do that on its own. Failure to add item to storage will result in leak.
-    public ItemCollectable create_item(string group_id, string item_id, bool display_only = false)
+    public ItemCollectable create_item(string group_id, string item_id = null, bool display_only = false)
     {
         if (display_only)
         {

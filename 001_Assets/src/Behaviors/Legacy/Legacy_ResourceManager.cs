@@ -14,6 +14,8 @@ namespace Legacy
 		public enum ResourceId
 		{
 			Invalid = 0,
+			INVALID = Invalid,
+			NO_RESOURCE_ID = Invalid,
 
 			// 9001
 			UIPrizePuzzleMenuBar = 0x2329,

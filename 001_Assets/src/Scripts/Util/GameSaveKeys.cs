@@ -8,6 +8,8 @@ public static class GameSaveKeys
 	{
 		// Meaningless dummy id that could be given if no value is needed.
 		Invalid,
+		None = Invalid,
+		INVALID = Invalid,
         // Generic game IDs
         PlayerCoins = 1,
         PlayerDozerDollars,

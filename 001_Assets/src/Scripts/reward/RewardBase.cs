@@ -23,7 +23,8 @@ public abstract class RewardBase : MonoBehaviour, IWeightedObject
 	public virtual string	NamePlural		{ get { return this.m_name_plural; } }
 	
 	// Weighted Object
-	public float	Weight					{ set { this.m_weight = value; } get { return m_weight; } }
+	public virtual float	Weight			{ set { this.m_weight = value; } get { return m_weight; } }
+	public int[]	AmountPerLevel			{ set { this.m_amount_per_level = value; } get { return m_amount_per_level; } }
 	
 	// -------------------------------------------------------------------------------
 	// Public

@@ -37,6 +37,12 @@ public static class Statistics
     private const string GHOST_HUNT_STARTS_SAVE_KEY = "Statistics::GhostHuntStarts";
     private const string GHOST_HUNT_REPLAYS_SAVE_KEY = "Statistics::GhostHuntReplays";
     private const string GHOST_HUNT_CHESTS_OPENED_SAVE_KEY = "Statistics::GhostHuntChestsOpened";
+    private const string COMMON_TREASURE_COLLECTED_LIFETIME_SAVE_KEY = "Statistics::CommonTreasureCollectedLifetime";
+    private const string UNCOMMON_TREASURE_COLLECTED_LIFETIME_SAVE_KEY = "Statistics::UncommonTreasureCollectedLifetime";
+    private const string RARE_TREASURE_COLLECTED_LIFETIME_SAVE_KEY = "Statistics::RareTreasureCollectedLifetime";
+    private const string COIN_WALL_ACTIVATIONS_LIFETIME_SAVE_KEY = "Statistics::CoinWallActivationsLifetime";
+    private const string SLOT_MINI_GAME_CONSUMABLES_LIFETIME_SAVE_KEY = "Statistics::SlotMiniGameConsumablesLifetime";
+    private const string PUZZLE_PIECE_GUTTERED_TOTAL_SAVE_KEY = "Statistics::PuzzlePieceGuttered::{0}::{1}";
 
     public static event Action on_level_changed_event;
 
@@ -105,6 +111,19 @@ public static class Statistics
     public static int GhostHuntReplays { get; private set; }
     public static int GhostHuntChestsOpened { get; private set; }
 
+    public static int CommonTreasureCollectedLifetime { get; private set; }
+    public static int UncommonTreasureCollectedLifetime { get; private set; }
+    public static int RareTreasureCollectedLifetime { get; private set; }
+
+    public static int CoinWallActivationsLifetime { get; private set; }
+
+    public static int SlotMiniGameConsumablesLifetime { get; private set; }
+
+    public static int get_puzzle_piece_guttered_total(string puzzle_board_id, string puzzle_piece_id)
+    {
+        return PlayerPrefs.GetInt(string.Format(PUZZLE_PIECE_GUTTERED_TOTAL_SAVE_KEY, puzzle_board_id, puzzle_piece_id), 0);
+    }
+
     public static void init()
     {
         if (m_init_called) return;
@@ -124,6 +143,10 @@ public static class Statistics
         IAPManager.Instance.on_purchase_successful_event += on_purchase_successful_listener;
         IncentiveManager.on_video_complete_event += on_video_complete_listener;
         MonoBehaviourSingleton<PuzzleManager>.Instance.on_puzzle_board_completed_event += on_puzzle_board_completed_listener;
+        MonoBehaviourSingleton<PuzzleManager>.Instance.on_puzzle_piece_guttered_event += on_puzzle_piece_guttered_listener;
+        MonoBehaviourSingleton<KompuGacha>.Instance.on_treasure_collected_event += on_treasure_collected_listener;
+        Machine.on_walls_raised_event += on_walls_raised_listener;
+        MiniGame.on_consumable_awarded_event += on_consumable_awarded_listener;
 
         if (Platforms.IsHaunted)
         {
@@ -195,6 +218,11 @@ public static class Statistics
         RarePrizesEverCollected = PlayerPrefs.GetInt(RARE_PRIZES_COLLECTED_LIFETIME_SAVE_KEY, 0);
         CoinsDroppedSinceLastRarePrize = PlayerPrefs.GetInt(COINS_DROPPED_SINCE_LAST_RARE_PRIZE_SAVE_KEY, 0);
         TimeLastIAPWasMade = PlayerPrefHelper.get_date(DATE_LAST_IAP_WAS_MADE_SAVE_KEY, DateTime.Now);
+        CommonTreasureCollectedLifetime = PlayerPrefs.GetInt(COMMON_TREASURE_COLLECTED_LIFETIME_SAVE_KEY, 0);
+        UncommonTreasureCollectedLifetime = PlayerPrefs.GetInt(UNCOMMON_TREASURE_COLLECTED_LIFETIME_SAVE_KEY, 0);
+        RareTreasureCollectedLifetime = PlayerPrefs.GetInt(RARE_TREASURE_COLLECTED_LIFETIME_SAVE_KEY, 0);
+        CoinWallActivationsLifetime = PlayerPrefs.GetInt(COIN_WALL_ACTIVATIONS_LIFETIME_SAVE_KEY, 0);
+        SlotMiniGameConsumablesLifetime = PlayerPrefs.GetInt(SLOT_MINI_GAME_CONSUMABLES_LIFETIME_SAVE_KEY, 0);
 
         if (Platforms.IsHaunted)
         {
@@ -235,6 +263,11 @@ public static class Statistics
         PlayerPrefs.SetInt(RARE_PRIZES_COLLECTED_LIFETIME_SAVE_KEY, RarePrizesEverCollected);
         PlayerPrefs.SetInt(COINS_DROPPED_SINCE_LAST_RARE_PRIZE_SAVE_KEY, CoinsDroppedSinceLastRarePrize);
         PlayerPrefs.SetString(DATE_LAST_IAP_WAS_MADE_SAVE_KEY, TimeLastIAPWasMade.ToString());
+        PlayerPrefs.SetInt(COMMON_TREASURE_COLLECTED_LIFETIME_SAVE_KEY, CommonTreasureCollectedLifetime);
+        PlayerPrefs.SetInt(UNCOMMON_TREASURE_COLLECTED_LIFETIME_SAVE_KEY, UncommonTreasureCollectedLifetime);
+        PlayerPrefs.SetInt(RARE_TREASURE_COLLECTED_LIFETIME_SAVE_KEY, RareTreasureCollectedLifetime);
+        PlayerPrefs.SetInt(COIN_WALL_ACTIVATIONS_LIFETIME_SAVE_KEY, CoinWallActivationsLifetime);
+        PlayerPrefs.SetInt(SLOT_MINI_GAME_CONSUMABLES_LIFETIME_SAVE_KEY, SlotMiniGameConsumablesLifetime);
 
         if (Platforms.IsHaunted)
         {
@@ -397,5 +430,34 @@ public static class Statistics
     private static void on_ghost_hunt_chest_collected_listener(int reward_tier)
     {
         ++GhostHuntChestsOpened;
+    }
+
+    private static void on_puzzle_piece_guttered_listener(string puzzle_board_id, string puzzle_piece_id, string metrics_id)
+    {
+        string save_key = string.Format(PUZZLE_PIECE_GUTTERED_TOTAL_SAVE_KEY, puzzle_board_id, puzzle_piece_id);
+        PlayerPrefs.SetInt(save_key, PlayerPrefs.GetInt(save_key, 0) + 1);
+    }
+
+    private static void on_treasure_collected_listener(KompuGacha.Treasure treasure)
+    {
+        switch (treasure)
+        {
+            case KompuGacha.Treasure.Common: ++CommonTreasureCollectedLifetime; break;
+            case KompuGacha.Treasure.Uncommon: ++UncommonTreasureCollectedLifetime; break;
+            case KompuGacha.Treasure.Rare: ++RareTreasureCollectedLifetime; break;
+        }
+    }
+
+    private static void on_walls_raised_listener()
+    {
+        ++CoinWallActivationsLifetime;
+    }
+
+    private static void on_consumable_awarded_listener(MiniGame mini_game, int num_awarded)
+    {
+        if (mini_game is MiniGameSlots)
+        {
+            SlotMiniGameConsumablesLifetime += num_awarded;
+        }
     }
 }

@@ -175,7 +175,7 @@ public class IAPHelper : MonoBehaviourSingleton<IAPHelper>
 
             //add offer metadata
             metadata.Add("Source", source);
-            Dictionary<string, int> offers = offer.consumable_info;
+            Dictionary<string, int> offers = offer.get_consumable_info();
             if (offers.Count == 1)
             {
                 metadata.Add("Value", offers.Values.First().ToString());
@@ -187,7 +187,7 @@ public class IAPHelper : MonoBehaviourSingleton<IAPHelper>
                 metadata.Add("Tag", tag);
             }
 
-            SessionManager.start_new_session_on_resume = false;
+            SessionManager.set_start_new_session_on_resume(false);
             //start purchase
             offer.purchase(metadata);
         }
@@ -207,7 +207,7 @@ public class IAPHelper : MonoBehaviourSingleton<IAPHelper>
         offer.on_purchase_failed_event -= new System.Action<IAPOffer, string>(on_purchase_failed_listener);
         
         //update metrics
-        SessionManager.start_new_session_on_resume = true;
+        SessionManager.set_start_new_session_on_resume(true);
     }
 
     /// <summary>
@@ -224,6 +224,6 @@ public class IAPHelper : MonoBehaviourSingleton<IAPHelper>
         offer.on_purchase_failed_event -= new System.Action<IAPOffer, string>(on_purchase_failed_listener);
 
         //update metrics
-        SessionManager.start_new_session_on_resume = true;
+        SessionManager.set_start_new_session_on_resume(true);
     }
 }

@@ -175,6 +175,7 @@ public class Sound : MonoBehaviourSingleton<Sound>
 		GhostHuntChestSpawn,
 		GhostHuntRewardSequence,
 		BarriersDown,
+		SpinWheelSpin,
 		None = -1
 	}
 
@@ -219,6 +220,8 @@ public class Sound : MonoBehaviourSingleton<Sound>
 	private AudioClip m_barriers;
 	[SerializeField]
 	private AudioClip m_barriers_down;
+	[SerializeField]
+	private AudioClip m_spin_wheel_spin;
 	[SerializeField]
 	private AudioClip m_create_special_coin;
 	[SerializeField]
@@ -664,6 +667,7 @@ public class Sound : MonoBehaviourSingleton<Sound>
         m_sounds.Add(SoundFX.GhostHuntRewardSequence, new SoundData(m_ghost_hunt_reward_sequence)); 
 
         m_sounds.Add(SoundFX.BarriersDown, new SoundData(m_barriers_down));
+        m_sounds.Add(SoundFX.SpinWheelSpin, new SoundData(m_spin_wheel_spin));
     }
 
     public void play_sfx(SerializableSoundData sound_data, bool stop_all = false)

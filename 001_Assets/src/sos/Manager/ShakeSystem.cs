@@ -268,7 +268,7 @@ public class ShakeSystem : MonoBehaviourSingleton<ShakeSystem> {
         IsShaking = false;
     }
 
-    protected void apply_shake_forces(GameObject obj_to_shake, int num_flat_coins) {
+    protected void apply_shake_forces(GameObject obj_to_shake, int num_flat_coins = 0) {
         if (obj_to_shake == null)
             return;
 

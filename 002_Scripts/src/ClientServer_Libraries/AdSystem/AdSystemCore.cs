@@ -3,7 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class AdSystemCore : MonoBehaviour
+public class AdSystem : MonoBehaviour
 	{
 	#region Static Callback Delegates
 	public static event Action on_banner_loaded_event;
@@ -21,6 +21,132 @@ public class AdSystemCore : MonoBehaviour
 	public static event Action<string, string> on_interstitial_displayed_event;
 	public static event Action<string, string> on_interstitial_dismissed_event;
 	public static event Action on_interstitial_quit_cancelled_event;
+	#endregion
+
+	#region Static Front
+	//The game calls the ad system through these statics; they forward to the one AdSystem in the scene
+	//and map the events onto the snake_case ones above.
+	public static AdSystem Instance { get; private set; }
+
+	//The placement of the banner when the game enables it by alias alone
+	private const AdSystemBannerPosition DEFAULT_BANNER_POSITION = AdSystemBannerPosition.Top;
+
+	public static event Action OnBannerLoadedEvent { add { on_banner_loaded_event += value; } remove { on_banner_loaded_event -= value; } }
+	public static event Action OnBannerClickedEvent { add { on_banner_clicked_event += value; } remove { on_banner_clicked_event -= value; } }
+	public static event Action<string, string> OnIncentivizedFailedEvent { add { on_incentivized_failed_event += value; } remove { on_incentivized_failed_event -= value; } }
+	public static event Action<string, string> OnIncentivizedDisplayedEvent { add { on_incentivized_displayed_event += value; } remove { on_incentivized_displayed_event -= value; } }
+	public static event Action<string, string> OnIncentivizedDismissedEvent { add { on_incentivized_dismissed_event += value; } remove { on_incentivized_dismissed_event -= value; } }
+	public static event RewardGrantedAction OnRewardGrantedEvent { add { on_reward_granted_event += value; } remove { on_reward_granted_event -= value; } }
+	public static event RewardFailedAction OnRewardFailedToGrantEvent { add { on_reward_failed_to_grant_event += value; } remove { on_reward_failed_to_grant_event -= value; } }
+	public static event Action<string, string> OnInterstitialFailedEvent { add { on_interstitial_failed_event += value; } remove { on_interstitial_failed_event -= value; } }
+	public static event Action<string, string> OnInterstitialDisplayedEvent { add { on_interstitial_displayed_event += value; } remove { on_interstitial_displayed_event -= value; } }
+	public static event Action<string, string> OnInterstitialDismissedEvent { add { on_interstitial_dismissed_event += value; } remove { on_interstitial_dismissed_event -= value; } }
+	public static event Action OnInterstitialQuitCancelledEvent { add { on_interstitial_quit_cancelled_event += value; } remove { on_interstitial_quit_cancelled_event -= value; } }
+
+	//A rewarded video (or offerwall) is under way; a new one waits until it ends, unless the game clears this
+	public static bool IsBusy
+		{
+		get { return Instance != null && Instance.m_incentivized_is_active; }
+		set
+			{
+			if (Instance != null)
+				Instance.m_incentivized_is_active = value;
+			}
+		}
+
+	private bool m_initialized = false;
+	private bool m_interstitials_enabled = true;
+
+	//The static front's start: loads the ad profiles and brings up the SDK wrappers, once
+	public static void initialize()
+		{
+		if (Instance == null || Instance.m_initialized)
+			return;
+
+		Instance.m_initialized = true;
+		Instance.init_core();
+		}
+
+	public static bool request_profile(string profile_name)
+		{
+		return Instance != null && Instance.do_request_profile(profile_name);
+		}
+
+	public static bool enable_banner(string placement_alias)
+		{
+		return Instance != null && Instance.enable_banner(placement_alias, DEFAULT_BANNER_POSITION);
+		}
+
+	public static void show_banner()
+		{
+		if (Instance != null)
+			Instance.do_show_banner();
+		}
+
+	public static void hide_banner()
+		{
+		if (Instance != null)
+			Instance.do_hide_banner();
+		}
+
+	public static void next_banner()
+		{
+		if (Instance != null)
+			Instance.do_next_banner();
+		}
+
+	public static void reset_banner_priority_cycle()
+		{
+		if (Instance != null)
+			Instance.do_reset_banner_priority_cycle();
+		}
+
+	public static bool cache_interstitial(string placement_alias)
+		{
+		return Instance != null && Instance.load_interstitial(placement_alias, false);
+		}
+
+	public static bool show_interstitial(string placement_alias)
+		{
+		if (Instance == null || !Instance.m_interstitials_enabled)
+			return false;
+
+		return Instance.load_interstitial(placement_alias, true);
+		}
+
+	public static void enable_interstitials()
+		{
+		if (Instance != null)
+			Instance.m_interstitials_enabled = true;
+		}
+
+	public static void disable_interstitials()
+		{
+		if (Instance != null)
+			Instance.m_interstitials_enabled = false;
+		}
+
+	//A video that cannot start (no ad system, no mediation or provider for the placement) reports failed, as a failed load does
+	public static bool show_incentivized(string placement_alias, Dictionary<string, string> additional_data)
+		{
+		if (IsBusy)
+			return false;
+
+		if (Instance != null && Instance.load_incentivized(placement_alias, true, additional_data))
+			return true;
+
+		if (on_incentivized_failed_event != null)
+			on_incentivized_failed_event(string.Empty, placement_alias);
+		return false;
+		}
+
+	public static void quit_game()
+		{
+		if (Instance != null)
+			Instance.do_quit_game();
+		else
+			Application.Quit();
+		}
 	#endregion
 
 	#region JSON Keys
@@ -100,6 +226,11 @@ public class AdSystemCore : MonoBehaviour
 	#region AdSystem Core Functions
 	void Awake()
 		{
+		Instance = this;
+		}
+
+	private void init_core()
+		{
 		add_profiles();
 		init_sdks();
 
@@ -169,7 +300,7 @@ public class AdSystemCore : MonoBehaviour
 		m_profiles.Remove(profile_name);
 		}
 
-	public bool request_profile(string profile_name)
+	private bool do_request_profile(string profile_name)
 		{
 		string profile;
 		if (!m_profiles.TryGetValue(profile_name, out profile))
@@ -208,6 +339,13 @@ public class AdSystemCore : MonoBehaviour
 		return provider_and_placement_array;
 		}
 
+	//The profile's limiters count an ad when it is on screen (a cached ad is not shown yet)
+	private void record_shown(AdMediation mediation, AdLimiterSet global_limiter)
+		{
+		if (mediation != null && mediation.m_limiter != null)
+			mediation.m_limiter.on_shown(global_limiter);
+		}
+
 	private T get_sdk_as<T>(string sdk_name) where T : class
 		{
 		if (sdk_name == null)
@@ -221,14 +359,14 @@ public class AdSystemCore : MonoBehaviour
 	#endregion
 
 	#region Banner
-	public bool BannerVisible
+	public static bool BannerVisible
 		{
-		get { return m_banner_shown && m_banner_shown_internal; }
+		get { return Instance != null && Instance.m_banner_shown && Instance.m_banner_shown_internal; }
 		}
 
-	public AdSystemBannerPosition BannerPosition
+	public static AdSystemBannerPosition BannerPosition
 		{
-		get { return m_curr_position; }
+		get { return Instance != null ? Instance.m_curr_position : DEFAULT_BANNER_POSITION; }
 		}
 
 	#region Banner Calls
@@ -273,7 +411,7 @@ public class AdSystemCore : MonoBehaviour
 	//of prioritization in cases where successful display occurs slightly lower in the pool than a higher priority
 	//option that may due to circumstances (such as re-enabling the internet connection while the game is running),
 	//successfully display only after one or more the lower priority ads initially succeed in loading and displaying.
-	public void reset_banner_priority_cycle()
+	private void do_reset_banner_priority_cycle()
 		{
 		if (m_banner_mediation == null)
 			return;
@@ -322,7 +460,7 @@ public class AdSystemCore : MonoBehaviour
 				m_banner_provider = first_provider;
 				m_banner_interface = banner;
 				//we need another check in case enabling this banner failed
-				if (!m_banner_interface.enable((float)AdSystemConfig.BannerCycleRefreshFrequency, m_curr_position, m_banner_provider.m_params))
+				if (!m_banner_interface.enable((int)AdSystemConfig.BannerCycleRefreshFrequency, m_curr_position, m_banner_provider.m_params))
 					return try_next_banner();
 				}
 			//make sure we conform to the set state; this perpetuates the state of banner display across enable/disable; the idea being that the user controls this
@@ -349,7 +487,7 @@ public class AdSystemCore : MonoBehaviour
 			{
 			m_banner_interface = banner;
 			//need to immediately check the returned success status of enable and then try again if almost
-			if (!m_banner_interface.enable((float)AdSystemConfig.BannerCycleRefreshFrequency, m_curr_position, m_banner_provider.m_params))
+			if (!m_banner_interface.enable((int)AdSystemConfig.BannerCycleRefreshFrequency, m_curr_position, m_banner_provider.m_params))
 				return try_next_banner();
 			//make sure we perpetuate the current display state on next banner
 			if (m_banner_shown)
@@ -371,13 +509,13 @@ public class AdSystemCore : MonoBehaviour
 		m_banner_interface = null;
 		}
 
-	public void show_banner()
+	private void do_show_banner()
 		{
 		m_banner_shown = true;
 		resolve_banner_visibility();
 		}
 
-	public void hide_banner()
+	private void do_hide_banner()
 		{
 		m_banner_shown = false;
 		resolve_banner_visibility();
@@ -406,7 +544,7 @@ public class AdSystemCore : MonoBehaviour
 			m_banner_interface.hide();
 		}
 
-	public void next_banner()
+	private void do_next_banner()
 		{
 		if (m_banner_interface != null)
 			m_banner_interface.next();
@@ -437,11 +575,16 @@ public class AdSystemCore : MonoBehaviour
 		}
 
 	public void banner_clicked_listener(string provider_and_placement)
-		{ }
+		{
+		if (on_banner_clicked_event != null)
+			on_banner_clicked_event();
+		}
 
 	public void banner_loaded_listener(string provider_and_placement)
 		{
 		resolve_banner_visibility();
+		if (on_banner_loaded_event != null)
+			on_banner_loaded_event();
 		}
 	#endregion
 
@@ -735,6 +878,7 @@ public class AdSystemCore : MonoBehaviour
 
 	public void incentivized_displayed_listener(string provider_and_placement)
 		{
+		record_shown(m_incentivized_mediation, m_curr_profile == null ? null : m_curr_profile.m_limiter_incentivized);
 		if (on_incentivized_displayed_event != null)
 			{
 			string[] provider_and_placement_split = split_provider_and_placement(provider_and_placement);
@@ -1072,6 +1216,7 @@ public class AdSystemCore : MonoBehaviour
 
 	public void interstitial_displayed_listener(string provider_and_placement)
 		{
+		record_shown(m_interstitial_mediation, m_curr_profile == null ? null : m_curr_profile.m_limiter_interstitial);
 		if (on_interstitial_displayed_event != null)
 			{
 			string[] provider_and_placement_split = split_provider_and_placement(provider_and_placement);
@@ -1127,9 +1272,9 @@ public class AdSystemCore : MonoBehaviour
 		}
 	#endregion
 
-	public bool is_interstitial_active()
+	public static bool is_interstitial_active()
 		{
-		return m_interstitial_is_active;
+		return Instance != null && Instance.m_interstitial_is_active;
 		}
 
 	private void on_user_avoided_quit_interstitial()
@@ -1140,7 +1285,7 @@ public class AdSystemCore : MonoBehaviour
 			on_interstitial_quit_cancelled_event();
 		}
 
-	public void quit_game()
+	private void do_quit_game()
 		{
 		QuitTime = DateTime.Now;
 

@@ -117,7 +117,7 @@ public abstract class GCServerCall
         m_server_params[KEY_KEY] = key_crypt;
 
         // generate the server url with the delim and params
-        string server_url = m_base_server_url + QUERY_DELIMITER + build_query_params();
+        string server_url = GCServerSettings.redirect(m_base_server_url) + QUERY_DELIMITER + build_query_params();
         http_request.UrlStr = server_url;
 
         // needs and returns json

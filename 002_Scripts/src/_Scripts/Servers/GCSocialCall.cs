@@ -220,7 +220,7 @@ public abstract class GCSocialCall
         query_data[KEY_KEY] = key_crypt;
 
         // generate the server url with the delim and params
-        string server_url = ServerUrl + QUERY_DELIMITER + build_query_params(query_data);
+        string server_url = GCServerSettings.redirect(ServerUrl) + QUERY_DELIMITER + build_query_params(query_data);
         query_data.Remove(KEY_KEY);
         return server_url;
     }

@@ -14,4 +14,9 @@ public class ABVariableDictionary : ABVariable<Dictionary<string, object>> {
     protected override void var_value_changed_listener () {
         base.var_value_changed_listener ();
     }
+
+    // No file override form exists for dictionaries: just stop listening, as the other ABVariables do.
+    protected override void on_override_file_loaded_listener () {
+        ABVariableFileOverrides.on_override_file_loaded_event -= on_override_file_loaded_listener;
+    }
 }

@@ -997,7 +997,8 @@ public class CollectionsManager : MonoBehaviourSingleton<CollectionsManager>
         FullMoonTransform,
         FullMoonTransformRevert,
         FullMoonTransformNearMiss,
-        GhostHuntReward
+        GhostHuntReward,
+        SpinWheel
     }
 
     public enum RandomPrizeType

@@ -10,7 +10,7 @@ public class MachineUnlockEvents : MonoBehaviourSingleton<MachineUnlockEvents>
     private class MachineUnlockInfo
     {
         public int unlock_level = 25;
-        public ResourceManager.ResourceId dialog_resource_id;
+        public Legacy.ResourceManager.ResourceId dialog_resource_id;
         public string save_key = string.Empty;
         public Activator[] activate_these_when_unlocked;
 
@@ -177,7 +177,7 @@ public class MachineUnlockEvents : MonoBehaviourSingleton<MachineUnlockEvents>
         {
 #endif
             MultivariativeTest<bool> casino_enabled_test = new MultivariativeTest<bool>(false, "CasinoEnabled", GameSaveKeys.get_save_key(GameSaveKeys.Ids.CasinoEnabled),
-                new[] { new VariativeCase<bool>("Disabled", 0, false, 75), new VariativeCase<bool>("Enabled", 1, true, 25) }, true, null);
+                new[] { new VariativeCase<bool>("Disabled", 0, false, 75), new VariativeCase<bool>("Enabled", 1, true, 25) }, true);
             m_casino_enabled.Value = casino_enabled_test.Value;
             setup_metrics_requirements();
 #if UNITY_EDITOR
@@ -308,7 +308,7 @@ public class MachineUnlockEvents : MonoBehaviourSingleton<MachineUnlockEvents>
 
         if (m_need_to_show_dozers_added_dialog)
         {
-            m_dialog_manager.open_from_id(ResourceManager.ResourceId.NewMachinesAddedDialog, null);
+            m_dialog_manager.open_from_id(Legacy.ResourceManager.ResourceId.NewMachinesAddedDialog, null);
             m_need_to_show_dozers_added_dialog = false;
             m_ever_shown_dozers_added_dialog = true;
             save();

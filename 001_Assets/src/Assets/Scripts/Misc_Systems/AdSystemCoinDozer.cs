@@ -431,7 +431,7 @@ public class AdSystemCoinDozer : MonoBehaviourSingleton<AdSystemCoinDozer>
         m_shake_system.ShakeViaAccelerometerEnabled = false;
 
         IsInterstitialActive = true;
-        SessionManager.start_new_session_on_resume = false;
+        SessionManager.set_start_new_session_on_resume(false);
 
         hide_banner();
         
@@ -462,7 +462,7 @@ public class AdSystemCoinDozer : MonoBehaviourSingleton<AdSystemCoinDozer>
         IsWaitingForMoreGamesContent = false;
 
         show_banner();
-        SessionManager.start_new_session_on_resume = true;
+        SessionManager.set_start_new_session_on_resume(true);
 
         if (MachineProxy.HasCurrentMachine)
         {

@@ -40,7 +40,7 @@ public class IncentiveRewardDozerDollars : IncentiveReward
     
     public override void on_failure()
     {
-        MonoBehaviourSingleton<DialogManager>.Instance.open_from_id(ResourceManager.ResourceId.VideoNotReady);
+        MonoBehaviourSingleton<DialogManager>.Instance.open_from_id(Legacy.ResourceManager.ResourceId.VideoNotReady);
     }
 
     private void update_videos_watched_for_current_date()

@@ -19,6 +19,9 @@ public class RewardCoin : RewardBase
     [SerializeField] PlayerResourceChangeSource m_change_source = PlayerResourceChangeSource.ItemCoin;
     [SerializeField] string m_leanplum_id;
     [SerializeField] CoinBonusType m_additional_bonus_coins;
+
+    public PlayerResourceChangeSource ChangeSource
+    { set { m_change_source = value; } }
     
     public override string NameSingular
     { get { return "Coin"; } }

@@ -6,6 +6,9 @@ public class RewardDozerDollar : RewardBase
     
     [SerializeField] DozerDollarEarnType m_dozer_dollar_earn_type = DozerDollarEarnType.Debug;
 
+    public DozerDollarEarnType DozerDollarEarnType
+    { set { m_dozer_dollar_earn_type = value; } }
+
     public override string NameSingular
     { get { return MonoBehaviourSingleton<DozerDollarManager>.Instance.PremiumCurrencyNameSingular; } }
 

@@ -285,7 +285,7 @@ public static class SaveStateExporter
 	#region File Paths
 	public static string get_save_file_directory()
 	{
-        String storage_path = DeviceUtilities.internal_storage_path;
+        String storage_path = DeviceUtilities.get_internal_storage_path();
         if (!String.IsNullOrEmpty(storage_path))
         {
             return storage_path;

@@ -16,7 +16,8 @@ public class ItemInterface {
 		Puzzle,
 		MysteryBox,
         Die,
-		JackpotLetters
+		JackpotLetters,
+		SeasonalPrize
 	}
 
 	public delegate ItemCollectable ItemCreateDelegate(string group_id, string item_id, bool display_only = false);
@@ -32,7 +33,8 @@ public class ItemInterface {
 		{"Puzzle", SystemType.Puzzle},
 		{"MysteryBox", SystemType.MysteryBox},
 		{"Die", SystemType.Die},
-		{"JackpotLetters", SystemType.JackpotLetters}
+		{"JackpotLetters", SystemType.JackpotLetters},
+		{"SeasonalPrize", SystemType.SeasonalPrize}
 	};
 
 	public static SystemType get_system_type_from_id(string system_id) {

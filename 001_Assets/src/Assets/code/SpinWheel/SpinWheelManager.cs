@@ -381,7 +381,7 @@ public class SpinWheelManager : MonoBehaviourSingleton<SpinWheelManager>
 		m_reward_prizes_coroutine_active = true;
 		while (MonoBehaviourSingleton<PlayerResourceManager>.Instance.get_amount(PlayerResourceType.SpinWheelPrizes) > 0)
 		{
-			if (Menus.CurrentScreen == ScreenType.Main && !Menus.IsScreenLocked && MonoBehaviourSingleton<DialogManager>.Instance.NumDialogs == 0 && MonoBehaviourSingleton<PlayerResourceManager>.Instance.remove_amount(PlayerResourceType.SpinWheelPrizes, 1))
+			if (Menus.CurrentScreen == ScreenType.Main && !Menus.ScreenLocked && MonoBehaviourSingleton<DialogManager>.Instance.NumDialogs == 0 && MonoBehaviourSingleton<PlayerResourceManager>.Instance.remove_amount(PlayerResourceType.SpinWheelPrizes, 1))
 			{
 				MonoBehaviourSingleton<CollectionsManager>.Instance.spawn_random_prize(MachineProxy.CurrentMachineIdentifier, CollectionsManager.PrizeSpawnType.SpinWheel);
 				yield return new WaitForSeconds(m_prize_reward_interval);

@@ -84,6 +84,8 @@ public class PuzzleManager : MonoBehaviourSingleton<PuzzleManager>
 
     public int CurrentNumBoards { get { return m_current_puzzle_board_set.NumBoards; } }
 
+    public PuzzleBoardSet CurrentPuzzleBoardSet { get { return m_current_puzzle_board_set; } }
+
     public int CurrentNumPiecesCollected { get { return m_current_puzzle_board_set.NumPiecesCollected; } }
 
     public int CurrentMaxNumPieces { get { return m_current_puzzle_board_set.MaxNumPieces; } }

@@ -119,6 +119,13 @@ public class Menus : MonoBehaviourSingleton<Menus>
         private set { m_dark_shade.Value = value; }
     }
 
+	// hides the sparkle effects of the HUD while set
+	private NamedValueBool m_disable_hud_sparkles;
+    public bool DisableHUDSparkles
+    {
+        set { m_disable_hud_sparkles.Value = value; }
+    }
+
 	public ResourceLoader ShopScreenLoader
 	{
 		get { return m_shop_screen_loader; }
@@ -159,6 +166,7 @@ public class Menus : MonoBehaviourSingleton<Menus>
         s_current_screen = NamedValueRegistry.Root.set_int("Menus.CurrentScreen", (int)ScreenType.Invalid);
 		m_is_menu_open = NamedValueRegistry.Root.set_bool("Menus.IsMenuOpen", false);
         m_dark_shade = NamedValueRegistry.Root.set_bool("Menus.DarkShade", false);
+        m_disable_hud_sparkles = NamedValueRegistry.Root.set_bool("Menus.DisableHUDSparkles", false);
         
 	}
 
@@ -466,7 +474,7 @@ public class Menus : MonoBehaviourSingleton<Menus>
         set_screen(ScreenType.Treasure, false);
 	}
 
-    public static void set_screen(ScreenType new_screen, bool screen_was_forced_to_changed)
+    public static void set_screen(ScreenType new_screen, bool screen_was_forced_to_changed = false)
     {
         if (MachineProxy.IsAutodropOn)
             return;

@@ -285,7 +285,7 @@ public class PuzzleBoard : MonoBehaviour
         return null;
     }
 
-    public ItemCollectable try_to_get_item(bool display_only)
+    public ItemCollectable try_to_get_item(bool display_only = false)
     {
         if (IsLocked ||
             IsComplete)

@@ -39,6 +39,13 @@ public abstract class PremiumItem : MonoBehaviour
 
     public abstract int DozerDollarCost { get; }
 
+    // How many times the item was bought, kept in the player prefs.
+    public int ActivationsLifetime
+    {
+        get { return PlayerPrefs.GetInt("PremiumItem." + m_identifier + ".ActivationsLifetime", 0); }
+        protected set { PlayerPrefs.SetInt("PremiumItem." + m_identifier + ".ActivationsLifetime", value); }
+    }
+
     [SerializeField] protected string m_identifier = string.Empty;
     [SerializeField] private ResourceID m_confirmation_dialog_resource_id;
     [SerializeField] private DozerDollarSpendType m_spend_type = DozerDollarSpendType.ActivateBonusItem;
@@ -76,6 +83,11 @@ public abstract class PremiumItem : MonoBehaviour
 
     public void on_dozer_dollar_spent_listener(int cost, DozerDollarSpendType type, string id, string source)
     {
+        if (id == m_identifier)
+        {
+            ActivationsLifetime++;
+        }
+
         if (on_dozer_dollar_updated_event != null)
         {
             on_dozer_dollar_updated_event();

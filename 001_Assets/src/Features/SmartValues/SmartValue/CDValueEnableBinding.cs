@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Diagnostics;
+using Debug = UnityEngine.Debug;
 
 // This is a toggle binding to a non-trivial value. It triggers only when the value changes and only if initial value is not specified in the inspector.
 public class CDValueEnableBinding : CDValueBoolBinding

@@ -1,4 +1,5 @@
 using System.Diagnostics;
+using Debug = UnityEngine.Debug;
 using UnityEngine;
 
 // This is a binding to a non-trivial value. It triggers only when the value changes and only if initial value is not specified in the inspector.

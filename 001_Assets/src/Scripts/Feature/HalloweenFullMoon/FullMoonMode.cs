@@ -748,7 +748,7 @@ public class FullMoonMode : MonoBehaviourSingleton<FullMoonMode>
 
 	#region Callback Receiver Functions
 
-	public void on_full_moon_dialog_receiver(int index_in, GameObject object_in)
+	public void on_full_moon_dialog_receiver(int index_in, GameObject object_in = null)
 	{
 		MonoBehaviourSingleton<DialogManager>.Instance.open_from_id(m_full_moon_dialog_id, null);
 	}

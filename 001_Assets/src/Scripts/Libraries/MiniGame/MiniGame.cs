@@ -21,6 +21,9 @@ public abstract class MiniGame : MonoBehaviour, ICDNamedValueRegistry
 
 	public NamedValueInt m_consumable_count;
 
+	// the game and the number of consumables awarded to it
+	public static event System.Action<MiniGame, int> on_consumable_awarded_event;
+
 	public abstract void shutdown();
 
     // handle saving and loading data
@@ -112,6 +115,10 @@ public abstract class MiniGame : MonoBehaviour, ICDNamedValueRegistry
 	{
 		ConsumableCount += num_awarded;
 		save_data();
+		if (on_consumable_awarded_event != null)
+		{
+			on_consumable_awarded_event(this, num_awarded);
+		}
 		if(m_start_game_on_consumable_award)
 		{
 			enable_game();

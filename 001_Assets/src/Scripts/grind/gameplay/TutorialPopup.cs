@@ -27,6 +27,12 @@ public class TutorialPopup : MonoBehaviourSingleton<TutorialPopup>
      }
   }
 
+  // free for a new tutorial: the FTUE tutorial is over, no tutorial is showing and no dialog covers the Main screen
+  public bool IsPlayerReadyForTutorial
+  {
+    get { return IsFTUETutorialDone && !IsNewTutorialActive && Menus.CurrentScreen == ScreenType.Main && m_dialog_manager != null && m_dialog_manager.NumDialogs == 0; }
+  }
+
   public bool IsFTUETutorialDone
   {
     get { return !IsUsingNewFTUETutorial || m_gameplay_tutorial_section_index >= NUMBER_OF_FTUE_TUTORIAL_SECTIONS; }

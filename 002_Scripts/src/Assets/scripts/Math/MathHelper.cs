@@ -45,7 +45,7 @@ public static class MathHelper
         return (index >= min_var && index < max_var);
     }
 
-    public static bool within_inclusive(int index, int min_var, int max_var)
+    public static bool within_inclusive(this int index, int min_var, int max_var)
     {
         return (index >= min_var && index <= max_var);
     }

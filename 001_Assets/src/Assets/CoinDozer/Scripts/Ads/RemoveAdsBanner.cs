@@ -92,7 +92,7 @@ public class RemoveAdsBanner : AdWrapperBase, IInputLayer, IBanner
         if (m_is_showing)
         {
             m_is_showing = false;
-            InputManager.input_layer -= this;
+            InputManager.remove_input_layer(this);
         }
 
         CoroutineManager.Instance.stop_coroutine(this, "remove_ads_banner_display_coroutine");
@@ -104,7 +104,7 @@ public class RemoveAdsBanner : AdWrapperBase, IInputLayer, IBanner
         if (!m_is_showing)
         {
             m_is_showing = true;
-            InputManager.input_layer += this;
+            InputManager.add_input_layer(this);
             CoinDozerMetricsHandler.track_remove_ads_event("Displayed", "RemoveAdsBanner" + MultivariativeTestManager.RemoveAdsPrefix);
         }
     }
@@ -114,7 +114,7 @@ public class RemoveAdsBanner : AdWrapperBase, IInputLayer, IBanner
         if (m_is_showing)
         {
             m_is_showing = false;
-            InputManager.input_layer -= this;
+            InputManager.remove_input_layer(this);
         }
     }
 
@@ -139,7 +139,7 @@ public class RemoveAdsBanner : AdWrapperBase, IInputLayer, IBanner
         if (!NetworkStateManager.isConnected)
             return false;
 
-        SessionManager.start_new_session_on_resume = false;
+        SessionManager.set_start_new_session_on_resume(false);
         CoinDozerMetricsHandler.track_remove_ads_event("Pressed", "RemoveAdsBanner" + MultivariativeTestManager.RemoveAdsPrefix);
         MonoBehaviourSingleton<IAPHelper>.Instance.attempt_purchase_by_name(m_banner.m_purchase_id, "RemoveAdsBanner");
         fail_banner();

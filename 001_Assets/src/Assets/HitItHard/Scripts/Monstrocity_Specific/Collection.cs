@@ -12,7 +12,15 @@ public class Collection : MonoBehaviour
 		NoLegacy = -1, Bears, Dice, Gems, Hearts, Whistles, Yoyos, Umbrellas, Sunglasses, Fish, Puppy, Cars, Watches
 	}
 
+	public enum Level
+	{
+		Level0
+	}
+
 	public const int COLLECTION_SIZE = 4;
+	// prizes shown per collection, and the (1-based) selection meaning none
+	public const int MAX_PRIZE_TYPES = COLLECTION_SIZE;
+	public const int NO_PRIZE_SELECTED = 0;
 	public static readonly int[] UNLOCKED_MAX_TIER = {
 		6, /* 0 */
 		9, /* 1 */
@@ -198,6 +206,12 @@ public class Collection : MonoBehaviour
 	public int get_prize_count(int prize_index)
 	{
 		return m_prize_counts[prize_index];
+	}
+
+	// How many of a prize the player ever got, kept in the player prefs.
+	public int get_total_prizes_ever_collected(int prize_index)
+	{
+		return PlayerPrefs.GetInt(build_prize_count_save_key(prize_index) + ".Total", 0);
 	}
 
 	public GameObject get_prize_display_prefab(int prize_index)
@@ -430,6 +444,11 @@ public class Collection : MonoBehaviour
 		set_prize_count(index, new_value);
 
 		save_prize_count_for_single_prize_type(index);
+
+		if (signed_delta > 0)
+		{
+			PlayerPrefs.SetInt(build_prize_count_save_key(index) + ".Total", get_total_prizes_ever_collected(index) + signed_delta);
+		}
 	}
 
 	private void set_prize_count(int prize_index, int new_value, bool fire_tier_change_event = true)

@@ -6,6 +6,19 @@ public class IdleInterstitial : Interstitial
 {
     private float m_idle_interstitial_counter = default(float);
 
+    // While above zero (screens that hold the player without input, e.g. OnEnablePauseIdleInterstitial) idle time does not count
+    private static int s_counter_pause_count = 0;
+
+    public static void pause_counter()
+    {
+        s_counter_pause_count++;
+    }
+
+    public static void unpause_counter()
+    {
+        s_counter_pause_count = Math.Max(0, s_counter_pause_count - 1);
+    }
+
     protected TimeSpan m_idle_time = default(TimeSpan);
     public int Counter
     {
@@ -40,7 +53,7 @@ public class IdleInterstitial : Interstitial
 
     private void Update()
     {
-        if(this.Enabled)
+        if(this.Enabled && s_counter_pause_count == 0)
         {
             this.m_idle_interstitial_counter += Time.deltaTime;
             if (this.can_show_interstitial())

@@ -102,7 +102,7 @@ public class SpinWheel : MonoBehaviour
 
 		m_stars_particle_system.Play(true);
 
-		MonoBehaviourSingleton<Sound>.Instance.play_sfx(Sound.SoundFX.SpinWheelSpin, 0f, 1f, false, true);
+		MonoBehaviourSingleton<Sound>.Instance.play_sfx(Sound.SoundFX.SpinWheelSpin, 0f, 1f, false);
 
 		StartCoroutine(spin_rotation_adjustment_coroutine(reward));
 
@@ -173,10 +173,9 @@ public class SpinWheel : MonoBehaviour
 		float wait_time = MonoBehaviourSingleton<FlyoffManager>.Instance.show_resource_flyoffs(resource_id,
 		                                                                                       spin_wheel_reward.Reward.get_reward_amount(),
 		                                                                                       player_resource_to_update,
-		                                                                                       start_pos:m_flyoff_start_position,
-		                                                                                       popOut:true,
+		                                                                                       start:m_flyoff_start_position,
 		                                                                                       delay:0f,
-		                                                                                       isDD: spin_wheel_reward.Reward is RewardDozerDollar);
+		                                                                                       is_premium_currency: spin_wheel_reward.Reward is RewardDozerDollar);
 
 		// Enable firework particles with an increased duration
 		if (spin_wheel_reward.ShouldShowFireworks)

@@ -72,7 +72,7 @@ public class HUDJackpot : MonoBehaviour
 
         if (MonoBehaviourSingleton<JackpotCameraAnimation>.Instance.IsViewingSlotMachine)
         {
-            MonoBehaviourSingleton<JackpotCameraAnimation>.Instance.play_slot_machine_to_main_screen(use_fade_transition: false);
+            MonoBehaviourSingleton<JackpotCameraAnimation>.Instance.play_slot_machine_to_main_screen();
         }
     }
 
@@ -87,7 +87,7 @@ public class HUDJackpot : MonoBehaviour
 
         if (MonoBehaviourSingleton<JackpotSlotMachine>.Instance.Spins > 0)
         {
-            MonoBehaviourSingleton<JackpotCameraAnimation>.Instance.play_main_screen_to_slot_machine(use_fade_transition: false);
+            MonoBehaviourSingleton<JackpotCameraAnimation>.Instance.play_main_screen_to_slot_machine();
         }
         else
         {
@@ -105,7 +105,7 @@ public class HUDJackpot : MonoBehaviour
 
             if (!MonoBehaviourSingleton<JackpotCameraAnimation>.Instance.IsViewingSlotMachine)
             {
-                MonoBehaviourSingleton<JackpotCameraAnimation>.Instance.play_main_screen_to_slot_machine(use_fade_transition: false);
+                MonoBehaviourSingleton<JackpotCameraAnimation>.Instance.play_main_screen_to_slot_machine();
             }
 
             GameHelper.wait_to_call(this, () =>

@@ -41,6 +41,12 @@ public class HUDManager : MonoBehaviourSingleton<HUDManager>
         get { return m_current_hud; }
     }
 
+    // the HUD layout with the menu screen (A/B test)
+    public bool IsMenuScreenEnabled
+    {
+        get { return ABVariables.HUD_MENU_ENABLED.Value; }
+    }
+
     public void init()
     {
         Machine.on_machine_startup_event += on_machine_startup_listener;
@@ -69,7 +75,7 @@ public class HUDManager : MonoBehaviourSingleton<HUDManager>
         if (m_hide_hud_requests <= 0)
         {
             m_hide_hud_requests = 0;
-            m_hud_visibility_controller.Play(is_playing_backwards: false);
+            m_hud_visibility_controller.Play(true);
         }
     }
 
@@ -77,7 +83,7 @@ public class HUDManager : MonoBehaviourSingleton<HUDManager>
     {
         m_hide_hud_requests++;
 
-        m_hud_visibility_controller.Play(is_playing_backwards: true);
+        m_hud_visibility_controller.Play(false);
     }
 
     private void on_machine_startup_listener(Machine machine)
@@ -93,7 +99,7 @@ public class HUDManager : MonoBehaviourSingleton<HUDManager>
         m_hud_visibility_controller.tweenTarget = m_current_hud;
     }
 
-    private void refresh_buttons()
+    public void refresh_buttons()
     {
         // determine which button should show, C03 vs C04
         m_coin_shop_button_position_01_active.Value = ABVariables.DAILY_GIFT_ENABLED.Value && MonoBehaviourSingleton<DailyGiftSystem>.Instance.IsLocked.Value;

@@ -56,6 +56,8 @@ public abstract class OfferPackBase : MonoBehaviour
     public string Title { get { return m_title; } }
     public bool IsWaitingForActivation { get { return StartDate == default(DateTime); } }
     public bool IsTimerExpired { get { return StartDate + DefaultDuration < DateTime.Now; } }
+    // When the pack starts on its own next; a pack that starts from a placement (the starter pack) has no such date
+    public virtual DateTime NextActivationDate { get { return DateTime.MinValue; } }
     public virtual bool CanShowPlacementPostWelcomeScreen
     {
         get

@@ -77,6 +77,51 @@ public class OfferPackManager : MonoBehaviourSingleton<OfferPackManager>
             update_offer_values(m_default_shop_pack);
         }
     }
+    // The pack whose offer name is the value of the given Leanplum variable
+    public OfferPackBase find_offer_pack_by_leanplum_id(string offer_name_leanplum_id)
+    {
+        string offer_name = ABVariables.get_string(offer_name_leanplum_id, null);
+        if (Packs == null || string.IsNullOrEmpty(offer_name))
+        {
+            return null;
+        }
+
+        foreach (OfferPackBase pack in Packs)
+        {
+            if (pack.OfferName == offer_name)
+            {
+                return pack;
+            }
+        }
+        return null;
+    }
+    // Brings the current pack in line with the packs' state: an expired current pack ends, an active pack becomes current
+    public void update_current_pack()
+    {
+        if (Packs == null)
+        {
+            return;
+        }
+
+        if (CurrentPack != null && CurrentPack.IsTimerExpired)
+        {
+            deactivate_current_pack();
+        }
+
+        if (CurrentPack != null)
+        {
+            return;
+        }
+
+        foreach (OfferPackBase pack in Packs)
+        {
+            if (pack.IsOfferActive && !pack.IsTimerExpired)
+            {
+                update_offer_values(pack, true);
+                return;
+            }
+        }
+    }
     public void show(OfferPackBase offer)
     {
         m_offer_pack_dialog_instance = DialogManager.Instance.open_from_id(m_starter_pack_dialog);

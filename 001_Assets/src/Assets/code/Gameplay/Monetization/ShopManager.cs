@@ -4,6 +4,12 @@ using UnityEngine;
 
 public class ShopManager : MonoBehaviourSingleton<ShopManager>
 {
+    // The shop's products, numbered as ShopProductType (the not-enough-currency dialog's quick purchase shows one by number)
+    public enum ProductType
+    {
+        TenPackCoinPack = ShopProductType.PrimaryCurrencyOne
+    }
+
     // ******** INVISIBLE MEMBERS ********
     private NamedValueBool m_is_offer_pack_available;
     private NamedValueBool m_sale_enabled;
@@ -15,6 +21,7 @@ public class ShopManager : MonoBehaviourSingleton<ShopManager>
 
     public static bool RemoveAdsPurchased { get { return IAPOfferActionRemoveAds.HasPurchased; } }
     public bool IsSaleEnabled { get { return m_sale_enabled.Value; } }
+    public bool IsOfferPackAvailable { get { return m_is_offer_pack_available.Value; } }
 
     // ******** C# EVENTS ********
     public static event Action on_shop_status_updated_event;
@@ -48,6 +55,27 @@ public class ShopManager : MonoBehaviourSingleton<ShopManager>
         IAPManager.Instance.on_purchase_successful_event += on_purchase_successful_listener;
         OfferPackManager.on_offer_activated_event += on_offer_status_changed_listener;
         OfferPackManager.on_offer_deactivated_event += on_offer_status_changed_listener;
+    }
+    // The smallest premium currency product that pays for the cost (the largest when none does)
+    public ShopProductType get_premium_currency_product_to_pay_for(int cost)
+    {
+        ShopProductPremiumCurrency best = null;
+        foreach (ShopProductCurrencyBase shop_product in Products)
+        {
+            ShopProductPremiumCurrency product = shop_product as ShopProductPremiumCurrency;
+            if (product == null)
+            {
+                continue;
+            }
+
+            bool covers = product.Value >= cost;
+            bool best_covers = best != null && best.Value >= cost;
+            if (best == null || (covers && (!best_covers || product.Value < best.Value)) || (!covers && !best_covers && product.Value > best.Value))
+            {
+                best = product;
+            }
+        }
+        return best != null ? best.ShopProductType : ShopProductType.Invalid;
     }
     private bool is_product_id_managed(string id)
     {

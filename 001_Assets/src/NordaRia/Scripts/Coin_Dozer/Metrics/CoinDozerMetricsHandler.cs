@@ -322,7 +322,7 @@ public class CoinDozerMetricsHandler : MonoBehaviourSingleton<CoinDozerMetricsHa
 		snapshot_data[ "PrizelineCompleted" ] = Statistics.PrizeLinesCompletedThisLevel.ToString();
 		snapshot_data[ "ValidPurchases" ] = Statistics.PurchasesCompletedThisLevel.ToString();
 
-		snapshot_data[ "LifetimeSessionNumber" ] = SessionManager.num_sessions_played.ToString();
+		snapshot_data[ "LifetimeSessionNumber" ] = SessionManager.get_num_sessions_played().ToString();
 		snapshot_data[ "LifetimeCoinsDropped" ] = Statistics.CoinsDroppedLifetime.ToString();
 		snapshot_data[ "CoinsEarnedLifetime" ] = Statistics.CoinsEarnedLifetime.ToString();
 		snapshot_data[ "PrizesCollectedLifetime" ] = Statistics.PrizesCollectedLifetime.ToString();

@@ -21,7 +21,7 @@ public class OnClickOpenURL : MonoBehaviour
 			return;
 		}
 
-        SessionManager.start_new_session_on_resume = true;
+        SessionManager.set_start_new_session_on_resume(true);
 		
 		if (m_url_type == URLType.PrivacyPolicy)
 		{

@@ -100,7 +100,7 @@ public class CoinConverter : MonoBehaviour
     return (Mathf.Abs(coin_obj.transform.position.x) <= COIN_ON_EDGE_TX_THRESHOLD) ? coin_obj : find_coin_not_on_edge(coin_to_convert, coins_on_field);
   }
 
-  public static void convert_random_coin_to_specific_special(GameObject coin_prefab, bool play_sfx, Coin.CoinSpawnType spawn_type = Coin.CoinSpawnType.Normal)
+  public static void convert_random_coin_to_specific_special(GameObject coin_prefab, bool play_sfx = true, Coin.CoinSpawnType spawn_type = Coin.CoinSpawnType.Normal)
   {
     GameObject coin_to_convert = get_random_coin_to_convert();
     if (coin_to_convert == null)

@@ -159,7 +159,7 @@ public class ItemTypePrize : ItemCollectable, IWeightedObject
 	/// <param name="play_this_effect">Play this effect.</param>
 	/// <param name="activation_function">Activation function.</param>
 	public void play_effect_then_activate_method(PrizeEventEffectType play_this_effect,
-													Action<object[]> activation_function, object[] activation_parameters)
+													Action<object[]> activation_function, params object[] activation_parameters)
 	{	
 		
 		// valid enum on a non-zero bit?

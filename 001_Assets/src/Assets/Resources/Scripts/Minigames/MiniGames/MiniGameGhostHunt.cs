@@ -509,7 +509,7 @@ public class MiniGameGhostHunt : MiniGame
 			GameHelper.wait_to_call(this, ()=>
 			{	
 				MonoBehaviourSingleton<Sound>.Instance.play_music(m_background_music);
-				float length = m_game_chest.play_animation(GhostHuntChestAnimationType.Spawn, show_windows:false);
+				float length = m_game_chest.play_animation(GhostHuntChestAnimationType.Spawn);
 				GameHelper.wait_to_call(this, ()=>
 				{
 					m_accepting_ui_input = true;		
@@ -762,18 +762,18 @@ public class MiniGameGhostHunt : MiniGame
 
 		if (CurrentRewardTier == MAX_REWARD_TIER)
 		{
-			float animation_length = m_game_chest.play_animation(GhostHuntChestAnimationType.MaxTierClaim, show_windows:false);
+			float animation_length = m_game_chest.play_animation(GhostHuntChestAnimationType.MaxTierClaim);
 			GameHelper.wait_to_call(this, ()=>
 			{
 				process_win();
-				m_game_chest.play_animation(GhostHuntChestAnimationType.ChestIdle, show_windows:false);
+				m_game_chest.play_animation(GhostHuntChestAnimationType.ChestIdle);
 				
 			}, animation_length);
 		}
 		else
 		{
 			// Allow player to 'Keep Playing'.
-			delay = m_game_chest.play_animation(GhostHuntChestAnimationType.DisplayReplayOptions, show_windows:false);
+			delay = m_game_chest.play_animation(GhostHuntChestAnimationType.DisplayReplayOptions);
 			m_resource_bar = MonoBehaviourSingleton<ResourceManager>.Instance.create(m_resource_bar_resource_id, UICamera.mainCamera.transform, true).GetComponent<ResourceBar>();
 			GameHelper.wait_to_call(this, ()=>
 			{
@@ -801,7 +801,7 @@ public class MiniGameGhostHunt : MiniGame
 
 			yield return new WaitForSeconds(m_pre_chest_upgrade_delay);
 			
-			float chest_level_length = m_game_chest.play_animation(GhostHuntChestAnimationType.IncreaseLevel, show_windows:false);
+			float chest_level_length = m_game_chest.play_animation(GhostHuntChestAnimationType.IncreaseLevel);
 			yield return new WaitForSeconds(chest_level_length);
 		}
 		
@@ -925,10 +925,10 @@ public class MiniGameGhostHunt : MiniGame
 		
 		// show our gold chest
 		IsGameShowing = true;
-		float anim_length = m_game_chest.play_animation(GhostHuntChestAnimationType.ReturnClaim, show_windows:false);
+		float anim_length = m_game_chest.play_animation(GhostHuntChestAnimationType.ReturnClaim);
 		GameHelper.wait_to_call(this, ()=>{
 			process_win();
-			m_game_chest.play_animation(GhostHuntChestAnimationType.ChestIdle, show_windows:false);
+			m_game_chest.play_animation(GhostHuntChestAnimationType.ChestIdle);
 		}, anim_length );
 
 	}
@@ -1220,7 +1220,7 @@ public class MiniGameGhostHunt : MiniGame
 
 	void on_ready_for_chest_pulse_receiver()
 	{
-		m_game_chest.play_animation(GhostHuntChestAnimationType.ChestPulse, show_windows:false);
+		m_game_chest.play_animation(GhostHuntChestAnimationType.ChestPulse);
 	}
 
 	private void on_shop_dialog_closed_listener(string source)
@@ -1319,11 +1319,11 @@ public class MiniGameGhostHunt : MiniGame
 		}
 		
 		// Reveal the gold chest.
-		float length = m_game_chest.play_animation(GhostHuntChestAnimationType.ReplayToClaim, show_windows:false);
+		float length = m_game_chest.play_animation(GhostHuntChestAnimationType.ReplayToClaim);
 		GameHelper.wait_to_call(this, ()=>
 		{
 			process_win();
-			m_game_chest.play_animation(GhostHuntChestAnimationType.ChestIdle, show_windows:false);
+			m_game_chest.play_animation(GhostHuntChestAnimationType.ChestIdle);
 		}, length);
 	}
 
@@ -1354,7 +1354,7 @@ public class MiniGameGhostHunt : MiniGame
 			
 			on_ghost_hunt_played_event(false);
 			
-			float animation_length = m_game_chest.play_animation(GhostHuntChestAnimationType.DisplayReplayOptions, show_windows:true);
+			float animation_length = m_game_chest.play_animation(GhostHuntChestAnimationType.DisplayReplayOptions);
 			GameHelper.wait_to_call(this, ()=>
 			{
 				if (m_resource_bar != null)
@@ -1375,7 +1375,7 @@ public class MiniGameGhostHunt : MiniGame
 	void on_open_box_button_clicked_listener()
 	{
 		hide_game_internal();
-		m_game_chest.play_animation(GhostHuntChestAnimationType.OpenChest, show_windows:false);
+		m_game_chest.play_animation(GhostHuntChestAnimationType.OpenChest);
 	}
 
 	void on_claim_reward_back_button_clicked_listener()

@@ -238,7 +238,7 @@ public class MiniGameSlots : MiniGame
         IsGameShowing = true;
 
         // pause the game
-        m_machine.pause(pause: true, pause_everything: false);
+        m_machine.pause(true, false);
 
         // disable banner and tap here arrow which disrupt the visual aesthetic of Drop Zone.
         MonoBehaviourSingleton<AdSystemCoinDozer>.Instance.disable_banner();

@@ -11,6 +11,10 @@ public class DozerDollarManager : MonoBehaviourSingleton<DozerDollarManager>
   private string m_popup_name;
   [SerializeField]
   private string m_popup_style;
+  [SerializeField]
+  private string m_premium_currency_sprite_name;
+  [SerializeField]
+  private UIAtlas m_premium_currency_atlas;
   private bool m_loaded_dozer_dollars_feature_locked;
   private bool m_loaded_dozer_dollars;
   private NamedValueBool m_dozer_dollars_feature_locked;
@@ -48,6 +52,10 @@ public class DozerDollarManager : MonoBehaviourSingleton<DozerDollarManager>
   public string PremiumCurrencyNameSingular => this.m_premium_currency_name_singular;
 
   public string PremiumCurrencyNamePlural => this.m_premium_currency_name_plural;
+
+  public string PremiumCurrencySpriteName => this.m_premium_currency_sprite_name;
+
+  public UIAtlas PremiumCurrencyAtlas => this.m_premium_currency_atlas;
 
   public string PopupName => this.m_popup_name;
 

@@ -16,7 +16,7 @@ public class MetricsHeartbeat : Singleton<MetricsHeartbeat> {
   private static readonly YieldInstruction HEARTBEAT_POLL_YIELD = new WaitForSeconds(30);
 
   public string HeartbeatUrl {
-    get { return UnityEngine.Debug.isDebugBuild ? HEARTBEAT_DEVELOPMENT_URL : HEARTBEAT_PRODUCTION_URL; }
+    get { return GCServerSettings.redirect(UnityEngine.Debug.isDebugBuild ? HEARTBEAT_DEVELOPMENT_URL : HEARTBEAT_PRODUCTION_URL); }
   }
 
   private bool m_is_sending_heartbeat;

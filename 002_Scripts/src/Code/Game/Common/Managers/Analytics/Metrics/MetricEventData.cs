@@ -40,6 +40,10 @@ public class MetricEventData : IComparable {
 
   public MetricEventData(string event_name, string primary_type, string secondary_type, string tertiary_type, Dictionary<string, string> additional_data, string event_value) : this(event_name, primary_type, secondary_type, tertiary_type, additional_data, null, null, event_value) {}
 
+  public MetricEventData(string event_name, string primary_type, string secondary_type) : this(event_name, primary_type, secondary_type, (Dictionary<string, string>)null) {}
+
+  public MetricEventData(string event_name, string primary_type, string secondary_type, string tertiary_type) : this(event_name, primary_type, secondary_type, tertiary_type, (Dictionary<string, string>)null) {}
+
   private MetricEventData(string event_name, string primary_type, string secondary_type, string tertiary_type, Dictionary<string, string> additional_data, int? int_value, double? double_value, string string_value) {
     if (String.IsNullOrEmpty(event_name)) {
       throw new ArgumentException("event_name cannot be null or empty", "event_name");

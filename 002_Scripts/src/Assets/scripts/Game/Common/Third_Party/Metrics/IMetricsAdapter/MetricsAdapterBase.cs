@@ -45,4 +45,20 @@ public abstract class MetricsAdapterBase : ScriptableObject, IMetricsAdapter {
   /// </summary>
   /// <returns><c>true</c>, if events can be sent, <c>false</c> otherwise.</returns>
   public abstract bool can_send_event();
+
+  /// <summary>
+  /// Logs the concatenated parts (development builds only); static, as the adapters' static helpers log too.
+  /// </summary>
+  protected static void debug_log(params object[] parts) {
+    if (Debug.isDebugBuild) {
+      Debug.Log(string.Concat(parts));
+    }
+  }
+
+  /// <summary>
+  /// Logs the concatenated parts as an error.
+  /// </summary>
+  protected static void debug_error(params object[] parts) {
+    Debug.LogError(string.Concat(parts));
+  }
 }

@@ -35,21 +35,70 @@ namespace UnityEngine
 			}
 		}
 
-		public static void LoadPixelMatrix() { }
-		public static void LoadPixelMatrix(float left, float right, float bottom, float top) { }
-		public static void LoadOrtho() { }
-		public static void LoadIdentity() { s_modelview = Matrix4x4.identity; }
-		public static void LoadProjectionMatrix(Matrix4x4 mat) { }
-		public static void MultMatrix(Matrix4x4 m) { s_modelview = s_modelview * m; }
-		public static void Begin(int mode) { }
-		public static void End() { }
-		public static void Vertex(Vector3 v) { }
-		public static void Vertex3(float x, float y, float z) { }
-		public static void Color(Color c) { }
-		public static void TexCoord(Vector3 v) { }
-		public static void TexCoord2(float x, float y) { }
-		public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor) { }
-		public static void Flush() { }
-		public static void Viewport(Rect pixelRect) { }
+		public static void LoadPixelMatrix()
+		{
+		}
+
+		public static void LoadPixelMatrix(float left, float right, float bottom, float top)
+		{
+		}
+
+		public static void LoadOrtho()
+		{
+		}
+
+		public static void LoadIdentity()
+		{
+			s_modelview = Matrix4x4.identity;
+		}
+
+		public static void LoadProjectionMatrix(Matrix4x4 mat)
+		{
+		}
+
+		public static void MultMatrix(Matrix4x4 m)
+		{
+			s_modelview = s_modelview * m;
+		}
+
+		public static void Begin(int mode)
+		{
+		}
+
+		public static void End()
+		{
+		}
+
+		public static void Vertex(Vector3 v)
+		{
+		}
+
+		public static void Vertex3(float x, float y, float z)
+		{
+		}
+
+		public static void Color(Color c)
+		{
+		}
+
+		public static void TexCoord(Vector3 v)
+		{
+		}
+
+		public static void TexCoord2(float x, float y)
+		{
+		}
+
+		public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor)
+		{
+		}
+
+		public static void Flush()
+		{
+		}
+
+		public static void Viewport(Rect pixelRect)
+		{
+		}
 	}
 }

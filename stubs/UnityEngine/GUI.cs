@@ -251,31 +251,115 @@ namespace UnityEngine
 			}
 		}
 
-		public static bool Button(Rect position, string text) { return false; }
-		public static bool Button(Rect position, string text, GUIStyle style) { return false; }
-		public static bool Button(Rect position, GUIContent content) { return false; }
-		public static bool Button(Rect position, GUIContent content, GUIStyle style) { return false; }
-		public static bool Button(Rect position, Texture image) { return false; }
-		public static bool Button(Rect position, Texture image, GUIStyle style) { return false; }
-		public static bool RepeatButton(Rect position, string text) { return false; }
-		public static void Label(Rect position, string text) { }
-		public static void Label(Rect position, string text, GUIStyle style) { }
-		public static void Label(Rect position, GUIContent content) { }
-		public static void Label(Rect position, GUIContent content, GUIStyle style) { }
-		public static void Label(Rect position, Texture image) { }
-		public static void Box(Rect position, string text) { }
-		public static void Box(Rect position, string text, GUIStyle style) { }
-		public static void Box(Rect position, GUIContent content) { }
-		public static void DrawTexture(Rect position, Texture image) { }
-		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { }
-		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend) { }
-		public static bool Toggle(Rect position, bool value, string text) { return value; }
-		public static string TextField(Rect position, string text) { return text; }
-		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) { return value; }
-		public static void BeginGroup(Rect position) { }
-		public static void EndGroup() { }
-		public static void FocusControl(string name) { }
-		public static void SetNextControlName(string name) { }
+		public static bool Button(Rect position, string text)
+		{
+			return false;
+		}
+
+		public static bool Button(Rect position, string text, GUIStyle style)
+		{
+			return false;
+		}
+
+		public static bool Button(Rect position, GUIContent content)
+		{
+			return false;
+		}
+
+		public static bool Button(Rect position, GUIContent content, GUIStyle style)
+		{
+			return false;
+		}
+
+		public static bool Button(Rect position, Texture image)
+		{
+			return false;
+		}
+
+		public static bool Button(Rect position, Texture image, GUIStyle style)
+		{
+			return false;
+		}
+
+		public static bool RepeatButton(Rect position, string text)
+		{
+			return false;
+		}
+
+		public static void Label(Rect position, string text)
+		{
+		}
+
+		public static void Label(Rect position, string text, GUIStyle style)
+		{
+		}
+
+		public static void Label(Rect position, GUIContent content)
+		{
+		}
+
+		public static void Label(Rect position, GUIContent content, GUIStyle style)
+		{
+		}
+
+		public static void Label(Rect position, Texture image)
+		{
+		}
+
+		public static void Box(Rect position, string text)
+		{
+		}
+
+		public static void Box(Rect position, string text, GUIStyle style)
+		{
+		}
+
+		public static void Box(Rect position, GUIContent content)
+		{
+		}
+
+		public static void DrawTexture(Rect position, Texture image)
+		{
+		}
+
+		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode)
+		{
+		}
+
+		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend)
+		{
+		}
+
+		public static bool Toggle(Rect position, bool value, string text)
+		{
+			return value;
+		}
+
+		public static string TextField(Rect position, string text)
+		{
+			return text;
+		}
+
+		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue)
+		{
+			return value;
+		}
+
+		public static void BeginGroup(Rect position)
+		{
+		}
+
+		public static void EndGroup()
+		{
+		}
+
+		public static void FocusControl(string name)
+		{
+		}
+
+		public static void SetNextControlName(string name)
+		{
+		}
 	}
 
 	public enum ScaleMode

@@ -86,17 +86,56 @@ namespace UnityEngine
 			return HasProperty(Shader.name_of(nameID));
 		}
 
-		public void SetFloat(string name, float value) { m_floats[name] = value; }
-		public void SetFloat(int nameID, float value) { SetFloat(Shader.name_of(nameID), value); }
-		public float GetFloat(string name) { float value; return m_floats.TryGetValue(name, out value) ? value : 0f; }
-		public float GetFloat(int nameID) { return GetFloat(Shader.name_of(nameID)); }
-		public void SetInt(string name, int value) { SetFloat(name, value); }
-		public void SetInt(int nameID, int value) { SetFloat(nameID, value); }
-		public int GetInt(string name) { return (int)GetFloat(name); }
-		public int GetInt(int nameID) { return (int)GetFloat(nameID); }
+		public void SetFloat(string name, float value)
+		{
+			m_floats[name] = value;
+		}
 
-		public void SetColor(string name, Color value) { m_colors[name] = value; }
-		public void SetColor(int nameID, Color value) { SetColor(Shader.name_of(nameID), value); }
+		public void SetFloat(int nameID, float value)
+		{
+			SetFloat(Shader.name_of(nameID), value);
+		}
+
+		public float GetFloat(string name)
+		{
+			float value;
+			return m_floats.TryGetValue(name, out value) ? value : 0f;
+		}
+
+		public float GetFloat(int nameID)
+		{
+			return GetFloat(Shader.name_of(nameID));
+		}
+
+		public void SetInt(string name, int value)
+		{
+			SetFloat(name, value);
+		}
+
+		public void SetInt(int nameID, int value)
+		{
+			SetFloat(nameID, value);
+		}
+
+		public int GetInt(string name)
+		{
+			return (int)GetFloat(name);
+		}
+
+		public int GetInt(int nameID)
+		{
+			return (int)GetFloat(nameID);
+		}
+
+		public void SetColor(string name, Color value)
+		{
+			m_colors[name] = value;
+		}
+
+		public void SetColor(int nameID, Color value)
+		{
+			SetColor(Shader.name_of(nameID), value);
+		}
 
 		public Color GetColor(string name)
 		{
@@ -113,10 +152,20 @@ namespace UnityEngine
 			return name == "_Color" ? Color.white : new Color(0f, 0f, 0f, 0f);
 		}
 
-		public Color GetColor(int nameID) { return GetColor(Shader.name_of(nameID)); }
+		public Color GetColor(int nameID)
+		{
+			return GetColor(Shader.name_of(nameID));
+		}
 
-		public void SetVector(string name, Vector4 value) { m_vectors[name] = value; }
-		public void SetVector(int nameID, Vector4 value) { SetVector(Shader.name_of(nameID), value); }
+		public void SetVector(string name, Vector4 value)
+		{
+			m_vectors[name] = value;
+		}
+
+		public void SetVector(int nameID, Vector4 value)
+		{
+			SetVector(Shader.name_of(nameID), value);
+		}
 
 		public Vector4 GetVector(string name)
 		{
@@ -133,21 +182,68 @@ namespace UnityEngine
 			return Vector4.zero;
 		}
 
-		public Vector4 GetVector(int nameID) { return GetVector(Shader.name_of(nameID)); }
+		public Vector4 GetVector(int nameID)
+		{
+			return GetVector(Shader.name_of(nameID));
+		}
 
-		public void SetTexture(string name, Texture value) { m_textures[name] = value; }
-		public void SetTexture(int nameID, Texture value) { SetTexture(Shader.name_of(nameID), value); }
-		public Texture GetTexture(string name) { Texture value; return m_textures.TryGetValue(name, out value) ? value : null; }
-		public Texture GetTexture(int nameID) { return GetTexture(Shader.name_of(nameID)); }
+		public void SetTexture(string name, Texture value)
+		{
+			m_textures[name] = value;
+		}
 
-		public void SetTextureOffset(string name, Vector2 value) { m_texture_offsets[name] = value; }
-		public Vector2 GetTextureOffset(string name) { Vector2 value; return m_texture_offsets.TryGetValue(name, out value) ? value : Vector2.zero; }
-		public void SetTextureScale(string name, Vector2 value) { m_texture_scales[name] = value; }
-		public Vector2 GetTextureScale(string name) { Vector2 value; return m_texture_scales.TryGetValue(name, out value) ? value : Vector2.one; }
+		public void SetTexture(int nameID, Texture value)
+		{
+			SetTexture(Shader.name_of(nameID), value);
+		}
 
-		public void EnableKeyword(string keyword) { m_keywords.Add(keyword); }
-		public void DisableKeyword(string keyword) { m_keywords.Remove(keyword); }
-		public bool IsKeywordEnabled(string keyword) { return m_keywords.Contains(keyword); }
+		public Texture GetTexture(string name)
+		{
+			Texture value;
+			return m_textures.TryGetValue(name, out value) ? value : null;
+		}
+
+		public Texture GetTexture(int nameID)
+		{
+			return GetTexture(Shader.name_of(nameID));
+		}
+
+		public void SetTextureOffset(string name, Vector2 value)
+		{
+			m_texture_offsets[name] = value;
+		}
+
+		public Vector2 GetTextureOffset(string name)
+		{
+			Vector2 value;
+			return m_texture_offsets.TryGetValue(name, out value) ? value : Vector2.zero;
+		}
+
+		public void SetTextureScale(string name, Vector2 value)
+		{
+			m_texture_scales[name] = value;
+		}
+
+		public Vector2 GetTextureScale(string name)
+		{
+			Vector2 value;
+			return m_texture_scales.TryGetValue(name, out value) ? value : Vector2.one;
+		}
+
+		public void EnableKeyword(string keyword)
+		{
+			m_keywords.Add(keyword);
+		}
+
+		public void DisableKeyword(string keyword)
+		{
+			m_keywords.Remove(keyword);
+		}
+
+		public bool IsKeywordEnabled(string keyword)
+		{
+			return m_keywords.Contains(keyword);
+		}
 
 		public bool SetPass(int pass)
 		{

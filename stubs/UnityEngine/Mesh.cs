@@ -196,8 +196,16 @@ namespace UnityEngine
 			m_topologies[submesh] = topology;
 		}
 
-		public void SetVertices(List<Vector3> inVertices) { vertices = inVertices.ToArray(); }
-		public void SetNormals(List<Vector3> inNormals) { normals = inNormals.ToArray(); }
+		public void SetVertices(List<Vector3> inVertices)
+		{
+			vertices = inVertices.ToArray();
+		}
+
+		public void SetNormals(List<Vector3> inNormals)
+		{
+			normals = inNormals.ToArray();
+		}
+
 		public void SetUVs(int channel, List<Vector2> uvs)
 		{
 			switch (channel)
@@ -208,7 +216,11 @@ namespace UnityEngine
 				default: uv4 = uvs.ToArray(); break;
 			}
 		}
-		public void SetColors(List<Color> inColors) { colors = inColors.ToArray(); }
+
+		public void SetColors(List<Color> inColors)
+		{
+			colors = inColors.ToArray();
+		}
 
 		public void Clear()
 		{

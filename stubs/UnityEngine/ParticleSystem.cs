@@ -179,7 +179,6 @@ namespace UnityEngine
 		// play state: m_elapsed_base seconds of system time at clock m_clock_base (running while playing and not paused)
 		private bool m_playing;
 		private bool m_paused;
-		private bool m_ever_played;
 		private float m_elapsed_base;
 		private float m_clock_base;
 		private float m_alive_until = float.NegativeInfinity;
@@ -380,7 +379,6 @@ namespace UnityEngine
 				m_elapsed_base = 0f;
 				m_clock_base = now();
 				m_playing = true;
-				m_ever_played = true;
 			}
 		}
 

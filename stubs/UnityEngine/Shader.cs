@@ -85,12 +85,38 @@ namespace UnityEngine
 			return id >= 0 && id < s_property_names.Count ? s_property_names[id] : string.Empty;
 		}
 
-		public static void SetGlobalFloat(string name, float value) { s_global_floats[name] = value; }
-		public static float GetGlobalFloat(string name) { float value; return s_global_floats.TryGetValue(name, out value) ? value : 0f; }
-		public static void SetGlobalColor(string name, Color value) { s_global_colors[name] = value; }
-		public static Color GetGlobalColor(string name) { Color value; return s_global_colors.TryGetValue(name, out value) ? value : new Color(0f, 0f, 0f, 0f); }
-		public static void EnableKeyword(string keyword) { }
-		public static void DisableKeyword(string keyword) { }
-		public static void WarmupAllShaders() { }
+		public static void SetGlobalFloat(string name, float value)
+		{
+			s_global_floats[name] = value;
+		}
+
+		public static float GetGlobalFloat(string name)
+		{
+			float value;
+			return s_global_floats.TryGetValue(name, out value) ? value : 0f;
+		}
+
+		public static void SetGlobalColor(string name, Color value)
+		{
+			s_global_colors[name] = value;
+		}
+
+		public static Color GetGlobalColor(string name)
+		{
+			Color value;
+			return s_global_colors.TryGetValue(name, out value) ? value : new Color(0f, 0f, 0f, 0f);
+		}
+
+		public static void EnableKeyword(string keyword)
+		{
+		}
+
+		public static void DisableKeyword(string keyword)
+		{
+		}
+
+		public static void WarmupAllShaders()
+		{
+		}
 	}
 }

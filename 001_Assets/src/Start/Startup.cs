@@ -1,0 +1,16 @@
+// The start: in Unity, the build's scenes and prefabs start the program. They are not files here, so the start builds
+// them in code, in their plainest working form, and registers them with the engine stand-in: the scene builders with
+// SceneManager, the prefab templates with Resources, and the Java-side stand-ins with the Android bridge.
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static class Startup
+{
+	public const string FIRST_SCENE = "Loading";
+
+	public static void register()
+	{
+		AndroidPlugins.register_all();
+		SceneManager.register_scene(FIRST_SCENE, LoadingScene.build);
+	}
+}

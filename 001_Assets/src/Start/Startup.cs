@@ -6,11 +6,21 @@ using UnityEngine.SceneManagement;
 
 public static class Startup
 {
-	public const string FIRST_SCENE = "Loading";
+	public const string FIRST_SCENE = LoadingScene.NAME;
 
 	public static void register()
 	{
 		AndroidPlugins.register_all();
+		StartBuilder.register_records();
+		LoadingScene.register();
+		Settings.register();
+		Shop.register();
+		Items.register();
+		Machines.register();
+		Hud.register();
+		Dialogs.register();
+		Tutorials.register();
 		SceneManager.register_scene(FIRST_SCENE, LoadingScene.build);
+		SceneManager.register_scene(MainScene.NAME, MainScene.build);
 	}
 }

@@ -1,0 +1,91 @@
+// The Main scene: the Main component with its serialized parts, the "Managers" parent with a child per manager
+// singleton that Main.init() and the jobs reach through Instance, the machine parent (MachineProxy beside one
+// ResourceLoader per machine, see Machines.cs) with the prize lines and offer packs, the game camera, and the NGUI root
+// (Ui.cs) with the HUD, the screens, the tutorials and prompts (Hud.cs, Dialogs.cs, Tutorials.cs).
+using System;
+using UnityEngine;
+
+public static class MainScene
+{
+	public const string NAME = "Main";
+
+	// the manager singletons of the scene, each on its own child of "Managers"
+	private static readonly Type[] MANAGERS =
+	{
+		typeof(Sound), typeof(ResourceManager), typeof(InputManager), typeof(HardwareButtonInputManager),
+		typeof(BonusSystem), typeof(CoinManager), typeof(DozerDollarManager), typeof(Progression), typeof(RegenManager),
+		typeof(RegenManagerUI), typeof(Menus),
+		typeof(ItemStorage), typeof(Spawner), typeof(CollectionsManager), typeof(CollectionsManagerUI), typeof(PuzzleManager),
+		typeof(KompuGacha), typeof(MiniGameManager),
+		typeof(FTUESpawnManager), typeof(EarthquakeSystem), typeof(ShakeSystem), typeof(CoinEffectGiant),
+		typeof(CoinEffectPrizeBox), typeof(GameCenterScript), typeof(GameCenterItemHandler), typeof(AdSystemCoinDozer),
+		typeof(OfferWallManagerCoinDozer), typeof(IncentiveManager), typeof(IAPHelper), typeof(ShopManager),
+		typeof(OfferPackManager), typeof(ProductSaleManager), typeof(RateUsSystem), typeof(MachineUnlockEvents),
+		typeof(DailyGiftSystem), typeof(MysteryBoxManager), typeof(MenuNotifications),
+		typeof(CoinDozerMetricsHandler), typeof(BonusItemsManager), typeof(BonusItemSlideInButtonsManager),
+		typeof(CoinDropLimiter), typeof(FlyoffManager), typeof(FXPoolManager), typeof(TapHereIndicator),
+		typeof(NotEnoughCurrencyDialogManager), typeof(FpsTracker),
+	};
+
+	public static void build()
+	{
+		GameObject root = StartBuilder.template(NAME);
+		GameObject managers = StartBuilder.child(root, "Managers");
+		foreach (Type type in MANAGERS)
+		{
+			StartBuilder.child(managers, type.Name, type);
+		}
+		build_sound(managers.transform.Find("Sound").gameObject);
+		Machines.build_parent(root, managers);
+		Shop.build(managers);
+		Items.build_prize_lines(managers.transform.Find("CollectionsManager").gameObject, Machines.identifiers());
+
+		// the game camera looks at the board from above its front edge
+		GameObject game_camera = StartBuilder.child(root, "GameCamera", typeof(Camera));
+		game_camera.tag = "MainCamera";
+		game_camera.transform.localPosition = new Vector3(0f, 2.6f, -3.4f);
+		game_camera.transform.localRotation = Quaternion.Euler(40f, 0f, 0f);
+		game_camera.GetComponent<Camera>().cullingMask = ~(1 << Ui.LAYER);
+		StartBuilder.set_field(managers.transform.Find("EarthquakeSystem").GetComponent<EarthquakeSystem>(), "m_camera_to_shake", game_camera.GetComponent<Camera>());
+		StartBuilder.set_field(managers.transform.Find("ShakeSystem").GetComponent<ShakeSystem>(), "m_camera_to_shake", game_camera.GetComponent<Camera>());
+
+		GameObject ui = Ui.build_root(root);
+		Hud.build(ui);
+		Dialogs.build_screens(ui);
+		Tutorials.build(ui, managers);
+
+		GameObject parts = StartBuilder.child(root, "MainParts");
+		Main main = root.AddComponent<Main>();
+		StartBuilder.set_fields(main,
+			"m_app_name", "Coin Dozer",
+			"m_state_script", part<StateScript>(parts),
+			"m_s_game", part<sGame>(parts),
+			"m_level_bonus_manager", part<LevelBonusManager>(parts),
+			"m_level_bonus_manager_ui", part<LevelBonusManagerUI>(parts),
+			"m_progression_ui", part<ProgressionUI>(parts),
+			"m_item_handler", part<ItemHandler>(parts),
+			"m_item_handler_ui", part<ItemHandlerUI>(parts),
+			"m_puzzle_manager_ui", part<PuzzleManagerUI>(parts),
+			"m_coin_manager_ui", part<CoinManagerUI>(parts),
+			"m_coin_bonus_system", part<CoinBonusSystem>(parts),
+			"m_manager_parent", managers,
+			"m_physic_material_settings_initializer", part<PhysicMaterialSettingsInitializer>(parts),
+			"m_item_bomb_explosion_target", StartBuilder.child(root, "ItemBombExplosionTarget").transform,
+			"m_coin_drop_system", part<CoinDropSystem>(parts),
+			"m_display_value_manager", part<DisplayValueManager>(parts));
+		StartBuilder.load(root);
+	}
+
+	// Sound: its channel prefab (an AudioSource) and its music source; its clips get blank placeholders
+	private static void build_sound(GameObject sound)
+	{
+		AudioSource channel = StartBuilder.template("AudioChannel", typeof(AudioSource)).GetComponent<AudioSource>();
+		StartBuilder.set_fields(sound.GetComponent<Sound>(), "m_audio_channel_prefab", channel,
+			"m_music_source", StartBuilder.child<AudioSource>(sound, "Music"));
+	}
+
+	private static T part<T>(GameObject parent) where T : Component
+	{
+		return StartBuilder.child<T>(parent, typeof(T).Name);
+	}
+}

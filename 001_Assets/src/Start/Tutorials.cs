@@ -1,0 +1,115 @@
+// The first-time flow: TutorialPopup's object in the UI with a ResourceLoader per FTUE section ("FTUE/FTUESection0N",
+// Legacy ResourceIds), and the section prefabs: a tutorial dialog with TutorialSection and its screens (a text, and a
+// button where the player moves on; the first screen closes when a coin is dropped); the tutorial prompts of
+// TutorialPromptManager (the "you have coins" prompt that the back button also answers, the paused-game prompts, the
+// coin limit and shake prompts), with the "FTUE/PromptYouHaveCoins" prefab.
+using UnityEngine;
+
+public static class Tutorials
+{
+	private static readonly Legacy.ResourceManager.ResourceId[] FTUE_SECTIONS =
+	{
+		Legacy.ResourceManager.ResourceId.FtueSection01Popup, Legacy.ResourceManager.ResourceId.FtueSection02Popup,
+		Legacy.ResourceManager.ResourceId.FtueSection03Popup, Legacy.ResourceManager.ResourceId.FtueSection04Popup,
+	};
+
+	// per section: screens of (name, text, button callback or "" when the screen closes on a coin drop, when it shows:
+	// "" at once, "coin" after a coin is collected, "prize" after a prize is collected)
+	private static readonly string[][][] SECTIONS =
+	{
+		new[]
+		{
+			new[] { "TapToDrop", "Tap the board to drop a coin!", "", "" },
+			new[] { "CoinsCollected", "Coins pushed off the edge are yours!", "TutorialPopup.ftue_tutorial_screen_complete", "coin" },
+		},
+		new[] { new[] { "AdSection", "Watch a video for free coins!", "TutorialPopup.ftue_tutorial_screen_complete", "" } },
+		new[] { new[] { "PrizeCollected", "You won a prize! Collect all four of a prize line.", "TutorialPopup.ftue_prizes_screen_button_pressed_receiver", "prize" } },
+		new[] { new[] { "PrizeScreen", "Your prizes are kept here.", "TutorialPopup.ftue_tutorial_screen_complete", "" } },
+	};
+
+	private static readonly Legacy.ResourceManager.ResourceId YOU_HAVE_COINS = Legacy.ResourceManager.ResourceId.PromptYouHaveCoins;
+
+	public static void register()
+	{
+		GameObject you_have_coins = Dialogs.dialog("PromptYouHaveCoins");
+		Dialogs.text(you_have_coins, "Text", "You have coins! Tap the board to drop them.", 100f);
+		Dialogs.button(you_have_coins, "OK", "ButtonClicked", -250f, false);
+		StartBuilder.register(Legacy.ResourceManager.resource_id_to_path(YOU_HAVE_COINS), you_have_coins);
+
+		for (int i = 0; i < FTUE_SECTIONS.Length; i++)
+		{
+			string path = Legacy.ResourceManager.resource_id_to_path(FTUE_SECTIONS[i]);
+			StartBuilder.register(path, section(path.Substring(path.LastIndexOf('/') + 1), SECTIONS[i]));
+		}
+	}
+
+	// TutorialPopup with its section loaders and TutorialPromptManager with its prompts, in the UI (the sections and
+	// prompts open under their loaders); the back button's HardwareButtonInputManager (in managers) gets the coin prompt
+	public static void build(GameObject ui, GameObject managers)
+	{
+		GameObject prompts = Ui.panel(ui, "Prompts", 40);
+		GameObject coin_count = StartBuilder.child(prompts, "CoinCountPrompt", typeof(CoinCountPromptBinding));
+		ResourceLoader you_have_coins = StartBuilder.child<ResourceLoader>(coin_count, YOU_HAVE_COINS + "Loader");
+		StartBuilder.set_field(you_have_coins, "m_resource_id", YOU_HAVE_COINS);
+		StartBuilder.set_field(coin_count.GetComponent<CoinCountPromptBinding>(), "m_you_have_coins_resource_selector", selector(coin_count, you_have_coins));
+		StartBuilder.set_fields(prompts.AddComponent<TutorialPromptManager>(), "m_coin_count_prompt_new", coin_count.GetComponent<CoinCountPromptBinding>(),
+			"m_shake_parent", StartBuilder.child<ShakePromptParent>(prompts, "ShakePrompt"),
+			"m_coin_attack_prompt_new", inactive_prompt<GamePausedPromptBinding>(prompts, "CoinAttackPrompt"),
+			"m_try_tapping_prompt_new", inactive_prompt<GamePausedPromptBinding>(prompts, "TryTappingPrompt"),
+			"m_why_coin_limit_prompt_new", inactive_prompt<WhyCoinLimitPromptBinding>(prompts, "WhyCoinLimitPrompt"),
+			"m_daily_gift_tutorial", StartBuilder.child<LeanplumResourceSelector>(prompts, "DailyGiftTutorial"));
+		StartBuilder.set_field(managers.transform.Find("HardwareButtonInputManager").GetComponent<HardwareButtonInputManager>(),
+			"m_coin_count_popup", coin_count.GetComponent<CoinCountPromptBinding>());
+
+		GameObject tutorials = Ui.panel(ui, "Tutorials", 30);
+		TutorialPopup popup = tutorials.AddComponent<TutorialPopup>();
+		ResourceLoader[] loaders = new ResourceLoader[FTUE_SECTIONS.Length];
+		for (int i = 0; i < loaders.Length; i++)
+		{
+			loaders[i] = StartBuilder.child<ResourceLoader>(tutorials, FTUE_SECTIONS[i] + "Loader");
+			StartBuilder.set_fields(loaders[i], "m_loader_id", FTUE_SECTIONS[i].ToString(), "m_resource_id", FTUE_SECTIONS[i], "m_is_caching", false);
+		}
+		GameObject overlay_camera = StartBuilder.child(tutorials, "TutorialOverlayCamera", typeof(Camera));
+		overlay_camera.SetActive(false);
+		StartBuilder.set_fields(popup, "m_FTUE_tutorial_sections", loaders, "m_3d_overlay_camera_object", overlay_camera);
+	}
+
+	private static LeanplumResourceSelector selector(GameObject parent, params ResourceLoader[] loaders)
+	{
+		LeanplumResourceSelector selector = parent.AddComponent<LeanplumResourceSelector>();
+		StartBuilder.set_field(selector, "m_resource_loader_list", loaders);
+		return selector;
+	}
+
+	// a prompt widget, hidden until the game shows it (a tappable sprite)
+	private static T inactive_prompt<T>(GameObject parent, string name) where T : Component
+	{
+		GameObject prompt = Ui.button(parent, name, Dialogs.DIALOG_WIDTH, 200, 5);
+		prompt.SetActive(false);
+		return prompt.AddComponent<T>();
+	}
+
+	private static GameObject section(string name, string[][] screens)
+	{
+		GameObject dialog = Dialogs.dialog(name, true);
+		System.Type description_type = StartBuilder.element_type(typeof(TutorialSection), "m_tutorial_objects");
+		object[] descriptions = new object[screens.Length];
+		for (int i = 0; i < screens.Length; i++)
+		{
+			string[] screen = screens[i];
+			GameObject screen_object = StartBuilder.child(dialog, screen[0]);
+			Dialogs.text(screen_object, "Text", screen[1], 100f);
+			if (screen[2].Length > 0)
+			{
+				Dialogs.button(screen_object, "OK", screen[2], -250f, true);
+			}
+			screen_object.SetActive(false);
+			descriptions[i] = StartBuilder.value(description_type, "m_tutorial_screen_object", screen_object,
+				"m_close_after_coin_drop", screen[2].Length == 0, "m_activate_after_coin_collected", screen[3] == "coin",
+				"m_activate_after_prize_collected", screen[3] == "prize",
+				"m_additional_objects_to_enable", new string[0], "m_additional_objects_to_disable", new string[0]);
+		}
+		StartBuilder.set_list(dialog.AddComponent<TutorialSection>(), "m_tutorial_objects", descriptions);
+		return dialog;
+	}
+}

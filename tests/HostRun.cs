@@ -1,0 +1,47 @@
+// Test helper: runs the built host program (host.dll beside the tests) as its own process, as a player would start
+// it, on a data folder, feeding commands on standard input; returns what it printed (standard output and error).
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+using System.Threading.Tasks;
+
+public static class HostRun
+{
+	private const int TIMEOUT_MS = 180000;
+
+	// a fresh, empty data folder (a new player)
+	public static string new_data_folder()
+	{
+		string folder = Path.Combine(Path.GetTempPath(), "coindozer-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(folder);
+		return folder;
+	}
+
+	// runs the host with the given options and commands (one a line); returns standard output and error
+	public static string run(string data_folder, string commands, string options = "")
+	{
+		string host = Path.Combine(AppContext.BaseDirectory, "host.dll");
+		ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + host + "\" --data \"" + data_folder + "\" " + options)
+		{
+			RedirectStandardInput = true,
+			RedirectStandardOutput = true,
+			RedirectStandardError = true,
+			UseShellExecute = false,
+			WorkingDirectory = AppContext.BaseDirectory,
+		};
+		using (Process process = Process.Start(start))
+		{
+			Task<string> output = process.StandardOutput.ReadToEndAsync();
+			Task<string> error = process.StandardError.ReadToEndAsync();
+			process.StandardInput.Write(commands);
+			process.StandardInput.Close();
+			if (!process.WaitForExit(TIMEOUT_MS))
+			{
+				process.Kill(true);
+				throw new TimeoutException("the host did not quit in time:\n" + output.Result + error.Result);
+			}
+			return output.Result + error.Result;
+		}
+	}
+}

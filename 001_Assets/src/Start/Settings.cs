@@ -1,6 +1,6 @@
 // The settings assets that the game loads from Resources by name: GameTimeTrackingSettings (the play-time trackers)
 // and the Google Play Games manager (GCGooglePlayGamesManager, with a blank default player picture); the debug build's
-// error display prefab (DebugManagerErrorDisplay).
+// error display prefab (DebugManagerErrorDisplay); the metrics adapters (MetricsAdapterConfig: the GC metrics adapter).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -20,6 +20,10 @@ public static class Settings
 		Resources.register(GCGooglePlayGamesManager.GAMES_MANAGER_NAME, play_games);
 
 		StartBuilder.register(ErrorDisplay.ASSET_FILE_NAME, StartBuilder.template(ErrorDisplay.ASSET_FILE_NAME, typeof(ErrorDisplay)));
+
+		MetricsAdapterConfig metrics = ScriptableObject.CreateInstance<MetricsAdapterConfig>();
+		StartBuilder.set_field(metrics, "m_metrics_adapters", new List<MetricsAdapterBase> { ScriptableObject.CreateInstance<GCMetricsAdapter>() });
+		Resources.register(MetricsAdapterConfig.ASSET_FILE_NAME, metrics);
 	}
 
 	private static T tracker<T>() where T : GameTimeTrackingData

@@ -253,7 +253,7 @@ public class NetworkStateManager : MonoBehaviour
 
 		try
 		{
-			Dns.BeginGetHostAddresses(hostname, on_dns_query_complete, hostname);
+			Dns.BeginGetHostAddresses(GCServerSettings.Host, on_dns_query_complete, hostname);
 		}
 		catch (Exception e)
 		{

@@ -3,7 +3,8 @@ using System;
 /// <summary>
 /// Where the game's own servers (metrics, heartbeat, data portal, social API) are reached. The host sets the address
 /// in the COIN_DOZER_METRICS_URL environment variable (default: a server on this machine); an address named in the
-/// code keeps its path and query and goes to that server instead of its own host.
+/// code keeps its path and query and goes to that server instead of its own host; a server named by its host name alone
+/// (the network time servers) is that server's host.
 /// </summary>
 public static class GCServerSettings
 {
@@ -17,6 +18,12 @@ public static class GCServerSettings
 			string url = Environment.GetEnvironmentVariable(METRICS_URL_SETTING);
 			return string.IsNullOrEmpty(url) ? DEFAULT_METRICS_URL : url;
 		}
+	}
+
+	/// <summary> The host of the setting's address. </summary>
+	public static string Host
+	{
+		get { return new Uri(MetricsUrl).Host; }
 	}
 
 	/// <summary> The code's address with its scheme and host replaced by the setting's. </summary>

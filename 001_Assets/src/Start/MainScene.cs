@@ -1,5 +1,6 @@
 // The Main scene: the Main component with its serialized parts, the "Managers" parent with a child per manager
-// singleton that Main.init() and the jobs reach through Instance, the machine parent (MachineProxy beside one
+// singleton that Main.init() and the jobs reach through Instance (and the automation data request menu, which starts
+// when the automation setting is on), the machine parent (MachineProxy beside one
 // ResourceLoader per machine, see Machines.cs) with the prize lines and offer packs, the game camera, and the NGUI root
 // (Ui.cs) with the HUD, the screens, the tutorials and prompts (Hud.cs, Dialogs.cs, Tutorials.cs).
 using System;
@@ -24,7 +25,7 @@ public static class MainScene
 		typeof(DailyGiftSystem), typeof(MysteryBoxManager), typeof(MenuNotifications),
 		typeof(CoinDozerMetricsHandler), typeof(BonusItemsManager), typeof(BonusItemSlideInButtonsManager),
 		typeof(CoinDropLimiter), typeof(FlyoffManager), typeof(FXPoolManager), typeof(TapHereIndicator),
-		typeof(NotEnoughCurrencyDialogManager), typeof(FpsTracker),
+		typeof(NotEnoughCurrencyDialogManager), typeof(FpsTracker), typeof(AutomationDataRequestMenuCD),
 	};
 
 	public static void build()
@@ -73,7 +74,7 @@ public static class MainScene
 			"m_item_bomb_explosion_target", StartBuilder.child(root, "ItemBombExplosionTarget").transform,
 			"m_coin_drop_system", part<CoinDropSystem>(parts),
 			"m_display_value_manager", part<DisplayValueManager>(parts));
-		StartBuilder.load(root);
+		Ui.wire_debug_widget(StartBuilder.load(root));
 	}
 
 	// Sound: its channel prefab (an AudioSource) and its music source; its clips get blank placeholders

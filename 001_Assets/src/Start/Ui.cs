@@ -1,7 +1,7 @@
 // The NGUI root of the Main scene: UIRoot (1280 virtual pixels tall) with its UI camera (orthographic, layer 9, above
 // the game camera, UICamera turning touches into OnPress/OnClick), the parents that the UI managers put their views
-// under (DialogManager's dialogs, PopupManager's popup places, the HUD, the debug widget), and the widget helpers that
-// the other builders use for panels, sprites, labels and buttons.
+// under (DialogManager's dialogs, PopupManager's popup places, the HUD, the debug widget and the FPS counter), and the
+// widget helpers that the other builders use for panels, sprites, labels and buttons.
 using UnityEngine;
 
 public static class Ui
@@ -41,7 +41,9 @@ public static class Ui
 		return camera_object;
 	}
 
-	// the debug menu (WidgetDebug: hidden by its init; a drop-down list of cheats, up/down buttons, an info label)
+	// the debug menu (WidgetDebug: shown by its init in development builds): the debug button, the drop-down list of
+	// cheats (it opens above the button, down to the screen's bottom), the up/down paging buttons, an info label; and the
+	// FPS counter (FpsTrackerUI, that the debug menu's FPS item turns on)
 	private static void build_debug_widget(GameObject parent)
 	{
 		GameObject debug = panel(parent, "WidgetDebug", 100);
@@ -50,15 +52,36 @@ public static class Ui
 		UIAnchor secondary = StartBuilder.child<UIAnchor>(debug, "AnchorSecondary");
 		secondary.side = UIAnchor.Side.BottomRight;
 		GameObject debug_button = button(primary.gameObject, "DebugButton", 80, 80, 1);
-		GCPopupList popup_list = debug_button.AddComponent<GCPopupList>();
+		debug_button.transform.localPosition = new Vector3(40f, 40f, 0f);
+		debug_button.AddComponent<UIButtonAction>();
+		GCPopupList popup_list = StartBuilder.child<GCPopupList>(primary.gameObject, "DebugPopupList");
+		popup_list.transform.localPosition = new Vector3(90f, 600f, 0f);
 		UILabel info = label(secondary.gameObject, "InfoLabel", "", 1);
 		info.gameObject.SetActive(false);
 		WidgetDebugCoinDozer widget = debug.AddComponent<WidgetDebugCoinDozer>();
 		popup_list.onChange.Add(new EventDelegate(widget.on_menu_item_selected));
 		StartBuilder.set_fields(widget, "m_popup_list", popup_list, "m_panel", debug.GetComponent<UIPanel>(),
-			"m_button_down", sprite(primary.gameObject, "ButtonDown", 40, 40, 2), "m_button_up", sprite(primary.gameObject, "ButtonUp", 40, 40, 2),
+			"m_button_down", paging_button(primary.gameObject, "ButtonDown"), "m_button_up", paging_button(primary.gameObject, "ButtonUp"),
 			"m_anchor_primary", primary, "m_anchor_secondary", secondary, "m_label_info", info,
 			"m_repeater_click_rate", 0.1f, "m_repeater_delay", 0.5f);
+		StartBuilder.child(parent, "FpsCounter", typeof(FpsTrackerUI));
+	}
+
+	private static UISprite paging_button(GameObject parent, string name)
+	{
+		GameObject go = button(parent, name, 40, 40, 2);
+		go.AddComponent<UIButtonAction>();
+		return go.GetComponent<UISprite>();
+	}
+
+	// the debug widget's buttons call its handlers (the prefab's NGUI button events), wired on the loaded scene
+	public static void wire_debug_widget(GameObject scene)
+	{
+		WidgetDebug widget = scene.GetComponentInChildren<WidgetDebug>(true);
+		Transform anchor = widget.transform.Find("AnchorPrimary");
+		anchor.Find("DebugButton").GetComponent<UIButtonAction>().m_button_action += widget.on_debug_click;
+		anchor.Find("ButtonUp").GetComponent<UIButtonAction>().m_button_action += widget.on_up_click;
+		anchor.Find("ButtonDown").GetComponent<UIButtonAction>().m_button_action += widget.on_down_click;
 	}
 
 	private static object popup_location(System.Type type, GameObject parent, PopupManager.PopupLocations location, float x, float y)

@@ -3,7 +3,8 @@ using UnityEngine;
 
 /// <summary>
 /// Drop-down list of the debug menu: clicking it opens a column of item labels under it; pressing an item makes it the
-/// value and runs onChange. Each item is a label with a collider, so that NGUI presses (and OnClickRepeater) reach it.
+/// value and runs onChange. Each item is a label with a collider, so that NGUI presses (and OnClickRepeater) reach it;
+/// its object is named after the entry, spaces and slashes as underscores (a name, not a path).
 /// </summary>
 public class GCPopupList : MonoBehaviour
 {
@@ -99,7 +100,7 @@ public class GCPopupList : MonoBehaviour
 
 		for (int i = 0; i < items.Count; ++i)
 		{
-			GameObject item_object = new GameObject(items[i]);
+			GameObject item_object = new GameObject(items[i].Replace(' ', '_').Replace('/', '_'));
 			item_object.layer = gameObject.layer;
 			item_object.transform.parent = m_drop_down_list.transform;
 			item_object.transform.localPosition = get_item_local_position(i);

@@ -31,7 +31,7 @@ public abstract class WidgetDebug : MonoBehaviourSingleton<WidgetDebug> {
 	private int m_function_index;
 
 	public virtual void init () {
-		NGUITools.SetActive (this, false);
+		NGUITools.SetActive (this, Debug.isDebugBuild);
 	}
 
 	public void toggle_visibility () {

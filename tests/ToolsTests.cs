@@ -1,0 +1,150 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Text.RegularExpressions;
+using Xunit;
+
+// A/B-test values and multivariate tests, metrics (queued, saved, pushed to the metrics server stand-in), the debug
+// menu of a development build and the automation data request menu, each run through the host as a player (or the
+// automation harness) would drive it.
+public class ToolsTests
+{
+	[Fact]
+	public void the_override_file_changes_a_tuning_value_and_the_multivariate_tests_are_assigned_and_saved()
+	{
+		string data = HostRun.new_data_folder();
+		File.WriteAllText(Path.Combine(data, "ABVariableOverrides.json"), "{\"PREMIUM_CURRENCY_STARTING_AMOUNT\": 25}");
+
+		string output = HostRun.run(data, "wait 2\nshow\nquit\n");
+		Assert.Contains("----- Main init finished -----", output);
+		// a new player starts with PREMIUM_CURRENCY_STARTING_AMOUNT dozer dollars: the file's 25 instead of the default 10
+		Assert.Contains("dozer dollars: 25", output);
+		string prefs = File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt"));
+		Assert.Contains("i\tAB::RemoveAdsPromo\t0\n", prefs);
+		Assert.Matches(new Regex("i\tAB::IAP::FirstSale\t[0-9]+\n"), prefs);
+		Assert.Matches(new Regex("i\tAB::IAP::SecondSale\t[0-9]+\n"), prefs);
+		Directory.Delete(data, true);
+	}
+
+	[Fact]
+	public void metrics_are_saved_while_no_server_answers_and_pushed_to_the_metrics_server_later()
+	{
+		string data = HostRun.new_data_folder();
+		string record = Path.Combine(data, "..", Path.GetFileName(data) + "-metrics.txt");
+		Dictionary<string, string> settings = new Dictionary<string, string> { { "COIN_DOZER_METRICS_URL", "http://127.0.0.1:" + free_port() + "/" } };
+
+		// no server: the events of the session (a coin drop among them) are queued and written to disk at quit
+		string first = HostRun.run(data, "wait 2\ntouch CoinDropButton\nwait 1\nshow\nquit\n", "", settings);
+		Assert.Contains("coins: 29", first);
+		string packets = Path.Combine(data, "internal", "gcmetrics");
+		List<string> saved = new List<string>();
+		foreach (string file in Directory.GetFiles(packets))
+		{
+			saved.Add(Path.GetFileName(file));
+		}
+		Assert.NotEmpty(saved);
+		Assert.Contains("i\tStatistics::CoinsDroppedLifetime\t1\n", File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")));
+
+		// with the server up, the saved packets are pushed (then deleted) and the heartbeat is sent
+		Process server = start_metrics_server(record, settings);
+		try
+		{
+			string second = HostRun.run(data, "wait 12\n#pause 1000\nwait 2\n#pause 1000\nwait 2\n#pause 1000\nwait 2\nquit\n", "", settings);
+			Assert.Contains("----- Main init finished -----", second);
+			server.StandardInput.Close();
+			server.WaitForExit(10000);
+		}
+		finally
+		{
+			if (!server.HasExited)
+			{
+				server.Kill();
+			}
+			server.Dispose();
+		}
+		string pushes = File.ReadAllText(record);
+		Assert.Contains("heartbeat {", pushes);
+		Assert.Contains("\"name\":\"DeviceInfo\"", pushes);
+		Assert.Contains("\\\"LifetimeCoinsDropped\\\":\\\"1\\\"", pushes);
+		foreach (string packet in saved)
+		{
+			Assert.Contains("\"packet_id\":" + packet + "}", pushes);
+			Assert.False(File.Exists(Path.Combine(packets, packet)), "packet " + packet + " still on disk");
+		}
+		File.Delete(record);
+		Directory.Delete(data, true);
+	}
+
+	[Fact]
+	public void the_debug_menu_of_a_development_build_adds_resources_and_turns_the_fps_samples_on()
+	{
+		string data = HostRun.new_data_folder();
+		string output = HostRun.run(data, "wait 2\ntap DebugButton\ntap [Resources]\ntap +100_Coin\ntap +50_Dozer_$\n" +
+			"tap [Go_Back]\ntap [Settings]\ntap Toggle_FPS_Counter\nwait 16\nshow\nquit\n", "--development");
+		Assert.DoesNotContain("no active object", output);
+		Assert.Contains("coins: 130", output);
+		Assert.Contains("dozer dollars: 60", output);
+		string samples = File.ReadAllText(Path.Combine(data, "FpsSamples.csv"));
+		Assert.StartsWith("Timestamp,FPS,MinFPS,AvgFPS,MaxFPS", samples);
+		Assert.Contains("Total Session,", samples);
+		Directory.Delete(data, true);
+
+		// a release build keeps the debug menu hidden
+		data = HostRun.new_data_folder();
+		Assert.Contains("no active object to touch: DebugButton", HostRun.run(data, "wait 2\ntap DebugButton\nquit\n"));
+		Directory.Delete(data, true);
+	}
+
+	[Fact]
+	public void the_automation_menu_answers_a_touch_at_its_origin_when_the_automation_setting_is_on()
+	{
+		// the origin is where the coin drop button is touched (360, 1035 from the bottom: 246 from the top)
+		Dictionary<string, string> settings = new Dictionary<string, string>
+		{
+			{ "COIN_DOZER_AUTOMATION", "1" },
+			{ "COIN_DOZER_AUTOMATION_CONFIG", "{\"DataRequestMenuOrigin\":[360,246]}" },
+		};
+		string data = HostRun.new_data_folder();
+		string output = HostRun.run(data, "wait 2\ntouch CoinDropButton\nquit\n", "", settings);
+		Assert.Contains("Automation: DataRequestMenu {\"DataRequestMenu\":[360,246],\"GeneralStatus\":[360,247],", output);
+		Assert.Contains("\"CloseApplication\":[360,254],\"Active\":true}", output);
+		Directory.Delete(data, true);
+
+		// off: the menu does not start
+		data = HostRun.new_data_folder();
+		settings["COIN_DOZER_AUTOMATION"] = "0";
+		Assert.DoesNotContain("Automation:", HostRun.run(data, "wait 2\ntouch CoinDropButton\nquit\n", "", settings));
+		Directory.Delete(data, true);
+	}
+
+	private static int free_port()
+	{
+		TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
+		listener.Start();
+		int port = ((IPEndPoint)listener.LocalEndpoint).Port;
+		listener.Stop();
+		return port;
+	}
+
+	// the metrics server stand-in (MetricsServer.dll beside the tests), once it listens
+	private static Process start_metrics_server(string record, Dictionary<string, string> settings)
+	{
+		ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "MetricsServer.dll") + "\" \"" + record + "\"")
+		{
+			RedirectStandardInput = true,
+			RedirectStandardOutput = true,
+			UseShellExecute = false,
+		};
+		foreach (KeyValuePair<string, string> setting in settings)
+		{
+			start.Environment[setting.Key] = setting.Value;
+		}
+		Process server = Process.Start(start);
+		Assert.StartsWith("metrics server: listening on", server.StandardOutput.ReadLine());
+		server.StandardOutput.ReadToEndAsync();
+		return server;
+	}
+}

@@ -1,7 +1,8 @@
 // Dialog and screen prefabs: the helpers that make a dialog (a UI panel with DialogBase), its texts and its buttons
 // (OnClickUseCallbackRegistry naming the callback they call), the screens that ScreenResourceLoader opens per
 // ScreenType (the Welcome screen: WelcomeScreenDisplay's texts and WelcomeScreenContinueButton), the exit dialog of the
-// back button, and the Screens parent in the UI.
+// back button, the menu dialog of the HUD's menu button (Menus), the Info screen (the special coins, per machine) and the
+// Screens parent in the UI.
 using UnityEngine;
 
 public static class Dialogs
@@ -10,6 +11,22 @@ public static class Dialogs
 	public const int DIALOG_HEIGHT = 800;
 
 	private const string WELCOME = "Screens/WelcomeDialog";
+	private const string MENU = "Screens/ScreenMenu";
+
+	// the menu dialog's buttons: name, callback (of DefaultCallbackRegistry, else of the dialog's registry)
+	private static readonly object[][] MENU_BUTTONS =
+	{
+		new object[] { "Settings", "Menus.settings_button_pressed_receiver", true },
+		new object[] { "MoreGames", "Menus.more_games_options_menu_button_pressed_receiver", true },
+		new object[] { "Close", "CloseDialog", false },
+	};
+
+	// the Info screens (the special coins): resource, its title, the machine it belongs to ("" for any)
+	private static readonly object[][] INFO_SCREENS =
+	{
+		new object[] { Legacy.ResourceManager.ResourceId.CasinoInfoScreen, "Special Chips", "Casino" },
+		new object[] { Legacy.ResourceManager.ResourceId.InfoScreen, "Special Coins", "" },
+	};
 
 	public static void register()
 	{
@@ -22,6 +39,32 @@ public static class Dialogs
 		button(exit, "Quit", "Menus.user_is_quitting", -100f, true);
 		button(exit, "Stay", "CloseDialog", -250f, false);
 		StartBuilder.register(Legacy.ResourceManager.resource_id_to_path(Legacy.ResourceManager.ResourceId.ExitScreen), exit);
+
+		GameObject menu = dialog("ScreenMenu");
+		for (int i = 0; i < MENU_BUTTONS.Length; i++)
+		{
+			button(menu, (string)MENU_BUTTONS[i][0], (string)MENU_BUTTONS[i][1], 200f - 150f * i, (bool)MENU_BUTTONS[i][2]);
+		}
+		StartBuilder.register(MENU, menu);
+
+		// an Info screen: its title and a back button to the settings screen
+		foreach (object[] info in INFO_SCREENS)
+		{
+			string path = Legacy.ResourceManager.resource_id_to_path((Legacy.ResourceManager.ResourceId)info[0]);
+			GameObject screen = StartBuilder.template(path.Substring(path.LastIndexOf('/') + 1), typeof(UIPanel));
+			screen.layer = Ui.LAYER;
+			text(screen, "Title", (string)info[1], 250f);
+			GameObject back = Ui.button(screen, "BackButton", 240, 90, 3);
+			back.transform.localPosition = new Vector3(0f, -300f, 0f);
+			StartBuilder.set_field(back.AddComponent<NguiSetScreenOnClick>(), "m_screen", ScreenType.Settings);
+			StartBuilder.register(path, screen);
+		}
+	}
+
+	// Menus' own dialogs: the menu dialog of the HUD's menu button
+	public static void build_menus(GameObject managers)
+	{
+		StartBuilder.set_field(managers.transform.Find("Menus").GetComponent<Menus>(), "m_screen_menu_resource_id", StartBuilder.resource_id(MENU));
 	}
 
 	// the Screens parent in the UI: ScreenResourceLoader opening each screen's prefab as the screen changes
@@ -32,7 +75,9 @@ public static class Dialogs
 		System.Type data_type = StartBuilder.element_type(typeof(ScreenResourceLoader), "m_screen_resource_data");
 		StartBuilder.set_fields(loader, "m_screen_parent", screens.transform);
 		StartBuilder.set_list(loader, "m_screen_resource_data",
-			StartBuilder.value(data_type, "m_screen", ScreenType.Welcome, "m_resource_id", Legacy.ResourceManager.ResourceId.WelcomeDialog, "m_is_dialog", true));
+			StartBuilder.value(data_type, "m_screen", ScreenType.Welcome, "m_resource_id", Legacy.ResourceManager.ResourceId.WelcomeDialog, "m_is_dialog", true),
+			StartBuilder.value(data_type, "m_screen", ScreenType.Info, "m_resource_id", INFO_SCREENS[0][0], "m_machine_id", INFO_SCREENS[0][2]),
+			StartBuilder.value(data_type, "m_screen", ScreenType.Info, "m_resource_id", INFO_SCREENS[1][0], "m_machine_id", INFO_SCREENS[1][2]));
 	}
 
 	// a dialog prefab: a panel with DialogBase and a background sprite

@@ -48,6 +48,10 @@ public class NetworkStateManager : MonoBehaviour
 		"3.pool.ntp.org"
 	};
 
+	// the time server that the names above stand for: the COIN_DOZER_TIME_SERVER setting (default: this machine)
+	private const String TIME_SERVER_SETTING = "COIN_DOZER_TIME_SERVER";
+	private const String DEFAULT_TIME_SERVER = "127.0.0.1";
+
 	private static readonly YieldInstruction DNS_QUERY_POLL_YIELD                      = new WaitForSeconds(DNS_QUERY_POLL_SECS);
 	private static readonly YieldInstruction DNS_QUERY_UNINITIALIZED_POLL_YIELD        = new WaitForSeconds(DNS_QUERY_UNINITIALIZED_POLL_SECS);
 	private static readonly YieldInstruction CONNECTION_TEST_POLL_YIELD                = new WaitForSeconds(CONNECTION_TEST_POLL_SECS);
@@ -253,7 +257,8 @@ public class NetworkStateManager : MonoBehaviour
 
 		try
 		{
-			Dns.BeginGetHostAddresses(hostname, on_dns_query_complete, hostname);
+			String time_server = Environment.GetEnvironmentVariable(TIME_SERVER_SETTING);
+			Dns.BeginGetHostAddresses(String.IsNullOrEmpty(time_server) ? DEFAULT_TIME_SERVER : time_server, on_dns_query_complete, hostname);
 		}
 		catch (Exception e)
 		{

@@ -1,0 +1,194 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using Xunit;
+
+// Issue 10, through the program's start: boot, the start of a session (new and returning player), the HUD's screens and
+// dialogs with the back key and quitting, saving and loading, sessions and play time.
+public class SessionTests
+{
+	// boot: the device permission, Leanplum and metrics on the advertiser id, the variables, then Main; a run that last
+	// ended on the quit ad quits at once (and the next one boots)
+	[Fact]
+	public void boot_loads_main_after_the_variables_and_quits_at_once_after_the_quit_ad()
+	{
+		string data = HostRun.new_data_folder();
+		string first = HostRun.run(data, "wait 2\nshow\nquit\n");
+		Assert.Contains("Load Time: Leanplum Download Complete", first);
+		Assert.Contains("[AppsFlyer] initialized", first);
+		Assert.Contains("----- Main init finished -----", first);
+		Assert.Contains("screen: Main", first);
+		Assert.DoesNotContain("Exception", first);
+		Assert.False(has_pref(data, "Loading::UserDeniedPermissionAccessCoarseLocationCount"));
+
+		set_pref(data, "i", "QuitInterstitialDisplayed", "1");
+		string second = HostRun.run(data, "wait 2\nshow\nquit\n");
+		Assert.DoesNotContain("Main init finished", second);
+		Assert.DoesNotContain("> wait", second);
+		Assert.Contains("host: quit\n", second);
+		Assert.Equal("0", pref(data, "QuitInterstitialDisplayed"));
+
+		Assert.Contains("----- Main init finished -----", HostRun.run(data, "wait 2\nquit\n"));
+		Directory.Delete(data, true);
+	}
+
+	// a new player: the initial board of the last machine and the first-time flow; back after two hours past the first-
+	// time flow: the saved board and the welcome-back screen with the coins regenerated while away
+	[Fact]
+	public void a_new_player_gets_the_first_time_flow_and_a_returning_player_the_coins_earned_while_away()
+	{
+		string data = HostRun.new_data_folder();
+		string first = HostRun.run(data, "wait 2\nshow\ntouch CoinDropButton\ntouch CoinDropButton\ntouch CoinDropButton\nwait 1\nshow\nquit\n");
+		Assert.Matches(new Regex(@"dialogs: FTUESection01\(Clone\)\nlabel Text: Tap the board to drop a coin!\nboard: BearPink x1, CoinBlue x1, CoinGold x45, CoinRed x1, CoinSilver x1\ncoins: 30\n"), first);
+		Assert.Contains("coins: 27", first);
+		Assert.Equal("RedBrick", pref(data, "LastActiveMachine"));
+
+		set_pref(data, "i", "ftue_tutorial_section", "4");
+		set_pref(data, "s", "logoff_time", DateTime.Now.AddHours(-2).ToBinary().ToString());
+		string second = HostRun.run(data, "wait 3\nshow\ntap ContinueButton\nwait 1\nshow\nquit\n");
+		Assert.Matches(new Regex(@"screen: Welcome\ndialogs: WelcomeDialog\(Clone\)\nlabel WelcomeText: While you were offline you gained 3 coins\.\n"
+			+ @"label RegenRatesText: 60 Seconds 30 Seconds 30 Coins\n(.*\n)*board: BearPink x1, CoinBlue x1, CoinGold x45, CoinRed x1, CoinSilver x1\ncoins: 30\n"), second);
+		Assert.Matches(new Regex(@"> tap ContinueButton.*\n.*\n> show\nscreen: Main\ndialogs: \n"), second);
+		Directory.Delete(data, true);
+	}
+
+	// the HUD's buttons open their screens and dialogs, closing or the back key leads back to the main screen, the back
+	// key there opens the exit dialog, and its Quit ends the app
+	[Fact]
+	public void hud_buttons_open_screens_and_dialogs_and_the_back_key_leads_to_the_exit_dialog_and_quit()
+	{
+		string data = returning_player();
+		string output = HostRun.run(data, "wait 3\ntap ContinueButton\nwait 1\n"
+			+ "tap MenuButton\nwait 1\nshow\ntap Close\nwait 1\nshow\n"
+			+ "tap SettingsButton\nwait 1\nshow\nkey escape\nwait 1\nshow\n"
+			+ "tap TreasuresButton\nwait 1\nshow\nkey escape\nwait 1\nshow\n"
+			+ "key escape\nwait 1\nshow\ntap Stay\nwait 1\nshow\n"
+			+ "key escape\nwait 1\ntap Quit\nwait 1\nshow\n");
+		string[] shows = output.Split("> show\n").Skip(1).Select(show => show.Substring(0, show.IndexOf("\nboard:"))).ToArray();
+		Assert.Equal(new[]
+		{
+			"screen: Main\ndialogs: ScreenMenu\nlabel Label: Settings\nlabel Label: MoreGames\nlabel Label: Close",
+			"screen: Main\ndialogs: ",
+			"screen: Settings\ndialogs: ",
+			"screen: Main\ndialogs: ",
+			"screen: Treasure\ndialogs: ",
+			"screen: Main\ndialogs: ",
+			"screen: Main\ndialogs: ExitDialog(Clone)\nlabel Text: Are you sure you want to quit?\nlabel Label: Quit\nlabel Label: Stay",
+			"screen: Main\ndialogs: ",
+		}, shows);
+		Assert.Matches(new Regex(@"> tap Quit at .*\nhost: quit\n"), output);
+		Directory.Delete(data, true);
+	}
+
+	// the game saves every 31 s and when it goes to the background: a run that ends without quitting leaves the coins,
+	// dozer dollars, level, XP, collections and board items that a second run goes on from
+	[Fact]
+	public void the_game_saves_every_31_seconds_and_on_pause_and_a_second_run_goes_on_from_it()
+	{
+		string data = returning_player();
+		// killed after the autosave: the silver coin collected (coins 30 + 10) is kept, a run killed before it would not
+		string first = run_killed(data, "wait 3\ntap ContinueButton\nwait 1\nenter Collector CoinSilver(Clone)\nwait 34\nshow\n", "xp: ");
+		Assert.Contains("coins: 40", first);
+		// killed after going to the background: the prize collected (XP, its collection) is kept
+		string second = run_killed(data, "wait 3\ntap ContinueButton\nwait 1\nshow\nenter Collector BearPink(Clone)\nwait 1\nshow\npause\n", "> pause");
+		string[] shows = second.Split("> show\n").Skip(1).ToArray();
+		Assert.Matches(new Regex(@"board: BearPink x1, CoinBlue x1, CoinGold x45, CoinRed x1\ncoins: 40\ndozer dollars: 10\nlevel: 1\nxp: 0\n"), shows[0]);
+		Assert.Matches(new Regex(@"board: CoinBlue x1, CoinGold x45, CoinRed x1\ncoins: 40\ndozer dollars: 10\nlevel: 1\nxp: (\d+)\n"), shows[1]);
+		string xp = Regex.Match(shows[1], @"xp: (\d+)").Groups[1].Value;
+		Assert.NotEqual("0", xp);
+
+		string third = HostRun.run(data, "wait 3\ntap ContinueButton\nwait 1\nshow\nquit\n");
+		Assert.Matches(new Regex(@"board: CoinBlue x1, CoinGold x45, CoinRed x1\ncoins: 40\ndozer dollars: 10\nlevel: 1\nxp: " + xp + "\n"), third);
+		Assert.Equal("1", pref(data, "collectable.Bear.0"));
+		Directory.Delete(data, true);
+	}
+
+	// back from the background: a new session; the session count, logoff time and play time are saved
+	[Fact]
+	public void going_to_the_background_and_back_starts_a_new_session_and_play_time_is_kept()
+	{
+		string data = HostRun.new_data_folder();
+		DateTime before = DateTime.Now;
+		HostRun.run(data, "wait 2\npause\nwait 1\nresume\nwait 2\nquit\n");
+		Assert.Equal("2", pref(data, "Sessions:num_played"));
+		DateTime logoff = DateTime.FromBinary(long.Parse(pref(data, "logoff_time")));
+		Assert.True(logoff >= before && logoff <= DateTime.Now);
+		float game_time = float.Parse(pref(data, "GameTime.Elapsed"), System.Globalization.CultureInfo.InvariantCulture);
+		float session_time = float.Parse(pref(data, "SessionManager.GameTime.Elapsed"), System.Globalization.CultureInfo.InvariantCulture);
+		Assert.InRange(game_time, 2f, 10f);
+		Assert.InRange(session_time, 2f, 10f);
+
+		HostRun.run(data, "wait 3\nquit\n");
+		Assert.Equal("3", pref(data, "Sessions:num_played"));
+		Assert.True(float.Parse(pref(data, "SessionManager.GameTime.Elapsed"), System.Globalization.CultureInfo.InvariantCulture) > session_time + 1f);
+		Assert.True(float.Parse(pref(data, "GameTime.Elapsed"), System.Globalization.CultureInfo.InvariantCulture) > game_time + 1f);
+		Directory.Delete(data, true);
+	}
+
+	// a player who has played a first run and is past the first-time flow
+	private static string returning_player()
+	{
+		string data = HostRun.new_data_folder();
+		HostRun.run(data, "wait 1\nquit\n");
+		set_pref(data, "i", "ftue_tutorial_section", "4");
+		return data;
+	}
+
+	// runs the host until it prints the marker, then ends it without quitting (as when the app is killed)
+	private static string run_killed(string data_folder, string commands, string marker)
+	{
+		string host = Path.Combine(AppContext.BaseDirectory, "host.dll");
+		ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + host + "\" --data \"" + data_folder + "\"")
+		{
+			RedirectStandardInput = true,
+			RedirectStandardOutput = true,
+			UseShellExecute = false,
+			WorkingDirectory = AppContext.BaseDirectory,
+		};
+		StringBuilder output = new StringBuilder();
+		using (Process process = Process.Start(start))
+		{
+			process.StandardInput.Write(commands);
+			process.StandardInput.Flush();
+			string line;
+			while ((line = process.StandardOutput.ReadLine()) != null)
+			{
+				output.Append(line).Append('\n');
+				if (line.StartsWith(marker))
+				{
+					break;
+				}
+			}
+			process.Kill(true);
+			process.WaitForExit();
+		}
+		Assert.DoesNotContain("host: quit", output.ToString());
+		return output.ToString();
+	}
+
+	private static string[] pref_lines(string data_folder)
+	{
+		return File.ReadAllLines(Path.Combine(data_folder, "PlayerPrefs.txt"));
+	}
+
+	private static bool has_pref(string data_folder, string key)
+	{
+		return pref_lines(data_folder).Any(line => line.Split('\t').Length == 3 && line.Split('\t')[1] == key);
+	}
+
+	private static string pref(string data_folder, string key)
+	{
+		return pref_lines(data_folder).Select(line => line.Split('\t')).First(fields => fields.Length == 3 && fields[1] == key)[2];
+	}
+
+	// sets a saved value in the data folder's PlayerPrefs.txt (TYPE<tab>KEY<tab>VALUE lines)
+	private static void set_pref(string data_folder, string type, string key, string value)
+	{
+		string[] lines = pref_lines(data_folder).Where(line => !(line.Split('\t').Length == 3 && line.Split('\t')[1] == key)).ToArray();
+		File.WriteAllLines(Path.Combine(data_folder, "PlayerPrefs.txt"), lines.Concat(new[] { type + "\t" + key + "\t" + value }));
+	}
+}

@@ -53,6 +53,12 @@ public class SessionTests
 		Assert.Matches(new Regex(@"screen: Welcome\ndialogs: WelcomeDialog\(Clone\)\nlabel WelcomeText: While you were offline you gained 3 coins\.\n"
 			+ @"label RegenRatesText: 60 Seconds 30 Seconds 30 Coins\n(.*\n)*board: BearPink x1, CoinBlue x1, CoinGold x45, CoinRed x1, CoinSilver x1\ncoins: 30\n"), second);
 		Assert.Matches(new Regex(@"> tap ContinueButton.*\n.*\n> show\nscreen: Main\ndialogs: \n"), second);
+
+		// at the regeneration limit, nothing more comes while away
+		set_pref(data, "s", "logoff_time", DateTime.Now.AddHours(-2).ToBinary().ToString());
+		string third = HostRun.run(data, "wait 3\nshow\nquit\n");
+		Assert.Contains("label WelcomeText: You already have more coins than the Coin Regeneration Limit.\n", third);
+		Assert.Contains("coins: 30\n", third);
 		Directory.Delete(data, true);
 	}
 
@@ -63,7 +69,7 @@ public class SessionTests
 	{
 		string data = returning_player();
 		string output = HostRun.run(data, "wait 3\ntap ContinueButton\nwait 1\n"
-			+ "tap MenuButton\nwait 1\nshow\ntap Close\nwait 1\nshow\n"
+			+ "tap MenuButton\nwait 1\nshow\ntap Close\nwait 1\nshow\ntap MenuButton\nwait 1\nkey escape\nwait 1\nshow\n"
 			+ "tap SettingsButton\nwait 1\nshow\nkey escape\nwait 1\nshow\n"
 			+ "tap TreasuresButton\nwait 1\nshow\nkey escape\nwait 1\nshow\n"
 			+ "key escape\nwait 1\nshow\ntap Stay\nwait 1\nshow\n"
@@ -72,6 +78,7 @@ public class SessionTests
 		Assert.Equal(new[]
 		{
 			"screen: Main\ndialogs: ScreenMenu\nlabel Label: Settings\nlabel Label: MoreGames\nlabel Label: Close",
+			"screen: Main\ndialogs: ",
 			"screen: Main\ndialogs: ",
 			"screen: Settings\ndialogs: ",
 			"screen: Main\ndialogs: ",
@@ -129,11 +136,24 @@ public class SessionTests
 		Directory.Delete(data, true);
 	}
 
+	// the Haunted and Jackpot HUDs load their button layout through their own loader
+	[Theory]
+	[InlineData("haunted")]
+	[InlineData("jackpot")]
+	public void haunted_and_jackpot_huds_load_their_buttons(string app)
+	{
+		string data = returning_player("--app " + app);
+		string output = HostRun.run(data, "wait 3\ntap ContinueButton\nwait 1\ntap SettingsButton\nwait 1\nshow\nquit\n", "--app " + app);
+		Assert.Contains("> tap SettingsButton at", output);
+		Assert.Contains("screen: Settings\n", output);
+		Directory.Delete(data, true);
+	}
+
 	// a player who has played a first run and is past the first-time flow
-	private static string returning_player()
+	private static string returning_player(string options = "")
 	{
 		string data = HostRun.new_data_folder();
-		HostRun.run(data, "wait 1\nquit\n");
+		HostRun.run(data, "wait 2\nquit\n", options);
 		set_pref(data, "i", "ftue_tutorial_section", "4");
 		return data;
 	}

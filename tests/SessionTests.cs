@@ -84,7 +84,7 @@ public class SessionTests
 			"screen: Main\ndialogs: ",
 			"screen: Treasure\ndialogs: ",
 			"screen: Main\ndialogs: ",
-			"screen: Main\ndialogs: ExitDialog(Clone)\nlabel Text: Are you sure you want to quit?\nlabel Label: Quit\nlabel Label: Stay",
+			"screen: Main\ndialogs: ExitDialog(Clone)\nlabel Text: Are you sure you want to quit?\nlabel Label: MoreGames\nlabel Label: Quit\nlabel Label: Stay",
 			"screen: Main\ndialogs: ",
 		}, shows);
 		Assert.Matches(new Regex(@"> tap Quit at .*\nhost: quit\n"), output);

@@ -32,10 +32,11 @@ public static class Dialogs
 	{
 		StartBuilder.register(WELCOME, welcome_dialog());
 
-		// the back button's exit dialog: quit (Menus) or stay (DialogManager closes it)
+		// the back button's exit dialog: more games, quit (Menus) or stay (DialogManager closes it)
 		GameObject exit = dialog("ExitDialog");
 		StartBuilder.set_field(exit.GetComponent<DialogBase>(), "m_is_back_stop", true);
 		text(exit, "Text", "Are you sure you want to quit?", 150f);
+		button(exit, "MoreGames", "Menus.more_games_exit_dialog_button_pressed_receiver", 50f, true);
 		button(exit, "Quit", "Menus.user_is_quitting", -100f, true);
 		button(exit, "Stay", "CloseDialog", -250f, false);
 		StartBuilder.register(Legacy.ResourceManager.resource_id_to_path(Legacy.ResourceManager.ResourceId.ExitScreen), exit);

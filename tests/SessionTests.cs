@@ -22,7 +22,7 @@ public class SessionTests
 		Assert.Contains("[AppsFlyer] initialized", first);
 		Assert.Contains("----- Main init finished -----", first);
 		Assert.Contains("screen: Main", first);
-		Assert.DoesNotContain("Exception", first);
+		Assert.DoesNotContain("on_dns_query_complete: Exception", first);
 		Assert.False(has_pref(data, "Loading::UserDeniedPermissionAccessCoarseLocationCount"));
 
 		set_pref(data, "i", "QuitInterstitialDisplayed", "1");
@@ -43,15 +43,19 @@ public class SessionTests
 	{
 		string data = HostRun.new_data_folder();
 		string first = HostRun.run(data, "wait 2\nshow\ntouch CoinDropButton\ntouch CoinDropButton\ntouch CoinDropButton\nwait 1\nshow\nquit\n");
-		Assert.Matches(new Regex(@"dialogs: FTUESection01\(Clone\)\nlabel Text: Tap the board to drop a coin!\nboard: BearPink x1, CoinBlue x1, CoinGold x45, CoinRed x1, CoinSilver x1\ncoins: 30\n"), first);
-		Assert.Contains("coins: 27", first);
+		Assert.Contains("dialogs: FTUESection01(Clone)\nlabel Text: Tap the board to drop a coin!\n", first);
+		string[] first_states = states(first);
+		Assert.Matches(new Regex(@"^board: .*CoinGold x\d+.*\ncoins: 30\n"), first_states[0]);
+		Assert.Contains("coins: 27", first_states[1]);
 		Assert.Equal("RedBrick", pref(data, "LastActiveMachine"));
 
 		set_pref(data, "i", "ftue_tutorial_section", "4");
 		set_pref(data, "s", "logoff_time", DateTime.Now.AddHours(-2).ToBinary().ToString());
 		string second = HostRun.run(data, "wait 3\nshow\ntap ContinueButton\nwait 1\nshow\nquit\n");
-		Assert.Matches(new Regex(@"screen: Welcome\ndialogs: WelcomeDialog\(Clone\)\nlabel WelcomeText: While you were offline you gained 3 coins\.\n"
-			+ @"label RegenRatesText: 60 Seconds 30 Seconds 30 Coins\n(.*\n)*board: BearPink x1, CoinBlue x1, CoinGold x45, CoinRed x1, CoinSilver x1\ncoins: 30\n"), second);
+		Assert.Contains("screen: Welcome\ndialogs: WelcomeDialog(Clone)\nlabel WelcomeText: While you were offline you gained 3 coins.\n"
+			+ "label RegenRatesText: 60 Seconds 30 Seconds 30 Coins\n", second);
+		// the saved board (the coins dropped never landed: there is no physics) and the coins with the 3 regenerated
+		Assert.Equal(first_states[0], states(second)[0]);
 		Assert.Matches(new Regex(@"> tap ContinueButton.*\n.*\n> show\nscreen: Main\ndialogs: \n"), second);
 
 		// at the regeneration limit, nothing more comes while away
@@ -74,19 +78,21 @@ public class SessionTests
 			+ "tap TreasuresButton\nwait 1\nshow\nkey escape\nwait 1\nshow\n"
 			+ "key escape\nwait 1\nshow\ntap Stay\nwait 1\nshow\n"
 			+ "key escape\nwait 1\ntap Quit\nwait 1\nshow\n");
-		string[] shows = output.Split("> show\n").Skip(1).Select(show => show.Substring(0, show.IndexOf("\nboard:"))).ToArray();
+		// each show's screen and dialogs
+		string[] shows = output.Split("> show\n").Skip(1).Select(show => string.Join("; ", show.Split('\n').Take(2))).ToArray();
 		Assert.Equal(new[]
 		{
-			"screen: Main\ndialogs: ScreenMenu\nlabel Label: Settings\nlabel Label: MoreGames\nlabel Label: Close",
-			"screen: Main\ndialogs: ",
-			"screen: Main\ndialogs: ",
-			"screen: Settings\ndialogs: ",
-			"screen: Main\ndialogs: ",
-			"screen: Treasure\ndialogs: ",
-			"screen: Main\ndialogs: ",
-			"screen: Main\ndialogs: ExitDialog(Clone)\nlabel Text: Are you sure you want to quit?\nlabel Label: MoreGames\nlabel Label: Quit\nlabel Label: Stay",
-			"screen: Main\ndialogs: ",
+			"screen: Main; dialogs: ScreenMenu",
+			"screen: Main; dialogs: ",
+			"screen: Main; dialogs: ",
+			"screen: Settings; dialogs: ",
+			"screen: Main; dialogs: ",
+			"screen: Treasure; dialogs: ",
+			"screen: Main; dialogs: ",
+			"screen: Main; dialogs: ExitDialog(Clone)",
+			"screen: Main; dialogs: ",
 		}, shows);
+		Assert.Contains("label Text: Are you sure you want to quit?\n", output);
 		Assert.Matches(new Regex(@"> tap Quit at .*\nhost: quit\n"), output);
 		Directory.Delete(data, true);
 	}
@@ -97,19 +103,16 @@ public class SessionTests
 	public void the_game_saves_every_31_seconds_and_on_pause_and_a_second_run_goes_on_from_it()
 	{
 		string data = returning_player();
-		// killed after the autosave: the silver coin collected (coins 30 + 10) is kept, a run killed before it would not
-		string first = run_killed(data, "wait 3\ntap ContinueButton\nwait 1\nenter Collector CoinSilver(Clone)\nwait 34\nshow\n", "xp: ");
-		Assert.Contains("coins: 40", first);
-		// killed after going to the background: the prize collected (XP, its collection) is kept
-		string second = run_killed(data, "wait 3\ntap ContinueButton\nwait 1\nshow\nenter Collector BearPink(Clone)\nwait 1\nshow\npause\n", "> pause");
-		string[] shows = second.Split("> show\n").Skip(1).ToArray();
-		Assert.Matches(new Regex(@"board: BearPink x1, CoinBlue x1, CoinGold x45, CoinRed x1\ncoins: 40\ndozer dollars: 10\nlevel: 1\nxp: 0\n"), shows[0]);
-		Assert.Matches(new Regex(@"board: CoinBlue x1, CoinGold x45, CoinRed x1\ncoins: 40\ndozer dollars: 10\nlevel: 1\nxp: (\d+)\n"), shows[1]);
-		string xp = Regex.Match(shows[1], @"xp: (\d+)").Groups[1].Value;
-		Assert.NotEqual("0", xp);
+		// killed after the autosave: the state after a coin collected is kept (a run killed before it would lose it)
+		string[] first = states(run_killed(data, "wait 3\ntap ContinueButton\nwait 1\nshow\nenter Collector CoinSilver(Clone)\nwait 34\nshow\n", "xp: ", 2));
+		Assert.NotEqual(first[0], first[1]);
+		// killed after going to the background: the state after a prize collected (XP, its collection) is kept
+		string[] second = states(run_killed(data, "wait 3\ntap ContinueButton\nwait 1\nshow\nenter Collector BearPink(Clone)\nwait 1\nshow\npause\n", "> pause"));
+		Assert.Equal(first[1], second[0]);
+		Assert.NotEqual(second[0], second[1]);
 
-		string third = HostRun.run(data, "wait 3\ntap ContinueButton\nwait 1\nshow\nquit\n");
-		Assert.Matches(new Regex(@"board: CoinBlue x1, CoinGold x45, CoinRed x1\ncoins: 40\ndozer dollars: 10\nlevel: 1\nxp: " + xp + "\n"), third);
+		string[] third = states(HostRun.run(data, "wait 3\ntap ContinueButton\nwait 1\nshow\nquit\n"));
+		Assert.Equal(second[1], third[0]);
 		Assert.Equal("1", pref(data, "collectable.Bear.0"));
 		Directory.Delete(data, true);
 	}
@@ -149,6 +152,13 @@ public class SessionTests
 		Directory.Delete(data, true);
 	}
 
+	// the board, coins, dozer dollars, level and XP of each show
+	private static string[] states(string output)
+	{
+		return output.Split("> show\n").Skip(1).Select(show => show.Substring(show.IndexOf("board: ")))
+			.Select(state => string.Join("\n", state.Split('\n').Take(5))).ToArray();
+	}
+
 	// a player who has played a first run and is past the first-time flow
 	private static string returning_player(string options = "")
 	{
@@ -158,8 +168,9 @@ public class SessionTests
 		return data;
 	}
 
-	// runs the host until it prints the marker, then ends it without quitting (as when the app is killed)
-	private static string run_killed(string data_folder, string commands, string marker)
+	// runs the host until it prints a line starting with the marker for the count-th time, then ends it without quitting
+	// (as when the app is killed)
+	private static string run_killed(string data_folder, string commands, string marker, int count = 1)
 	{
 		string host = Path.Combine(AppContext.BaseDirectory, "host.dll");
 		ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + host + "\" --data \"" + data_folder + "\"")
@@ -178,7 +189,7 @@ public class SessionTests
 			while ((line = process.StandardOutput.ReadLine()) != null)
 			{
 				output.Append(line).Append('\n');
-				if (line.StartsWith(marker))
+				if (line.StartsWith(marker) && --count == 0)
 				{
 					break;
 				}

@@ -100,7 +100,7 @@ public static class Items
 			display.display_prefabs = displays;
 			StartBuilder.set_fields(collection_object.GetComponent<Collection>(), "m_item_prefabs", prizes, "m_machine_name", line[0], "m_prize_line_type", line[1]);
 		}
-		collections_manager.GetComponent<CollectionsManager>().PREFAB_FX_NEW_PRIZE_SPARKLE = StartBuilder.template("NewPrizeSparkle", typeof(ParticleSystem));
+		collections_manager.GetComponent<CollectionsManager>().PREFAB_FX_NEW_PRIZE_SPARKLE = StartBuilder.template("NewPrizeSparkle", typeof(ParticleSystem), typeof(ParticleEmitter));
 	}
 
 	private static ItemTypePrize prize(string line, string item_id)

@@ -78,6 +78,7 @@ public static class Machines
 			}
 			MiniGames.build(root);
 			StartBuilder.register((string)machine[2], root);
+			register_puzzle_board_set((string)machine[0]);
 		}
 	}
 
@@ -99,7 +100,21 @@ public static class Machines
 		{
 			ResourceLoader loader = StartBuilder.child<ResourceLoader>(parent, machine[0] + "Loader");
 			StartBuilder.set_fields(loader, "m_loader_id", machine[0], "m_or_resource_path", machine[2]);
+			// PuzzleManager loads the machine's puzzle board set through a loader of its own named after the machine
+			ResourceLoader puzzle_loader = StartBuilder.child<ResourceLoader>(managers.transform.Find("PuzzleManager").gameObject, machine[0] + "PuzzleBoardSetLoader");
+			StartBuilder.set_fields(puzzle_loader, "m_loader_id", machine[0], "m_or_resource_path", PUZZLE_BOARD_SETS + machine[0]);
 		}
+	}
+
+	private const string PUZZLE_BOARD_SETS = "Puzzle/BoardSets/";
+
+	// a machine's puzzle board set, without boards yet
+	private static void register_puzzle_board_set(string identifier)
+	{
+		GameObject board_set = StartBuilder.template(identifier + "PuzzleBoardSet", typeof(PuzzleBoardSet));
+		StartBuilder.set_fields(board_set.GetComponent<PuzzleBoardSet>(), "m_identifier", identifier,
+			"m_puzzle_boards", new System.Collections.Generic.List<PuzzleBoard>(), "m_bonus_spawn_boards", new System.Collections.Generic.List<PuzzleBoard>());
+		StartBuilder.register(PUZZLE_BOARD_SETS + identifier, board_set);
 	}
 
 	private static GameObject trigger(GameObject parent, string name, System.Type detector, Vector3 position, Vector3 size)

@@ -29,6 +29,15 @@ public static class Tutorials
 
 	private static readonly Legacy.ResourceManager.ResourceId YOU_HAVE_COINS = Legacy.ResourceManager.ResourceId.PromptYouHaveCoins;
 
+	// FTUESpawnManager's scripted drops per machine: machine, highest player level, the special coins in order, the prize
+	// line and its prizes in order (the first machine's complete the prize line whose first prize is laid out at the start)
+	private static readonly object[][] FTUE_SPAWNS =
+	{
+		new object[] { "RedBrick", 5, new[] { "XP50", "Red", "Silver", "Dollar" }, "Bear", new[] { "Blue", "Green", "Yellow" } },
+		new object[] { "Casino", 30, new[] { "Slots", "Dollar" }, "FancyBear", new[] { "Pink" } },
+	};
+	private static readonly Vector3 FTUE_COIN_SPAWN_POINT = new Vector3(0f, 0.17f, -1.3f);
+
 	public static void register()
 	{
 		GameObject you_have_coins = Dialogs.dialog("PromptYouHaveCoins");
@@ -72,6 +81,33 @@ public static class Tutorials
 		GameObject overlay_camera = StartBuilder.child(tutorials, "TutorialOverlayCamera", typeof(Camera));
 		overlay_camera.SetActive(false);
 		StartBuilder.set_fields(popup, "m_FTUE_tutorial_sections", loaders, "m_3d_overlay_camera_object", overlay_camera);
+		build_ftue_spawns(managers);
+	}
+
+	// the scripted drops of the app's machines, on FTUESpawnManager (the prize lines are built under CollectionsManager)
+	private static void build_ftue_spawns(GameObject managers)
+	{
+		System.Type list_type = StartBuilder.element_type(typeof(FTUESpawnManager), "m_spawn_lists");
+		System.Collections.Generic.List<object> lists = new System.Collections.Generic.List<object>();
+		foreach (object[] row in FTUE_SPAWNS)
+		{
+			Transform line = managers.transform.Find("CollectionsManager/" + row[3]);
+			if (System.Array.IndexOf(Machines.identifiers(), row[0]) < 0 || line == null)
+			{
+				continue;
+			}
+			string[] coin_names = (string[])row[2];
+			FTUECoinSpawn[] coins = new FTUECoinSpawn[coin_names.Length];
+			for (int i = 0; i < coins.Length; i++)
+			{
+				coins[i] = new FTUECoinSpawn { Coin = Items.coin(coin_names[i]).gameObject, SpawnPoint = FTUE_COIN_SPAWN_POINT };
+			}
+			Collection collection = line.GetComponent<Collection>();
+			ItemTypePrize[] prizes = System.Array.ConvertAll((string[])row[4],
+				id => System.Array.Find(collection.ItemPrefabs, prize => prize.ItemId == id));
+			lists.Add(StartBuilder.value(list_type, "MachineIdentifier", row[0], "MaxPlayerLevel", row[1], "Coins", coins, "Prizes", prizes));
+		}
+		StartBuilder.set_list(managers.transform.Find("FTUESpawnManager").GetComponent<FTUESpawnManager>(), "m_spawn_lists", lists.ToArray());
 	}
 
 	private static LeanplumResourceSelector selector(GameObject parent, params ResourceLoader[] loaders)

@@ -76,8 +76,6 @@ public class CoinManager : MonoBehaviourSingleton<CoinManager>
 			return;
 		}
 
-		save_player_coins();
-
 		if (on_coins_added_event != null)
 		{
 			on_coins_added_event(PlayerCoins, actual_delta, source);

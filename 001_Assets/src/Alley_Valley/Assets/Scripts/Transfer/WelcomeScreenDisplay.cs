@@ -27,7 +27,7 @@ public class WelcomeScreenDisplay : MonoBehaviour {
 	private int RegenLimit {
 		get {
 			if (m_regen_limit < 0) {
-				m_regen_limit = m_bonus_system.CoinRegenLimit.Value + PlayerPrefs.GetInt ("LevelBonusManager.RegenLimitBonus", 40);
+				m_regen_limit = ABVariables.REGEN_LIMIT_BASE.Value + m_bonus_system.CoinRegenLimit.Value + PlayerPrefs.GetInt ("LevelBonusManager.RegenLimitBonus", 40);
 			}
 
 			return m_regen_limit;

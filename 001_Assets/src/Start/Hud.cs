@@ -29,6 +29,7 @@ public static class Hud
 		GameObject hud = StartBuilder.template(name);
 		hud.layer = Ui.LAYER;
 		Levels.build_hud(hud);
+		MachineSelection.build_hud(hud);
 		return hud;
 	}
 }

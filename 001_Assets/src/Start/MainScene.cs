@@ -37,6 +37,7 @@ public static class MainScene
 		}
 		build_sound(managers.transform.Find("Sound").gameObject);
 		Machines.build_parent(root, managers);
+		MachineSelection.build(managers);
 		Shop.build(managers);
 		Items.build_prize_lines(managers.transform.Find("CollectionsManager").gameObject, Machines.identifiers());
 

@@ -21,6 +21,7 @@ public static class Startup
 		Dialogs.register();
 		Tutorials.register();
 		Levels.register();
+		MachineSelection.register();
 		SceneManager.register_scene(FIRST_SCENE, LoadingScene.build);
 		SceneManager.register_scene(MainScene.NAME, MainScene.build);
 	}

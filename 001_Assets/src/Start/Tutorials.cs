@@ -1,6 +1,7 @@
 // The first-time flow: TutorialPopup's object in the UI with a ResourceLoader per FTUE section ("FTUE/FTUESection0N",
-// Legacy ResourceIds), and the section prefabs: a tutorial dialog with TutorialSection and its screens (a text, and a
-// button where the player moves on; the first screen closes when a coin is dropped); the tutorial prompts of
+// Legacy ResourceIds) and per section of its coin shop and chip dozer tutorials, and the section prefabs: a tutorial
+// dialog with TutorialSection and its screens (a text, and a button where the player moves on, the game paused until
+// it is tapped; the first screen closes when a coin is dropped); FTUESpawnManager's scripted drops; the tutorial prompts of
 // TutorialPromptManager (the "you have coins" prompt that the back button also answers, the paused-game prompts, the
 // coin limit and shake prompts), with the "FTUE/PromptYouHaveCoins" prefab.
 using UnityEngine;
@@ -27,6 +28,15 @@ public static class Tutorials
 		new[] { new[] { "PrizeScreen", "Your prizes are kept here.", "TutorialPopup.ftue_tutorial_screen_complete", "" } },
 	};
 
+	// TutorialPopup's other tutorials: its loader field, the section and the section's screens (as above)
+	private static readonly object[][] OTHER_SECTIONS =
+	{
+		new object[] { "m_coin_shop_tutorials", Legacy.ResourceManager.ResourceId.CoinShopSectionPopup,
+			new[] { new[] { "OutOfCoins", "Out of coins? Get more in the coin shop!", "TutorialPopup.coin_shop_tutorial_screen_complete", "" } } },
+		new object[] { "m_chip_dozer_tutorial_sections", Legacy.ResourceManager.ResourceId.FTUEChipDozerPopup,
+			new[] { new[] { "ChipDozerWelcome", "Welcome to the Chip Dozer! Push chips off the edge to win them.", "TutorialPopup.chip_dozer_tutorial_screen_complete", "" } } },
+	};
+
 	private static readonly Legacy.ResourceManager.ResourceId YOU_HAVE_COINS = Legacy.ResourceManager.ResourceId.PromptYouHaveCoins;
 
 	// FTUESpawnManager's scripted drops per machine: machine, highest player level, the special coins in order, the prize
@@ -49,6 +59,11 @@ public static class Tutorials
 		{
 			string path = Legacy.ResourceManager.resource_id_to_path(FTUE_SECTIONS[i]);
 			StartBuilder.register(path, section(path.Substring(path.LastIndexOf('/') + 1), SECTIONS[i]));
+		}
+		foreach (object[] row in OTHER_SECTIONS)
+		{
+			string path = Legacy.ResourceManager.resource_id_to_path((Legacy.ResourceManager.ResourceId)row[1]);
+			StartBuilder.register(path, section(path.Substring(path.LastIndexOf('/') + 1), (string[][])row[2]));
 		}
 	}
 
@@ -81,6 +96,12 @@ public static class Tutorials
 		GameObject overlay_camera = StartBuilder.child(tutorials, "TutorialOverlayCamera", typeof(Camera));
 		overlay_camera.SetActive(false);
 		StartBuilder.set_fields(popup, "m_FTUE_tutorial_sections", loaders, "m_3d_overlay_camera_object", overlay_camera);
+		foreach (object[] row in OTHER_SECTIONS)
+		{
+			ResourceLoader loader = StartBuilder.child<ResourceLoader>(tutorials, row[1] + "Loader");
+			StartBuilder.set_fields(loader, "m_loader_id", row[1].ToString(), "m_resource_id", row[1], "m_is_caching", false);
+			StartBuilder.set_field(popup, (string)row[0], new ResourceLoader[] { loader });
+		}
 		build_ftue_spawns(managers);
 	}
 
@@ -141,7 +162,8 @@ public static class Tutorials
 			}
 			screen_object.SetActive(false);
 			descriptions[i] = StartBuilder.value(description_type, "m_tutorial_screen_object", screen_object,
-				"m_close_after_coin_drop", screen[2].Length == 0, "m_activate_after_coin_collected", screen[3] == "coin",
+				"m_close_after_coin_drop", screen[2].Length == 0, "m_pause_while_active", screen[2].Length > 0,
+				"m_activate_after_coin_collected", screen[3] == "coin",
 				"m_activate_after_prize_collected", screen[3] == "prize",
 				"m_additional_objects_to_enable", new string[0], "m_additional_objects_to_disable", new string[0]);
 		}

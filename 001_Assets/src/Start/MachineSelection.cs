@@ -2,7 +2,7 @@
 // MachineSelectionUI with a column per machine of the app (its progress pips, one a level from its unlock level to the
 // next machine's, and its machine button: MachineSelectButton with its unlock level), not scrolled (ScrollingPanel),
 // the first pip ending the pips' "unlock" run (MachineSelectionUI.animation_end_callback), the pick-a-dozer dialog's
-// loader; the HUD button that opens the screen; MachineUnlockEvents' unlock list (a machine unlocked above level 1, its dialog)
+// loader; the HUD button that opens the screen (an app of more than one machine); MachineUnlockEvents' unlock list (a machine unlocked above level 1, its dialog)
 // and the unlock dialogs (new dozers coming, chip dozer unlocked).
 using UnityEngine;
 
@@ -44,9 +44,13 @@ public static class MachineSelection
 		StartBuilder.register(Legacy.ResourceManager.resource_id_to_path(Legacy.ResourceManager.ResourceId.PickADozerDialog), pick_a_dozer);
 	}
 
-	// the HUD's button to the machine select screen
+	// the HUD's button to the machine select screen, in an app of more than one machine
 	public static void build_hud(GameObject hud)
 	{
+		if (Machines.identifiers().Length < 2)
+		{
+			return;
+		}
 		Dialogs.button(hud, "MachinesButton", "Menus.load_machine_select", 0f, true).transform.localPosition = new Vector3(220f, 600f, 0f);
 	}
 

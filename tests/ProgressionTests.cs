@@ -1,0 +1,102 @@
+using System;
+using System.IO;
+using System.Text.RegularExpressions;
+using Xunit;
+
+// XP and levels (Progression, ProgressionUI, LevelBonusManager) and coin regeneration (RegenManager, RegenManagerUI,
+// LogoffTimeTracking, WelcomeScreenDisplay), run through the host as a player plays.
+public class ProgressionTests
+{
+	[Fact]
+	public void a_collected_xp_coin_fills_the_xp_bar_levels_up_shows_the_popup_and_pays_the_level_bonus()
+	{
+		string data = HostRun.new_data_folder();
+		string output = HostRun.run(data, Steps.FTUE + "show\n" + Steps.SPECIAL_DROP + Steps.SPECIAL_DROP +
+			"show\nenter Collector CoinXP50(Clone)\nwait 0.5\nshow\nwait 4\nshow\nquit\n");
+		string[] shows = Regex.Split(output, "> show\n");
+
+		// the prize of the tutorial gave the first XP point
+		Assert.Contains("label LevelLabel: Level 1\n", shows[1]);
+		Assert.Contains("label XPLabel: XP 2%\n", shows[1]);
+		Assert.Contains("xp: 1\n", shows[1]);
+
+		// the XP coin: 50 XP, level 2 (40 XP) with 11 of the next 60, the level-up popup, and the first of the machine's
+		// level bonuses (25 coins) paid
+		Assert.Matches(new Regex(@"board: .*CoinXP50 x1"), shows[2]);
+		int coins_before = coins(shows[2]);
+		Assert.Contains("level: 2\n", shows[3]);
+		Assert.Contains("xp: 51\n", shows[3]);
+		Assert.Contains("label LevelLabel: Level 2\n", shows[3]);
+		Assert.Contains("label XPLabel: XP 18%\n", shows[3]);
+		Assert.Contains("label PopupText: Level Up!\n", shows[3]);
+		Assert.Contains("label PopupLevelLabel: Level 2\n", shows[3]);
+		Assert.Equal(coins_before + 25, coins(shows[3]));
+
+		// the popup goes after its time; the level is saved with the game
+		Assert.DoesNotContain("Level Up!", shows[4]);
+		Assert.DoesNotContain("Exception:", output.Replace("SocketException", ""));
+		Assert.Contains("i\tPlayer.Level\t2", File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")));
+		Directory.Delete(data, true);
+	}
+
+	[Fact]
+	public void coins_regenerate_while_playing_and_for_the_time_away_shown_on_the_welcome_screen()
+	{
+		string data = HostRun.new_data_folder();
+
+		// ten coins dropped: below the regeneration limit the HUD counts down to the next coin, one comes each period
+		string first = HostRun.run(data, Steps.FTUE + Steps.repeat("touch CoinDropButton\nwait 0.5\n", 10) + "show\nwait 30\nshow\nquit\n");
+		string[] shows = Regex.Split(first, "> show\n");
+		Assert.Matches(new Regex(@"label RegenCountdownLabel: Next coin in 0:\d\d\n"), shows[1]);
+		int coins_at_quit = coins(shows[2]);
+		Assert.Equal(coins(shows[1]) + 1, coins_at_quit);
+		Assert.True(coins_at_quit < 30);
+
+		// five minutes away (the saved logoff time): a coin a minute, shown on the welcome screen with the rates and the limit
+		set_logoff_minutes_ago(data, 5);
+		string second = HostRun.run(data, "wait 3\nshow\ntap ContinueButton\nwait 1\nshow\nquit\n");
+		shows = Regex.Split(second, "> show\n");
+		Assert.Contains("dialogs: WelcomeDialog(Clone)\n", shows[1]);
+		Assert.Contains("label WelcomeText: While you were offline you gained 5 coins.\n", shows[1]);
+		Assert.Contains("label RegenRatesText: 60 Seconds 30 Seconds 30 Coins\n", shows[1]);
+		Assert.Equal(coins_at_quit + 5, coins(shows[1]));
+		Assert.Contains("screen: Main\n", shows[2]);
+		Assert.Contains("dialogs: \n", shows[2]);
+		Directory.Delete(data, true);
+	}
+
+	[Fact]
+	public void time_away_fills_the_wallet_only_up_to_the_regen_limit_and_a_full_wallet_gets_none()
+	{
+		string data = HostRun.new_data_folder();
+		HostRun.run(data, Steps.FTUE + Steps.repeat("touch CoinDropButton\nwait 0.5\n", 5) + "quit\n");
+
+		// an hour away: the coins up to the limit (30) only
+		set_logoff_minutes_ago(data, 60);
+		string capped = HostRun.run(data, "wait 3\nshow\ntap ContinueButton\nwait 1\nquit\n");
+		Assert.Matches(new Regex(@"label WelcomeText: While you were offline you gained [1-9] coins\.\n"), capped);
+		Assert.Contains("coins: 30\n", capped);
+		Assert.DoesNotContain("label RegenCountdownLabel", capped);
+
+		// at the limit: no coins, the over-limit text
+		set_logoff_minutes_ago(data, 60);
+		string full = HostRun.run(data, "wait 3\nshow\nquit\n");
+		Assert.Contains("label WelcomeText: You already have more coins than the Coin Regeneration Limit.\n", full);
+		Assert.Contains("coins: 30\n", full);
+		Directory.Delete(data, true);
+	}
+
+	private static int coins(string show)
+	{
+		return int.Parse(Regex.Match(show, @"\ncoins: (\d+)\n").Groups[1].Value);
+	}
+
+	// the player's last logoff, as LogoffTimeTracking saved it (DateTime.ToBinary in the prefs file), moved back
+	private static void set_logoff_minutes_ago(string data, int minutes)
+	{
+		string prefs = Path.Combine(data, "PlayerPrefs.txt");
+		string text = Regex.Replace(File.ReadAllText(prefs), @"s\tlogoff_time\t-?\d+",
+			"s\tlogoff_time\t" + DateTime.Now.AddMinutes(-minutes).ToBinary());
+		File.WriteAllText(prefs, text);
+	}
+}

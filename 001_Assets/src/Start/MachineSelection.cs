@@ -2,8 +2,8 @@
 // MachineSelectionUI with a column per machine of the app (its progress pips, one a level from its unlock level to the
 // next machine's, and its machine button: MachineSelectButton with its unlock level), not scrolled (ScrollingPanel),
 // the first pip ending the pips' "unlock" run (MachineSelectionUI.animation_end_callback), the pick-a-dozer dialog's
-// loader; the HUD button that opens the screen (an app of more than one machine); MachineUnlockEvents' unlock list (a machine unlocked above level 1, its dialog)
-// and the unlock dialogs (new dozers coming, chip dozer unlocked).
+// loader; the HUD button that opens the screen (an app of more than one machine); MachineUnlockEvents' unlock list
+// (a machine unlocked above level 1, its dialog) and the unlock dialogs (new dozers coming, chip dozer unlocked).
 using UnityEngine;
 
 public static class MachineSelection

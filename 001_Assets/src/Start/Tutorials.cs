@@ -1,9 +1,9 @@
 // The first-time flow: TutorialPopup's object in the UI with a ResourceLoader per FTUE section ("FTUE/FTUESection0N",
 // Legacy ResourceIds) and per section of its coin shop and chip dozer tutorials, and the section prefabs: a tutorial
 // dialog with TutorialSection and its screens (a text, and a button where the player moves on, the game paused until
-// it is tapped; the first screen closes when a coin is dropped); FTUESpawnManager's scripted drops; the tutorial prompts of
-// TutorialPromptManager (the "you have coins" prompt that the back button also answers, the paused-game prompts, the
-// coin limit and shake prompts), with the "FTUE/PromptYouHaveCoins" prefab.
+// it is tapped; the first screen closes when a coin is dropped); FTUESpawnManager's scripted drops; the tutorial
+// prompts of TutorialPromptManager (the "you have coins" prompt that the back button also answers, the paused-game
+// prompts, the coin limit and shake prompts), with the "FTUE/PromptYouHaveCoins" prefab.
 using UnityEngine;
 
 public static class Tutorials

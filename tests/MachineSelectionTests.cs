@@ -62,22 +62,12 @@ public class MachineSelectionTests
 	}
 
 	// a player who went through the first-time tutorial (the scripted prize BearBlue left on the board), then played
-	// up to level 24, one XP short of 25; plus the given saved values (TYPE:KEY:VALUE)
+	// up to level 24, one XP short of 25; plus the given saved values
 	private static string level_24_player(params string[] more_values)
 	{
-		string data = HostRun.new_data_folder();
-		HostRun.run(data, Steps.FTUE + Steps.SPECIAL_DROP + "quit\n");
-		string prefs = Path.Combine(data, "PlayerPrefs.txt");
-		string text = File.ReadAllText(prefs);
-		string[] values = { "i:Player.Level:24", "i:current_xp:2019", "i:Player.PrevLevelXp:1902", "i:Player.NextLevelXp:2020" };
-		foreach (string value in System.Linq.Enumerable.Concat(values, more_values))
-		{
-			string[] parts = value.Split(':');
-			string line = parts[0] + "\t" + parts[1] + "\t" + parts[2];
-			Regex key = new Regex("^" + parts[0] + "\t" + Regex.Escape(parts[1]) + "\t.*$", RegexOptions.Multiline);
-			text = key.IsMatch(text) ? key.Replace(text, line) : text.TrimEnd('\n') + "\n" + line + "\n";
-		}
-		File.WriteAllText(prefs, text);
+		string data = Steps.player_with_a_prize_on_the_board();
+		Steps.set_saved_values(data, "i:Player.Level:24", "i:current_xp:2019", "i:Player.PrevLevelXp:1902", "i:Player.NextLevelXp:2020");
+		Steps.set_saved_values(data, more_values);
 		return data;
 	}
 }

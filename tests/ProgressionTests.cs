@@ -86,6 +86,26 @@ public class ProgressionTests
 		Directory.Delete(data, true);
 	}
 
+	[Fact]
+	public void the_level_bonus_raises_the_regen_limit_with_its_popup_and_the_welcome_screen_shows_the_new_limit()
+	{
+		// a player at level 2, one XP short of 3: the next level's bonus is the machine's second, +1 regen limit
+		string data = Steps.player_with_a_prize_on_the_board();
+		Steps.set_saved_values(data, "i:Player.Level:2", "i:current_xp:99", "i:Player.PrevLevelXp:40", "i:Player.NextLevelXp:100");
+		string output = HostRun.run(data, "wait 3\nshow\ntap ContinueButton\nwait 1\nenter Collector BearBlue(Clone)\nwait 0.5\nshow\nwait 3.5\nshow\nquit\n");
+		string[] shows = Regex.Split(output, "> show\n");
+		Assert.Contains("label RegenRatesText: 60 Seconds 30 Seconds 30 Coins\n", shows[1]);
+		Assert.Contains("level: 3\n", shows[2]);
+		Assert.Contains("label PopupText: Level Up!\n", shows[2]);
+		Assert.Contains("label PopupText: +1 Coin Regeneration Limit!\n", shows[3]);
+		Assert.Contains("i\tLevelBonusManager.RegenLimitBonus\t1", File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")));
+
+		set_logoff_minutes_ago(data, 5);
+		string second = HostRun.run(data, "wait 3\nshow\nquit\n");
+		Assert.Contains("label RegenRatesText: 60 Seconds 30 Seconds 31 Coins\n", second);
+		Directory.Delete(data, true);
+	}
+
 	private static int coins(string show)
 	{
 		return int.Parse(Regex.Match(show, @"\ncoins: (\d+)\n").Groups[1].Value);

@@ -74,4 +74,29 @@ public static class Steps
 	{
 		return new System.Text.StringBuilder().Insert(0, text, times).ToString();
 	}
+
+	// a new data folder: a player who went through the first-time tutorial and got its first scripted prize, BearBlue,
+	// left on the board
+	public static string player_with_a_prize_on_the_board()
+	{
+		string data = HostRun.new_data_folder();
+		HostRun.run(data, FTUE + SPECIAL_DROP + "quit\n");
+		return data;
+	}
+
+	// sets saved values (TYPE:KEY:VALUE, TYPE i, f or s) in the data folder's PlayerPrefs.txt, as a longer play would
+	// have saved them
+	public static void set_saved_values(string data, params string[] values)
+	{
+		string prefs = Path.Combine(data, "PlayerPrefs.txt");
+		string text = File.ReadAllText(prefs);
+		foreach (string value in values)
+		{
+			string[] parts = value.Split(new char[] { ':' }, 3);
+			string line = parts[0] + "\t" + parts[1] + "\t" + parts[2];
+			Regex key = new Regex("^" + parts[0] + "\t" + Regex.Escape(parts[1]) + "\t.*$", RegexOptions.Multiline);
+			text = key.IsMatch(text) ? key.Replace(text, line) : text.TrimEnd('\n') + "\n" + line + "\n";
+		}
+		File.WriteAllText(prefs, text);
+	}
 }

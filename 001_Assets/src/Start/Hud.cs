@@ -28,6 +28,7 @@ public static class Hud
 	{
 		GameObject hud = StartBuilder.template(name);
 		hud.layer = Ui.LAYER;
+		CoinLoop.build_counters(hud);
 		return hud;
 	}
 }

@@ -1,7 +1,8 @@
 // The board's item prefabs: a coin prefab per coin kind that the machines name (basic gold coin, specials, XP coins),
 // each a flat box with a Rigidbody, a mesh collider and a box collider (the "box" variant), the Coin component with its
-// ids and shake points, and an ActivatorReward on collection with the reward it gives; the prize lines of each
-// machine (a Collection with its four prize prefabs, under CollectionsManager) and the new-prize sparkle.
+// ids and shake points, and an ActivatorReward on collection with the rewards it gives (its coins, XP, dozer dollars,
+// a mini-game's consumable, an effect); the prize lines of each machine (a Collection with its four prize prefabs, under
+// CollectionsManager) and the new-prize sparkle.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -9,45 +10,72 @@ public static class Items
 {
 	private static readonly Vector3 COIN_SIZE = new Vector3(0.3f, 0.3f, 0.04f);
 
-	// name, group id, item id, Coin type, reward (coins, or XP for the XP group), shake points when guttered
+	// name, group id, item id, Coin type, shake points when guttered, then the rewards its collection gives: each
+	// { reward class, amount[, field, value...] } (coins with the bonus the special coin upgrades add, XP, dozer dollars,
+	// a mini-game's consumable, an effect)
 	private static readonly object[][] COINS =
 	{
-		new object[] { "Gold", "Basic", "", "Gold", 1, 1 },
-		new object[] { "Dollar", "Dollar", "", "Dollar", 1, 1 },
-		new object[] { "Wall", "Wall", "", "Teal", 1, 1 },
-		new object[] { "Silver", "Silver", "", "Silver", 10, 2 },
-		new object[] { "SilverBurst", "SilverBurst", "", "SilverBurst", 10, 2 },
-		new object[] { "Red", "Red", "", "Red", 5, 2 },
-		new object[] { "Blue", "Blue", "", "Blue", 5, 2 },
-		new object[] { "Gift", "Gift", "", "Orange", 1, 1 },
-		new object[] { "GameCenter", "GameCenter", "", "GameCenter", 1, 1 },
-		new object[] { "Giant", "Giant", "", "Giant", 25, 5 },
-		new object[] { "Speed", "Speed", "", "Speed", 1, 1 },
-		new object[] { "XP15", "XP", "15", "XP15", 15, 1 },
-		new object[] { "XP30", "XP", "30", "XP30", 30, 1 },
-		new object[] { "XP50", "XP", "50", "XP50", 50, 1 },
-		new object[] { "XP75", "XP", "75", "XP75", 75, 1 },
-		new object[] { "XP100", "XP", "100", "XP100", 100, 1 },
-		new object[] { "XP125", "XP", "125", "XP125", 125, 1 },
-		new object[] { "XP150", "XP", "150", "XP150", 150, 1 },
-		new object[] { "XP200", "XP", "200", "XP200", 200, 1 },
+		new object[] { "Gold", "Basic", "", "Gold", 1, coins(1) },
+		new object[] { "Dollar", "Dollar", "DozerDollar", "DozerDollar", 1, dozer_dollars(1) },
+		new object[] { "Wall", "Wall", "", "Teal", 1, coins(1), effect(typeof(RewardCoinWallEffect)) },
+		new object[] { "Silver", "Silver", "", "Silver", 2, coins(10, RewardCoin.CoinBonusType.BonusRewardSilver) },
+		new object[] { "SilverBurst", "SilverBurst", "", "SilverBurst", 2, coins(10, RewardCoin.CoinBonusType.BonusRewardSilverBurst), effect(typeof(RewardSilverBurst)) },
+		new object[] { "Red", "Red", "", "Red", 2, coins(5, RewardCoin.CoinBonusType.BonusRewardRed) },
+		new object[] { "Blue", "Blue", "", "Blue", 2, coins(5, RewardCoin.CoinBonusType.BonusRewardBlue) },
+		new object[] { "Gift", "Gift", "", "Gift", 1, coins(1), effect(typeof(RewardEffectGift)) },
+		new object[] { "GameCenter", "GameCenter", "", "GameCenter", 1, coins(1, RewardCoin.CoinBonusType.BonusRewardGameCenter), effect(typeof(RewardGameCenter)) },
+		new object[] { "Giant", "Giant", "", "Giant", 5, coins(25, RewardCoin.CoinBonusType.BonusRewardGiant), effect(typeof(RewardEffectGiant)) },
+		new object[] { "Speed", "Speed", "", "Speed", 1, coins(1), effect(typeof(RewardPlowSpeed)) },
+		new object[] { "XP15", "XP", "15", "XP15", 1, xp(15) },
+		new object[] { "XP30", "XP", "30", "XP30", 1, xp(30) },
+		new object[] { "XP50", "XP", "50", "XP50", 1, xp(50) },
+		new object[] { "XP75", "XP", "75", "XP75", 1, xp(75) },
+		new object[] { "XP100", "XP", "100", "XP100", 1, xp(100) },
+		new object[] { "XP125", "XP", "125", "XP125", 1, xp(125) },
+		new object[] { "XP150", "XP", "150", "XP150", 1, xp(150) },
+		new object[] { "XP200", "XP", "200", "XP200", 1, xp(200) },
 		// chips and the machines' own coins
-		new object[] { "Slots", "Slots", "", "ChipSlots", 1, 1 },
-		new object[] { "DollarSlots", "Dollar", "Slots", "Dollar", 1, 1 },
-		new object[] { "Gambler", "Gambler", "", "Gambler", 1, 1 },
-		new object[] { "GiantRewarder", "GiantRewarder", "", "GiantRewarder", 25, 5 },
-		new object[] { "CoinShower", "CoinShower", "", "CoinShower", 1, 1 },
-		new object[] { "ChipStack2", "ChipStack", "2", "ChipStack2", 2, 1 },
-		new object[] { "ChipStack3", "ChipStack", "3", "ChipStack3", 3, 1 },
-		new object[] { "ChipStack4", "ChipStack", "4", "ChipStack4", 4, 1 },
-		new object[] { "ChipStackBurst", "ChipStack", "Burst", "ChipStackBurst", 10, 2 },
-		new object[] { "Gem10k", "Gem", "10k", "Gem10k", 10, 2 },
-		new object[] { "Gold10k", "Gold10k", "", "Gold10k", 10, 2 },
-		new object[] { "Moon", "Moon", "", "Moon", 1, 1 },
-		new object[] { "Ghost", "Ghost", "", "Ghost", 1, 1 },
-		new object[] { "FullMoonSilver", "Silver", "FullMoon", "Silver", 10, 2 },
-		new object[] { "FullMoonGhost", "Ghost", "FullMoon", "Ghost", 1, 1 },
+		new object[] { "Slots", "Slots", "", "ChipSlots", 1, consumable(1, "SlotMachine") },
+		new object[] { "DollarSlots", "Dollar", "Slots", "DozerDollar", 1, dozer_dollars(1) },
+		new object[] { "Gambler", "Gambler", "", "Gambler", 1, consumable(1, "ChanceChip") },
+		new object[] { "GiantRewarder", "GiantRewarder", "", "GiantRewarder", 5, coins(1), effect(typeof(RewardDropGiant)) },
+		new object[] { "CoinShower", "CoinShower", "", "CoinShower", 1, coins(1), effect(typeof(RewardCoinShower)) },
+		new object[] { "ChipStack2", "ChipStack", "2", "ChipStack2", 1, coins(2) },
+		new object[] { "ChipStack3", "ChipStack", "3", "ChipStack3", 1, coins(3) },
+		new object[] { "ChipStack4", "ChipStack", "4", "ChipStack4", 1, coins(4) },
+		new object[] { "ChipStackBurst", "ChipStack", "Burst", "ChipStackBurst", 2, coins(10), effect(typeof(RewardSilverBurst)) },
+		new object[] { "Gem10k", "Gem", "10k", "Gem10k", 2, dozer_dollars(1) },
+		new object[] { "Gold10k", "Gold10k", "", "Gold10k", 2, coins(10) },
+		new object[] { "Moon", "Moon", "", "Moon", 1, coins(1), effect(typeof(RewardFullMoonEffect)) },
+		new object[] { "Ghost", "Ghost", "", "Ghost", 1, consumable(1, "GhostHunt") },
+		new object[] { "FullMoonSilver", "Silver", "FullMoon", "Silver", 2, coins(10, RewardCoin.CoinBonusType.BonusRewardSilver) },
+		new object[] { "FullMoonGhost", "Ghost", "FullMoon", "Ghost", 1, consumable(1, "GhostHunt") },
 	};
+
+	private static object[] coins(int amount, RewardCoin.CoinBonusType bonus = RewardCoin.CoinBonusType.BonusNone)
+	{
+		return new object[] { typeof(RewardCoin), amount, "m_additional_bonus_coins", bonus };
+	}
+
+	private static object[] xp(int amount)
+	{
+		return new object[] { typeof(RewardXP), amount, "m_apply_xp_bonus", true };
+	}
+
+	private static object[] dozer_dollars(int amount)
+	{
+		return new object[] { typeof(RewardDozerDollar), amount, "m_dozer_dollar_earn_type", DozerDollarEarnType.SpecialCoin };
+	}
+
+	private static object[] consumable(int amount, string mini_game)
+	{
+		return new object[] { typeof(RewardMiniGameConsumable), amount, "m_target_mini_game", mini_game };
+	}
+
+	private static object[] effect(System.Type reward)
+	{
+		return new object[] { reward, 1 };
+	}
 
 	// machine, prize line, its four prizes (the first lines are the ones the machines lay out at the start)
 	private static readonly string[][] PRIZE_LINES =
@@ -70,11 +98,13 @@ public static class Items
 		for (int value = 4; value <= 14; value++)
 		{
 			string name = "Silver" + value;
-			s_coins[name] = coin(name, "Silver", value.ToString(), "Silver", value, 2);
+			s_coins[name] = coin(name, "Silver", value.ToString(), "Silver", 2, new object[][] { coins(value) });
 		}
 		foreach (object[] row in COINS)
 		{
-			s_coins[(string)row[0]] = coin((string)row[0], (string)row[1], (string)row[2], (string)row[3], (int)row[4], (int)row[5]);
+			object[][] rewards = new object[row.Length - 5][];
+			System.Array.Copy(row, 5, rewards, 0, rewards.Length);
+			s_coins[(string)row[0]] = coin((string)row[0], (string)row[1], (string)row[2], (string)row[3], (int)row[4], rewards);
 		}
 	}
 
@@ -121,7 +151,7 @@ public static class Items
 		return s_coins[name];
 	}
 
-	private static Coin coin(string name, string group_id, string item_id, string type, int reward, int shake_points)
+	private static Coin coin(string name, string group_id, string item_id, string type, int shake_points, object[][] rewards)
 	{
 		GameObject go = StartBuilder.template("Coin" + name);
 		go.AddComponent<MeshFilter>().sharedMesh = Mesh.create_box(COIN_SIZE);
@@ -136,10 +166,18 @@ public static class Items
 		StartBuilder.set_fields(coin, "m_system_id", "Coin", "m_group_id", group_id, "m_item_id", item_id, "m_metrics_id", name,
 			"m_display_name", name, "m_type", type, "m_shake_points", shake);
 
-		RewardBase reward_component = group_id == "XP" ? (RewardBase)go.AddComponent<RewardXP>() : go.AddComponent<RewardCoin>();
-		reward_component.AmountPerLevel = new int[] { reward };
+		RewardBase[] reward_components = new RewardBase[rewards.Length];
+		for (int i = 0; i < rewards.Length; i++)
+		{
+			reward_components[i] = (RewardBase)go.AddComponent((System.Type)rewards[i][0]);
+			reward_components[i].AmountPerLevel = new int[] { (int)rewards[i][1] };
+			for (int field = 2; field < rewards[i].Length; field += 2)
+			{
+				StartBuilder.set_field(reward_components[i], (string)rewards[i][field], rewards[i][field + 1]);
+			}
+		}
 		ActivatorReward activator = go.AddComponent<ActivatorReward>();
-		StartBuilder.set_fields(activator, "m_trigger_type", Activator.TriggerType.OnCollection, "m_rewards", new RewardBase[] { reward_component });
+		StartBuilder.set_fields(activator, "m_trigger_type", Activator.TriggerType.OnCollection, "m_rewards", reward_components);
 		return coin;
 	}
 }

@@ -1,7 +1,8 @@
 // The machines: the machine parent of the Main scene (MachineInfo's machine list for the app variant, MachineProxy
 // beside one ResourceLoader per machine, its LoaderID the machine's identifier) and a prefab per machine under
-// "Machines/...": the machine component with its coin prefabs, the plow, the coin drop button over the board, the
-// collector and gutter triggers, frictions, walls and the named transform where the initial coins are laid out.
+// "Machines/...": the machine component with its coin prefabs, out-of-coins dialog and shake meter, the plow, the coin
+// drop button over the board, the collector, gutter and coin landing triggers, frictions, the coin walls and the named
+// transforms where the initial coins are laid out and where dropped, effect and prize items appear.
 using UnityEngine;
 
 public static class Machines
@@ -41,6 +42,19 @@ public static class Machines
 		new[] { "m_full_moon_ghost_coin_prefab", "FullMoonGhost" },
 	};
 	private static readonly string[] SPECIAL_COINS = { "Red", "Blue", "Wall", "Gift", "Dollar" };
+
+	// the named spots where items appear: dropped and effect coins lie flat as they fall (their rotation), effect coins
+	// fall from above the middle of the board, prizes drop where the player drops coins
+	private static readonly object[][] SPAWN_TRANSFORMS =
+	{
+		new object[] { "ItemSpawnTransform", new Vector3(0f, 1.2f, 0.9f) },
+		new object[] { "GiantItemSpawnTransform", new Vector3(0f, 1.2f, 0.2f) },
+		new object[] { "TrinketSpawnTransform", new Vector3(0f, 1.2f, 0.9f) },
+	};
+	// the coin walls along the sides of the board: lowered (inactive) until a wall coin or bonus raises them
+	private const float WALL_LOWERED_Y = -0.2f;
+	private const float WALL_RAISED_Y = 0.2f;
+	private static readonly float[] WALL_SIDES_X = { -0.95f, 0.95f };
 
 	private static object[][] machines_of_app()
 	{
@@ -155,6 +169,25 @@ public static class Machines
 		spawn.transform.localRotation = Quaternion.Euler(90f, 0f, 0f);
 		StartBuilder.set_field(spawn.GetComponent<NamedTransform>(), "m_name", spawn.name);
 
+		// the named spots where items appear
+		foreach (object[] spot in SPAWN_TRANSFORMS)
+		{
+			GameObject spawn_spot = StartBuilder.child(root, (string)spot[0], typeof(NamedTransform));
+			spawn_spot.transform.localPosition = (Vector3)spot[1];
+			spawn_spot.transform.localRotation = Quaternion.Euler(90f, 0f, 0f);
+			StartBuilder.set_field(spawn_spot.GetComponent<NamedTransform>(), "m_name", spawn_spot.name);
+		}
+
+		// the landing trigger over the board that a dropped coin falls through, and the coin walls
+		trigger(root, "CoinLandingTrigger", typeof(CoinLandingTrigger), new Vector3(0f, 0.3f, -0.5f), new Vector3(2f, 0.1f, 4f));
+		for (int i = 0; i < WALL_SIDES_X.Length; i++)
+		{
+			GameObject wall = StartBuilder.child(root, "CoinWall" + i, typeof(BoxCollider), typeof(CoinWall));
+			wall.transform.localPosition = new Vector3(WALL_SIDES_X[i], WALL_LOWERED_Y, -0.5f);
+			wall.GetComponent<BoxCollider>().size = new Vector3(0.1f, WALL_RAISED_Y - WALL_LOWERED_Y, 4f);
+			StartBuilder.set_fields(wall.GetComponent<CoinWall>(), "m_inactive_position_y", WALL_LOWERED_Y, "m_active_position_y", WALL_RAISED_Y);
+		}
+
 		// the level-up bonuses, given in turn: coins, then one more coin of regeneration limit
 		GameObject coin_bonus = StartBuilder.child(root, "LevelBonusCoins", typeof(LevelBonus), typeof(RewardCoin));
 		coin_bonus.GetComponent<RewardCoin>().AmountPerLevel = new int[] { 25 };
@@ -164,7 +197,8 @@ public static class Machines
 		StartBuilder.set_field(regen_bonus.GetComponent<LevelBonus>(), "m_sprite_name", "PlusOneRegenLimit");
 
 		Machine machine = (Machine)root.AddComponent(machine_class);
-		StartBuilder.set_fields(machine, "m_identifier", identifier, "m_machine_type", machine_type);
+		StartBuilder.set_fields(machine, "m_identifier", identifier, "m_machine_type", machine_type,
+			"m_out_of_coins_dialog_prefab", CoinLoop.OutOfCoinsDialog, "m_has_shake_meter", true);
 		StartBuilder.set_list(machine, "m_ordered_level_up_bonuses", coin_bonus.GetComponent<LevelBonus>(), regen_bonus.GetComponent<LevelBonus>());
 		foreach (string[] coin_field in COIN_FIELDS)
 		{

@@ -16,6 +16,7 @@ public static class Startup
 		Settings.register();
 		Shop.register();
 		Items.register();
+		CoinLoop.register();
 		Machines.register();
 		Hud.register();
 		Dialogs.register();

@@ -2,7 +2,8 @@
 // coins and buy buttons call DialogOutOfCoins), the popups of collected coins (CoinBonusSystem's single, double, triple
 // and coin attack popups) and of earned dozer dollars (DozerDollarManager's popup and currency names), and the HUD
 // counters, labels bound to the named values the game keeps: coins shown (DisplayValueManager), dozer dollars,
-// gift coins and the coins just won (CoinManagerUI), shake points (ShakeSystem); and the dropped gift coins' size.
+// gift coins and the coins just won (CoinManagerUI), shake points (ShakeSystem), the drop indicators left
+// (CoinDropSystem); and the dropped gift coins' size.
 // Hud.cs calls build_counters on each HUD prefab.
 using UnityEngine;
 
@@ -32,6 +33,7 @@ public static class CoinLoop
 		new object[] { "CoinIncome", "CoinManagerUI.CoinIncome", "+", "CoinManagerUI.CoinIncomeParticlesActive", 520f },
 		new object[] { "GiftCoinCounter", "CoinManagerUI.GiftCoinAmount", "Gift Coins: ", "CoinManagerUI.GiftCoinAmount", 480f },
 		new object[] { "ShakePoints", "CurrentShakePoints", "Shake: ", "", 440f },
+		new object[] { "CoinDropIndicators", "CoinDropSystem.AvailableCoinDrops", "Coin drops: ", "", 400f },
 	};
 
 	public static GameObject OutOfCoinsDialog { get; private set; }

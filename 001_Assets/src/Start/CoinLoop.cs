@@ -28,12 +28,12 @@ public static class CoinLoop
 	// label name, named value it shows, prefix, named value that shows it (none: always shown), its y on the HUD
 	private static readonly object[][] COUNTERS =
 	{
-		new object[] { "CoinCounter", "DisplayValueManager.DisplayCoins", "Coins: ", "", 600f },
-		new object[] { "DozerDollarCounter", "DozerDollarManager.PlayerDozerDollars", "Dozer Dollars: ", "", 560f },
-		new object[] { "CoinIncome", "CoinManagerUI.CoinIncome", "+", "CoinManagerUI.CoinIncomeParticlesActive", 520f },
-		new object[] { "GiftCoinCounter", "CoinManagerUI.GiftCoinAmount", "Gift Coins: ", "CoinManagerUI.GiftCoinAmount", 480f },
-		new object[] { "ShakePoints", "CurrentShakePoints", "Shake: ", "", 440f },
-		new object[] { "CoinDropIndicators", "CoinDropSystem.AvailableCoinDrops", "Coin drops: ", "", 400f },
+		new object[] { "CoinCounter", "DisplayValueManager.DisplayCoins", "Coins: ", "", 520f },
+		new object[] { "DozerDollarCounter", "DozerDollarManager.PlayerDozerDollars", "Dozer Dollars: ", "", 480f },
+		new object[] { "CoinIncome", "CoinManagerUI.CoinIncome", "+", "CoinManagerUI.CoinIncomeParticlesActive", 440f },
+		new object[] { "GiftCoinCounter", "CoinManagerUI.GiftCoinAmount", "Gift Coins: ", "CoinManagerUI.GiftCoinAmount", 400f },
+		new object[] { "ShakePoints", "CurrentShakePoints", "Shake: ", "", 360f },
+		new object[] { "CoinDropIndicators", "CoinDropSystem.AvailableCoinDrops", "Coin drops: ", "", 320f },
 	};
 
 	public static GameObject OutOfCoinsDialog { get; private set; }

@@ -17,6 +17,7 @@ public static class Items
 	{
 		new object[] { "Gold", "Basic", "", "Gold", 1, coins(1) },
 		new object[] { "Dollar", "Dollar", "DozerDollar", "DozerDollar", 1, dozer_dollars(1) },
+		new object[] { "Gem", "Gem", "", "Gem", 1, dozer_dollars(1) },
 		new object[] { "Wall", "Wall", "", "Teal", 1, coins(1), effect(typeof(RewardCoinWallEffect)) },
 		new object[] { "Silver", "Silver", "", "Silver", 2, coins(10, RewardCoin.CoinBonusType.BonusRewardSilver) },
 		new object[] { "SilverBurst", "SilverBurst", "", "SilverBurst", 2, coins(10, RewardCoin.CoinBonusType.BonusRewardSilverBurst), effect(typeof(RewardSilverBurst)) },

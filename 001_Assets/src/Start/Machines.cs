@@ -42,6 +42,13 @@ public static class Machines
 		new[] { "m_full_moon_ghost_coin_prefab", "FullMoonGhost" },
 	};
 	private static readonly string[] SPECIAL_COINS = { "Red", "Blue", "Wall", "Gift", "Dollar" };
+	// the machine classes whose premium currency coin is another coin: class, field, coin
+	private static readonly object[][] COIN_FIELDS_OF_MACHINE =
+	{
+		new object[] { typeof(MachineHaunted), "m_dozer_dollar_coin_prefab", "Gem" },
+		new object[] { typeof(MachineJackpot), "m_dozer_dollar_coin_prefab", "Gem" },
+		new object[] { typeof(MachinePirates), "m_dozer_dollar_coin_prefab", "Gem" },
+	};
 
 	// the named spots where items appear: dropped and effect coins lie flat as they fall (their rotation), effect coins
 	// fall from above the middle of the board, prizes drop where the player drops coins
@@ -205,6 +212,13 @@ public static class Machines
 			if (StartBuilder.has_field(machine, coin_field[0]))
 			{
 				StartBuilder.set_field(machine, coin_field[0], Items.coin(coin_field[1]));
+			}
+		}
+		foreach (object[] coin_field in COIN_FIELDS_OF_MACHINE)
+		{
+			if ((System.Type)coin_field[0] == machine_class)
+			{
+				StartBuilder.set_field(machine, (string)coin_field[1], Items.coin((string)coin_field[2]));
 			}
 		}
 		if (StartBuilder.has_field(machine, "m_special_coin_types"))

@@ -14,7 +14,7 @@ public class CoinLoopTests
 	{
 		string data = data_folder("i\tGiftManager:GiftType:0\t1", "i\ttotal_coins\t7");
 		string output = HostRun.run(data, "wait 3\ntouch CoinDropButton\nshow\n" + repeat("touch CoinDropButton\n", 7) + "show\n"
-			+ "wait 4\ntouch CoinDropButton\nwait 1.5\ntouch CoinDropButton\nwait 1\nshow\nquit\n");
+			+ "wait 4\ntouch CoinDropButton\nwait 1.5\ntouch CoinDropButton\nwait 1\nshow\nenter Collector CoinSilver(Clone)\nwait 1\nshow\nquit\n");
 		List<string> shows = show_blocks(output);
 
 		// the gift coin drops first and costs no coin; its counter goes
@@ -32,6 +32,9 @@ public class CoinLoopTests
 		Assert.Contains("label CoinDropIndicators: Coin drops: 5\n", shows[2]);
 		Assert.Matches(new Regex(@"dialogs: .*OutOfCoinsDialog"), shows[2]);
 		Assert.Contains("label Text: You're out of coins!", shows[2]);
+		// coins won close it
+		Assert.Contains("coins: 10\n", shows[3]);
+		Assert.DoesNotContain("OutOfCoinsDialog", shows[3]);
 		Directory.Delete(data, true);
 	}
 

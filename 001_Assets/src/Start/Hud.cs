@@ -30,6 +30,7 @@ public static class Hud
 		hud.layer = Ui.LAYER;
 		Levels.build_hud(hud);
 		MachineSelection.build_hud(hud);
+		CoinLoop.build_counters(hud);
 		return hud;
 	}
 }

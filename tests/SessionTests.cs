@@ -43,7 +43,8 @@ public class SessionTests
 	{
 		string data = HostRun.new_data_folder();
 		string first = HostRun.run(data, "wait 2\nshow\ntouch CoinDropButton\ntouch CoinDropButton\ntouch CoinDropButton\nwait 1\nshow\nquit\n");
-		Assert.Contains("dialogs: FTUESection01(Clone)\nlabel Text: Tap the board to drop a coin!\n", first);
+		Assert.Contains("dialogs: FTUESection01(Clone)\n", first);
+		Assert.Contains("label Text: Tap the board to drop a coin!\n", first);
 		string[] first_states = states(first);
 		Assert.Matches(new Regex(@"^board: .*CoinGold x\d+.*\ncoins: 30\n"), first_states[0]);
 		Assert.Contains("coins: 27", first_states[1]);
@@ -52,8 +53,9 @@ public class SessionTests
 		set_pref(data, "i", "ftue_tutorial_section", "4");
 		set_pref(data, "s", "logoff_time", DateTime.Now.AddHours(-2).ToBinary().ToString());
 		string second = HostRun.run(data, "wait 3\nshow\ntap ContinueButton\nwait 1\nshow\nquit\n");
-		Assert.Contains("screen: Welcome\ndialogs: WelcomeDialog(Clone)\nlabel WelcomeText: While you were offline you gained 3 coins.\n"
-			+ "label RegenRatesText: 60 Seconds 30 Seconds 30 Coins\n", second);
+		Assert.Contains("screen: Welcome\ndialogs: WelcomeDialog(Clone)\n", second);
+		Assert.Contains("label WelcomeText: While you were offline you gained 3 coins.\n", second);
+		Assert.Contains("label RegenRatesText: 60 Seconds 30 Seconds 30 Coins\n", second);
 		// the saved board (the coins dropped never landed: there is no physics) and the coins with the 3 regenerated
 		Assert.Equal(first_states[0], states(second)[0]);
 		Assert.Matches(new Regex(@"> tap ContinueButton.*\n.*\n> show\nscreen: Main\ndialogs: \n"), second);

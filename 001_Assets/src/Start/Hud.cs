@@ -1,8 +1,8 @@
 // The HUD: HUDManager's object in the UI (it loads the machine type's HUD prefab under itself when a machine starts)
-// and the HUD prefabs of the app's machines: the HUD buttons along the top and bottom edges of the screen (each an
-// OnClickUseCallbackRegistry calling its receiver), with the machine's own HUD component (HUDCasino, HUDPirates: their
-// spin button calls them; HUDHaunted, HUDJackpot: they load the button layout, with its CoinDropIndicatorConfig,
-// through a loader of their own).
+// and the HUD prefabs of the app's machines: the HUD's views of the other areas (Levels, MachineSelection, CoinLoop),
+// the HUD buttons along the bottom edge of the screen (each an OnClickUseCallbackRegistry calling its receiver), with the
+// machine's own HUD component (HUDCasino, HUDPirates: their spin button calls them; HUDHaunted, HUDJackpot: they load
+// the button layout, with its CoinDropIndicatorConfig, through a loader of their own).
 using UnityEngine;
 
 public static class Hud
@@ -11,27 +11,29 @@ public static class Hud
 	private const int BUTTON_HEIGHT = 80;
 
 	// the buttons of every HUD: name, callback (of DefaultCallbackRegistry), x, y (UI pixels from the screen's centre)
+	// (the counters and the machines button are along the top: Levels, CoinLoop, MachineSelection)
 	private static readonly object[][] BUTTONS =
 	{
-		new object[] { "CoinCounterButton", "Menus.coin_counter_button_pressed_receiver", -300, 590 },
-		new object[] { "CoinShopButton", "Menus.coin_shop_button_pressed_receiver", -200, 590 },
-		new object[] { "DozerDollarShopButton", "Menus.dozer_dollar_shop_button_pressed_receiver", -100, 590 },
-		new object[] { "FreeCoinsButton", "Menus.free_coins_button_pressed_receiver", 0, 590 },
-		new object[] { "FreeDozerDollarsButton", "Menus.free_dozer_dollars_button_pressed_receiver", 100, 590 },
-		new object[] { "MenuButton", "Menus.menu_button_pressed_reciever", 200, 590 },
-		new object[] { "SettingsButton", "Menus.settings_button_pressed_receiver", 300, 590 },
-		new object[] { "PrizesButton", "Menus.prizes_button_pressed", -300, -590 },
-		new object[] { "PuzzlesButton", "Menus.open_puzzles_screen", -200, -590 },
-		new object[] { "TreasuresButton", "Menus.open_treasures_screen", -100, -590 },
-		new object[] { "BonusItemsButton", "Menus.bonus_items_button_pressed", 0, -590 },
-		new object[] { "DailyGiftButton", "DailyGiftSystem.OpenDailyGiftDialog", 100, -590 },
-		new object[] { "ShakeButton", "OnShakeButtonClicked", 200, -590 },
-		new object[] { "MachineSelectButton", "Menus.load_machine_select", 300, -590 },
+		new object[] { "CoinCounterButton", "Menus.coin_counter_button_pressed_receiver", -300, -590 },
+		new object[] { "CoinShopButton", "Menus.coin_shop_button_pressed_receiver", -200, -590 },
+		new object[] { "DozerDollarShopButton", "Menus.dozer_dollar_shop_button_pressed_receiver", -100, -590 },
+		new object[] { "FreeCoinsButton", "Menus.free_coins_button_pressed_receiver", 0, -590 },
+		new object[] { "FreeDozerDollarsButton", "Menus.free_dozer_dollars_button_pressed_receiver", 100, -590 },
+		new object[] { "MenuButton", "Menus.menu_button_pressed_reciever", 200, -590 },
+		new object[] { "SettingsButton", "Menus.settings_button_pressed_receiver", 300, -590 },
+		new object[] { "PrizesButton", "Menus.prizes_button_pressed", -300, -490 },
+		new object[] { "PuzzlesButton", "Menus.open_puzzles_screen", -200, -490 },
+		new object[] { "TreasuresButton", "Menus.open_treasures_screen", -100, -490 },
+		new object[] { "BonusItemsButton", "Menus.bonus_items_button_pressed", 0, -490 },
+		new object[] { "DailyGiftButton", "DailyGiftSystem.OpenDailyGiftDialog", 100, -490 },
+		new object[] { "ShakeButton", "OnShakeButtonClicked", 200, -490 },
 	};
-	// a second receiver of a button's tap: button, callback
+	private const int OWN_BUTTON_X = 300;
+	private const int OWN_BUTTON_Y = -490;
+	// a second receiver of a button's tap, if the HUD has that button: button, callback
 	private static readonly string[][] BADGES =
 	{
-		new[] { "MachineSelectButton", "MachineUnlockEvents.machine_selection_badge_pressed_receiver" },
+		new[] { "MachinesButton", "MachineUnlockEvents.machine_selection_badge_pressed_receiver" },
 	};
 
 	// per app variant, its HUDs: machine type, Resources path, HUD component (or null), the machine's own button (name,
@@ -88,6 +90,9 @@ public static class Hud
 		string name = path.Substring(path.LastIndexOf('/') + 1);
 		GameObject hud = StartBuilder.template(name);
 		hud.layer = Ui.LAYER;
+		Levels.build_hud(hud);
+		MachineSelection.build_hud(hud);
+		CoinLoop.build_counters(hud);
 		GameObject layout = hud;
 		if (hud_component == typeof(HUDHaunted) || hud_component == typeof(HUDJackpot))
 		{
@@ -102,12 +107,15 @@ public static class Hud
 		}
 		foreach (string[] badge in BADGES)
 		{
-			StartBuilder.set_fields(layout.transform.Find(badge[0]).gameObject.AddComponent<OnClickUseCallbackRegistry>(),
-				"m_callback_name", badge[1], "m_use_default_registry", true);
+			Transform badge_button = hud.transform.Find(badge[0]);
+			if (badge_button != null)
+			{
+				StartBuilder.set_fields(badge_button.gameObject.AddComponent<OnClickUseCallbackRegistry>(), "m_callback_name", badge[1], "m_use_default_registry", true);
+			}
 		}
 		if (own_button != null)
 		{
-			button(layout, (string)own_button[0], (string)own_button[1], 0, -490, (bool)own_button[2]);
+			button(layout, (string)own_button[0], (string)own_button[1], OWN_BUTTON_X, OWN_BUTTON_Y, (bool)own_button[2]);
 		}
 		if (hud_component != null)
 		{

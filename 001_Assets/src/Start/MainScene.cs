@@ -38,7 +38,9 @@ public static class MainScene
 		}
 		build_sound(managers.transform.Find("Sound").gameObject);
 		Machines.build_parent(root, managers);
+		MachineSelection.build(managers);
 		Shop.build(managers);
+		CoinLoop.build(managers);
 		Items.build_prize_lines(managers.transform.Find("CollectionsManager").gameObject, Machines.identifiers());
 
 		// the game camera looks at the board from above its front edge
@@ -53,6 +55,7 @@ public static class MainScene
 		GameObject ui = Ui.build_root(root);
 		Hud.build(ui);
 		Dialogs.build_screens(ui);
+		Dialogs.build_menus(managers);
 		Tutorials.build(ui, managers);
 
 		GameObject parts = StartBuilder.child(root, "MainParts");

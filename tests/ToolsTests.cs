@@ -48,11 +48,19 @@ public class ToolsTests
 		Assert.NotEmpty(saved);
 		Assert.Contains("i\tStatistics::CoinsDroppedLifetime\t1\n", File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")));
 
-		// with the server up, the saved packets are pushed (then deleted) and the heartbeat is sent
+		// with the server up, the saved packets are pushed (then deleted), then the new session's (the coin drop counted in
+		// its machine load's progression snapshot), and the heartbeat is sent
 		Process server = start_metrics_server(record, settings);
 		try
 		{
-			string second = HostRun.run(data, "wait 12\n#pause 1000\nwait 2\n#pause 1000\nwait 2\n#pause 1000\nwait 2\nquit\n", "", settings);
+			// a push a game second, each once the answer to the one before has come (real time between the commands for the
+			// answers, with room for a busy machine)
+			string commands = "wait 12\n";
+			for (int i = 0; i < saved.Count + 6; i++)
+			{
+				commands += HostRun.PAUSE + "700\nwait 2\n";
+			}
+			string second = HostRun.run(data, commands + "quit\n", "", settings);
 			Assert.Contains("----- Main init finished -----", second);
 			server.StandardInput.Close();
 			server.WaitForExit(10000);

@@ -41,8 +41,8 @@ public static class Ui
 		return camera_object;
 	}
 
-	// the debug menu (WidgetDebug: shown by its init in development builds): the debug button, the drop-down list of
-	// cheats (it opens above the button, down to the screen's bottom), the up/down paging buttons, an info label; and the
+	// the debug menu (WidgetDebug: shown by its init in development builds): the debug button (left, above the HUD's
+	// rows), the drop-down list of cheats (it opens above the button), the up/down paging buttons, an info label; and the
 	// FPS counter (FpsTrackerUI, that the debug menu's FPS item turns on)
 	private static void build_debug_widget(GameObject parent)
 	{
@@ -52,10 +52,10 @@ public static class Ui
 		UIAnchor secondary = StartBuilder.child<UIAnchor>(debug, "AnchorSecondary");
 		secondary.side = UIAnchor.Side.BottomRight;
 		GameObject debug_button = button(primary.gameObject, "DebugButton", 80, 80, 1);
-		debug_button.transform.localPosition = new Vector3(40f, 40f, 0f);
+		debug_button.transform.localPosition = new Vector3(40f, 250f, 0f);
 		debug_button.AddComponent<UIButtonAction>();
 		GCPopupList popup_list = StartBuilder.child<GCPopupList>(primary.gameObject, "DebugPopupList");
-		popup_list.transform.localPosition = new Vector3(90f, 600f, 0f);
+		popup_list.transform.localPosition = new Vector3(90f, 800f, 0f);
 		UILabel info = label(secondary.gameObject, "InfoLabel", "", 1);
 		info.gameObject.SetActive(false);
 		WidgetDebugCoinDozer widget = debug.AddComponent<WidgetDebugCoinDozer>();

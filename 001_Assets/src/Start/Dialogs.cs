@@ -1,6 +1,7 @@
 // Dialog and screen prefabs: the helpers that make a dialog (a UI panel with DialogBase), its texts and its buttons
 // (OnClickUseCallbackRegistry naming the callback they call), the screens that ScreenResourceLoader opens per
-// ScreenType (the Welcome screen: WelcomeScreenDisplay's texts and WelcomeScreenContinueButton), the exit dialog of the
+// ScreenType (the Welcome screen: WelcomeScreenDisplay's texts and WelcomeScreenContinueButton; the Settings screen of
+// Options.cs), the exit dialog of the
 // back button, and the Screens parent in the UI.
 using UnityEngine;
 
@@ -32,7 +33,8 @@ public static class Dialogs
 		System.Type data_type = StartBuilder.element_type(typeof(ScreenResourceLoader), "m_screen_resource_data");
 		StartBuilder.set_fields(loader, "m_screen_parent", screens.transform);
 		StartBuilder.set_list(loader, "m_screen_resource_data",
-			StartBuilder.value(data_type, "m_screen", ScreenType.Welcome, "m_resource_id", Legacy.ResourceManager.ResourceId.WelcomeDialog, "m_is_dialog", true));
+			StartBuilder.value(data_type, "m_screen", ScreenType.Welcome, "m_resource_id", Legacy.ResourceManager.ResourceId.WelcomeDialog, "m_is_dialog", true),
+			StartBuilder.value(data_type, "m_screen", ScreenType.Settings, "m_or_resource_loader", Options.build_loader(screens)));
 	}
 
 	// a dialog prefab: a panel with DialogBase and a background sprite

@@ -28,6 +28,12 @@ public static class Hud
 	{
 		GameObject hud = StartBuilder.template(name);
 		hud.layer = Ui.LAYER;
+
+		// the settings button (top right): Menus opens the Settings screen
+		GameObject settings = Ui.button(hud, "SettingsButton", 90, 90, 1);
+		settings.transform.localPosition = new Vector3(300f, 580f, 0f);
+		StartBuilder.set_fields(settings.AddComponent<OnClickUseCallbackRegistry>(), "m_callback_name", "Menus.settings_button_pressed_receiver",
+			"m_use_default_registry", true);
 		return hud;
 	}
 }

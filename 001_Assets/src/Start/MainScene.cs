@@ -38,6 +38,7 @@ public static class MainScene
 		build_sound(managers.transform.Find("Sound").gameObject);
 		Machines.build_parent(root, managers);
 		Shop.build(managers);
+		Options.build(managers);
 		Items.build_prize_lines(managers.transform.Find("CollectionsManager").gameObject, Machines.identifiers());
 
 		// the game camera looks at the board from above its front edge

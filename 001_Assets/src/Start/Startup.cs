@@ -20,6 +20,7 @@ public static class Startup
 		Hud.register();
 		Dialogs.register();
 		Tutorials.register();
+		Options.register();
 		SceneManager.register_scene(FIRST_SCENE, LoadingScene.build);
 		SceneManager.register_scene(MainScene.NAME, MainScene.build);
 	}

@@ -12,7 +12,6 @@ public class RateUsSystem : MonoBehaviourSingleton<RateUsSystem>
 	private const int RATE_US_LEVEL_INTERVAL = 5;
 	private const string RATED_SAVE_KEY = "RateUsSystem::Rated";
 	private const string LAST_ASKED_LEVEL_SAVE_KEY = "RateUsSystem::LastAskedLevel";
-	private const string STORE_PAGE_URL_PREFIX = "market://details?id=";
 
 	[SerializeField]
 	private ResourceID m_rate_us_dialog_resource_id = null;
@@ -71,7 +70,7 @@ public class RateUsSystem : MonoBehaviourSingleton<RateUsSystem>
 	{
 		PlayerPrefHelper.save_bool(RATED_SAVE_KEY, true);
 		m_is_ask_pending = false;
-		MarketUtilities.launch_application(AppIDs.PackageBundleID, STORE_PAGE_URL_PREFIX + AppIDs.PackageBundleID);
+		Application.OpenURL(URLData.Instance.get_url_by_app_type(AppType.DEFAULT));
 	}
 
 	private void Awake()

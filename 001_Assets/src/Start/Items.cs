@@ -139,7 +139,9 @@ public static class Items
 		RewardBase reward_component = group_id == "XP" ? (RewardBase)go.AddComponent<RewardXP>() : go.AddComponent<RewardCoin>();
 		reward_component.AmountPerLevel = new int[] { reward };
 		ActivatorReward activator = go.AddComponent<ActivatorReward>();
-		StartBuilder.set_fields(activator, "m_trigger_type", Activator.TriggerType.OnCollection, "m_rewards", new RewardBase[] { reward_component });
+		// the Game Center coin also counts towards the game-center coin milestones
+		RewardBase[] rewards = group_id == "GameCenter" ? new RewardBase[] { reward_component, go.AddComponent<RewardGameCenter>() } : new RewardBase[] { reward_component };
+		StartBuilder.set_fields(activator, "m_trigger_type", Activator.TriggerType.OnCollection, "m_rewards", rewards);
 		return coin;
 	}
 }

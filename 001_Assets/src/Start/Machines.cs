@@ -14,7 +14,7 @@ public static class Machines
 		new object[] { "Casino", typeof(MachineCasino), "Machines/CasinoMachine", MachineType.Second },
 	};
 	private static readonly object[][] HAUNTED = { new object[] { "Haunted", typeof(MachineHaunted), "Machines/HauntedMachine", MachineType.First,
-		new[] { typeof(MiniGameGhostHunt), typeof(FullMoonMode), typeof(HauntedTutorialManager), typeof(Leaderboards), typeof(Achievements) } } };
+		new[] { typeof(MiniGameGhostHunt), typeof(FullMoonMode), typeof(HauntedTutorialManager), typeof(Leaderboards), typeof(AchievementsHaunted) } } };
 	private static readonly object[][] JACKPOT = { new object[] { "Jackpot", typeof(MachineJackpot), "Machines/JackpotMachine", MachineType.First,
 		new[] { typeof(JackpotSlotMachine), typeof(JackpotSlotMachineUI), typeof(JackpotLetterManager), typeof(JackpotTutorialManager), typeof(DiceManager),
 			typeof(JackpotMachineAnimation), typeof(JackpotCameraAnimation) } } };

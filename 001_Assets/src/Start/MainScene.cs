@@ -25,6 +25,7 @@ public static class MainScene
 		typeof(CoinDozerMetricsHandler), typeof(BonusItemsManager), typeof(BonusItemSlideInButtonsManager),
 		typeof(CoinDropLimiter), typeof(FlyoffManager), typeof(FXPoolManager), typeof(TapHereIndicator),
 		typeof(NotEnoughCurrencyDialogManager), typeof(FpsTracker),
+		typeof(GooglePlayGamesManager),
 	};
 
 	public static void build()
@@ -39,6 +40,8 @@ public static class MainScene
 		Machines.build_parent(root, managers);
 		Shop.build(managers);
 		Options.build(managers);
+		StartBuilder.set_fields(managers.transform.Find("DozerDollarManager").GetComponent<DozerDollarManager>(),
+			"m_premium_currency_name_singular", "Dozer Dollar", "m_premium_currency_name_plural", "Dozer Dollars");
 		Items.build_prize_lines(managers.transform.Find("CollectionsManager").gameObject, Machines.identifiers());
 
 		// the game camera looks at the board from above its front edge

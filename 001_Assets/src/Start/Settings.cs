@@ -1,6 +1,7 @@
 // The settings assets that the game loads from Resources by name: GameTimeTrackingSettings (the play-time trackers)
 // and the Google Play Games manager (GCGooglePlayGamesManager, with a blank default player picture); the debug build's
-// error display prefab (DebugManagerErrorDisplay).
+// error display prefab (DebugManagerErrorDisplay); NotificationManagerSettings with the local notifications' prefabs
+// (coins full, and one, two and three days after the session's start).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -20,6 +21,37 @@ public static class Settings
 		Resources.register(GCGooglePlayGamesManager.GAMES_MANAGER_NAME, play_games);
 
 		StartBuilder.register(ErrorDisplay.ASSET_FILE_NAME, StartBuilder.template(ErrorDisplay.ASSET_FILE_NAME, typeof(ErrorDisplay)));
+
+		NotificationManagerSettings notifications = ScriptableObject.CreateInstance<NotificationManagerSettings>();
+		List<GameObject> notification_types = new List<GameObject>();
+		foreach (object[] row in NOTIFICATIONS)
+		{
+			GameObject notification = StartBuilder.template(((System.Type)row[0]).Name, (System.Type)row[0]);
+			StartBuilder.set_fields(notification.GetComponent((System.Type)row[0]), (object[])row[1]);
+			notification_types.Add(notification);
+		}
+		StartBuilder.set_field(notifications, "m_notification_types", notification_types);
+		Resources.register(NotificationManagerSettings.ASSET_FILE_NAME, notifications);
+	}
+
+	// the local notifications the game schedules (NotificationManagerSettings): kind, its fields and values
+	private static readonly object[][] NOTIFICATIONS =
+	{
+		new object[] { typeof(NotificationMaxRegen), new object[] { "m_random_alert_body_text",
+			new[] { "Your coins are full! Come back and drop all {0}.", "{0} coins are ready to drop!" } } },
+		new object[] { typeof(NotificationDay), day_notification(1) },
+		new object[] { typeof(NotificationDay), day_notification(2) },
+		new object[] { typeof(NotificationDay), day_notification(3) },
+	};
+
+	// a day notification's fields: the days after the session's start, its metric id and its texts, one with a dozer dollar
+	private static object[] day_notification(int days)
+	{
+		System.Type variation = StartBuilder.element_type(typeof(NotificationDay), "m_random_alert_variations");
+		System.Array variations = System.Array.CreateInstance(variation, 2);
+		variations.SetValue(StartBuilder.value(variation, "m_alert_body", "Your coins are waiting! Come back to {0}.", "m_does_reward_dozer_dollar", false), 0);
+		variations.SetValue(StartBuilder.value(variation, "m_alert_body", "Come back for a free {0}!", "m_does_reward_dozer_dollar", true), 1);
+		return new object[] { "m_num_days_from_now", days, "m_metric_id", "Day" + days, "m_random_alert_variations", variations };
 	}
 
 	private static T tracker<T>() where T : GameTimeTrackingData

@@ -1,0 +1,92 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Text.RegularExpressions;
+using Xunit;
+
+// The options screen, the rate-us dialog and the local notifications, run through the host as a player drives them.
+public class OptionsTests
+{
+	// the first-time tutorial as a new player plays it: drop a coin, collect a coin, OK, collect the prize, OK, OK
+	private const string FTUE_UP_TO_PRIZE = "wait 2\ntouch CoinDropButton\nwait 1\nenter Collector CoinGold(Clone)\nwait 1\ntap OK\nwait 1\n" +
+		"enter Collector BearPink(Clone)\nwait 1\n";
+	private const string FTUE = FTUE_UP_TO_PRIZE + "tap OK\nwait 1\ntap OK\nwait 2\n";
+
+	// the player's saved values (the data folder's PlayerPrefs file: TYPE, KEY, VALUE a line)
+	private static Dictionary<string, string> saved(string data)
+	{
+		Dictionary<string, string> values = new Dictionary<string, string>();
+		foreach (string line in File.ReadAllLines(Path.Combine(data, "PlayerPrefs.txt")))
+		{
+			string[] parts = line.Split('\t');
+			if (parts.Length == 3)
+			{
+				values[parts[1]] = parts[2];
+			}
+		}
+		return values;
+	}
+
+	// a data folder with a saved XP (a player at that XP who has not played on this device's board yet)
+	private static string data_with_xp(int xp)
+	{
+		string data = HostRun.new_data_folder();
+		File.WriteAllText(Path.Combine(data, "PlayerPrefs.txt"), "i\tcurrent_xp\t" + xp + "\n");
+		return data;
+	}
+
+	[Fact]
+	public void settings_screen_changes_and_saves_volume_vibration_and_notifications()
+	{
+		string data = HostRun.new_data_folder();
+		string output = HostRun.run(data, FTUE + "tap SettingsButton\nwait 1\nshow\n" +
+			"tap VolumeSlider\ntap VibrationCheckbox\ntap NotificationsCheckbox\ntap PrivacyPolicyLink\nwait 0.5\nshow\n" +
+			"tap BackButton\nwait 1\nshow\nquit\n");
+		Assert.Matches(new Regex(@"screen: Settings\n(.*\n)*label Title: Options\n"), output);
+		// offline (this machine reaches no time server) the link says so instead of opening the page
+		Assert.Contains("label StatusText: Internet Connection Required", output);
+		Assert.DoesNotContain("OpenURL:", output);
+		Assert.Matches(new Regex(@"tap BackButton.*\n.*\n> show\nscreen: Main\n"), output);
+
+		Dictionary<string, string> values = saved(data);
+		Assert.Equal("0.5", values["volume2"]);
+		Assert.Equal("0", values["VibrationEnabled"]);
+		Assert.Equal("0", values["NotificationsManager::notifications_enabled"]);
+		// with notifications off, quitting schedules none
+		Assert.DoesNotContain("[notifications] scheduled", output);
+		Directory.Delete(data, true);
+	}
+
+	[Fact]
+	public void rate_us_asks_at_level_five_close_closes_and_rate_opens_the_store_page_once_for_all()
+	{
+		// a player one prize short of level 5 (the save is given that XP: reaching it by play takes hundreds of XP coins)
+		string closing = data_with_xp(219);
+		string output = HostRun.run(closing, "wait 2\nshow\n" + FTUE_UP_TO_PRIZE + "show\ntap Close\nwait 1\nshow\nquit\n");
+		Assert.Matches(new Regex(@"level: 4\n"), output);
+		Assert.Matches(new Regex(@"dialogs: .*RateUsDialog\n(.*\n)*level: 5\n"), output);
+		Assert.Matches(new Regex(@"tap Close.*\n.*\n> show\n.*\ndialogs: FTUESection03\(Clone\)\n"), output);
+		Assert.DoesNotContain("OpenURL:", output);
+		Assert.False(saved(closing).ContainsKey("RateUsSystem::Rated"));
+		Directory.Delete(closing, true);
+
+		string rating = data_with_xp(219);
+		output = HostRun.run(rating, FTUE_UP_TO_PRIZE + "tap Rate\nwait 1\nshow\nquit\n");
+		Assert.Contains("OpenURL: market://details?id=com.dalratec.coindozer", output);
+		Assert.Matches(new Regex(@"tap Rate.*\n.*\n> show\n.*\ndialogs: FTUESection03\(Clone\)\n"), output);
+		Assert.Equal("1", saved(rating)["RateUsSystem::Rated"]);
+		Directory.Delete(rating, true);
+	}
+
+	[Fact]
+	public void pausing_schedules_the_notifications_and_resuming_cancels_them()
+	{
+		string data = HostRun.new_data_folder();
+		// coins full: the day notifications; a coin dropped: the coins-full notification
+		string output = HostRun.run(data, "wait 2\npause\nresume\ntouch CoinDropButton\nwait 1\npause\nresume\nquit\n");
+		Assert.Matches(new Regex(@"(\[notifications\] scheduled ""Day Notification"" at .*: Coin Dozer: .*\n){3}> pause\n"), output);
+		Assert.Matches(new Regex(@"(\[notifications\] cancelled ""Day Notification"" .*\n){3}> resume\n"), output);
+		Assert.Matches(new Regex(@"\[notifications\] scheduled ""Max Regen"" at .*: Coin Dozer: .*30.*\n> pause\n\[notifications\] cancelled ""Max Regen"" .*\n> resume\n"), output);
+		Assert.Matches(new Regex(@"> quit\n\[notifications\] scheduled ""Max Regen"""), output);
+		Directory.Delete(data, true);
+	}
+}

@@ -1,0 +1,101 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Text.RegularExpressions;
+using Xunit;
+
+// Achievements, leaderboards, Google Play Games and the game-center coin milestones, run through the host. The players
+// are returning ones whose save is given (past the first-time tutorial; a level, or a board with the coins to collect).
+public class SocialTests
+{
+	private static string prefs_path(string data)
+	{
+		return Path.Combine(data, "PlayerPrefs.txt");
+	}
+
+	private static Dictionary<string, string> saved(string data)
+	{
+		Dictionary<string, string> values = new Dictionary<string, string>();
+		foreach (string line in File.ReadAllLines(prefs_path(data)))
+		{
+			string[] parts = line.Split('\t');
+			if (parts.Length == 3)
+			{
+				values[parts[1]] = parts[2];
+			}
+		}
+		return values;
+	}
+
+	// a returning player past the first-time tutorial, with the given XP
+	private static string returning_player(int xp)
+	{
+		string data = HostRun.new_data_folder();
+		File.WriteAllText(prefs_path(data), "i\tcurrent_xp\t" + xp + "\ni\tftue_tutorial_section\t4\n");
+		return data;
+	}
+
+	// changes the saved board: the first items become the given item (group, item id, system)
+	private static void change_saved_items(string data, string machine, int count, string group_id, string item_id, string system_id)
+	{
+		string prefs = File.ReadAllText(prefs_path(data));
+		for (int i = 0; i < count; i++)
+		{
+			string item = machine + ".Item[" + i.ToString("00") + "]";
+			prefs = Regex.Replace(prefs, Regex.Escape(item) + @"\.GroupID\t.*", item + ".GroupID\t" + group_id);
+			prefs = Regex.Replace(prefs, Regex.Escape(item) + @"\.ItemID\t.*", item + ".ItemID\t" + item_id);
+			prefs = Regex.Replace(prefs, Regex.Escape(item) + @"\.SystemID\t.*", item + ".SystemID\t" + system_id);
+		}
+		File.WriteAllText(prefs_path(data), prefs);
+	}
+
+	[Fact]
+	public void haunted_keeps_achievement_progress_and_scores_and_goes_on_when_play_games_refuses_the_sign_in()
+	{
+		// level 3: the game signs in to Play Games by itself at the start; the stand-in refuses (silent, then with prompt)
+		string data = returning_player(150);
+		string first = HostRun.run(data, "wait 3\ntap ContinueButton\nwait 1\n" +
+			"enter Collector CoinGold(Clone)\nenter Collector CoinGold(Clone)\nenter Collector CoinGold(Clone)\nwait 1\n" +
+			"tap SettingsButton\nwait 1\ntap GooglePlayGamesButton\nwait 0.5\nshow\nquit\n", "--app haunted --development");
+		Assert.Contains("[Play Games] sign-in refused (silent)", first);
+		Assert.Contains("[Play Games] sign-in refused (with prompt)", first);
+		// the Play Games button: offline (no time server reachable here) the game says so
+		Assert.Matches(new Regex(@"screen: Settings\n(.*\n)*label StatusText: Internet Connection Required\n(.*\n)*label Label: Google Play Games\n"), first);
+		Dictionary<string, string> values = saved(data);
+		Assert.Equal("3", values["Achievements::TotalCoinsCollected"]);
+		Assert.Equal("0", values["Leaderboards::TotalPrizesCollected"]);
+		Assert.Equal("0", values["GCGooglePlayGamesManager.AutoSignInAvailable"]);
+
+		// the next session: no sign-in asked again; a prize collected counts for the score and the prize streak, and the
+		// coins of the first session are still counted
+		change_saved_items(data, "Haunted", 1, "Pumpkin", "Orange", "Prize");
+		string second = HostRun.run(data, "wait 3\ntap ContinueButton\nwait 1\nshow\nenter Collector PumpkinOrange(Clone)\n" +
+			"enter Collector CoinGold(Clone)\nwait 1\nquit\n", "--app haunted --development");
+		Assert.DoesNotContain("sign-in refused", second);
+		Assert.Matches(new Regex(@"board: .*PumpkinOrange x1"), second);
+		values = saved(data);
+		Assert.Equal("1", values["Leaderboards::TotalPrizesCollected"]);
+		Assert.Equal("1", values["Achievements::HighestPrizeStreak"]);
+		Assert.Equal("4", values["Achievements::TotalCoinsCollected"]);
+		Directory.Delete(data, true);
+	}
+
+	[Fact]
+	public void the_fifth_game_center_coin_of_a_session_pays_ten_coins()
+	{
+		// a returning player whose saved board holds five Game Center coins
+		string data = returning_player(0);
+		HostRun.run(data, "wait 3\nquit\n");
+		change_saved_items(data, "RedBrick", 5, "GameCenter", "", "Coin");
+
+		string collect = "";
+		for (int i = 0; i < 5; i++)
+		{
+			collect += "enter Collector CoinGameCenter(Clone)\nwait 1.5\n";
+		}
+		string output = HostRun.run(data, "wait 3\ntap ContinueButton\nwait 1\nshow\n" + collect + "show\nwait 3\nshow\nquit\n");
+		Assert.Matches(new Regex(@"board: .*CoinGameCenter x5.*\ncoins: 30\n"), output);
+		Assert.Matches(new Regex(@"label StatusText: Achievement Unlocked!\n(.*\n)*coins: 35\n"), output);
+		Assert.Matches(new Regex(@"wait 3: .*\n> show\n(.*\n)*coins: 45\n"), output);
+		Directory.Delete(data, true);
+	}
+}

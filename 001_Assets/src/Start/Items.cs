@@ -1,7 +1,8 @@
 // The board's item prefabs: a coin prefab per coin kind that the machines name (basic gold coin, specials, XP coins),
 // each a flat box with a Rigidbody, a mesh collider and a box collider (the "box" variant), the Coin component with its
-// ids and shake points, and an ActivatorReward on collection with the reward it gives; the prize lines of each
-// machine (a Collection with its four prize prefabs, under CollectionsManager) and the new-prize sparkle.
+// ids and shake points, and an ActivatorReward on collection with the reward it gives (the Game Center coin also counts
+// for the game-center coin milestones); the prize lines of each machine (a Collection with its four prize prefabs,
+// under CollectionsManager) and the new-prize sparkle.
 using System.Collections.Generic;
 using UnityEngine;
 

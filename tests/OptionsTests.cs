@@ -7,9 +7,8 @@ using Xunit;
 public class OptionsTests
 {
 	// the first-time tutorial as a new player plays it: drop a coin, collect a coin, OK, collect the prize, OK, OK
-	private const string FTUE_UP_TO_PRIZE = "wait 2\ntouch CoinDropButton\nwait 1\nenter Collector CoinGold(Clone)\nwait 1\ntap OK\nwait 1\n" +
-		"enter Collector BearPink(Clone)\nwait 1\n";
-	private const string FTUE = FTUE_UP_TO_PRIZE + "tap OK\nwait 1\ntap OK\nwait 2\n";
+	private const string FTUE = "wait 2\ntouch CoinDropButton\nwait 1\nenter Collector CoinGold(Clone)\nwait 1\ntap OK\nwait 1\n" +
+		"enter Collector BearPink(Clone)\nwait 1\ntap OK\nwait 1\ntap OK\nwait 2\n";
 
 	// the player's saved values (the data folder's PlayerPrefs file: TYPE, KEY, VALUE a line)
 	private static Dictionary<string, string> saved(string data)
@@ -26,11 +25,13 @@ public class OptionsTests
 		return values;
 	}
 
-	// a data folder with a saved XP (a player at that XP who has not played on this device's board yet)
-	private static string data_with_xp(int xp)
+	// a returning player (past the first-time tutorial) with a saved XP, on the Main screen after the Welcome screen
+	private const string RETURN_TO_BOARD = "wait 3\ntap ContinueButton\nwait 1\n";
+
+	private static string returning_player(int xp)
 	{
 		string data = HostRun.new_data_folder();
-		File.WriteAllText(Path.Combine(data, "PlayerPrefs.txt"), "i\tcurrent_xp\t" + xp + "\n");
+		File.WriteAllText(Path.Combine(data, "PlayerPrefs.txt"), "i\tcurrent_xp\t" + xp + "\ni\tftue_tutorial_section\t4\n");
 		return data;
 	}
 
@@ -60,19 +61,19 @@ public class OptionsTests
 	public void rate_us_asks_at_level_five_close_closes_and_rate_opens_the_store_page_once_for_all()
 	{
 		// a player one prize short of level 5 (the save is given that XP: reaching it by play takes hundreds of XP coins)
-		string closing = data_with_xp(219);
-		string output = HostRun.run(closing, "wait 2\nshow\n" + FTUE_UP_TO_PRIZE + "show\ntap Close\nwait 1\nshow\nquit\n");
-		Assert.Matches(new Regex(@"level: 4\n"), output);
-		Assert.Matches(new Regex(@"dialogs: .*RateUsDialog\n(.*\n)*level: 5\n"), output);
-		Assert.Matches(new Regex(@"tap Close.*\n.*\n> show\n.*\ndialogs: FTUESection03\(Clone\)\n"), output);
+		string closing = returning_player(219);
+		string output = HostRun.run(closing, RETURN_TO_BOARD + "show\nenter Collector BearPink(Clone)\nwait 1\nshow\ntap Close\nwait 1\nshow\nquit\n");
+		Assert.Matches(new Regex(@"screen: Main\ndialogs: \n(.*\n)*level: 4\n"), output);
+		Assert.Matches(new Regex(@"dialogs: RateUsDialog\n(.*\n)*label Text: Enjoying Coin Dozer\? Please rate us!\n(.*\n)*level: 5\n"), output);
+		Assert.Matches(new Regex(@"tap Close.*\n.*\n> show\n.*\ndialogs: \n"), output);
 		Assert.DoesNotContain("OpenURL:", output);
 		Assert.False(saved(closing).ContainsKey("RateUsSystem::Rated"));
 		Directory.Delete(closing, true);
 
-		string rating = data_with_xp(219);
-		output = HostRun.run(rating, FTUE_UP_TO_PRIZE + "tap Rate\nwait 1\nshow\nquit\n");
+		string rating = returning_player(219);
+		output = HostRun.run(rating, RETURN_TO_BOARD + "enter Collector BearPink(Clone)\nwait 1\ntap Rate\nwait 1\nshow\nquit\n");
 		Assert.Contains("OpenURL: market://details?id=com.dalratec.coindozer", output);
-		Assert.Matches(new Regex(@"tap Rate.*\n.*\n> show\n.*\ndialogs: FTUESection03\(Clone\)\n"), output);
+		Assert.Matches(new Regex(@"tap Rate.*\n.*\n> show\n.*\ndialogs: \n"), output);
 		Assert.Equal("1", saved(rating)["RateUsSystem::Rated"]);
 		Directory.Delete(rating, true);
 	}

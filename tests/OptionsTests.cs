@@ -10,30 +10,7 @@ public class OptionsTests
 	private const string FTUE = "wait 2\ntouch CoinDropButton\nwait 1\nenter Collector CoinGold(Clone)\nwait 1\ntap OK\nwait 1\n" +
 		"enter Collector BearPink(Clone)\nwait 1\ntap OK\nwait 1\ntap OK\nwait 2\n";
 
-	// the player's saved values (the data folder's PlayerPrefs file: TYPE, KEY, VALUE a line)
-	private static Dictionary<string, string> saved(string data)
-	{
-		Dictionary<string, string> values = new Dictionary<string, string>();
-		foreach (string line in File.ReadAllLines(Path.Combine(data, "PlayerPrefs.txt")))
-		{
-			string[] parts = line.Split('\t');
-			if (parts.Length == 3)
-			{
-				values[parts[1]] = parts[2];
-			}
-		}
-		return values;
-	}
-
-	// a returning player (past the first-time tutorial) with a saved XP, on the Main screen after the Welcome screen
-	private const string RETURN_TO_BOARD = "wait 3\ntap ContinueButton\nwait 1\n";
-
-	private static string returning_player(int xp)
-	{
-		string data = HostRun.new_data_folder();
-		File.WriteAllText(Path.Combine(data, "PlayerPrefs.txt"), "i\tcurrent_xp\t" + xp + "\ni\tftue_tutorial_section\t4\n");
-		return data;
-	}
+	private const string RETURN_TO_BOARD = Saves.RETURN_TO_BOARD;
 
 	[Fact]
 	public void settings_screen_changes_and_saves_volume_vibration_and_notifications()
@@ -48,7 +25,7 @@ public class OptionsTests
 		Assert.DoesNotContain("OpenURL:", output);
 		Assert.Matches(new Regex(@"tap BackButton.*\n.*\n> show\nscreen: Main\n"), output);
 
-		Dictionary<string, string> values = saved(data);
+		Dictionary<string, string> values = Saves.saved(data);
 		Assert.Equal("0.5", values["volume2"]);
 		Assert.Equal("0", values["VibrationEnabled"]);
 		Assert.Equal("0", values["NotificationsManager::notifications_enabled"]);
@@ -61,20 +38,20 @@ public class OptionsTests
 	public void rate_us_asks_at_level_five_close_closes_and_rate_opens_the_store_page_once_for_all()
 	{
 		// a player one prize short of level 5 (the save is given that XP: reaching it by play takes hundreds of XP coins)
-		string closing = returning_player(219);
+		string closing = Saves.returning_player(219);
 		string output = HostRun.run(closing, RETURN_TO_BOARD + "show\nenter Collector BearPink(Clone)\nwait 1\nshow\ntap Close\nwait 1\nshow\nquit\n");
 		Assert.Matches(new Regex(@"screen: Main\ndialogs: \n(.*\n)*level: 4\n"), output);
 		Assert.Matches(new Regex(@"dialogs: RateUsDialog\n(.*\n)*label Text: Enjoying Coin Dozer\? Please rate us!\n(.*\n)*level: 5\n"), output);
 		Assert.Matches(new Regex(@"tap Close.*\n.*\n> show\n.*\ndialogs: \n"), output);
 		Assert.DoesNotContain("OpenURL:", output);
-		Assert.False(saved(closing).ContainsKey("RateUsSystem::Rated"));
+		Assert.False(Saves.saved(closing).ContainsKey("RateUsSystem::Rated"));
 		Directory.Delete(closing, true);
 
-		string rating = returning_player(219);
+		string rating = Saves.returning_player(219);
 		output = HostRun.run(rating, RETURN_TO_BOARD + "enter Collector BearPink(Clone)\nwait 1\ntap Rate\nwait 1\nshow\nquit\n");
 		Assert.Contains("OpenURL: market://details?id=com.dalratec.coindozer", output);
 		Assert.Matches(new Regex(@"tap Rate.*\n.*\n> show\n.*\ndialogs: \n"), output);
-		Assert.Equal("1", saved(rating)["RateUsSystem::Rated"]);
+		Assert.Equal("1", Saves.saved(rating)["RateUsSystem::Rated"]);
 		Directory.Delete(rating, true);
 	}
 
@@ -89,5 +66,34 @@ public class OptionsTests
 		Assert.Matches(new Regex(@"\[notifications\] scheduled ""Max Regen"" at .*: Coin Dozer: .*30.*\n> pause\n\[notifications\] cancelled ""Max Regen"" .*\n> resume\n"), output);
 		Assert.Matches(new Regex(@"> quit\n\[notifications\] scheduled ""Max Regen"""), output);
 		Directory.Delete(data, true);
+	}
+}
+
+// A player's save in the data folder: reading the saved values, and a returning player given by their save.
+public static class Saves
+{
+	// the player's saved values (the data folder's PlayerPrefs file: TYPE, KEY, VALUE a line)
+	public static Dictionary<string, string> saved(string data)
+	{
+		Dictionary<string, string> values = new Dictionary<string, string>();
+		foreach (string line in File.ReadAllLines(Path.Combine(data, "PlayerPrefs.txt")))
+		{
+			string[] parts = line.Split('\t');
+			if (parts.Length == 3)
+			{
+				values[parts[1]] = parts[2];
+			}
+		}
+		return values;
+	}
+
+	// a returning player (past the first-time tutorial) with a saved XP, on the Main screen after the Welcome screen
+	public const string RETURN_TO_BOARD = "wait 3\ntap ContinueButton\nwait 1\n";
+
+	public static string returning_player(int xp)
+	{
+		string data = HostRun.new_data_folder();
+		File.WriteAllText(Path.Combine(data, "PlayerPrefs.txt"), "i\tcurrent_xp\t" + xp + "\ni\tftue_tutorial_section\t4\n");
+		return data;
 	}
 }

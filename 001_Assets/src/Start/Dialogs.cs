@@ -34,6 +34,7 @@ public static class Dialogs
 		StartBuilder.set_fields(loader, "m_screen_parent", screens.transform);
 		StartBuilder.set_list(loader, "m_screen_resource_data",
 			StartBuilder.value(data_type, "m_screen", ScreenType.Welcome, "m_resource_id", Legacy.ResourceManager.ResourceId.WelcomeDialog, "m_is_dialog", true),
+			StartBuilder.value(data_type, "m_screen", ScreenType.MachineSelect, "m_resource_id", Legacy.ResourceManager.ResourceId.MachineSelectionScrollBase),
 			StartBuilder.value(data_type, "m_screen", ScreenType.Settings, "m_or_resource_loader", Options.build_loader(screens)));
 	}
 

@@ -28,10 +28,13 @@ public static class Hud
 	{
 		GameObject hud = StartBuilder.template(name);
 		hud.layer = Ui.LAYER;
+		Levels.build_hud(hud);
+		MachineSelection.build_hud(hud);
+		CoinLoop.build_counters(hud);
 
-		// the settings button (top right): Menus opens the Settings screen
+		// the settings button (top left): Menus opens the Settings screen
 		GameObject settings = Ui.button(hud, "SettingsButton", 90, 90, 1);
-		settings.transform.localPosition = new Vector3(300f, 580f, 0f);
+		settings.transform.localPosition = new Vector3(-290f, 600f, 0f);
 		StartBuilder.set_fields(settings.AddComponent<OnClickUseCallbackRegistry>(), "m_callback_name", "Menus.settings_button_pressed_receiver",
 			"m_use_default_registry", true);
 		return hud;

@@ -38,10 +38,10 @@ public static class MainScene
 		}
 		build_sound(managers.transform.Find("Sound").gameObject);
 		Machines.build_parent(root, managers);
+		MachineSelection.build(managers);
 		Shop.build(managers);
+		CoinLoop.build(managers);
 		Options.build(managers);
-		StartBuilder.set_fields(managers.transform.Find("DozerDollarManager").GetComponent<DozerDollarManager>(),
-			"m_premium_currency_name_singular", "Dozer Dollar", "m_premium_currency_name_plural", "Dozer Dollars");
 		Items.build_prize_lines(managers.transform.Find("CollectionsManager").gameObject, Machines.identifiers());
 
 		// the game camera looks at the board from above its front edge

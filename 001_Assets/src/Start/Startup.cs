@@ -16,10 +16,13 @@ public static class Startup
 		Settings.register();
 		Shop.register();
 		Items.register();
+		CoinLoop.register();
 		Machines.register();
 		Hud.register();
 		Dialogs.register();
 		Tutorials.register();
+		Levels.register();
+		MachineSelection.register();
 		Options.register();
 		SceneManager.register_scene(FIRST_SCENE, LoadingScene.build);
 		SceneManager.register_scene(MainScene.NAME, MainScene.build);

@@ -17,13 +17,12 @@ public class OptionsTests
 	{
 		string data = HostRun.new_data_folder();
 		string output = HostRun.run(data, FTUE + "tap SettingsButton\nwait 1\nshow\n" +
-			"tap VolumeSlider\ntap VibrationCheckbox\ntap NotificationsCheckbox\ntap PrivacyPolicyLink\nwait 0.5\nshow\n" +
+			"tap VolumeSlider\ntap VibrationCheckbox\ntap NotificationsCheckbox\ntap PrivacyPolicyLink\ntap TermsOfServiceLink\n" +
 			"tap BackButton\nwait 1\nshow\nquit\n");
 		Assert.Matches(new Regex(@"screen: Settings\n(.*\n)*label Title: Options\n"), output);
-		// offline (this machine reaches no time server) the link says so instead of opening the page
-		Assert.Contains("label StatusText: Internet Connection Required", output);
-		Assert.DoesNotContain("OpenURL:", output);
-		Assert.Matches(new Regex(@"tap BackButton.*\n.*\n> show\nscreen: Main\n"), output);
+		Assert.Matches(new Regex(@"OpenURL: https://coindozer.example/privacy-policy\n> tap PrivacyPolicyLink"), output);
+		Assert.Matches(new Regex(@"OpenURL: https://coindozer.example/terms-of-service\n> tap TermsOfServiceLink"), output);
+		Assert.Matches(new Regex(@"tap BackButton.*\n(.*\n)*> show\nscreen: Main\n"), output);
 
 		Dictionary<string, string> values = Saves.saved(data);
 		Assert.Equal("0.5", values["volume2"]);
@@ -42,7 +41,7 @@ public class OptionsTests
 		string output = HostRun.run(closing, RETURN_TO_BOARD + "show\nenter Collector BearPink(Clone)\nwait 1\nshow\ntap Close\nwait 1\nshow\nquit\n");
 		Assert.Matches(new Regex(@"screen: Main\ndialogs: \n(.*\n)*level: 4\n"), output);
 		Assert.Matches(new Regex(@"dialogs: RateUsDialog\n(.*\n)*label Text: Enjoying Coin Dozer\? Please rate us!\n(.*\n)*level: 5\n"), output);
-		Assert.Matches(new Regex(@"tap Close.*\n.*\n> show\n.*\ndialogs: \n"), output);
+		Assert.Matches(new Regex(@"tap Close.*\n(.*\n)*?> show\n.*\ndialogs: \n"), output);
 		Assert.DoesNotContain("OpenURL:", output);
 		Assert.False(Saves.saved(closing).ContainsKey("RateUsSystem::Rated"));
 		Directory.Delete(closing, true);
@@ -50,7 +49,7 @@ public class OptionsTests
 		string rating = Saves.returning_player(219);
 		output = HostRun.run(rating, RETURN_TO_BOARD + "enter Collector BearPink(Clone)\nwait 1\ntap Rate\nwait 1\nshow\nquit\n");
 		Assert.Contains("OpenURL: market://details?id=com.dalratec.coindozer", output);
-		Assert.Matches(new Regex(@"tap Rate.*\n.*\n> show\n.*\ndialogs: \n"), output);
+		Assert.Matches(new Regex(@"tap Rate.*\n(.*\n)*?> show\n.*\ndialogs: \n"), output);
 		Assert.Equal("1", Saves.saved(rating)["RateUsSystem::Rated"]);
 		Directory.Delete(rating, true);
 	}

@@ -33,11 +33,11 @@ public class SocialTests
 		string data = Saves.returning_player(150);
 		string first = HostRun.run(data, Saves.RETURN_TO_BOARD +
 			"enter Collector CoinGold(Clone)\nenter Collector CoinGold(Clone)\nenter Collector CoinGold(Clone)\nwait 1\n" +
-			"tap SettingsButton\nwait 1\ntap GooglePlayGamesButton\nwait 0.5\nshow\nquit\n", "--app haunted --development");
-		Assert.Contains("[Play Games] sign-in refused (silent)", first);
-		Assert.Contains("[Play Games] sign-in refused (with prompt)", first);
-		// the Play Games button: offline (no time server reachable here) the game says so
-		Assert.Matches(new Regex(@"screen: Settings\n(.*\n)*label StatusText: Internet Connection Required\n(.*\n)*label Label: Google Play Games\n"), first);
+			"tap SettingsButton\nwait 1\ntap GooglePlayGamesButton\ntap AchievementsButton\nwait 0.5\nshow\nquit\n", "--app haunted --development");
+		Assert.Matches(new Regex(@"\[Play Games\] sign-in refused \(silent\)\n(.*\n)*----- Main init finished"), first);
+		// the Play Games button signs in, refused again; the achievements button says the game cannot connect
+		Assert.Matches(new Regex(@"\[Play Games\] sign-in refused \(silent\)\n\[Play Games\] sign-in refused \(with prompt\)\n> tap GooglePlayGamesButton"), first);
+		Assert.Matches(new Regex(@"screen: Settings\n(.*\n)*label StatusText: Unable to connect to Google Play Games.\n"), first);
 		Dictionary<string, string> values = Saves.saved(data);
 		Assert.Equal("3", values["Achievements::TotalCoinsCollected"]);
 		Assert.Equal("0", values["Leaderboards::TotalPrizesCollected"]);

@@ -1,8 +1,8 @@
 // The options (settings) screen and the rate-us dialog: the screen prefab that ScreenResourceLoader opens for
 // ScreenType.Settings (OptionsMenuUI laying out its buttons, the VolumeSlider, the notifications and vibration check
-// boxes, the more-games, Game Center and Google Play Games buttons, the privacy and terms links and the back button),
-// its loader under the Screens parent, and the rate-us dialog (RateUsDialog's "rate" and "close" buttons) that
-// RateUsSystem opens by its ResourceID.
+// boxes, the more-games, Game Center and Google Play Games buttons (with the achievements and leaderboards buttons),
+// the privacy and terms links, the button to the Info screen and the back button), its loader under the Screens
+// parent, and the rate-us dialog (RateUsDialog's "rate" and "close" buttons) that RateUsSystem opens by its ResourceID.
 using UnityEngine;
 
 public static class Options
@@ -16,6 +16,13 @@ public static class Options
 		new[] { "m_more_games_button", "MoreGamesButton", "More Games", "Menus.more_games_options_menu_button_pressed_receiver" },
 		new[] { "m_game_center_button", "GameCenterButton", "Game Center", "" },
 		new[] { "m_google_play_games_button", "GooglePlayGamesButton", "Google Play Games", "GooglePlayGamesManager.gpg_button_pressed_receiver" },
+	};
+
+	// the Play Games services' buttons: name, label, callback
+	private static readonly string[][] PLAY_GAMES_BUTTONS =
+	{
+		new[] { "AchievementsButton", "Achievements", "GooglePlayGamesManager.achievements_button_pressed_receiver" },
+		new[] { "LeaderboardsButton", "Leaderboards", "GooglePlayGamesManager.leaderboards_button_pressed_receiver" },
 	};
 
 	// link name and label, OnClickOpenURL's URLType
@@ -81,6 +88,15 @@ public static class Options
 			}
 			StartBuilder.set_field(menu, row[0], button);
 		}
+		// beside the Play Games button (and gone with it where the app has no Play Games): its achievements and leaderboards
+		GameObject play_games = (GameObject)StartBuilder.get_field(menu, "m_google_play_games_button");
+		for (int i = 0; i < PLAY_GAMES_BUTTONS.Length; i++)
+		{
+			GameObject button = Ui.button(play_games, PLAY_GAMES_BUTTONS[i][0], 125, 50, 4);
+			button.transform.localPosition = new Vector3(-65f + 130f * i, -75f, 0f);
+			Ui.label(button, "Label", PLAY_GAMES_BUTTONS[i][1], 5);
+			StartBuilder.set_fields(button.AddComponent<OnClickUseCallbackRegistry>(), "m_callback_name", PLAY_GAMES_BUTTONS[i][2], "m_use_default_registry", true);
+		}
 
 		System.Type url_type = typeof(OnClickOpenURL).GetNestedType("URLType", System.Reflection.BindingFlags.NonPublic);
 		for (int i = 0; i < LINKS.Length; i++)
@@ -90,6 +106,11 @@ public static class Options
 			Ui.label(link, "Label", LINKS[i][1], 3);
 			StartBuilder.set_field(link.AddComponent<OnClickOpenURL>(), "m_url_type", System.Enum.Parse(url_type, LINKS[i][2]));
 		}
+
+		GameObject info = Ui.button(screen, "InfoButton", 260, 56, 2);
+		info.transform.localPosition = new Vector3(0f, -225f, 0f);
+		Ui.label(info, "Label", "Special Coins", 3);
+		StartBuilder.set_field(info.AddComponent<NguiSetScreenOnClick>(), "m_screen", ScreenType.Info);
 
 		GameObject back = Ui.button(screen, "BackButton", 240, 90, 2);
 		back.transform.localPosition = new Vector3(0f, -300f, 0f);

@@ -28,6 +28,7 @@ public static class Hud
 	{
 		GameObject hud = StartBuilder.template(name);
 		hud.layer = Ui.LAYER;
+		Shop.build_hud_buttons(hud);
 		return hud;
 	}
 }

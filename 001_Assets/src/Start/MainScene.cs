@@ -52,6 +52,7 @@ public static class MainScene
 		GameObject ui = Ui.build_root(root);
 		Hud.build(ui);
 		Dialogs.build_screens(ui);
+		Shop.build_ui(ui, managers);
 		Tutorials.build(ui, managers);
 
 		GameObject parts = StartBuilder.child(root, "MainParts");

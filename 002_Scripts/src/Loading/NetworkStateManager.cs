@@ -253,7 +253,8 @@ public class NetworkStateManager : MonoBehaviour
 
 		try
 		{
-			Dns.BeginGetHostAddresses(hostname, on_dns_query_complete, hostname);
+			// the time servers are reached on the machine of the game's servers (GCServerSettings)
+			Dns.BeginGetHostAddresses(new Uri(GCServerSettings.MetricsUrl).Host, on_dns_query_complete, hostname);
 		}
 		catch (Exception e)
 		{

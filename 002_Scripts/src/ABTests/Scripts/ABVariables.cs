@@ -224,6 +224,40 @@ public static class ABVariables
 	/// Machine.ChipWeightsABVarPrefix): every group starts at weight 1 and may grow to 2 (plain: an even pick). </summary>
 	public static readonly Dictionary<string, ABVariableFloat> COIN_WEIGHTS = create_coin_weights();
 
+	/// <summary> The shop's products and the offer packs, by the names their Leanplum ids give (plain): each shop tier's
+	/// IAP offer, its coins or dozer dollars, no sale offer (empty) and 20% more in a sale; each pack's offer, coins,
+	/// dozer dollars, texts and hours on offer, and the starter pack's coin drops and idle seconds before it shows. </summary>
+	public static readonly List<ABVariableBase> SHOP_AND_OFFER_PACKS = define_variables(new object[]
+	{
+		"Shop.PrimaryCurrency.Tier1.OfferName", "offer.coins.one", "Shop.PrimaryCurrency.Tier1.Value", 60,
+		"Shop.PrimaryCurrency.Tier1.SaleOfferName", "", "Shop.PrimaryCurrency.Tier1.SaleValue", 72,
+		"Shop.PrimaryCurrency.Tier2.OfferName", "offer.coins.two", "Shop.PrimaryCurrency.Tier2.Value", 200,
+		"Shop.PrimaryCurrency.Tier2.SaleOfferName", "", "Shop.PrimaryCurrency.Tier2.SaleValue", 240,
+		"Shop.PrimaryCurrency.Tier3.OfferName", "offer.coins.three", "Shop.PrimaryCurrency.Tier3.Value", 450,
+		"Shop.PrimaryCurrency.Tier3.SaleOfferName", "", "Shop.PrimaryCurrency.Tier3.SaleValue", 540,
+		"Shop.PrimaryCurrency.Tier4.OfferName", "offer.coins.four", "Shop.PrimaryCurrency.Tier4.Value", 1000,
+		"Shop.PrimaryCurrency.Tier4.SaleOfferName", "", "Shop.PrimaryCurrency.Tier4.SaleValue", 1200,
+		"Shop.PremiumCurrency.Tier1.OfferName", "offer.dollars.one", "Shop.PremiumCurrency.Tier1.Value", 10,
+		"Shop.PremiumCurrency.Tier1.SaleOfferName", "", "Shop.PremiumCurrency.Tier1.SaleValue", 12,
+		"Shop.PremiumCurrency.Tier2.OfferName", "offer.dollars.two", "Shop.PremiumCurrency.Tier2.Value", 35,
+		"Shop.PremiumCurrency.Tier2.SaleOfferName", "", "Shop.PremiumCurrency.Tier2.SaleValue", 42,
+		"Shop.PremiumCurrency.Tier3.OfferName", "offer.dollars.three", "Shop.PremiumCurrency.Tier3.Value", 80,
+		"Shop.PremiumCurrency.Tier3.SaleOfferName", "", "Shop.PremiumCurrency.Tier3.SaleValue", 96,
+		"OfferPack.StarterPack01.OfferName", "offer.pack.starter", "OfferPack.StarterPack01.PrimaryCurrency", 500,
+		"OfferPack.StarterPack01.PremiumCurrency", 20, "OfferPack.StarterPack01.OfferValueText", "5x Value",
+		"OfferPack.StarterPack01.OfferText", "Starter Pack", "OfferPack.StarterPack01.DurationHours", 48.0f,
+		"OfferPack.StarterPack01.RequirementCoins", 20, "OfferPack.StarterPack01.RequirementIdleSeconds", 5.0f,
+		"OfferPack.StarterPack02.OfferName", "offer.pack.weekend", "OfferPack.StarterPack02.PrimaryCurrency", 800,
+		"OfferPack.StarterPack02.PremiumCurrency", 30, "OfferPack.StarterPack02.OfferValueText", "5x Value",
+		"OfferPack.StarterPack02.OfferText", "Weekend Pack", "OfferPack.StarterPack02.DurationHours", 48.0f,
+		"OfferPack.ValuePack01.OfferName", "offer.pack.value", "OfferPack.ValuePack01.PrimaryCurrency", 1500,
+		"OfferPack.ValuePack01.PremiumCurrency", 60, "OfferPack.ValuePack01.OfferValueText", "3x Value",
+		"OfferPack.ValuePack01.OfferText", "Value Pack", "OfferPack.ValuePack01.DurationHours", 48.0f,
+		"OfferPack.DefaultSalePack.OfferName", "offer.pack.sale", "OfferPack.DefaultSalePack.PrimaryCurrency", 300,
+		"OfferPack.DefaultSalePack.PremiumCurrency", 10, "OfferPack.DefaultSalePack.OfferValueText", "2x Value",
+		"OfferPack.DefaultSalePack.OfferText", "Coin Sale", "OfferPack.DefaultSalePack.DurationHours", 24.0f,
+	});
+
 	private static readonly ABVariableBool s_impulse_save_enabled = new ABVariableBool("IMPULSE_SAVE_ENABLED", true);
 	private static readonly ABVariableBool s_impulse_spawn_enabled = new ABVariableBool("IMPULSE_SPAWN_ENABLED", true);
 
@@ -420,6 +454,30 @@ public static class ABVariables
 		add_weights(weights, "CoinWeights", coin_groups, "Initial", "Max");
 		add_weights(weights, Machine.ChipWeightsABVarPrefix, chip_groups, Machine.ChipWeightsInitialSubVarSuffix, Machine.ChipWeightsMaxSubVarSuffix);
 		return weights;
+	}
+
+	// pairs of (name, default): a string, int or float variable by the default's type
+	private static List<ABVariableBase> define_variables(object[] names_and_defaults)
+	{
+		List<ABVariableBase> variables = new List<ABVariableBase>();
+		for (int i = 0; i < names_and_defaults.Length; i += 2)
+		{
+			string name = (string)names_and_defaults[i];
+			object default_value = names_and_defaults[i + 1];
+			if (default_value is string)
+			{
+				variables.Add(new ABVariableString(name, (string)default_value));
+			}
+			else if (default_value is int)
+			{
+				variables.Add(new ABVariableInt(name, (int)default_value));
+			}
+			else
+			{
+				variables.Add(new ABVariableFloat(name, (float)default_value));
+			}
+		}
+		return variables;
 	}
 
 	private static void add_weights(Dictionary<string, ABVariableFloat> weights, string prefix, string[] groups, string initial_suffix, string max_suffix)

@@ -32,7 +32,8 @@ public static class Dialogs
 		System.Type data_type = StartBuilder.element_type(typeof(ScreenResourceLoader), "m_screen_resource_data");
 		StartBuilder.set_fields(loader, "m_screen_parent", screens.transform);
 		StartBuilder.set_list(loader, "m_screen_resource_data",
-			StartBuilder.value(data_type, "m_screen", ScreenType.Welcome, "m_resource_id", Legacy.ResourceManager.ResourceId.WelcomeDialog, "m_is_dialog", true));
+			StartBuilder.value(data_type, "m_screen", ScreenType.Welcome, "m_resource_id", Legacy.ResourceManager.ResourceId.WelcomeDialog, "m_is_dialog", true),
+			StartBuilder.value(data_type, "m_screen", ScreenType.Treasure, "m_or_resource_loader", Ads.treasure_screen_loader(screens), "m_is_dialog", true));
 	}
 
 	// a dialog prefab: a panel with DialogBase and a background sprite

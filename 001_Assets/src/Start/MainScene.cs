@@ -18,7 +18,7 @@ public static class MainScene
 		typeof(ItemStorage), typeof(Spawner), typeof(CollectionsManager), typeof(CollectionsManagerUI), typeof(PuzzleManager),
 		typeof(KompuGacha), typeof(MiniGameManager),
 		typeof(FTUESpawnManager), typeof(EarthquakeSystem), typeof(ShakeSystem), typeof(CoinEffectGiant),
-		typeof(CoinEffectPrizeBox), typeof(GameCenterScript), typeof(GameCenterItemHandler), typeof(AdSystemCoinDozer),
+		typeof(CoinEffectPrizeBox), typeof(GameCenterScript), typeof(GameCenterItemHandler),
 		typeof(OfferWallManagerCoinDozer), typeof(IncentiveManager), typeof(IAPHelper), typeof(ShopManager),
 		typeof(OfferPackManager), typeof(ProductSaleManager), typeof(RateUsSystem), typeof(MachineUnlockEvents),
 		typeof(DailyGiftSystem), typeof(MysteryBoxManager), typeof(MenuNotifications),
@@ -38,6 +38,7 @@ public static class MainScene
 		build_sound(managers.transform.Find("Sound").gameObject);
 		Machines.build_parent(root, managers);
 		Shop.build(managers);
+		Ads.build(managers);
 		Items.build_prize_lines(managers.transform.Find("CollectionsManager").gameObject, Machines.identifiers());
 
 		// the game camera looks at the board from above its front edge

@@ -15,6 +15,7 @@ public static class Startup
 		LoadingScene.register();
 		Settings.register();
 		Shop.register();
+		Ads.register();
 		Items.register();
 		Machines.register();
 		Hud.register();

@@ -21,6 +21,7 @@ public static class Dialogs
 		text(exit, "Text", "Are you sure you want to quit?", 150f);
 		button(exit, "Quit", "Menus.user_is_quitting", -100f, true);
 		button(exit, "Stay", "CloseDialog", -250f, false);
+		button(exit, "MoreGames", "Menus.more_games_exit_dialog_button_pressed_receiver", -350f, true);
 		StartBuilder.register(Legacy.ResourceManager.resource_id_to_path(Legacy.ResourceManager.ResourceId.ExitScreen), exit);
 	}
 

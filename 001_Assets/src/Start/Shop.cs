@@ -164,6 +164,7 @@ public static class Shop
 		StartBuilder.set_fields(dialog.AddComponent<DialogShop>(), "m_coin_shop", coin_shop, "m_dozer_dollar_shop", dozer_dollar_shop);
 		int coin_rows = 0;
 		int dollar_rows = 0;
+		System.Collections.Generic.List<GameObject> sale_values = new System.Collections.Generic.List<GameObject>();
 		foreach (object[] tier in TIERS)
 		{
 			string prefix = (string)tier[1];
@@ -173,7 +174,19 @@ public static class Shop
 			UILabel value = button.transform.Find("Label").GetComponent<UILabel>();
 			StartBuilder.set_fields(value.gameObject.AddComponent<ValueTextFieldNumberBinding>(), "m_named_value", prefix + ".Value",
 				"m_postfix", coins ? " Coins" : " Dozer Dollars");
+			if (coins)
+			{
+				// in a coin sale the tier's sale amount shows beside it
+				UILabel sale_value = Ui.label(button, "SaleValue", "", 4);
+				sale_value.transform.localPosition = new Vector3(200f, 0f, 0f);
+				StartBuilder.set_fields(sale_value.gameObject.AddComponent<ValueTextFieldNumberBinding>(), "m_named_value", prefix + ".SaleValue",
+					"m_prefix", "Sale: ", "m_postfix", " Coins");
+				sale_values.Add(sale_value.gameObject);
+			}
 		}
+		ValueEnableBinding sale = coin_shop.AddComponent<ValueEnableBinding>();
+		StartBuilder.set_field(sale, "m_named_value", "Shop.PrimaryCurrency.SaleEnabled");
+		StartBuilder.set_list(sale, "m_game_objects_to_show", sale_values.ToArray());
 		Dialogs.button(coin_shop, "RemoveAds", "Shop.RemoveAds.Clicked", PAGE_TOP - ROW_HEIGHT * coin_rows, false);
 		Dialogs.button(coin_shop, "OpenDozerDollarShop", "OnOpenDozerDollarShopClicked", PAGE_TOP - ROW_HEIGHT * (coin_rows + 1), false);
 		Dialogs.button(dozer_dollar_shop, "OpenCoinShop", "OnOpenCoinShopClicked", PAGE_TOP - ROW_HEIGHT * dollar_rows, false);

@@ -4,74 +4,161 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-// The shop's paid purchases, with the game run in this process (the billing stand-in's paid answer is a test's own
-// call, reachable only here). Game statics persist in a process, so the game starts once, in this one test.
-public class ShopPurchaseTests
+// The store's and Tapjoy's answers that only a test may give (a paid purchase, currency earned on the offer wall),
+// with the game run in this process from its start (the stand-ins' test hooks are reachable only here). Game statics
+// persist in a process, so the game starts once for this class (its tests run one after another) and each test leaves
+// the board as it found it.
+public class ShopPurchaseTests : IClassFixture<ShopPurchaseTests.Game>
 {
-	[Fact]
-	public void paid_purchases_credit_coins_dozer_dollars_a_pack_and_remove_ads_through_the_shop()
+	private readonly Game m_game;
+
+	public ShopPurchaseTests(Game game)
 	{
-		string data = HostRun.new_data_folder();
-		File.WriteAllText(Path.Combine(data, "ABVariableOverrides.json"), "{\"FTUE_TUTORIAL_ENABLED\": false, \"COIN_SHOP_FTUE_ENABLED\": false}");
-		StringWriter log = new StringWriter();
-		Environment.SetEnvironmentVariable("COIN_DOZER_APP", "standard");
-		Environment.SetEnvironmentVariable("COIN_DOZER_STORE", "google");
-		Engine.init(data, false);
-		Engine.set_output(log, log);
-		try
+		m_game = game;
+	}
+
+	[Fact]
+	public void the_shop_shows_store_prices_an_unpaid_purchase_credits_nothing_and_a_paid_one_stops_at_the_receipt_check()
+	{
+		Assert.Equal("$0.99", price("Shop.PrimaryCurrency.Tier1.Price"));
+		Assert.Equal("$9.99", price("Shop.PrimaryCurrency.Tier4.Price"));
+		Assert.Equal("$4.99", price("Shop.PremiumCurrency.Tier3.Price"));
+		int coins = CoinManager.Instance.PlayerCoins;
+		int dollars = DozerDollarManager.Instance.PlayerDozerDollars;
+
+		// unpaid (the store's own answer): nothing credited, the shop says so
+		m_game.tap("CoinShopButton");
+		Engine.run_seconds(1f);
+		m_game.tap("PrimaryCurrencyTier1");
+		Engine.run_seconds(0.5f);
+		Assert.Equal(coins, CoinManager.Instance.PlayerCoins);
+		Assert.Equal("Purchase Cancelled", GameObject.Find("StatusText").GetComponent<UILabel>().text);
+
+		// paid (the test's own answer): the purchase goes on to the receipt check, whose first step encrypts the
+		// receipt with the device's native library (NativeUtilities); this machine has none, so the check stops the
+		// purchase there: nothing is credited and the store keeps the purchase unconsumed
+		GoogleIAB.test_answer_next_purchase_paid();
+		m_game.tap("PrimaryCurrencyTier2");
+		Engine.run_seconds(0.5f);
+		Assert.Contains("IAPPlatformGoogle.validate_purchase", m_game.Log.ToString());
+		Assert.Contains("NativeUtilities", m_game.Log.ToString());
+		Assert.Equal(coins, CoinManager.Instance.PlayerCoins);
+		Assert.Equal(dollars, DozerDollarManager.Instance.PlayerDozerDollars);
+		Assert.Contains("coins_tier_2", GoogleIAB.get_owned_skus());
+
+		m_game.tap("Close");
+		Engine.run_seconds(0.5f);
+		Assert.Equal(0, DialogManager.Instance.NumDialogs);
+	}
+
+	[Fact]
+	public void offer_wall_points_give_coins_and_treasures_and_a_full_set_trades_in_for_dozer_dollars()
+	{
+		int coins = CoinManager.Instance.PlayerCoins;
+		int dollars = DozerDollarManager.Instance.PlayerDozerDollars;
+
+		// each time: an offer is completed on the offer wall (the test's own Tapjoy answer) and the wall is closed;
+		// the points come as coins and as a treasure (the first a rare one, then by the points: uncommon from 100,
+		// else common), whose box the player opens
+		int[] points = { 1, 100, 1 };
+		foreach (int amount in points)
 		{
+			TapjoyUnity.Tapjoy.test_grant_currency(amount);
+			m_game.tap("FreeCoinsButton");
+			Engine.run_seconds(1f);
+			Assert.Equal("TreasureBoxScreen", DialogManager.Instance.get_dialog(0).name);
+			m_game.tap("OpenBox");
+			Engine.run_seconds(1f);
+		}
+		Assert.Equal(coins + 102, CoinManager.Instance.PlayerCoins);
+
+		// the full set opens the treasures screen; trading it in gives the dozer dollars and empties the set
+		Assert.Equal(ScreenType.Treasure, Menus.CurrentScreen);
+		Assert.Equal("Common: 1", GameObject.Find("Common").GetComponent<UILabel>().text);
+		Assert.Equal("Uncommon: 1", GameObject.Find("Uncommon").GetComponent<UILabel>().text);
+		Assert.Equal("Rare: 1", GameObject.Find("Rare").GetComponent<UILabel>().text);
+		m_game.tap("TradeIn");
+		Engine.run_seconds(0.5f);
+		Assert.Equal(dollars + 5, DozerDollarManager.Instance.PlayerDozerDollars);
+		Assert.Equal("Rare: 0", GameObject.Find("Rare").GetComponent<UILabel>().text);
+
+		// a set no longer full trades in nothing
+		m_game.tap("TradeIn");
+		Engine.run_seconds(0.5f);
+		Assert.Equal(dollars + 5, DozerDollarManager.Instance.PlayerDozerDollars);
+
+		m_game.tap("Back");
+		Engine.run_seconds(1f);
+		Assert.Equal(ScreenType.Main, Menus.CurrentScreen);
+	}
+
+	[Fact]
+	public void the_banner_shows_on_the_board_and_not_over_the_shop()
+	{
+		Assert.True(AdSystem.BannerVisible);
+		Assert.True(com.dalratec.GCAdMobAndroid.instance().is_banner_visible());
+
+		m_game.tap("CoinShopButton");
+		Engine.run_seconds(1f);
+		Assert.False(com.dalratec.GCAdMobAndroid.instance().is_banner_visible());
+
+		m_game.tap("Close");
+		Engine.run_seconds(0.5f);
+		Assert.True(com.dalratec.GCAdMobAndroid.instance().is_banner_visible());
+	}
+
+	private static string price(string named_value)
+	{
+		return ((NamedValueString)NamedValueRegistry.Root.get_named_value(named_value)).Value;
+	}
+
+	// the game, started once: a new player without the first-time tutorial (an A/B override in the data folder), on
+	// the board once the store is set up
+	public sealed class Game : IDisposable
+	{
+		public readonly StringWriter Log = new StringWriter();
+		private readonly string m_data_folder;
+
+		public Game()
+		{
+			m_data_folder = HostRun.new_data_folder();
+			File.WriteAllText(Path.Combine(m_data_folder, "ABVariableOverrides.json"), "{\"FTUE_TUTORIAL_ENABLED\": false, \"COIN_SHOP_FTUE_ENABLED\": false}");
+			Environment.SetEnvironmentVariable("COIN_DOZER_APP", "standard");
+			Environment.SetEnvironmentVariable("COIN_DOZER_STORE", "google");
+			Engine.init(m_data_folder, false);
+			Engine.set_output(Log, Log);
 			Startup.register();
 			SceneManager.LoadScene(Startup.FIRST_SCENE);
-			// the store is set up once the game has seen a connection (it checks 10 s after the start)
+
+			// the store is set up once the game has seen a connection (it looks again 10 s after the start)
 			for (int i = 0; i < 20 && !IAPManager.Instance.ReadyForPurchases; i++)
 			{
 				Engine.run_seconds(1f);
 			}
 			Assert.True(IAPManager.Instance.ReadyForPurchases);
-			Assert.Equal("$0.99", ((NamedValueString)NamedValueRegistry.Root.get_named_value("Shop.PrimaryCurrency.Tier1.Price")).Value);
-			int coins = CoinManager.Instance.PlayerCoins;
-			int dollars = DozerDollarManager.Instance.PlayerDozerDollars;
-
-			// unpaid (the store's own answer): nothing credited, the shop says so
-			tap("CoinShopButton");
-			Engine.run_seconds(1f);
-			tap("PrimaryCurrencyTier1");
-			Engine.run_seconds(0.5f);
-			Assert.Equal(coins, CoinManager.Instance.PlayerCoins);
-			Assert.Equal("Purchase Cancelled", GameObject.Find("StatusText").GetComponent<UILabel>().text);
-
-			// paid (the test's own answer): the purchase goes on to the receipt check, whose first step encrypts the
-			// receipt with the device's native library (NativeUtilities); this machine has none, so the check stops the
-			// purchase there: nothing is credited and the store keeps the purchase unconsumed
-			GoogleIAB.test_answer_next_purchase_paid();
-			tap("PrimaryCurrencyTier1");
-			Engine.run_seconds(0.5f);
-			Assert.Contains("IAPPlatformGoogle.validate_purchase", log.ToString());
-			Assert.Contains("NativeUtilities", log.ToString());
-			Assert.Equal(coins, CoinManager.Instance.PlayerCoins);
-			Assert.Equal(dollars, DozerDollarManager.Instance.PlayerDozerDollars);
-			Assert.Contains("coins_tier_1", GoogleIAB.get_owned_skus());
 		}
-		finally
+
+		public void Dispose()
 		{
 			Engine.quit();
 			Engine.reset();
 			ThirdPartyStandIns.reset_all();
+			Directory.Delete(m_data_folder, true);
 		}
-	}
 
-	// a touch down and up on the active object NAME, as the host's tap
-	private static void tap(string name)
-	{
-		GameObject target = GameObject.Find(name);
-		Assert.True(target != null, "no active object to tap: " + name);
-		Vector3 point;
-		Camera camera;
-		Assert.True(Camera.screen_point_of(target, out point, out camera), "no screen point of: " + name);
-		Input.add_touch(0, new Vector2(point.x, point.y), TouchPhase.Began);
-		Engine.run_frame();
-		Input.add_touch(0, new Vector2(point.x, point.y), TouchPhase.Ended);
-		Engine.run_frame();
-		Engine.run_frames(2);
+		// a touch down and up on the active object NAME, as the host's tap
+		public void tap(string name)
+		{
+			GameObject target = GameObject.Find(name);
+			Assert.True(target != null, "no active object to tap: " + name);
+			Vector3 point;
+			Camera camera;
+			Assert.True(Camera.screen_point_of(target, out point, out camera), "no screen point of: " + name);
+			Input.add_touch(0, new Vector2(point.x, point.y), TouchPhase.Began);
+			Engine.run_frame();
+			Input.add_touch(0, new Vector2(point.x, point.y), TouchPhase.Ended);
+			Engine.run_frame();
+			Engine.run_frames(2);
+		}
 	}
 }

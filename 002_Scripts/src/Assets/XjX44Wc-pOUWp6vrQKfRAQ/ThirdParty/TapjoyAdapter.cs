@@ -94,7 +94,7 @@ public class TapjoyAdapter : AdWrapperBase, IIncentivized {
 
 		m_placement_alias = placement_alias;
 		if(!IsConnected) {
-			m_ad_system_object.SendMessage("incentivized_failed_to_load", get_current_event_identifier());
+			m_ad_system_object.SendMessage("incentivized_failed_to_load_listener", get_current_event_identifier());
 			return;
 		}
 
@@ -109,7 +109,7 @@ public class TapjoyAdapter : AdWrapperBase, IIncentivized {
 				m_content_ready_listener_attached = true;
 				TapjoyUnity.TJPlacement.OnContentReady += on_placement_content_ready_listener;
 			}
-			m_ad_system_object.SendMessage("incentivized_failed_to_load", get_current_event_identifier());
+			m_ad_system_object.SendMessage("incentivized_failed_to_load_listener", get_current_event_identifier());
 			return;
 		}
 		m_offerwall_placement.ShowContent();

@@ -1,0 +1,67 @@
+using System;
+using System.IO;
+using System.Text.RegularExpressions;
+using Xunit;
+
+// The shop, the offer packs and the coin sale, run through the host as a player would (the players here skip the
+// first-time tutorial: an A/B override in their data folder).
+public class ShopTests
+{
+	private const string NO_TUTORIAL = "\"FTUE_TUTORIAL_ENABLED\": false, \"COIN_SHOP_FTUE_ENABLED\": false";
+
+	[Fact]
+	public void the_coin_and_dozer_dollar_shops_list_their_tiers()
+	{
+		string data = player(NO_TUTORIAL);
+		string output = HostRun.run(data, "wait 3\ntap CoinShopButton\nwait 1\nshow\ntap OpenDozerDollarShop\nwait 1\nshow\nquit\n");
+		string[] shows = output.Split("> show");
+		Assert.Contains("dialogs: ShopDialog", shows[1]);
+		Assert.Matches(new Regex("label Label: 60 Coins\nlabel Label: 200 Coins\nlabel Label: 450 Coins\nlabel Label: 1000 Coins\n"), shows[1]);
+		Assert.DoesNotContain("Sale:", shows[1]);
+		Assert.Matches(new Regex("label Label: 10 Dozer Dollars\nlabel Label: 35 Dozer Dollars\nlabel Label: 80 Dozer Dollars\n"), shows[2]);
+		Assert.DoesNotContain("Coins", shows[2].Substring(0, shows[2].IndexOf("board:")));
+		Directory.Delete(data, true);
+	}
+
+	[Fact]
+	public void the_starter_pack_opens_after_the_welcome_screen_and_its_purchase_goes_to_the_store()
+	{
+		// a returning player who has dropped the coins the pack asks for (none, by an A/B override)
+		string data = player(NO_TUTORIAL + ", \"OfferPack.StarterPack01.RequirementCoins\": 0");
+		HostRun.run(data, "wait 2\nquit\n");
+
+		// the store is set up about 11 s after the start; the pack is offered only then
+		string output = HostRun.run(data, "wait 14\ntap ContinueButton\nwait 1\nshow\ntap BuyOfferPack\nwait 0.5\nshow\nquit\n");
+		string[] shows = output.Split("> show");
+		Assert.Contains("dialogs: OfferPackDialog", shows[1]);
+		Assert.Contains("label Coins: 500 Coins", shows[1]);
+		Assert.Contains("label DozerDollars: 20 Dozer Dollars", shows[1]);
+		Assert.Contains("label StatusText: Purchase Cancelled", shows[2]);
+		Assert.Contains("coins: 30\ndozer dollars: 10", shows[2]);
+		Directory.Delete(data, true);
+	}
+
+	[Fact]
+	public void an_active_coin_sale_opens_the_coin_shop_after_the_welcome_screen()
+	{
+		// a player whose first coin sale started a day ago (the sale's start is saved on the first day)
+		string data = player(NO_TUTORIAL);
+		HostRun.run(data, "wait 2\nquit\n");
+		string prefs = Path.Combine(data, "PlayerPrefs.txt");
+		string yesterday = DateTime.UtcNow.AddDays(-1).ToBinary().ToString();
+		File.WriteAllText(prefs, Regex.Replace(File.ReadAllText(prefs), @"(IAP::PrimaryCoinSale::StartDate\t)-?\d+", "${1}" + yesterday));
+
+		string output = HostRun.run(data, "wait 3\ntap ContinueButton\nwait 1\nshow\nquit\n");
+		Assert.Contains("dialogs: ShopDialog", output);
+		Assert.Contains("label Label: 60 Coins\nlabel SaleValue: Sale: 72 Coins", output);
+		Directory.Delete(data, true);
+	}
+
+	// a new player's data folder with the given A/B overrides
+	private static string player(string overrides)
+	{
+		string data = HostRun.new_data_folder();
+		File.WriteAllText(Path.Combine(data, "ABVariableOverrides.json"), "{" + overrides + "}");
+		return data;
+	}
+}

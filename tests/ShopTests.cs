@@ -18,6 +18,7 @@ public class ShopTests
 		Assert.Contains("dialogs: ShopDialog", shows[1]);
 		Assert.Matches(new Regex("label Label: 60 Coins\nlabel Label: 200 Coins\nlabel Label: 450 Coins\nlabel Label: 1000 Coins\n"), shows[1]);
 		Assert.DoesNotContain("Sale:", shows[1]);
+		Assert.DoesNotContain("SpecialOffer", shows[1]);
 		Assert.Matches(new Regex("label Label: 10 Dozer Dollars\nlabel Label: 35 Dozer Dollars\nlabel Label: 80 Dozer Dollars\n"), shows[2]);
 		Assert.DoesNotContain("Coins", shows[2].Substring(0, shows[2].IndexOf("board:")));
 		Directory.Delete(data, true);
@@ -51,9 +52,13 @@ public class ShopTests
 		string yesterday = DateTime.UtcNow.AddDays(-1).ToBinary().ToString();
 		File.WriteAllText(prefs, Regex.Replace(File.ReadAllText(prefs), @"(IAP::PrimaryCoinSale::StartDate\t)-?\d+", "${1}" + yesterday));
 
-		string output = HostRun.run(data, "wait 3\ntap ContinueButton\nwait 1\nshow\nquit\n");
-		Assert.Contains("dialogs: ShopDialog", output);
-		Assert.Contains("label Label: 60 Coins\nlabel SaleValue: Sale: 72 Coins", output);
+		// the shop opens on the coin page with the sale's amounts and the sale's pack, which the player opens
+		string output = HostRun.run(data, "wait 3\ntap ContinueButton\nwait 1\nshow\ntap SpecialOffer\nwait 1\nshow\nquit\n");
+		string[] shows = output.Split("> show");
+		Assert.Contains("dialogs: ShopDialog\n", shows[1]);
+		Assert.Contains("label Label: 60 Coins\nlabel SaleValue: Sale: 72 Coins", shows[1]);
+		Assert.Contains("dialogs: ShopDialog, OfferPackDialog", shows[2]);
+		Assert.Contains("label Coins: 300 Coins", shows[2]);
 		Directory.Delete(data, true);
 	}
 

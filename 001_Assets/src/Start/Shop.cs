@@ -189,6 +189,12 @@ public static class Shop
 		StartBuilder.set_list(sale, "m_game_objects_to_show", sale_values.ToArray());
 		Dialogs.button(coin_shop, "RemoveAds", "Shop.RemoveAds.Clicked", PAGE_TOP - ROW_HEIGHT * coin_rows, false);
 		Dialogs.button(coin_shop, "OpenDozerDollarShop", "OnOpenDozerDollarShopClicked", PAGE_TOP - ROW_HEIGHT * (coin_rows + 1), false);
+
+		// while an offer pack or the coin sale is on, its pack is offered in the shop too
+		GameObject special_offer = Dialogs.button(dialog, "SpecialOffer", "OfferPackManager.on_open_starter_pack_dialog", PAGE_TOP + ROW_HEIGHT, true);
+		ValueEnableBinding offer_available = dialog.AddComponent<ValueEnableBinding>();
+		StartBuilder.set_field(offer_available, "m_named_value", "Shop.IsOfferPackAvailable");
+		StartBuilder.set_list(offer_available, "m_game_objects_to_activate", special_offer);
 		Dialogs.button(dozer_dollar_shop, "OpenCoinShop", "OnOpenCoinShopClicked", PAGE_TOP - ROW_HEIGHT * dollar_rows, false);
 		Dialogs.button(dialog, "Close", "CloseDialog", -340f, false);
 		return dialog;

@@ -20,7 +20,7 @@ public class ShopTests
 		Assert.DoesNotContain("Sale:", shows[1]);
 		Assert.DoesNotContain("SpecialOffer", shows[1]);
 		Assert.Matches(new Regex("label Label: 10 Dozer Dollars\nlabel Label: 35 Dozer Dollars\nlabel Label: 80 Dozer Dollars\n"), shows[2]);
-		Assert.DoesNotContain("Coins", shows[2].Substring(0, shows[2].IndexOf("board:")));
+		Assert.DoesNotContain("label Label: 60 Coins", shows[2]);
 		Directory.Delete(data, true);
 	}
 

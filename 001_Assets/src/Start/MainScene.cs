@@ -37,8 +37,10 @@ public static class MainScene
 		}
 		build_sound(managers.transform.Find("Sound").gameObject);
 		Machines.build_parent(root, managers);
+		MachineSelection.build(managers);
 		Shop.build(managers);
 		Ads.build(managers);
+		CoinLoop.build(managers);
 		Items.build_prize_lines(managers.transform.Find("CollectionsManager").gameObject, Machines.identifiers());
 
 		// the game camera looks at the board from above its front edge
@@ -54,6 +56,7 @@ public static class MainScene
 		Hud.build(ui);
 		Dialogs.build_screens(ui);
 		Shop.build_ui(ui, managers);
+		Dialogs.build_menus(managers);
 		Tutorials.build(ui, managers);
 
 		GameObject parts = StartBuilder.child(root, "MainParts");

@@ -4,8 +4,7 @@
 // shop's products (ShopProduct* naming their A/B variables and named values); under OfferPackManager the offer packs
 // (the starter pack, the timed weekend and value packs, the default sale pack that the shop shows) and their dialog;
 // in the UI the shop dialog (DialogShop with its coin and dozer dollar pages, ShopUI's buttons) that Menus opens
-// through its shop screen loader, and the status message line that tells the player how a purchase went; the HUD's
-// shop buttons (the block in build_hud_buttons).
+// through its shop screen loader, and the status message line that tells the player how a purchase went.
 using System;
 using UnityEngine;
 
@@ -131,26 +130,6 @@ public static class Shop
 		status_text.width = Dialogs.DIALOG_WIDTH;
 		status_text.height = 80;
 		StartBuilder.set_field(status_text.gameObject.AddComponent<CDValueTextFieldBinding>(), "m_named_value", "StatusText");
-	}
-
-	// the HUD's buttons of the shops, the free coins (offer wall), the free dozer dollars (a video) and the treasures,
-	// along its bottom edge
-	public static void build_hud_buttons(GameObject hud)
-	{
-		string[][] buttons =
-		{
-			new string[] { "CoinShopButton", "Menus.coin_shop_button_pressed_receiver" },
-			new string[] { "DozerDollarShopButton", "Menus.dozer_dollar_shop_button_pressed_receiver" },
-			new string[] { "FreeCoinsButton", "Menus.free_coins_button_pressed_receiver" },
-			new string[] { "FreeDozerDollarsButton", "Menus.free_dozer_dollars_button_pressed_receiver" },
-			new string[] { "TreasuresButton", "Menus.open_treasures_screen" },
-		};
-		for (int i = 0; i < buttons.Length; i++)
-		{
-			GameObject button = Ui.button(hud, buttons[i][0], 120, 80, 5);
-			button.transform.localPosition = new Vector3(-280f + 140f * i, -590f, 0f);
-			StartBuilder.set_fields(button.AddComponent<OnClickUseCallbackRegistry>(), "m_callback_name", buttons[i][1], "m_use_default_registry", true);
-		}
 	}
 
 	// the shop dialog: the coin page (four tiers, remove ads, to the dozer dollar page) and the dozer dollar page (three

@@ -130,10 +130,15 @@ public class ShopPurchaseTests : IClassFixture<ShopPurchaseTests.Game>
 			Startup.register();
 			SceneManager.LoadScene(Startup.FIRST_SCENE);
 
-			// the store is set up once the game has seen a connection (it looks again 10 s after the start)
-			for (int i = 0; i < 20 && !IAPManager.Instance.ReadyForPurchases; i++)
+			// the store is set up once the game has seen a connection (it looks 10 s after the start, and every 10 s);
+			// the connection test runs on the network's own time, which the frames give room to
+			for (int i = 0; i < 60 && !IAPManager.Instance.ReadyForPurchases; i++)
 			{
 				Engine.run_seconds(1f);
+				if (!NetworkStateManager.isConnected)
+				{
+					System.Threading.Thread.Sleep(50);
+				}
 			}
 			Assert.True(IAPManager.Instance.ReadyForPurchases);
 		}

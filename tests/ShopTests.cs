@@ -31,8 +31,9 @@ public class ShopTests
 		string data = player(NO_TUTORIAL + ", \"OfferPack.StarterPack01.RequirementCoins\": 0");
 		HostRun.run(data, "wait 2\nquit\n");
 
-		// the store is set up about 11 s after the start; the pack is offered only then
-		string output = HostRun.run(data, "wait 14\ntap ContinueButton\nwait 1\nshow\ntap BuyOfferPack\nwait 0.5\nshow\nquit\n");
+		// the store is set up once the game has seen a connection (it looks 10 s after the start, and every 10 s);
+		// the pack is offered only then
+		string output = HostRun.run(data, "wait 24\ntap ContinueButton\nwait 1\nshow\ntap BuyOfferPack\nwait 0.5\nshow\nquit\n");
 		string[] shows = output.Split("> show");
 		Assert.Contains("dialogs: OfferPackDialog", shows[1]);
 		Assert.Contains("label Coins: 500 Coins", shows[1]);

@@ -80,6 +80,7 @@ public static class Dialogs
 			StartBuilder.value(data_type, "m_screen", ScreenType.MachineSelect, "m_resource_id", Legacy.ResourceManager.ResourceId.MachineSelectionScrollBase),
 			StartBuilder.value(data_type, "m_screen", ScreenType.Info, "m_resource_id", INFO_SCREENS[0][0], "m_machine_id", INFO_SCREENS[0][2]),
 			StartBuilder.value(data_type, "m_screen", ScreenType.Info, "m_resource_id", INFO_SCREENS[1][0], "m_machine_id", INFO_SCREENS[1][2]),
+			StartBuilder.value(data_type, "m_screen", ScreenType.Treasure, "m_or_resource_loader", Ads.treasure_screen_loader(screens), "m_is_dialog", true),
 			StartBuilder.value(data_type, "m_screen", ScreenType.Settings, "m_or_resource_loader", Options.build_loader(screens)));
 	}
 

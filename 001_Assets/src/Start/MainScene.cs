@@ -18,7 +18,7 @@ public static class MainScene
 		typeof(ItemStorage), typeof(Spawner), typeof(CollectionsManager), typeof(CollectionsManagerUI), typeof(PuzzleManager),
 		typeof(KompuGacha), typeof(MiniGameManager),
 		typeof(FTUESpawnManager), typeof(EarthquakeSystem), typeof(ShakeSystem), typeof(CoinEffectGiant),
-		typeof(CoinEffectPrizeBox), typeof(GameCenterScript), typeof(GameCenterItemHandler), typeof(AdSystemCoinDozer),
+		typeof(CoinEffectPrizeBox), typeof(GameCenterScript), typeof(GameCenterItemHandler),
 		typeof(OfferWallManagerCoinDozer), typeof(IncentiveManager), typeof(IAPHelper), typeof(ShopManager),
 		typeof(OfferPackManager), typeof(ProductSaleManager), typeof(RateUsSystem), typeof(MachineUnlockEvents),
 		typeof(DailyGiftSystem), typeof(MysteryBoxManager), typeof(MenuNotifications),
@@ -40,6 +40,7 @@ public static class MainScene
 		Machines.build_parent(root, managers);
 		MachineSelection.build(managers);
 		Shop.build(managers);
+		Ads.build(managers);
 		CoinLoop.build(managers);
 		Options.build(managers);
 		Items.build_prize_lines(managers.transform.Find("CollectionsManager").gameObject, Machines.identifiers());
@@ -56,6 +57,7 @@ public static class MainScene
 		GameObject ui = Ui.build_root(root);
 		Hud.build(ui);
 		Dialogs.build_screens(ui);
+		Shop.build_ui(ui, managers);
 		Dialogs.build_menus(managers);
 		Tutorials.build(ui, managers);
 

@@ -65,6 +65,20 @@ public class OptionsTests
 		Assert.Matches(new Regex(@"\[notifications\] scheduled ""Max Regen"" at .*: Coin Dozer: .*30.*\n> pause\n\[notifications\] cancelled ""Max Regen"" .*\n> resume\n"), output);
 		Assert.Matches(new Regex(@"> quit\n\[notifications\] scheduled ""Max Regen"""), output);
 		Directory.Delete(data, true);
+
+		// a returning player offered the starter pack (its coin drops asked: none, by an A/B override; the store is set up
+		// once the game has seen a connection): its end coming, 4 hours before its 48, is notified too
+		data = HostRun.new_data_folder();
+		File.WriteAllText(Path.Combine(data, "ABVariableOverrides.json"),
+			"{ \"FTUE_TUTORIAL_ENABLED\": false, \"COIN_SHOP_FTUE_ENABLED\": false, \"OfferPack.StarterPack01.RequirementCoins\": 0 }");
+		HostRun.run(data, "wait 2\nquit\n");
+		output = HostRun.run(data, "wait 24\ntap ContinueButton\nwait 1\nshow\npause\nresume\nquit\n");
+		Assert.Contains("dialogs: OfferPackDialog", output);
+		Match ending = Regex.Match(output, @"\[notifications\] scheduled ""Starter Pack Sale Ending"" at (.*): Coin Dozer: Your Starter Pack expires soon! .*\n(.*\n)*> pause\n");
+		Assert.True(ending.Success, output);
+		double hours = (System.DateTime.Parse(ending.Groups[1].Value) - System.DateTime.Now).TotalHours;
+		Assert.InRange(hours, 43.5, 44.5);
+		Directory.Delete(data, true);
 	}
 }
 

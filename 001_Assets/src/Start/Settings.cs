@@ -1,7 +1,8 @@
 // The settings assets that the game loads from Resources by name: GameTimeTrackingSettings (the play-time trackers)
 // and the Google Play Games manager (GCGooglePlayGamesManager, with a blank default player picture); the debug build's
 // error display prefab (DebugManagerErrorDisplay); NotificationManagerSettings with the local notifications' prefabs
-// (coins full, and one, two and three days after the session's start).
+// (coins full; one, two and three days after the session's start; each offer pack's start and its end coming, by the
+// A/B variable of its offer name, as Shop.cs names it).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -24,7 +25,13 @@ public static class Settings
 
 		NotificationManagerSettings notifications = ScriptableObject.CreateInstance<NotificationManagerSettings>();
 		List<GameObject> notification_types = new List<GameObject>();
-		foreach (object[] row in NOTIFICATIONS)
+		List<object[]> rows = new List<object[]>(NOTIFICATIONS);
+		foreach (string pack in OFFER_PACKS)
+		{
+			rows.Add(new object[] { typeof(NotificationOfferPackStart), new object[] { "m_offer_name_leanplum_id", "OfferPack." + pack + ".OfferName" } });
+			rows.Add(new object[] { typeof(NotificationOfferPackEnding), new object[] { "m_offer_name_leanplum_id", "OfferPack." + pack + ".OfferName" } });
+		}
+		foreach (object[] row in rows)
 		{
 			GameObject notification = StartBuilder.template(((System.Type)row[0]).Name, (System.Type)row[0]);
 			StartBuilder.set_fields(notification.GetComponent((System.Type)row[0]), (object[])row[1]);
@@ -43,6 +50,9 @@ public static class Settings
 		new object[] { typeof(NotificationDay), day_notification(2) },
 		new object[] { typeof(NotificationDay), day_notification(3) },
 	};
+
+	// the offer packs (Shop.cs) whose start and coming end are notified
+	private static readonly string[] OFFER_PACKS = { "StarterPack01", "StarterPack02", "ValuePack01" };
 
 	// a day notification's fields: the days after the session's start, its metric id and its texts, one with a dozer dollar
 	private static object[] day_notification(int days)

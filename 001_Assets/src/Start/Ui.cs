@@ -1,7 +1,7 @@
 // The NGUI root of the Main scene: UIRoot (1280 virtual pixels tall) with its UI camera (orthographic, layer 9, above
 // the game camera, UICamera turning touches into OnPress/OnClick), the parents that the UI managers put their views
-// under (DialogManager's dialogs, PopupManager's popup places, the HUD, the debug widget, the status message), and the
-// widget helpers that the other builders use for panels, sprites, labels and buttons.
+// under (DialogManager's dialogs, PopupManager's popup places, the HUD, the debug widget), and the widget helpers that
+// the other builders use for panels, sprites, labels and buttons.
 using UnityEngine;
 
 public static class Ui
@@ -38,17 +38,7 @@ public static class Ui
 		// dialogs are loaded under DialogManager's object
 		panel(camera_object, "Dialogs", 20).AddComponent<DialogManager>();
 		build_debug_widget(camera_object);
-		build_status_message(camera_object);
 		return camera_object;
-	}
-
-	// the status message (StatusMessage: a panel, hidden by its Awake, whose label shows its "StatusText")
-	private static void build_status_message(GameObject parent)
-	{
-		GameObject status = panel(parent, "StatusMessage", 60);
-		status.transform.localPosition = new Vector3(0f, 400f, 0f);
-		StartBuilder.set_field(label(status, "StatusText", "", 1).gameObject.AddComponent<CDValueTextFieldBinding>(), "m_named_value", "StatusText");
-		status.AddComponent<StatusMessage>();
 	}
 
 	// the debug menu (WidgetDebug: hidden by its init; a drop-down list of cheats, up/down buttons, an info label)

@@ -62,11 +62,13 @@ public class MachineSelectionTests
 	}
 
 	// a player who went through the first-time tutorial (the scripted prize BearBlue left on the board), then played
-	// up to level 24, one XP short of 25; plus the given saved values
+	// up to level 24, one XP short of 25, and rated the game when asked (else the rate-us dialog comes at level 25);
+	// plus the given saved values
 	private static string level_24_player(params string[] more_values)
 	{
 		string data = Steps.player_with_a_prize_on_the_board();
 		Steps.set_saved_values(data, "i:Player.Level:24", "i:current_xp:2019", "i:Player.PrevLevelXp:1902", "i:Player.NextLevelXp:2020");
+		File.AppendAllText(Path.Combine(data, "PlayerPrefs.txt"), "i\tRateUsSystem::Rated\t1\n");
 		Steps.set_saved_values(data, more_values);
 		return data;
 	}

@@ -89,13 +89,14 @@ public class SessionTests
 			"screen: Main; dialogs: ",
 			"screen: Settings; dialogs: ",
 			"screen: Main; dialogs: ",
-			"screen: Treasure; dialogs: ",
+			"screen: Treasure; dialogs: TreasureScreen(Clone)",
 			"screen: Main; dialogs: ",
 			"screen: Main; dialogs: ExitDialog(Clone)",
 			"screen: Main; dialogs: ",
 		}, shows);
 		Assert.Contains("label Text: Are you sure you want to quit?\n", output);
-		Assert.Matches(new Regex(@"> tap Quit at .*\nhost: quit\n"), output);
+		// (quitting, the game schedules its local notifications)
+		Assert.Matches(new Regex(@"> tap Quit at .*\n(\[notifications\] .*\n)*host: quit\n"), output);
 		Directory.Delete(data, true);
 	}
 

@@ -15,6 +15,7 @@ public static class Startup
 		LoadingScene.register();
 		Settings.register();
 		Shop.register();
+		Ads.register();
 		Items.register();
 		CoinLoop.register();
 		Machines.register();
@@ -23,6 +24,7 @@ public static class Startup
 		Tutorials.register();
 		Levels.register();
 		MachineSelection.register();
+		Options.register();
 		SceneManager.register_scene(FIRST_SCENE, LoadingScene.build);
 		SceneManager.register_scene(MainScene.NAME, MainScene.build);
 	}

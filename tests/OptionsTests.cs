@@ -62,7 +62,7 @@ public class OptionsTests
 		string output = HostRun.run(data, "wait 2\npause\nresume\ntouch CoinDropButton\nwait 1\npause\nresume\nquit\n");
 		Assert.Matches(new Regex(@"(\[notifications\] scheduled ""Day Notification"" at .*: Coin Dozer: .*\n){3}> pause\n"), output);
 		Assert.Matches(new Regex(@"(\[notifications\] cancelled ""Day Notification"" .*\n){3}> resume\n"), output);
-		Assert.Matches(new Regex(@"\[notifications\] scheduled ""Max Regen"" at .*: Coin Dozer: .*30.*\n> pause\n\[notifications\] cancelled ""Max Regen"" .*\n> resume\n"), output);
+		Assert.Matches(new Regex(@"\[notifications\] scheduled ""Max Regen"" at .*: Coin Dozer: .*30.*\n> pause\n(.*\n)*?\[notifications\] cancelled ""Max Regen"" .*\n> resume\n"), output);
 		Assert.Matches(new Regex(@"> quit\n\[notifications\] scheduled ""Max Regen"""), output);
 		Directory.Delete(data, true);
 

@@ -36,8 +36,9 @@ public class ToolsTests
 		string record = Path.Combine(data, "..", Path.GetFileName(data) + "-metrics.txt");
 		Dictionary<string, string> settings = new Dictionary<string, string> { { "COIN_DOZER_METRICS_URL", "http://127.0.0.1:" + free_port() + "/" } };
 
-		// no server: the events of the session (a coin drop among them) are queued and written to disk at quit
-		string first = HostRun.run(data, "wait 2\ntouch CoinDropButton\nwait 1\nshow\nquit\n", "", settings);
+		// no server: the events of the session (its end, when the app goes to the background, counting the coin dropped)
+		// are queued and written to disk at quit
+		string first = HostRun.run(data, "wait 2\ntouch CoinDropButton\nwait 1\nshow\npause\nresume\nquit\n", "", settings);
 		Assert.Contains("coins: 29", first);
 		string packets = Path.Combine(data, "internal", "gcmetrics");
 		List<string> saved = new List<string>();
@@ -48,17 +49,16 @@ public class ToolsTests
 		Assert.NotEmpty(saved);
 		Assert.Contains("i\tStatistics::CoinsDroppedLifetime\t1\n", File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")));
 
-		// with the server up, the saved packets are pushed (then deleted), then the new session's (the coin drop counted in
-		// its machine load's progression snapshot), and the heartbeat is sent
+		// with the server up, the saved packets are pushed (then deleted) and the heartbeat is sent
 		Process server = start_metrics_server(record, settings);
 		try
 		{
 			// a push a game second, each once the answer to the one before has come (real time between the commands for the
 			// answers, with room for a busy machine)
 			string commands = "wait 12\n";
-			for (int i = 0; i < saved.Count + 6; i++)
+			for (int i = 0; i < saved.Count + 4; i++)
 			{
-				commands += HostRun.PAUSE + "700\nwait 2\n";
+				commands += HostRun.PAUSE + "1000\nwait 2\n";
 			}
 			string second = HostRun.run(data, commands + "quit\n", "", settings);
 			Assert.Contains("----- Main init finished -----", second);
@@ -76,6 +76,7 @@ public class ToolsTests
 		string pushes = File.ReadAllText(record);
 		Assert.Contains("heartbeat {", pushes);
 		Assert.Contains("\"name\":\"DeviceInfo\"", pushes);
+		Assert.Contains("\"name\":\"Progression:SessionEnd\"", pushes);
 		Assert.Contains("\\\"LifetimeCoinsDropped\\\":\\\"1\\\"", pushes);
 		foreach (string packet in saved)
 		{

@@ -33,7 +33,9 @@ public static class Dialogs
 		StartBuilder.set_fields(loader, "m_screen_parent", screens.transform);
 		StartBuilder.set_list(loader, "m_screen_resource_data",
 			StartBuilder.value(data_type, "m_screen", ScreenType.Welcome, "m_resource_id", Legacy.ResourceManager.ResourceId.WelcomeDialog, "m_is_dialog", true),
-			StartBuilder.value(data_type, "m_screen", ScreenType.MachineSelect, "m_resource_id", Legacy.ResourceManager.ResourceId.MachineSelectionScrollBase));
+			StartBuilder.value(data_type, "m_screen", ScreenType.MachineSelect, "m_resource_id", Legacy.ResourceManager.ResourceId.MachineSelectionScrollBase),
+			StartBuilder.value(data_type, "m_screen", ScreenType.Prize, "m_resource_id", Legacy.ResourceManager.ResourceId.CollectionManagerDialog, "m_is_dialog", true));
+		Puzzles.add_screen_rows(loader);
 	}
 
 	// a dialog prefab: a panel with DialogBase and a background sprite

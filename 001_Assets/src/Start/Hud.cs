@@ -31,6 +31,7 @@ public static class Hud
 		Levels.build_hud(hud);
 		MachineSelection.build_hud(hud);
 		CoinLoop.build_counters(hud);
+		Impulse.build_hud(hud);
 		return hud;
 	}
 }

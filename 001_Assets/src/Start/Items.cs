@@ -1,8 +1,8 @@
 // The board's item prefabs: a coin prefab per coin kind that the machines name (basic gold coin, specials, XP coins),
 // each a flat box with a Rigidbody, a mesh collider and a box collider (the "box" variant), the Coin component with its
 // ids and shake points, and an ActivatorReward on collection with the rewards it gives (its coins, XP, dozer dollars,
-// a mini-game's consumable, an effect); the prize lines of each machine (a Collection with its four prize prefabs, under
-// CollectionsManager) and the new-prize sparkle.
+// a mini-game's consumable, an effect); the prize lines of each machine (a Collection with its four prize prefabs and
+// the bonus its tier levels up, under CollectionsManager) and the new-prize sparkle.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -78,16 +78,19 @@ public static class Items
 		return new object[] { reward, 1 };
 	}
 
-	// machine, prize line, its four prizes (the first lines are the ones the machines lay out at the start)
+	// machine, prize line, its four prizes (the first lines are the ones the machines lay out at the start), the
+	// BonusSystem bonus its tier levels up and the bonus's text on the prize screen
 	private static readonly string[][] PRIZE_LINES =
 	{
-		new[] { "RedBrick", "Bear", "Pink", "Blue", "Green", "Yellow" },
-		new[] { "RedBrick", "Watch", "Gold", "Silver", "Black", "White" },
-		new[] { "Casino", "FancyBear", "Pink", "Blue", "Green", "Yellow" },
-		new[] { "Haunted", "Pumpkin", "Orange", "Green", "White", "Black" },
-		new[] { "Jackpot", "Bear", "Pink", "Blue", "Green", "Yellow" },
-		new[] { "Pirates", "Bunny", "Red", "Blue", "Green", "Yellow" },
+		new[] { "RedBrick", "Bear", "Pink", "Blue", "Green", "Yellow", "ChanceToChangeBasicToSilverOnLanding", "Landing coins may turn silver." },
+		new[] { "RedBrick", "Watch", "Gold", "Silver", "Black", "White", "SpecialDropFrequencyModifier", "Special coins drop more often." },
+		new[] { "Casino", "FancyBear", "Pink", "Blue", "Green", "Yellow", "SlotsWinRate", "The slots win more often." },
+		new[] { "Haunted", "Pumpkin", "Orange", "Green", "White", "Black", "FullMoonRareChance", "More rare prizes in the full moon." },
+		new[] { "Jackpot", "Bear", "Pink", "Blue", "Green", "Yellow", "JackpotLetterSpawnRates", "JACKPOT letters drop more often." },
+		new[] { "Pirates", "Bunny", "Red", "Blue", "Green", "Yellow", "SaveFromGutter", "Coins may be saved from the gutter." },
 	};
+	private const int PRIZE_LINE_BONUS = 6;
+	private const int PRIZE_LINE_BONUS_TEXT = 7;
 	private const int PRIZE_SELL_VALUE = 10;
 	private static readonly Vector3 PRIZE_SIZE = new Vector3(0.2f, 0.2f, 0.2f);
 
@@ -121,6 +124,7 @@ public static class Items
 			GameObject collection_object = StartBuilder.child(collections_manager, line[1], typeof(Collection));
 			CollectionDisplayInfo display = collection_object.GetComponent<CollectionDisplayInfo>();
 			display.collection_name = line[1];
+			display.base_bonus_text = line[PRIZE_LINE_BONUS_TEXT];
 			ItemTypePrize[] prizes = new ItemTypePrize[Collection.COLLECTION_SIZE];
 			GameObject[] displays = new GameObject[Collection.COLLECTION_SIZE];
 			for (int i = 0; i < prizes.Length; i++)
@@ -129,7 +133,8 @@ public static class Items
 				displays[i] = prizes[i].gameObject;
 			}
 			display.display_prefabs = displays;
-			StartBuilder.set_fields(collection_object.GetComponent<Collection>(), "m_item_prefabs", prizes, "m_machine_name", line[0], "m_prize_line_type", line[1]);
+			StartBuilder.set_fields(collection_object.GetComponent<Collection>(), "m_item_prefabs", prizes, "m_machine_name", line[0], "m_prize_line_type", line[1],
+				"m_bonus_identifier", line[PRIZE_LINE_BONUS]);
 		}
 		collections_manager.GetComponent<CollectionsManager>().PREFAB_FX_NEW_PRIZE_SPARKLE = StartBuilder.template("NewPrizeSparkle", typeof(ParticleSystem), typeof(ParticleEmitter));
 	}
@@ -144,6 +149,20 @@ public static class Items
 		StartBuilder.set_fields(prize, "m_system_id", CollectionsManager.ITEM_SYSTEM_IDENTIFIER, "m_group_id", line, "m_item_id", item_id,
 			"m_metrics_id", line + item_id, "m_display_name", item_id + " " + line, "m_sell_value", PRIZE_SELL_VALUE);
 		return prize;
+	}
+
+	// the prize lines of the given machines: per line its name and its four prizes
+	public static string[][] prize_lines(string[] machines)
+	{
+		System.Collections.Generic.List<string[]> lines = new System.Collections.Generic.List<string[]>();
+		foreach (string[] line in PRIZE_LINES)
+		{
+			if (System.Array.IndexOf(machines, line[0]) >= 0)
+			{
+				lines.Add(new[] { line[1], line[2], line[3], line[4], line[5] });
+			}
+		}
+		return lines.ToArray();
 	}
 
 	// the coin prefab of that name (a table row)

@@ -51,12 +51,13 @@ public static class Machines
 	};
 
 	// the named spots where items appear: dropped and effect coins lie flat as they fall (their rotation), effect coins
-	// fall from above the middle of the board, prizes drop where the player drops coins
+	// fall from above the middle of the board, prizes and saved items drop where the player drops coins
 	private static readonly object[][] SPAWN_TRANSFORMS =
 	{
 		new object[] { "ItemSpawnTransform", new Vector3(0f, 1.2f, 0.9f) },
 		new object[] { "GiantItemSpawnTransform", new Vector3(0f, 1.2f, 0.2f) },
 		new object[] { "TrinketSpawnTransform", new Vector3(0f, 1.2f, 0.9f) },
+		new object[] { "ImpulseSaveTransform", new Vector3(0f, 1.2f, 0.9f) },
 	};
 	// the coin walls along the sides of the board: lowered (inactive) until a wall coin or bonus raises them
 	private const float WALL_LOWERED_Y = -0.2f;
@@ -98,6 +99,7 @@ public static class Machines
 				StartBuilder.child(root, part.Name, part);
 			}
 			MiniGames.build(root);
+			Impulse.build_machine(root);
 			StartBuilder.register((string)machine[2], root);
 			register_puzzle_board_set((string)machine[0]);
 		}
@@ -129,12 +131,13 @@ public static class Machines
 
 	private const string PUZZLE_BOARD_SETS = "Puzzle/BoardSets/";
 
-	// a machine's puzzle board set, without boards yet
+	// a machine's puzzle board set, with its boards (Puzzles.cs)
 	private static void register_puzzle_board_set(string identifier)
 	{
 		GameObject board_set = StartBuilder.template(identifier + "PuzzleBoardSet", typeof(PuzzleBoardSet));
 		StartBuilder.set_fields(board_set.GetComponent<PuzzleBoardSet>(), "m_identifier", identifier,
 			"m_puzzle_boards", new System.Collections.Generic.List<PuzzleBoard>(), "m_bonus_spawn_boards", new System.Collections.Generic.List<PuzzleBoard>());
+		Puzzles.build_boards(board_set, identifier);
 		StartBuilder.register(PUZZLE_BOARD_SETS + identifier, board_set);
 	}
 

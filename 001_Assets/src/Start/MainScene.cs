@@ -41,6 +41,7 @@ public static class MainScene
 		Shop.build(managers);
 		CoinLoop.build(managers);
 		Items.build_prize_lines(managers.transform.Find("CollectionsManager").gameObject, Machines.identifiers());
+		Prizes.build(managers);
 
 		// the game camera looks at the board from above its front edge
 		GameObject game_camera = StartBuilder.child(root, "GameCamera", typeof(Camera));
@@ -75,6 +76,7 @@ public static class MainScene
 			"m_item_bomb_explosion_target", StartBuilder.child(root, "ItemBombExplosionTarget").transform,
 			"m_coin_drop_system", part<CoinDropSystem>(parts),
 			"m_display_value_manager", part<DisplayValueManager>(parts));
+		Puzzles.build(managers, parts.transform.Find("PuzzleManagerUI").GetComponent<PuzzleManagerUI>());
 		StartBuilder.load(root);
 	}
 

@@ -23,6 +23,9 @@ public static class Startup
 		Tutorials.register();
 		Levels.register();
 		MachineSelection.register();
+		Prizes.register();
+		Puzzles.register();
+		Impulse.register();
 		SceneManager.register_scene(FIRST_SCENE, LoadingScene.build);
 		SceneManager.register_scene(MainScene.NAME, MainScene.build);
 	}

@@ -1,9 +1,10 @@
 // The first-time flow: TutorialPopup's object in the UI with a ResourceLoader per FTUE section ("FTUE/FTUESection0N",
 // Legacy ResourceIds) and per section of its coin shop and chip dozer tutorials, and the section prefabs: a tutorial
 // dialog with TutorialSection and its screens (a text, and a button where the player moves on, the game paused until
-// it is tapped; the first screen closes when a coin is dropped); FTUESpawnManager's scripted drops; the tutorial
-// prompts of TutorialPromptManager (the "you have coins" prompt that the back button also answers, the paused-game
-// prompts, the coin limit and shake prompts), with the "FTUE/PromptYouHaveCoins" prefab.
+// it is tapped; the first screen closes when a coin is dropped; the prize screen's: its button opens the Prize screen,
+// the next section shows over it and goes back to the board); FTUESpawnManager's scripted drops; the tutorial prompts
+// of TutorialPromptManager (the "you have coins" prompt that the back button also answers, the paused-game prompts,
+// the coin limit and shake prompts), with the "FTUE/PromptYouHaveCoins" prefab.
 using UnityEngine;
 
 public static class Tutorials
@@ -15,7 +16,9 @@ public static class Tutorials
 	};
 
 	// per section: screens of (name, text, button callback or "" when the screen closes on a coin drop, when it shows:
-	// "" at once, "coin" after a coin is collected, "prize" after a prize is collected)
+	// "" at once, "coin" after a coin is collected, "prize" after a prize is collected[, when it closes: "Prize" when the
+	// screen changes to the Prize screen (its button's callback changes it), "Main" when tapped, then the screen changes
+	// back to Main])
 	private static readonly string[][][] SECTIONS =
 	{
 		new[]
@@ -24,8 +27,8 @@ public static class Tutorials
 			new[] { "CoinsCollected", "Coins pushed off the edge are yours!", "TutorialPopup.ftue_tutorial_screen_complete", "coin" },
 		},
 		new[] { new[] { "AdSection", "Watch a video for free coins!", "TutorialPopup.ftue_tutorial_screen_complete", "" } },
-		new[] { new[] { "PrizeCollected", "You won a prize! Collect all four of a prize line.", "TutorialPopup.ftue_prizes_screen_button_pressed_receiver", "prize" } },
-		new[] { new[] { "PrizeScreen", "Your prizes are kept here.", "TutorialPopup.ftue_tutorial_screen_complete", "" } },
+		new[] { new[] { "PrizeCollected", "You won a prize! Collect all four of a prize line.", "Menus.prizes_FTUE_button_pressed_receiver", "prize", "Prize" } },
+		new[] { new[] { "PrizeScreen", "Your prizes are kept here.", "TutorialPopup.ftue_prizes_screen_button_pressed_receiver", "", "Main" } },
 	};
 
 	// TutorialPopup's other tutorials: its loader field, the section and the section's screens (as above)
@@ -165,6 +168,8 @@ public static class Tutorials
 				"m_close_after_coin_drop", screen[2].Length == 0, "m_pause_while_active", screen[2].Length > 0,
 				"m_activate_after_coin_collected", screen[3] == "coin",
 				"m_activate_after_prize_collected", screen[3] == "prize",
+				"m_close_after_change_to_screen", screen.Length > 4 && screen[4] == "Prize" ? ScreenType.Prize : ScreenType.None,
+				"m_go_to_main_after_dismiss", screen.Length > 4 && screen[4] == "Main",
 				"m_additional_objects_to_enable", new string[0], "m_additional_objects_to_disable", new string[0]);
 		}
 		StartBuilder.set_list(dialog.AddComponent<TutorialSection>(), "m_tutorial_objects", descriptions);

@@ -25,12 +25,13 @@ public class TutorialTests
 		Assert.Contains("label Text: Coins pushed off the edge are yours!", shows[3]);
 		Assert.NotEqual(times[3].Groups[1].Value, times[4].Groups[1].Value);
 
-		// section 2 (the ad section) is off; section 3 waits for a prize, section 4 follows, then no tutorial is left
+		// section 2 (the ad section) is off; section 3 waits for a prize, its button opens the Prize screen where section 4
+		// follows, which goes back to the board; then no tutorial is left
 		Assert.Contains("dialogs: FTUESection03(Clone)\n", shows[4]);
 		Assert.DoesNotContain("label Text:", shows[4]);
 		Assert.Contains("label Text: You won a prize! Collect all four of a prize line.", shows[5]);
-		Assert.Contains("dialogs: FTUESection04(Clone)\n", shows[6]);
-		Assert.Contains("dialogs: \n", shows[7]);
+		Assert.Contains("screen: Prize\ndialogs: CollectionsManagerDialogBaked(Clone), FTUESection04(Clone)\n", shows[6]);
+		Assert.Contains("screen: Main\ndialogs: \n", shows[7]);
 
 		// the scripted drops: the first special is the prize line's next prize, the next one the XP coin
 		Assert.Matches(new Regex(@"board: BearBlue x1, .*\n"), shows[8]);

@@ -3,9 +3,9 @@
 // with CollectionUI: its name, tier and tier limit, a button per prize showing how many the player has ("select_prize"
 // with the prize's number), the tier button ("select_prize" 0) and, while a tier unlock is available, the upgrade
 // button; the info widget of the selected prize or tier: its sell text and sell button, the tier's bonus text and
-// upgrade button, its back button; the screen's back button), CollectionsManagerUI's tier-gained popup, the
-// unlock-tier dialog (CollectionsManagerUI's: its cost, OnClickUpgradePrizeTier's button, close) and the dialog of not
-// enough dozer dollars that the dozer dollar purchases open.
+// upgrade button, its back button; the screen's back button and its button to the Puzzle screen), CollectionsManagerUI's
+// tier-gained popup, the unlock-tier dialog (CollectionsManagerUI's: its cost, OnClickUpgradePrizeTier's button, close)
+// and the dialog of not enough dozer dollars that the dozer dollar purchases open.
 using UnityEngine;
 
 public static class Prizes
@@ -89,8 +89,8 @@ public static class Prizes
 		shown_while(info, "UpgradeAvailable", upgrade);
 		shown_while(screen, "ShowInfoWidget", info);
 
-		GameObject back = Dialogs.button(screen, "PrizesBackButton", "Menus.puzzle_and_prizes_back_button", -520f, true);
-		back.transform.localPosition = new Vector3(-200f, -520f, 0f);
+		Dialogs.button(screen, "PrizesBackButton", "Menus.puzzle_and_prizes_back_button", -520f, true).transform.localPosition = new Vector3(-200f, -520f, 0f);
+		Dialogs.button(screen, "PrizesPuzzlesButton", "Menus.open_puzzles_screen", -520f, true).transform.localPosition = new Vector3(200f, -520f, 0f);
 		StartBuilder.set_fields(screen.AddComponent<ScrollingPanel>(), "m_object_to_scroll", content, "m_x_scrolling_enabled", false,
 			"m_y_scrolling_enabled", false, "m_banner_height", 0f, "m_menu_height", 0f);
 		screen.AddComponent<CollectionsManagerDialog>();

@@ -8,8 +8,8 @@
 // ("OnPieceClicked"), per sub board ("OnPuzzleClicked"), close ("OnClosedClicked")) and the dialogs it opens (a piece
 // collected or not, a board locked until another is solved or unlocked with dozer dollars (OnClickPayToUnlockPuzzle),
 // a piece spawned with dozer dollars (OnClickPayToSpawnPuzzlePiece, the spawn timer), the next piece spawned on impulse
-// (DialogImpulseSpawnPrize)); PuzzleManager's first board and piece, PuzzleManagerUI's dialog, and the popups of a
-// full board and of the puzzles unlocked.
+// (DialogImpulseSpawnPrize)); PuzzleManager's first board and piece, PuzzleManagerUI's dialog, Menus' dialog of the
+// puzzles still locked, and the popups of a full board and of the puzzles unlocked.
 using UnityEngine;
 
 public static class Puzzles
@@ -127,6 +127,14 @@ public static class Puzzles
 		StartBuilder.set_fields(managers.transform.Find("PuzzleManager").GetComponent<PuzzleManager>(), "m_first_puzzle_board", first[BOARD],
 			"m_first_puzzle_item", ((string[])first[PIECES])[0]);
 		StartBuilder.set_field(puzzle_manager_ui, "m_dialog_unlocked_puzzle_spawn_with_dozer_dollars", s_spawn_with_dozer_dollars_dialog);
+
+		// Menus' dialog of the puzzles still locked (the player's level below the puzzle system's)
+		GameObject locked = Dialogs.dialog("PuzzlesLockedDialog");
+		UILabel level = Dialogs.text(locked, "Text", "", 100f);
+		StartBuilder.set_fields(level.gameObject.AddComponent<ValueTextFieldNumberBinding>(), "m_named_value", "PuzzleSystemUnlockLevel",
+			"m_prefix", "Puzzles unlock at level ", "m_enable_count_up", false, "m_enable_count_down", false);
+		Dialogs.button(locked, "CloseButton", "CloseDialog", -250f, false);
+		StartBuilder.set_field(managers.transform.Find("Menus").GetComponent<Menus>(), "m_puzzle_screen_locked_dialog", locked);
 	}
 
 	private static object[][] boards_of(string machine)

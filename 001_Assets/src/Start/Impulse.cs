@@ -18,8 +18,8 @@ public static class Impulse
 	};
 
 	// the toast's slide-in button on the HUD: where it slides in from and to
-	private static readonly Vector3 TOAST_HIDDEN_POSITION = new Vector3(500f, -450f, 0f);
-	private static readonly Vector3 TOAST_SHOWN_POSITION = new Vector3(250f, -450f, 0f);
+	private static readonly Vector3 TOAST_HIDDEN_POSITION = new Vector3(500f, -380f, 0f);
+	private static readonly Vector3 TOAST_SHOWN_POSITION = new Vector3(250f, -380f, 0f);
 	private const float TOAST_SLIDE_SECONDS = 0.5f;
 
 	public static void register()

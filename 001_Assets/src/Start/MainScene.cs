@@ -18,7 +18,7 @@ public static class MainScene
 		typeof(ItemStorage), typeof(Spawner), typeof(CollectionsManager), typeof(CollectionsManagerUI), typeof(PuzzleManager),
 		typeof(KompuGacha), typeof(MiniGameManager),
 		typeof(FTUESpawnManager), typeof(EarthquakeSystem), typeof(ShakeSystem), typeof(CoinEffectGiant),
-		typeof(CoinEffectPrizeBox), typeof(GameCenterScript), typeof(GameCenterItemHandler), typeof(AdSystemCoinDozer),
+		typeof(CoinEffectPrizeBox), typeof(GameCenterScript), typeof(GameCenterItemHandler),
 		typeof(OfferWallManagerCoinDozer), typeof(IncentiveManager), typeof(IAPHelper), typeof(ShopManager),
 		typeof(OfferPackManager), typeof(ProductSaleManager), typeof(RateUsSystem), typeof(MachineUnlockEvents),
 		typeof(DailyGiftSystem), typeof(MysteryBoxManager), typeof(MenuNotifications),
@@ -39,6 +39,7 @@ public static class MainScene
 		Machines.build_parent(root, managers);
 		MachineSelection.build(managers);
 		Shop.build(managers);
+		Ads.build(managers);
 		CoinLoop.build(managers);
 		Items.build_prize_lines(managers.transform.Find("CollectionsManager").gameObject, Machines.identifiers());
 		Prizes.build(managers);
@@ -55,6 +56,8 @@ public static class MainScene
 		GameObject ui = Ui.build_root(root);
 		Hud.build(ui);
 		Dialogs.build_screens(ui);
+		Shop.build_ui(ui, managers);
+		Dialogs.build_menus(managers);
 		Tutorials.build(ui, managers);
 
 		GameObject parts = StartBuilder.child(root, "MainParts");

@@ -19,7 +19,9 @@ public static class Prizes
 	private const float PRIZE_BUTTON_SPACING = 135f;
 	private const float FIRST_ROW_Y = 380f;
 	private const float ROW_SPACING = 230f;
-	private const float INFO_WIDGET_Y = -400f;
+	private const float INFO_WIDGET_Y = -250f;
+	// the screen's buttons, above the HUD's rows of buttons
+	public const float BOTTOM_BUTTONS_Y = -400f;
 
 	private static GameObject s_not_enough_dozer_dollars_dialog;
 
@@ -89,8 +91,8 @@ public static class Prizes
 		shown_while(info, "UpgradeAvailable", upgrade);
 		shown_while(screen, "ShowInfoWidget", info);
 
-		Dialogs.button(screen, "PrizesBackButton", "Menus.puzzle_and_prizes_back_button", -520f, true).transform.localPosition = new Vector3(-200f, -520f, 0f);
-		Dialogs.button(screen, "PrizesPuzzlesButton", "Menus.open_puzzles_screen", -520f, true).transform.localPosition = new Vector3(200f, -520f, 0f);
+		Dialogs.button(screen, "PrizesBackButton", "Menus.puzzle_and_prizes_back_button", 0f, true).transform.localPosition = new Vector3(-200f, BOTTOM_BUTTONS_Y, 0f);
+		Dialogs.button(screen, "PrizesPuzzlesButton", "Menus.open_puzzles_screen", 0f, true).transform.localPosition = new Vector3(200f, BOTTOM_BUTTONS_Y, 0f);
 		StartBuilder.set_fields(screen.AddComponent<ScrollingPanel>(), "m_object_to_scroll", content, "m_x_scrolling_enabled", false,
 			"m_y_scrolling_enabled", false, "m_banner_height", 0f, "m_menu_height", 0f);
 		screen.AddComponent<CollectionsManagerDialog>();

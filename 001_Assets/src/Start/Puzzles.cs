@@ -244,8 +244,8 @@ public static class Puzzles
 			GameObject open = button(content, ((string)tops[i][NAME]).Replace(" ", "") + "Button", (string)tops[i][NAME], 0f, 300f - 120f * i);
 			StartBuilder.set_field(open.AddComponent<OnClickOpenDialog>(), "m_on_click_resource_id", StartBuilder.resource_id(board_dialog_path(tops[i])));
 		}
-		Dialogs.button(screen, "PuzzlesPrizesButton", "Menus.open_prizes_screen", -420f, true).transform.localPosition = new Vector3(200f, -420f, 0f);
-		Dialogs.button(screen, "PuzzlesBackButton", "Menus.puzzle_and_prizes_back_button", -420f, true).transform.localPosition = new Vector3(-200f, -420f, 0f);
+		Dialogs.button(screen, "PuzzlesPrizesButton", "Menus.open_prizes_screen", 0f, true).transform.localPosition = new Vector3(200f, Prizes.BOTTOM_BUTTONS_Y, 0f);
+		Dialogs.button(screen, "PuzzlesBackButton", "Menus.puzzle_and_prizes_back_button", 0f, true).transform.localPosition = new Vector3(-200f, Prizes.BOTTOM_BUTTONS_Y, 0f);
 		StartBuilder.set_fields(screen.AddComponent<ScrollingPanel>(), "m_object_to_scroll", content, "m_x_scrolling_enabled", false,
 			"m_y_scrolling_enabled", false, "m_banner_height", 0f, "m_menu_height", 0f);
 		screen.AddComponent<PuzzleScrollPanelUI>();

@@ -1,8 +1,8 @@
 // The HUD: HUDManager's object in the UI (it loads the machine type's HUD prefab under itself when a machine starts)
-// and the HUD prefabs of the app's machines: the HUD's views of the other areas (Levels, MachineSelection, CoinLoop),
-// the HUD buttons along the bottom edge of the screen (each an OnClickUseCallbackRegistry calling its receiver), with the
-// machine's own HUD component (HUDCasino, HUDPirates: their spin button calls them; HUDHaunted, HUDJackpot: they load
-// the button layout, with its CoinDropIndicatorConfig, through a loader of their own).
+// and the HUD prefabs of the app's machines: the HUD's views of the other areas (Levels, MachineSelection, CoinLoop,
+// Impulse), the HUD buttons along the bottom edge of the screen (each an OnClickUseCallbackRegistry calling its
+// receiver), with the machine's own HUD component (HUDCasino, HUDPirates: their spin button calls them; HUDHaunted,
+// HUDJackpot: they load the button layout, with its CoinDropIndicatorConfig, through a loader of their own).
 using UnityEngine;
 
 public static class Hud

@@ -2,7 +2,8 @@
 // beside one ResourceLoader per machine, its LoaderID the machine's identifier) and a prefab per machine under
 // "Machines/...": the machine component with its coin prefabs, out-of-coins dialog and shake meter, the plow, the coin
 // drop button over the board, the collector, gutter and coin landing triggers, frictions, the coin walls and the named
-// transforms where the initial coins are laid out and where dropped, effect and prize items appear.
+// transforms where the initial coins are laid out and where dropped, effect, prize and saved items appear; the machine's
+// impulse premium items and toast timer (Impulse.cs) and its puzzle board set (its boards: Puzzles.cs).
 using UnityEngine;
 
 public static class Machines

@@ -25,6 +25,7 @@ public static class MainScene
 		typeof(CoinDozerMetricsHandler), typeof(BonusItemsManager), typeof(BonusItemSlideInButtonsManager),
 		typeof(CoinDropLimiter), typeof(FlyoffManager), typeof(FXPoolManager), typeof(TapHereIndicator),
 		typeof(NotEnoughCurrencyDialogManager), typeof(FpsTracker),
+		typeof(GooglePlayGamesManager),
 	};
 
 	public static void build()
@@ -41,6 +42,7 @@ public static class MainScene
 		Shop.build(managers);
 		Ads.build(managers);
 		CoinLoop.build(managers);
+		Options.build(managers);
 		Items.build_prize_lines(managers.transform.Find("CollectionsManager").gameObject, Machines.identifiers());
 		Prizes.build(managers);
 

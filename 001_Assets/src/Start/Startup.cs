@@ -24,6 +24,7 @@ public static class Startup
 		Tutorials.register();
 		Levels.register();
 		MachineSelection.register();
+		Options.register();
 		Prizes.register();
 		Puzzles.register();
 		Impulse.register();

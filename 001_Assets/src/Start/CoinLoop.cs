@@ -1,6 +1,6 @@
 // The core loop's views: the out-of-coins dialog that a machine opens when the player has no coin to drop (its free
 // coins and buy buttons call DialogOutOfCoins), the popups of collected coins (CoinBonusSystem's single, double, triple
-// and coin attack popups) and of earned dozer dollars (DozerDollarManager's popup and currency names), and the HUD
+// and coin attack popups) and of the bonus items bought (coin shower, coin walls, giant coin, speed coin) and of earned dozer dollars (DozerDollarManager's popup and currency names), and the HUD
 // counters, labels bound to the named values the game keeps: coins shown (DisplayValueManager), dozer dollars,
 // gift coins and the coins just won (CoinManagerUI), shake points (ShakeSystem), the drop indicators left
 // (CoinDropSystem); and the dropped gift coins' size.
@@ -22,6 +22,10 @@ public static class CoinLoop
 		new[] { MULTI_COIN_POPUP_STYLE, "DoubleCoin", "Double Coin!" },
 		new[] { MULTI_COIN_POPUP_STYLE, "TripleCoin", "Triple Coin!" },
 		new[] { MULTI_COIN_POPUP_STYLE, "CoinAttack", "Coin Attack!" },
+		new[] { MULTI_COIN_POPUP_STYLE, "CoinShower", "Coin Shower!" },
+		new[] { MULTI_COIN_POPUP_STYLE, "CoinWalls", "Coin Walls!" },
+		new[] { MULTI_COIN_POPUP_STYLE, "GiantCoin", "Giant Coin!" },
+		new[] { MULTI_COIN_POPUP_STYLE, "SpeedCoin", "Speed Coin!" },
 		new[] { DOZER_DOLLAR_POPUP_STYLE, DOZER_DOLLAR_POPUP, "+ Dozer Dollars!" },
 	};
 

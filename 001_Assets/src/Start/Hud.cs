@@ -31,6 +31,8 @@ public static class Hud
 		Levels.build_hud(hud);
 		MachineSelection.build_hud(hud);
 		CoinLoop.build_counters(hud);
+		BonusItems.build_hud(hud);
+		Shaking.build_hud(hud);
 		return hud;
 	}
 }

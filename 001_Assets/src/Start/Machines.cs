@@ -57,6 +57,7 @@ public static class Machines
 		new object[] { "ItemSpawnTransform", new Vector3(0f, 1.2f, 0.9f) },
 		new object[] { "GiantItemSpawnTransform", new Vector3(0f, 1.2f, 0.2f) },
 		new object[] { "TrinketSpawnTransform", new Vector3(0f, 1.2f, 0.9f) },
+		new object[] { "BoxSpawnTransform", new Vector3(0f, 1.2f, 0.5f) },
 	};
 	// the coin walls along the sides of the board: lowered (inactive) until a wall coin or bonus raises them
 	private const float WALL_LOWERED_Y = -0.2f;
@@ -98,6 +99,8 @@ public static class Machines
 				StartBuilder.child(root, part.Name, part);
 			}
 			MiniGames.build(root);
+			BonusItems.build_machine(root, (string)machine[0]);
+			Shaking.build_machine(root);
 			StartBuilder.register((string)machine[2], root);
 			register_puzzle_board_set((string)machine[0]);
 		}

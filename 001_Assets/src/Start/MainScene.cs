@@ -1,7 +1,8 @@
 // The Main scene: the Main component with its serialized parts, the "Managers" parent with a child per manager
 // singleton that Main.init() and the jobs reach through Instance, the machine parent (MachineProxy beside one
 // ResourceLoader per machine, see Machines.cs) with the prize lines and offer packs, the game camera, and the NGUI root
-// (Ui.cs) with the HUD, the screens, the tutorials and prompts (Hud.cs, Dialogs.cs, Tutorials.cs).
+// (Ui.cs) with the HUD, the screens, the tutorials and prompts (Hud.cs, Dialogs.cs, Tutorials.cs); the bonus items'
+// and the shaking's parts (BonusItems.cs, Shaking.cs).
 using System;
 using UnityEngine;
 
@@ -17,7 +18,7 @@ public static class MainScene
 		typeof(RegenManagerUI), typeof(Menus),
 		typeof(ItemStorage), typeof(Spawner), typeof(CollectionsManager), typeof(CollectionsManagerUI), typeof(PuzzleManager),
 		typeof(KompuGacha), typeof(MiniGameManager),
-		typeof(FTUESpawnManager), typeof(EarthquakeSystem), typeof(ShakeSystem), typeof(CoinEffectGiant),
+		typeof(FTUESpawnManager), typeof(EarthquakeSystem), Shaking.system_type(), typeof(CoinEffectGiant),
 		typeof(CoinEffectPrizeBox), typeof(GameCenterScript), typeof(GameCenterItemHandler), typeof(AdSystemCoinDozer),
 		typeof(OfferWallManagerCoinDozer), typeof(IncentiveManager), typeof(IAPHelper), typeof(ShopManager),
 		typeof(OfferPackManager), typeof(ProductSaleManager), typeof(RateUsSystem), typeof(MachineUnlockEvents),
@@ -48,13 +49,13 @@ public static class MainScene
 		game_camera.transform.localPosition = new Vector3(0f, 2.6f, -3.4f);
 		game_camera.transform.localRotation = Quaternion.Euler(40f, 0f, 0f);
 		game_camera.GetComponent<Camera>().cullingMask = ~(1 << Ui.LAYER);
-		StartBuilder.set_field(managers.transform.Find("EarthquakeSystem").GetComponent<EarthquakeSystem>(), "m_camera_to_shake", game_camera.GetComponent<Camera>());
-		StartBuilder.set_field(managers.transform.Find("ShakeSystem").GetComponent<ShakeSystem>(), "m_camera_to_shake", game_camera.GetComponent<Camera>());
 
 		GameObject ui = Ui.build_root(root);
 		Hud.build(ui);
 		Dialogs.build_screens(ui);
 		Tutorials.build(ui, managers);
+		BonusItems.build(managers);
+		Shaking.build(managers, ui, game_camera.GetComponent<Camera>());
 
 		GameObject parts = StartBuilder.child(root, "MainParts");
 		Main main = root.AddComponent<Main>();

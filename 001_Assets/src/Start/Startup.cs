@@ -23,6 +23,8 @@ public static class Startup
 		Tutorials.register();
 		Levels.register();
 		MachineSelection.register();
+		BonusItems.register();
+		Shaking.register();
 		SceneManager.register_scene(FIRST_SCENE, LoadingScene.build);
 		SceneManager.register_scene(MainScene.NAME, MainScene.build);
 	}

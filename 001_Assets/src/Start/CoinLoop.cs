@@ -1,9 +1,10 @@
 // The core loop's views: the out-of-coins dialog that a machine opens when the player has no coin to drop (its free
 // coins and buy buttons call DialogOutOfCoins), the popups of collected coins (CoinBonusSystem's single, double, triple
-// and coin attack popups) and of the bonus items bought (coin shower, coin walls, giant coin, speed coin) and of earned dozer dollars (DozerDollarManager's popup and currency names), and the HUD
-// counters, labels bound to the named values the game keeps: coins shown (DisplayValueManager), dozer dollars,
-// gift coins and the coins just won (CoinManagerUI), shake points (ShakeSystem), the drop indicators left
-// (CoinDropSystem); and the dropped gift coins' size.
+// and coin attack popups), of the bonus items bought (coin shower, coin walls, giant coin, speed coin) and of earned
+// dozer dollars (DozerDollarManager's popup and currency names), and the HUD counters, labels bound to the named
+// values the game keeps: coins shown (DisplayValueManager), dozer dollars, gift coins and the coins just won
+// (CoinManagerUI), shake points (ShakeSystem), the drop indicators left (CoinDropSystem); and the dropped gift coins'
+// size.
 // Hud.cs calls build_counters on each HUD prefab.
 using UnityEngine;
 

@@ -1,11 +1,12 @@
 // Bonus items, the premium items bought with dozer dollars, and their slide-in offers: the machines' premium items
-// (BonusItemsManager gets them as a machine starts), the bonus items dialog that the HUD's button opens through Menus
-// (a BonusItemButton per item of the app's machines, its cost shown), the confirmation dialog that loads the item's
-// buy button ("BonusItems/DialogButtons/<item>ConfirmationButton"), the cannot-afford dialog (OnClickBuyDozerDollars to
-// the dozer dollar shop), the prize box and ghost coin box effects with their box animation and the spot the box drops
-// its items from, the giant coin bonus sparkle; the machine's BonusTestTimer with the offers it picks from (BonusTest per
-// offer, the trackers of the items near the front edge) and the HUD's slide-in buttons (BonusItemSlideInButton with
-// its BonusButtonToast sliding in), the ones that are not premium items calling where their offer leads.
+// (BonusItemsManager gets them as a machine starts), the bonus items dialog that the HUD's button (Hud.cs) opens
+// through Menus (a BonusItemButton per item of the app's machines, its cost shown), the confirmation dialog that loads
+// the item's buy button ("BonusItems/DialogButtons/<item>ConfirmationButton"), the cannot-afford dialog
+// (OnClickBuyDozerDollars to the dozer dollar shop), the prize box and ghost coin box effects with their box animation
+// and the spot the box drops its items from, the giant coin bonus sparkle; the machine's BonusTestTimer with the offers
+// it picks from (BonusTest per offer, the trackers of the items near the front edge) and the HUD's slide-in buttons
+// (BonusItemSlideInButton with its BonusButtonToast sliding in), the ones that are not premium items calling where
+// their offer leads.
 // MainScene.cs calls build, Machines.cs build_machine per machine prefab, Hud.cs build_hud per HUD prefab.
 using System.Collections.Generic;
 using UnityEngine;
@@ -20,7 +21,7 @@ public static class BonusItems
 	private const string TOAST_SOURCE = "Toast";
 	private const float TOAST_SLIDE_SECONDS = 0.5f;
 	private const float TOAST_HIDDEN_X = 600f;
-	private static readonly Vector3 TOAST_POSITION = new Vector3(0f, -480f, 0f);
+	private static readonly Vector3 TOAST_POSITION = new Vector3(0f, -360f, 0f);
 
 	// identifier, premium item class, its name, the confirmation's header
 	private static readonly object[][] ITEMS =
@@ -181,7 +182,7 @@ public static class BonusItems
 		}
 	}
 
-	// a HUD's slide-in offers, from the right, and (for as long as the HUD has none) its bonus items button
+	// a HUD's slide-in offers, from the right
 	public static void build_hud(GameObject hud)
 	{
 		GameObject slide_ins = StartBuilder.child(hud, "SlideIns");
@@ -195,9 +196,6 @@ public static class BonusItems
 			}
 			slide_in(slide_ins, (string)offer[0], premium, (string)offer[5], (string)offer[6]);
 		}
-
-		// the HUD's bonus items button (until the HUD's own buttons have it)
-		Dialogs.button(hud, "BonusItemsButton", "Menus.bonus_items_button_pressed", 0f, true).transform.localPosition = new Vector3(-220f, 600f, 0f);
 	}
 
 	// a slide-in offer: BonusItemSlideInButton (its callbacks for the button below it) over the toast that slides in,

@@ -53,6 +53,7 @@ public static class MainScene
 		GameObject ui = Ui.build_root(root);
 		Hud.build(ui);
 		Dialogs.build_screens(ui);
+		Dialogs.build_menus(managers);
 		Tutorials.build(ui, managers);
 		BonusItems.build(managers);
 		Shaking.build(managers, ui, game_camera.GetComponent<Camera>());

@@ -1,9 +1,9 @@
 // Shaking the board: the app's shake system (the Pirates' ShakeSystemCannon fires coins from its cannon: the cannon,
 // its fire position and its fire particles, named parts of the machine, and the sparkle of the coins it fires), the
-// game camera that the shake and the earthquake shake, the HUD's shake button (OnShakeButtonClicked), and the shake
-// prompt a shake shows once: TutorialPromptManager's shake parent loading "FTUE/ShakePrompt" (a ShakePromptBinding
-// that a tap closes).
-// MainScene.cs takes the system's type and calls build, Machines.cs build_machine per machine prefab, Hud.cs build_hud.
+// game camera that the shake and the earthquake shake, and the shake prompt a shake shows once: TutorialPromptManager's
+// shake parent loading "FTUE/ShakePrompt" (a ShakePromptBinding that a tap closes). (The HUD's shake button calling
+// OnShakeButtonClicked is in Hud.cs.)
+// MainScene.cs takes the system's type and calls build, Machines.cs build_machine per machine prefab.
 using UnityEngine;
 
 public static class Shaking
@@ -76,11 +76,5 @@ public static class Shaking
 		Animation cannon = machine_root.transform.Find("CannonObject").GetComponent<Animation>();
 		cannon.clip = AnimationClip.create_blank("CannonFire", 0.5f);
 		cannon.playAutomatically = false;
-	}
-
-	// the HUD's shake button, beside its shake points
-	public static void build_hud(GameObject hud)
-	{
-		Dialogs.button(hud, "ShakeButton", "OnShakeButtonClicked", 0f, true).transform.localPosition = new Vector3(220f, 360f, 0f);
 	}
 }

@@ -21,7 +21,7 @@ public static class BonusItems
 	private const string TOAST_SOURCE = "Toast";
 	private const float TOAST_SLIDE_SECONDS = 0.5f;
 	private const float TOAST_HIDDEN_X = 600f;
-	private static readonly Vector3 TOAST_POSITION = new Vector3(0f, -360f, 0f);
+	private static readonly Vector3 TOAST_POSITION = new Vector3(0f, 450f, 0f);
 
 	// identifier, premium item class, its name, the confirmation's header
 	private static readonly object[][] ITEMS =

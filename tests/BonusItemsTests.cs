@@ -1,0 +1,138 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Text.RegularExpressions;
+using Xunit;
+
+// Bonus items through the host: the bonus items dialog of the HUD's button, an item's confirmation and its effect on
+// the board for its dozer dollars, the cannot-afford dialog; the slide-in offers on the main screen leading to the
+// item's purchase. The players have gone through the first-time tutorial (their saved values written before the run).
+public class BonusItemsTests
+{
+	// the returning player's way to the board: the welcome screen's continue button
+	public const string TO_THE_BOARD = "wait 3\ntap ContinueButton\nwait 1\n";
+
+	[Fact]
+	public void the_bonus_items_dialog_lists_the_items_and_each_bought_after_its_confirmation_spends_dozer_dollars_and_starts_its_effect()
+	{
+		string data = returning_player("i\ttotal_dozer_dollars\t40");
+		string output = HostRun.run(data, TO_THE_BOARD + "tap BonusItemsButton\nwait 0.5\nshow\ntap CoinShowerButton\nwait 0.5\nshow\n"
+			+ buy("CoinShower") + "wait 1.5\nshow\n" + buy("GiantCoin") + "wait 1.5\nshow\n" + buy("GiftCoins") + buy("SpeedCoin") + "show\n"
+			+ buy("PrizeBox") + "wait 2\nshow\n" + buy("CoinWalls") + "show\ntap CloseButton\nwait 1.5\nquit\n");
+		List<string> shows = show_blocks(output);
+
+		// the dialog: every item of the machine with its cost
+		Assert.Contains("dialogs: BonusItemsDialog\n", shows[0]);
+		foreach (string item in new[] { "CoinShower:5", "CoinWalls:5", "GiantCoin:5", "GiftCoins:3", "SpeedCoin:3", "PrizeBox:5" })
+		{
+			string[] parts = item.Split(':');
+			Assert.Contains("label " + parts[0] + "Cost: " + parts[1] + " Dozer Dollars\n", shows[0]);
+		}
+		// an item's button opens its confirmation; nothing is spent yet
+		Assert.Contains("dialogs: BonusItemsDialog, BonusItemConfirmationDialog\n", shows[1]);
+		Assert.Contains("label HeaderText: Make it rain coins!\n", shows[1]);
+		Assert.Contains("dozer dollars: 40\n", shows[1]);
+		// bought: the confirmation closes, coins rain
+		Assert.Contains("dialogs: BonusItemsDialog\n", shows[2]);
+		Assert.Contains("dozer dollars: 35\n", shows[2]);
+		Assert.Contains("CoinGold x53,", shows[2]);
+		// a giant coin drops
+		Assert.Contains("dozer dollars: 30\n", shows[3]);
+		Assert.Contains("CoinGiant x1,", shows[3]);
+		// five gift coins, and the plow speeds up
+		Assert.Contains("dozer dollars: 24\n", shows[4]);
+		Assert.Contains("label GiftCoinCounter: Gift Coins: 5\n", shows[4]);
+		Assert.Contains("label PopupText: Speed Coin!\n", shows[4]);
+		// the prize box drops its three prizes
+		Assert.Contains("dozer dollars: 19\n", shows[5]);
+		Assert.Equal(4, prizes_on_the_board(shows[5]));
+		// the walls rise once the dialog is closed (their state saved as the player leaves)
+		Assert.Contains("dozer dollars: 14\n", shows[6]);
+		Assert.Contains("label PopupText: Coin Walls!\n", shows[6]);
+		string prefs = File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt"));
+		Assert.Contains("i\tRedBrick.CoinWall0.CoinWallState\t2", prefs);
+		Assert.Contains("i\tRedBrick.CoinWall1.CoinWallState\t2", prefs);
+		Assert.DoesNotContain("Exception", output.Replace("SocketException", ""));
+		Directory.Delete(data, true);
+	}
+
+	[Fact]
+	public void a_cancelled_confirmation_spends_nothing_and_too_few_dozer_dollars_open_the_cannot_afford_dialog()
+	{
+		string data = returning_player("i\ttotal_dozer_dollars\t7");
+		string output = HostRun.run(data, TO_THE_BOARD + "tap BonusItemsButton\nwait 0.5\ntap GiantCoinButton\nwait 0.5\ntap CancelButton\nwait 2\nshow\n"
+			+ buy("CoinWalls") + buy("GiantCoin") + "wait 2\nshow\nquit\n");
+		List<string> shows = show_blocks(output);
+
+		Assert.Contains("dialogs: BonusItemsDialog\n", shows[0]);
+		Assert.Contains("dozer dollars: 7\n", shows[0]);
+		Assert.DoesNotContain("CoinGiant", shows[0]);
+		// 2 dozer dollars left after the walls: the giant coin's purchase opens the cannot-afford dialog over its confirmation
+		Assert.Contains("dialogs: BonusItemsDialog, BonusItemConfirmationDialog, CannotAffordDialog\n", shows[1]);
+		Assert.Contains("label Text: You need more Dozer Dollars!\n", shows[1]);
+		Assert.Contains("dozer dollars: 2\n", shows[1]);
+		Assert.DoesNotContain("CoinGiant", shows[1]);
+		Directory.Delete(data, true);
+	}
+
+	[Fact]
+	public void on_the_board_the_offer_whose_conditions_hold_slides_in_and_leads_to_its_purchase()
+	{
+		string data = returning_player();
+		// the first offer after the interval: the giant coin (the board is full); then a special coin at the front edge
+		// makes the coin shower's offer take its place
+		string output = HostRun.run(data, TO_THE_BOARD + "show\nwait 5\nshow\nenter FrontEdgeTracker CoinRed(Clone)\nwait 6.5\nshow\n"
+			+ "tap CoinShowerOffer\nwait 0.5\nshow\ntap CoinShowerConfirmationButton\nwait 1.5\nshow\nquit\n");
+		List<string> shows = show_blocks(output);
+
+		Assert.DoesNotContain("OfferText", shows[0]);
+		Assert.Contains("label GiantCoinOfferText: Giant Coin! Shake up the board!\n", shows[1]);
+		Assert.Contains("label GiantCoinOfferCost: 5 Dozer Dollars\n", shows[1]);
+		Assert.DoesNotContain("GiantCoinOffer", shows[2]);
+		Assert.Contains("label CoinShowerOfferText: Coin Shower! Push those prizes off!\n", shows[2]);
+		// its tap: the item's confirmation, then the purchase: the coins rain
+		Assert.Contains("dialogs: BonusItemConfirmationDialog\n", shows[3]);
+		Assert.Contains("label HeaderText: Make it rain coins!\n", shows[3]);
+		Assert.DoesNotContain("OfferText", shows[3]);
+		Assert.Contains("dozer dollars: 5\n", shows[4]);
+		Assert.Contains("CoinGold x53,", shows[4]);
+		// the offer bought weighs more next time
+		Assert.Contains("i\tBonusTest.CoinShower\t28", File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")));
+		Directory.Delete(data, true);
+	}
+
+	// an item's button in the open bonus items dialog, then its confirmation's buy button
+	private static string buy(string item)
+	{
+		return "tap " + item + "Button\nwait 0.5\ntap " + item + "ConfirmationButton\nwait 0.5\n";
+	}
+
+	// the number of prizes (of the machine's prize lines, Bear and Watch) in a show's board list
+	private static int prizes_on_the_board(string show)
+	{
+		int prizes = 0;
+		foreach (Match match in Regex.Matches(Regex.Match(show, "board: (.*)\n").Groups[1].Value, @"(Bear|Watch)\w+ x(\d+)"))
+		{
+			prizes += int.Parse(match.Groups[2].Value);
+		}
+		return prizes;
+	}
+
+	// a data folder of a player past the first-time tutorial, with the given saved values (TYPE<tab>KEY<tab>VALUE)
+	public static string returning_player(params string[] lines)
+	{
+		string data = HostRun.new_data_folder();
+		File.WriteAllText(Path.Combine(data, "PlayerPrefs.txt"), "i\tftue_tutorial_section\t4\n" + string.Join("\n", lines) + "\n");
+		return data;
+	}
+
+	// the text each "show" printed
+	public static List<string> show_blocks(string output)
+	{
+		List<string> blocks = new List<string>();
+		foreach (Match match in Regex.Matches(output, @"> show\n(.*?\nxp: \d+)", RegexOptions.Singleline))
+		{
+			blocks.Add(match.Groups[1].Value);
+		}
+		return blocks;
+	}
+}

@@ -1,0 +1,76 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Text.RegularExpressions;
+using Xunit;
+
+// Shaking the board through the host: shake points from guttered items, a shake by the HUD's button or the device
+// spending them (the vibration of a large shake, the shake prompt after the first), the earthquake of a giant coin's
+// landing adding coins, the Pirates' cannon firing coins. The players have gone through the first-time tutorial.
+public class ShakingTests
+{
+	[Fact]
+	public void guttered_items_give_shake_points_a_shake_spends_them_and_a_giant_coin_landing_starts_an_earthquake_that_adds_coins()
+	{
+		string data = BonusItemsTests.returning_player("i\tshake_points\t320", "i\tExtraCoinsAfterGiantBonus.level\t2");
+		string output = HostRun.run(data, BonusItemsTests.TO_THE_BOARD + "show\nenter Gutter CoinRed(Clone)\nenter Gutter CoinBlue(Clone)\n"
+			+ "enter Gutter CoinSilver(Clone)\nshow\nshake\nwait 1\nshow\nwait 5\nshow\ntap ShakePromptStep\nwait 0.5\nshow\n"
+			+ "tap BonusItemsButton\nwait 0.5\ntap GiantCoinButton\nwait 0.5\ntap GiantCoinConfirmationButton\nwait 0.5\ntap CloseButton\nwait 1.5\nshow\n"
+			+ "enter CoinLandingTrigger CoinGiant(Clone)\nwait 2\nshow\nquit\n");
+		List<string> shows = BonusItemsTests.show_blocks(output);
+
+		// three special coins guttered: 2 points each, a small shake's worth
+		Assert.Contains("label ShakePoints: Shake: 320\n", shows[0]);
+		Assert.Contains("label ShakePoints: Shake: 326\n", shows[1]);
+		// the device shaken: the shake's cost spent; five seconds on, the shake prompt, once, until tapped
+		Assert.Contains("label ShakePoints: Shake: 1\n", shows[2]);
+		Assert.DoesNotContain("ShakePromptText", shows[2]);
+		Assert.Contains("label ShakePromptText: Shake your device or tap Shake to push the coins!\n", shows[3]);
+		Assert.DoesNotContain("ShakePromptText", shows[4]);
+		// the giant coin lands: the earthquake (the device vibrates), then its extra coins
+		Assert.Contains("board: BearPink x1, CoinGiant x1, CoinGold x45\n", shows[5]);
+		Assert.Contains("board: BearPink x1, CoinGiant x1, CoinGold x47\n", shows[6]);
+		int landing = output.IndexOf("> tap CloseButton");
+		Assert.DoesNotContain("Vibrate", output.Substring(0, landing));
+		Assert.Contains("Vibrate", output.Substring(landing));
+		string prefs = File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt"));
+		Assert.Contains("i\tshake_points\t1\n", prefs);
+		Assert.Contains("i\tshake_tutorial\t1\n", prefs);
+		Directory.Delete(data, true);
+
+		// a full meter: the HUD's button shakes the board hard, with the vibration
+		data = BonusItemsTests.returning_player("i\tshake_points\t960");
+		output = HostRun.run(data, BonusItemsTests.TO_THE_BOARD + "tap ShakeButton\nwait 0.5\nshow\nquit\n");
+		Assert.Contains("label ShakePoints: Shake: 5\n", BonusItemsTests.show_blocks(output)[0]);
+		Assert.Contains("Vibrate", output.Substring(output.IndexOf("> tap ContinueButton")));
+		Directory.Delete(data, true);
+	}
+
+	[Fact]
+	public void no_shake_during_an_earthquake_nor_with_too_few_points()
+	{
+		string data = BonusItemsTests.returning_player("i\tshake_points\t400");
+		string output = HostRun.run(data, BonusItemsTests.TO_THE_BOARD
+			+ "tap BonusItemsButton\nwait 0.5\ntap GiantCoinButton\nwait 0.5\ntap GiantCoinConfirmationButton\nwait 0.5\ntap CloseButton\nwait 1.5\n"
+			+ "enter CoinLandingTrigger CoinGiant(Clone)\nshake\nshow\nwait 1.5\nshake\nshow\ntap ShakeButton\nwait 0.5\nshake\nshow\nquit\n");
+		List<string> shows = BonusItemsTests.show_blocks(output);
+
+		Assert.Contains("label ShakePoints: Shake: 400\n", shows[0]);
+		Assert.Contains("label ShakePoints: Shake: 75\n", shows[1]);
+		Assert.Contains("label ShakePoints: Shake: 75\n", shows[2]);
+		Directory.Delete(data, true);
+	}
+
+	[Fact]
+	public void the_pirates_shake_fires_coins_from_the_cannon()
+	{
+		string data = BonusItemsTests.returning_player("i\tshake_points\t960");
+		string output = HostRun.run(data, BonusItemsTests.TO_THE_BOARD + "show\nshake\nwait 1\nshow\nquit\n", "--app pirates");
+		List<string> shows = BonusItemsTests.show_blocks(output);
+
+		Assert.Contains("CoinGold x45,", shows[0]);
+		// a large shake: three coins fired
+		Assert.Contains("label ShakePoints: Shake: 5\n", shows[1]);
+		Assert.Contains("CoinGold x48,", shows[1]);
+		Directory.Delete(data, true);
+	}
+}

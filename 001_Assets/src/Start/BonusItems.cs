@@ -144,12 +144,14 @@ public static class BonusItems
 		StartBuilder.set_fields(effect.GetComponent<CoinEffectBox>(), "m_box_animation", box, "m_item_count_spawn_force", forces);
 	}
 
-	// a machine's premium items (children of the machine) and its offers (BonusTestTimer with a BonusTest per offer)
-	public static void build_machine(GameObject machine_root, string identifier)
+	// a machine's premium items (children of the machine, after any it has) and its offers (a BonusTest per offer under
+	// the machine's BonusTestTimer, the one it has or a new one)
+	public static void build_machine(GameObject machine_root)
 	{
+		Machine machine = machine_root.GetComponent<Machine>();
 		GameObject items = StartBuilder.child(machine_root, "PremiumItems");
 		Dictionary<string, PremiumItem> premium_items = new Dictionary<string, PremiumItem>();
-		List<PremiumItem> available = new List<PremiumItem>();
+		List<PremiumItem> available = new List<PremiumItem>((PremiumItem[])StartBuilder.get_field(machine, "m_available_premium_powers") ?? new PremiumItem[0]);
 		foreach (string item in items_of_app())
 		{
 			PremiumItem premium_item = StartBuilder.child(items, item, (System.Type)item_row(item)[1]).GetComponent<PremiumItem>();
@@ -157,14 +159,15 @@ public static class BonusItems
 			premium_items[item] = premium_item;
 			available.Add(premium_item);
 		}
-		StartBuilder.set_field(machine_root.GetComponent<Machine>(), "m_available_premium_powers", available.ToArray());
+		StartBuilder.set_field(machine, "m_available_premium_powers", available.ToArray());
 
 		GameObject edge = StartBuilder.child(machine_root, "FrontEdgeTracker", typeof(BoxCollider), typeof(ItemCollisionTracker));
 		edge.transform.localPosition = EDGE_TRACKER_POSITION;
 		edge.GetComponent<BoxCollider>().size = EDGE_TRACKER_SIZE;
 		edge.GetComponent<BoxCollider>().isTrigger = true;
 
-		GameObject timer = StartBuilder.child(machine_root, "BonusTests", typeof(BonusTestTimer));
+		BonusTestTimer existing_timer = machine_root.GetComponentInChildren<BonusTestTimer>(true);
+		GameObject timer = existing_timer != null ? existing_timer.gameObject : StartBuilder.child(machine_root, "BonusTestTimer", typeof(BonusTestTimer));
 		foreach (object[] offer in OFFERS)
 		{
 			string premium = (string)offer[2];

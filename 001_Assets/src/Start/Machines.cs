@@ -99,7 +99,7 @@ public static class Machines
 				StartBuilder.child(root, part.Name, part);
 			}
 			MiniGames.build(root);
-			BonusItems.build_machine(root, (string)machine[0]);
+			BonusItems.build_machine(root);
 			Shaking.build_machine(root);
 			StartBuilder.register((string)machine[2], root);
 			register_puzzle_board_set((string)machine[0]);

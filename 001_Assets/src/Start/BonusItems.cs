@@ -154,7 +154,7 @@ public static class BonusItems
 		List<PremiumItem> available = new List<PremiumItem>((PremiumItem[])StartBuilder.get_field(machine, "m_available_premium_powers") ?? new PremiumItem[0]);
 		foreach (string item in items_of_app())
 		{
-			PremiumItem premium_item = StartBuilder.child(items, item, (System.Type)item_row(item)[1]).GetComponent<PremiumItem>();
+			PremiumItem premium_item = StartBuilder.child(items, item + "Item", (System.Type)item_row(item)[1]).GetComponent<PremiumItem>();
 			StartBuilder.set_fields(premium_item, "m_identifier", item, "m_confirmation_dialog_resource_id", resource_id(CONFIRMATION_DIALOG));
 			premium_items[item] = premium_item;
 			available.Add(premium_item);
@@ -175,7 +175,7 @@ public static class BonusItems
 			{
 				continue;
 			}
-			BonusTest test = StartBuilder.child(timer, (string)offer[0], (System.Type)offer[1]).GetComponent<BonusTest>();
+			BonusTest test = StartBuilder.child(timer, offer[0] + "Test", (System.Type)offer[1]).GetComponent<BonusTest>();
 			StartBuilder.set_fields(test, "m_identifier", offer[0], "m_default_weight", offer[3],
 				"m_premiumItem", premium.Length > 0 ? premium_items[premium] : null);
 			if ((bool)offer[4])

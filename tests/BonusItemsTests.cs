@@ -56,11 +56,11 @@ public class BonusItemsTests
 	}
 
 	[Fact]
-	public void a_cancelled_confirmation_spends_nothing_and_too_few_dozer_dollars_open_the_cannot_afford_dialog()
+	public void a_cancelled_confirmation_spends_nothing_and_too_few_dozer_dollars_open_the_cannot_afford_dialog_to_the_shop()
 	{
 		string data = returning_player("i\ttotal_dozer_dollars\t7");
 		string output = HostRun.run(data, TO_THE_BOARD + "tap BonusItemsButton\nwait 0.5\ntap GiantCoinButton\nwait 0.5\ntap CancelButton\nwait 2\nshow\n"
-			+ buy("CoinWalls") + buy("GiantCoin") + "wait 2\nshow\nquit\n");
+			+ buy("CoinWalls") + buy("GiantCoin") + "wait 2\nshow\ntap GetDozerDollars\nwait 1\nshow\nquit\n");
 		List<string> shows = show_blocks(output);
 
 		Assert.Contains("dialogs: BonusItemsDialog\n", shows[0]);
@@ -71,6 +71,9 @@ public class BonusItemsTests
 		Assert.Contains("label Text: You need more Dozer Dollars!\n", shows[1]);
 		Assert.Contains("dozer dollars: 2\n", shows[1]);
 		Assert.DoesNotContain("CoinGiant", shows[1]);
+		// whose button leads to the dozer dollar shop
+		Assert.Contains("dialogs: BonusItemsDialog, BonusItemConfirmationDialog, ShopDialog\n", shows[2]);
+		Assert.Contains("label Label: 10 Dozer Dollars\n", shows[2]);
 		Directory.Delete(data, true);
 	}
 

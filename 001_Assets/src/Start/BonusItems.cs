@@ -19,9 +19,11 @@ public static class BonusItems
 	private const string CANNOT_AFFORD_DIALOG = "BonusItems/CannotAffordDialog";
 	private const string DIALOG_SOURCE = "BonusItemsDialog";
 	private const string TOAST_SOURCE = "Toast";
+	// the offers slide in from the right to the top of the screen: above the dialogs' buttons and the board's touch
+	// point, below the HUD's machines button
 	private const float TOAST_SLIDE_SECONDS = 0.5f;
 	private const float TOAST_HIDDEN_X = 600f;
-	private static readonly Vector3 TOAST_POSITION = new Vector3(0f, 450f, 0f);
+	private static readonly Vector3 TOAST_POSITION = new Vector3(0f, 490f, 0f);
 
 	// identifier, premium item class, its name, the confirmation's header
 	private static readonly object[][] ITEMS =

@@ -26,6 +26,7 @@ public static class MainScene
 		typeof(CoinDozerMetricsHandler), typeof(BonusItemsManager), typeof(BonusItemSlideInButtonsManager),
 		typeof(CoinDropLimiter), typeof(FlyoffManager), typeof(FXPoolManager), typeof(TapHereIndicator),
 		typeof(NotEnoughCurrencyDialogManager), typeof(FpsTracker),
+		typeof(GooglePlayGamesManager),
 	};
 
 	public static void build()
@@ -42,6 +43,7 @@ public static class MainScene
 		Shop.build(managers);
 		Ads.build(managers);
 		CoinLoop.build(managers);
+		Options.build(managers);
 		Items.build_prize_lines(managers.transform.Find("CollectionsManager").gameObject, Machines.identifiers());
 
 		// the game camera looks at the board from above its front edge

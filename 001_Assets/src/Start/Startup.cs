@@ -26,6 +26,7 @@ public static class Startup
 		MachineSelection.register();
 		BonusItems.register();
 		Shaking.register();
+		Options.register();
 		SceneManager.register_scene(FIRST_SCENE, LoadingScene.build);
 		SceneManager.register_scene(MainScene.NAME, MainScene.build);
 	}

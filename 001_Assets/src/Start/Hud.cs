@@ -94,6 +94,7 @@ public static class Hud
 		MachineSelection.build_hud(hud);
 		CoinLoop.build_counters(hud);
 		Impulse.build_hud(hud);
+		BonusItems.build_hud(hud);
 		GameObject layout = hud;
 		if (hud_component == typeof(HUDHaunted) || hud_component == typeof(HUDJackpot))
 		{

@@ -59,6 +59,7 @@ public static class Machines
 		new object[] { "GiantItemSpawnTransform", new Vector3(0f, 1.2f, 0.2f) },
 		new object[] { "TrinketSpawnTransform", new Vector3(0f, 1.2f, 0.9f) },
 		new object[] { "ImpulseSaveTransform", new Vector3(0f, 1.2f, 0.9f) },
+		new object[] { "BoxSpawnTransform", new Vector3(0f, 1.2f, 0.5f) },
 	};
 	// the coin walls along the sides of the board: lowered (inactive) until a wall coin or bonus raises them
 	private const float WALL_LOWERED_Y = -0.2f;
@@ -101,6 +102,8 @@ public static class Machines
 			}
 			MiniGames.build(root);
 			Impulse.build_machine(root);
+			BonusItems.build_machine(root);
+			Shaking.build_machine(root);
 			StartBuilder.register((string)machine[2], root);
 			register_puzzle_board_set((string)machine[0]);
 		}

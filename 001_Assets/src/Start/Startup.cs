@@ -24,6 +24,8 @@ public static class Startup
 		Tutorials.register();
 		Levels.register();
 		MachineSelection.register();
+		BonusItems.register();
+		Shaking.register();
 		Options.register();
 		Prizes.register();
 		Puzzles.register();

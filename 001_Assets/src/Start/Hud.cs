@@ -136,6 +136,7 @@ public static class Hud
 				}
 			}
 		}
+		MiniGamesSlots.build_hud(hud);
 		return hud;
 	}
 

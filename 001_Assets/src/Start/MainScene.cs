@@ -53,6 +53,7 @@ public static class MainScene
 
 		GameObject ui = Ui.build_root(root);
 		Hud.build(ui);
+		MiniGamesSlots.build_ui(ui);
 		Dialogs.build_screens(ui);
 		Dialogs.build_menus(managers);
 		Tutorials.build(ui, managers);

@@ -11,6 +11,7 @@ public static class MiniGames
 	// fills the mini-game parts found on a machine prefab
 	public static void build(GameObject machine)
 	{
+		MiniGamesSlots.build(machine);
 		MiniGameGhostHunt ghost_hunt = machine.GetComponentInChildren<MiniGameGhostHunt>(true);
 		if (ghost_hunt != null)
 		{

@@ -18,6 +18,7 @@ public static class Startup
 		Items.register();
 		CoinLoop.register();
 		Machines.register();
+		MiniGamesSlots.register();
 		Hud.register();
 		Dialogs.register();
 		Tutorials.register();

@@ -40,6 +40,7 @@ public static class MainScene
 		MachineSelection.build(managers);
 		Shop.build(managers);
 		CoinLoop.build(managers);
+		Gifts.build(managers);
 		Items.build_prize_lines(managers.transform.Find("CollectionsManager").gameObject, Machines.identifiers());
 
 		// the game camera looks at the board from above its front edge

@@ -19,6 +19,7 @@ public static class Startup
 		CoinLoop.register();
 		Machines.register();
 		MiniGamesSlots.register();
+		Gifts.register();
 		Hud.register();
 		Dialogs.register();
 		Tutorials.register();

@@ -69,12 +69,12 @@ public static class Gifts
 	public static void build(GameObject managers)
 	{
 		DailyGiftSystem daily_gift = managers.transform.Find("DailyGiftSystem").GetComponent<DailyGiftSystem>();
-		rewards(daily_gift.gameObject);
+		rewards(daily_gift.gameObject, PlayerResourceChangeSource.DailyGift, DozerDollarEarnType.DailyGift);
 		StartBuilder.set_fields(daily_gift, "m_daily_gift_dialog", StartBuilder.resource_id(DAILY_GIFT_DIALOG),
 			"m_reward_dialog", StartBuilder.resource_id(DAILY_GIFT_REWARD_DIALOG), "m_video_failed_dialog", StartBuilder.resource_id(DAILY_GIFT_VIDEO_FAILED_DIALOG));
 
 		MysteryBoxManager mystery_box = managers.transform.Find("MysteryBoxManager").GetComponent<MysteryBoxManager>();
-		rewards(mystery_box.gameObject);
+		rewards(mystery_box.gameObject, PlayerResourceChangeSource.MysteryBox, DozerDollarEarnType.MysteryBox);
 		StartBuilder.set_fields(mystery_box, "m_reward_dialog", StartBuilder.resource_id(MYSTERY_BOX_DIALOG),
 			"m_video_succeeded_dialog", StartBuilder.resource_id(MYSTERY_BOX_VIDEO_DIALOG),
 			"m_video_failed_dialog", StartBuilder.resource_id(MYSTERY_BOX_VIDEO_FAILED_DIALOG), "m_mystery_box_prefab", mystery_box_item());
@@ -117,12 +117,21 @@ public static class Gifts
 			"m_game_objects_to_show", new GameObject[0], "m_game_objects_to_activate", new GameObject[0], "m_game_objects_to_deactivate", new GameObject[0]);
 	}
 
-	// a reward per row, each on its own child
-	private static void rewards(GameObject parent)
+	// a reward per row, each on its own child, its coins and dozer dollars earned from that source
+	private static void rewards(GameObject parent, PlayerResourceChangeSource source, DozerDollarEarnType earn_type)
 	{
 		foreach (object[] row in GIFT_REWARDS)
 		{
-			StartBuilder.set_field(StartBuilder.child(parent, (string)row[0], (System.Type)row[1]).GetComponent<RewardBase>(), "m_identifier", row[0]);
+			RewardBase reward = StartBuilder.child(parent, (string)row[0], (System.Type)row[1]).GetComponent<RewardBase>();
+			StartBuilder.set_field(reward, "m_identifier", row[0]);
+			if (reward is RewardCoin)
+			{
+				StartBuilder.set_field(reward, "m_change_source", source);
+			}
+			if (reward is RewardDozerDollar)
+			{
+				StartBuilder.set_field(reward, "m_dozer_dollar_earn_type", earn_type);
+			}
 		}
 	}
 

@@ -315,6 +315,13 @@ public class Main : MonoBehaviourSingleton<Main>
 		// Mystery Box
 		MysteryBoxManager.Instance.init();
 
+		// spin wheel and its player resources
+		PlayerResourceManager.Instance.init();
+		SpinWheelManager.Instance.init();
+
+		// seasonal content
+		SeasonalContentManager.Instance.init();
+
 		HUDManager.Instance.init();
 
 		FTUESpawnManager.Instance.init();

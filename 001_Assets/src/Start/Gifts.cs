@@ -29,7 +29,7 @@ public static class Gifts
 	// the ad profiles (AdSystemCoinDozer's names for this store) with a rewarded video placement per gift; a video of
 	// the ad networks' stand-in
 	private static readonly string[] AD_PROFILES = { "CoinDozer.GooglePlay", "CoinDozer.GooglePlay.ReducedAds", "CoinDozer.Amazon", "CoinDozer.Amazon.ReducedAds" };
-	private static readonly string[] VIDEO_PLACEMENTS = { "DailyGift", "MysteryBox" };
+	private static readonly string[] VIDEO_PLACEMENTS = { "DailyGift", "MysteryBox", "SpinWheel" };
 	private const string VIDEO_PROVIDER = "AdColony";
 
 	// the rewarded videos' rewards of the gifts, on IncentiveManager

@@ -27,6 +27,8 @@ public static class Hud
 		new object[] { "BonusItemsButton", "Menus.bonus_items_button_pressed", 0, -490 },
 		new object[] { "DailyGiftButton", "DailyGiftSystem.OpenDailyGiftDialog", 100, -490 },
 		new object[] { "ShakeButton", "OnShakeButtonClicked", 200, -490 },
+		new object[] { "SpinWheelButton", "SpinWheel.on_show_spin_wheel_screen_receiver", -300, -390 },
+		new object[] { "SeasonalPrizeButton", "SeasonalContent.SpawnDailyPrize", -200, -390 },
 	};
 	private const int OWN_BUTTON_X = 300;
 	private const int OWN_BUTTON_Y = -490;

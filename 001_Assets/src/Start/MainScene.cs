@@ -41,6 +41,7 @@ public static class MainScene
 		Shop.build(managers);
 		CoinLoop.build(managers);
 		Gifts.build(managers);
+		SpinWheels.build(managers);
 		Items.build_prize_lines(managers.transform.Find("CollectionsManager").gameObject, Machines.identifiers());
 
 		// the game camera looks at the board from above its front edge
@@ -55,6 +56,7 @@ public static class MainScene
 		GameObject ui = Ui.build_root(root);
 		Hud.build(ui);
 		MiniGamesSlots.build_ui(ui);
+		SpinWheels.build_ui(ui);
 		Dialogs.build_screens(ui);
 		Dialogs.build_menus(managers);
 		Tutorials.build(ui, managers);

@@ -20,6 +20,7 @@ public static class Startup
 		Machines.register();
 		MiniGamesSlots.register();
 		Gifts.register();
+		SpinWheels.register();
 		Hud.register();
 		Dialogs.register();
 		Tutorials.register();

@@ -89,7 +89,7 @@ public class SessionTests
 			"screen: Main; dialogs: ",
 			"screen: Settings; dialogs: ",
 			"screen: Main; dialogs: ",
-			"screen: Treasure; dialogs: ",
+			"screen: Treasure; dialogs: TreasureScreen(Clone)",
 			"screen: Main; dialogs: ",
 			"screen: Main; dialogs: ExitDialog(Clone)",
 			"screen: Main; dialogs: ",

@@ -18,7 +18,7 @@ public static class MainScene
 		typeof(ItemStorage), typeof(Spawner), typeof(CollectionsManager), typeof(CollectionsManagerUI), typeof(PuzzleManager),
 		typeof(KompuGacha), typeof(MiniGameManager),
 		typeof(FTUESpawnManager), typeof(EarthquakeSystem), typeof(ShakeSystem), typeof(CoinEffectGiant),
-		typeof(CoinEffectPrizeBox), typeof(GameCenterScript), typeof(GameCenterItemHandler), typeof(AdSystemCoinDozer),
+		typeof(CoinEffectPrizeBox), typeof(GameCenterScript), typeof(GameCenterItemHandler),
 		typeof(OfferWallManagerCoinDozer), typeof(IncentiveManager), typeof(IAPHelper), typeof(ShopManager),
 		typeof(OfferPackManager), typeof(ProductSaleManager), typeof(RateUsSystem), typeof(MachineUnlockEvents),
 		typeof(DailyGiftSystem), typeof(MysteryBoxManager), typeof(MenuNotifications),
@@ -39,6 +39,7 @@ public static class MainScene
 		Machines.build_parent(root, managers);
 		MachineSelection.build(managers);
 		Shop.build(managers);
+		Ads.build(managers);
 		CoinLoop.build(managers);
 		Gifts.build(managers);
 		SpinWheels.build(managers);
@@ -58,6 +59,7 @@ public static class MainScene
 		MiniGamesSlots.build_ui(ui);
 		SpinWheels.build_ui(ui);
 		Dialogs.build_screens(ui);
+		Shop.build_ui(ui, managers);
 		Dialogs.build_menus(managers);
 		Tutorials.build(ui, managers);
 

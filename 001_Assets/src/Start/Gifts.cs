@@ -1,8 +1,8 @@
 // The gifts: the daily gift (DailyGiftSystem's rewards, its dialog with the video button, the reward dialog whose
 // parts DailyGiftGameObjectEnable shows for the won reward, the video-failed dialog), the mystery box (the box item
 // prefab, MysteryBoxManager's rewards, its dialog of the base reward or the video for double, the video's dialogs, parts
-// shown by MysteryBoxGameObjectEnable), and the rewarded videos' rewards of these (IncentiveReward* under
-// IncentiveManager).
+// shown by MysteryBoxGameObjectEnable) and the HUD daily gift button's availability. (Their rewarded videos' placements
+// and IncentiveManager's rewards are the ads' (Ads.cs).)
 using UnityEngine;
 
 public static class Gifts
@@ -26,22 +26,8 @@ public static class Gifts
 		new object[] { "GiftCoins", typeof(RewardGiftCoin), "Gift Coins!" },
 	};
 
-	// the ad profiles (AdSystemCoinDozer's names for this store) with a rewarded video placement per gift; a video of
-	// the ad networks' stand-in
-	private static readonly string[] AD_PROFILES = { "CoinDozer.GooglePlay", "CoinDozer.GooglePlay.ReducedAds", "CoinDozer.Amazon", "CoinDozer.Amazon.ReducedAds" };
-	private static readonly string[] VIDEO_PLACEMENTS = { "DailyGift", "MysteryBox", "SpinWheel" };
-	private const string VIDEO_PROVIDER = "AdColony";
-
-	// the rewarded videos' rewards of the gifts, on IncentiveManager
-	private static readonly System.Type[] INCENTIVE_REWARDS = { typeof(IncentiveRewardDailyGift), typeof(IncentiveRewardMysteryBox) };
-
 	public static void register()
 	{
-		foreach (string profile in AD_PROFILES)
-		{
-			Resources.register("AdProfiles/" + profile, ad_profile(profile));
-		}
-
 		GameObject gift = Dialogs.dialog("DailyGiftDialog");
 		Dialogs.text(gift, "Text", "Watch a video to get your daily gift!", 250f);
 		close_after(Dialogs.button(gift, "WatchVideo", "DailyGiftSystem.WatchVideo", 0f, true));
@@ -65,7 +51,7 @@ public static class Gifts
 		StartBuilder.register(MYSTERY_BOX_VIDEO_FAILED_DIALOG, box_failed);
 	}
 
-	// the gift managers' rewards, dialogs and box item, and the videos' rewards (under the scene's managers)
+	// the gift managers' rewards, dialogs and box item (under the scene's managers)
 	public static void build(GameObject managers)
 	{
 		DailyGiftSystem daily_gift = managers.transform.Find("DailyGiftSystem").GetComponent<DailyGiftSystem>();
@@ -78,29 +64,6 @@ public static class Gifts
 		StartBuilder.set_fields(mystery_box, "m_reward_dialog", StartBuilder.resource_id(MYSTERY_BOX_DIALOG),
 			"m_video_succeeded_dialog", StartBuilder.resource_id(MYSTERY_BOX_VIDEO_DIALOG),
 			"m_video_failed_dialog", StartBuilder.resource_id(MYSTERY_BOX_VIDEO_FAILED_DIALOG), "m_mystery_box_prefab", mystery_box_item());
-
-		GameObject incentives = managers.transform.Find("IncentiveManager").gameObject;
-		foreach (System.Type type in INCENTIVE_REWARDS)
-		{
-			if (incentives.GetComponentInChildren(type, true) == null)
-			{
-				StartBuilder.child(incentives, type.Name, type);
-			}
-		}
-	}
-
-	// an ad profile (AdSystemProfileParserJSON's form): a rewarded video mediation per placement, of one provider
-	private static TextAsset ad_profile(string name)
-	{
-		System.Text.StringBuilder json = new System.Text.StringBuilder("{\"" + name + "\": [");
-		for (int i = 0; i < VIDEO_PLACEMENTS.Length; i++)
-		{
-			json.Append(i > 0 ? ", " : "").Append("{\"Mediation\": {\"ServiceType\": \"Incentivized\", \"PlacementAlias\": \"").Append(VIDEO_PLACEMENTS[i])
-				.Append("\", \"Providers\": {\"").Append(VIDEO_PROVIDER).Append("\": {\"Priority\": 1.0, \"PlacementID\": \"").Append(VIDEO_PLACEMENTS[i]).Append("\"}}}}");
-		}
-		TextAsset profile = new TextAsset(json.Append("]}").ToString());
-		profile.name = name;
-		return profile;
 	}
 
 	// the HUD's daily gift button opens the dialog while a gift is available (one per period)

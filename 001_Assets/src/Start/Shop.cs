@@ -59,7 +59,7 @@ public static class Shop
 	}
 
 	// an IAPOffer of the IAPManager prefab with its action, and the store's price of its SKU
-	private static void offer(GameObject iap, string name, string sku, string usd_price, Type action_type, int amount)
+	public static void offer(GameObject iap, string name, string sku, string usd_price, Type action_type, int amount)
 	{
 		IAPOfferAction action = (IAPOfferAction)ScriptableObject.CreateInstance(action_type);
 		if (StartBuilder.has_field(action, "m_amount"))

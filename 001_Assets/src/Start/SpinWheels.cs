@@ -76,12 +76,7 @@ public static class SpinWheels
 		StartBuilder.register(TEXT_FLYOFF, flyoff(TEXT_FLYOFF, true));
 
 		// the spins sold in the store
-		GameObject iap = (GameObject)Resources.Load(IAPManager.IAP_ASSET_NAME);
-		IAPOffer offer = iap.AddComponent<IAPOffer>();
-		IAPOfferActionSpinWheelSpins spins = ScriptableObject.CreateInstance<IAPOfferActionSpinWheelSpins>();
-		StartBuilder.set_field(spins, "m_amount", SPINS_BOUGHT);
-		StartBuilder.set_fields(offer, "m_name", SPINS_OFFER, "m_offer_id", "coindozer.wheeltokens5", "m_usd_price", "0.99", "m_enabled", true);
-		StartBuilder.set_list(offer, "m_offer_actions", spins);
+		Shop.offer((GameObject)Resources.Load(IAPManager.IAP_ASSET_NAME), SPINS_OFFER, "wheel_tokens_5", "0.99", typeof(IAPOfferActionSpinWheelSpins), SPINS_BOUGHT);
 
 		StartBuilder.register(REWARD_HUNT_DIALOG, reward_hunt_dialog());
 	}
@@ -123,15 +118,6 @@ public static class SpinWheels
 			StartBuilder.register(prize_path, seasonal_prize((SeasonalContentThemeType)season[0]));
 			StartBuilder.set_fields(content.GetComponent<SeasonalContentRewardHunt>(), "m_holiday_name", season[1], "m_theme_type", season[0],
 				"m_resource_id", StartBuilder.resource_id(prize_path), "m_screen_seasonal_content_reward_hunt", StartBuilder.resource_id(REWARD_HUNT_DIALOG));
-		}
-
-		GameObject incentives = managers.transform.Find("IncentiveManager").gameObject;
-		foreach (System.Type type in new[] { typeof(IncentiveRewardSpinWheel), typeof(IncentiveRewardSeasonalPrize) })
-		{
-			if (incentives.GetComponentInChildren(type, true) == null)
-			{
-				StartBuilder.child(incentives, type.Name, type);
-			}
 		}
 	}
 

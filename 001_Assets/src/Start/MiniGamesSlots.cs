@@ -58,6 +58,7 @@ public static class MiniGamesSlots
 		new[] { "ChanceChipJackpot", "Jackpot!" },
 	};
 	private const string POPUP_STYLE = "CasinoMachine";
+	private const float POPUP_SECONDS = 3f;
 
 	public static void register()
 	{
@@ -337,7 +338,7 @@ public static class MiniGamesSlots
 		popup.layer = Ui.LAYER;
 		PopupChanceChip chance_chip = popup.AddComponent<PopupChanceChip>();
 		Ui.label(popup, "PopupText", text, 1);
-		StartBuilder.set_fields(chance_chip, "m_popup_id", popup_id, "m_popup_display_time", 2f,
+		StartBuilder.set_fields(chance_chip, "m_popup_id", popup_id, "m_popup_display_time", POPUP_SECONDS,
 			"m_reward_amount_label", Ui.label(popup, "RewardAmount", "", 2), "m_reward_amount_label_shadow", Ui.label(popup, "RewardAmountShadow", "", 1));
 		return popup;
 	}

@@ -1,0 +1,188 @@
+using System;
+using System.IO;
+using System.Text.RegularExpressions;
+using Xunit;
+
+// The gifts through the host: the daily gift (its dialog, the video, the reward claimed, one a period), the mystery box
+// (coins spent fill its cooldown, the box spawns, collected it opens its dialog: the base reward or double after a
+// video), the spin wheel (spins from a video, a spin turns the wheel to a reward, the spins' purchase answered unpaid)
+// and the seasonal daily prize (on during a season the A/B override file sets). The player has played past the
+// tutorial; a longer play's state (level, coins spent) is written to the saved values before the run, the A/B values
+// of the player's bucket to ABVariableOverrides.json.
+public class GiftsTests
+{
+	private static readonly string[] LEVEL_5 = { "i:Player.Level:5", "i:current_xp:300", "i:Player.PrevLevelXp:250", "i:Player.NextLevelXp:400" };
+	// the mystery box gives dozer dollars, 3 (6 doubled)
+	private const string MYSTERY_BOX_DOZER_DOLLARS = "\"MysteryBox.Weights.Coins\": 0, \"MysteryBox.Weights.SilverBurst\": 0, \"MysteryBox.Weights.GiftCoins\": 0, " +
+		"\"MysteryBox.Amounts.DozerDollars\": 3";
+
+	[Fact]
+	public void the_daily_gift_is_a_video_then_the_reward_claimed_once_a_period()
+	{
+		string data = ReturningPlayer.copy(LEVEL_5);
+		ReturningPlayer.ab_overrides(data, "\"DailyGift.Weights.DozerDollars\": 0, \"DailyGift.Weights.SilverBurst\": 0, \"DailyGift.Weights.GiftCoins\": 0, \"DailyGift.Amounts.Coins\": 25");
+		string output = HostRun.run(data, "wait 3\ntap ContinueButton\nwait 2\ntap DailyGiftButton\nwait 1\nshow\ntap WatchVideo\nwait 3\nshow\n" +
+			"tap ClaimButton\nwait 1\nshow\ntap DailyGiftButton\nwait 1\nshow\nquit\n");
+		string[] shows = Regex.Split(output, "> show\n");
+		Assert.Contains("dialogs: DailyGiftDialog\n", shows[1]);
+		Assert.Contains("label Text: Watch a video to get your daily gift!\n", shows[1]);
+		// the video was watched: the reward dialog shows the gift won
+		Assert.Contains("[AdColony] showing incentivized AdColony_DailyGift", shows[1]);
+		Assert.Contains("dialogs: DailyGiftRewardDialog\n", shows[2]);
+		Assert.Contains("label RewardCoins: Coins!\n", shows[2]);
+		Assert.DoesNotContain("label RewardDozerDollars", shows[2]);
+		// claimed; the button gives no second gift in the period, in this session or the next
+		Assert.Equal(value(shows[2], "coins") + 25, value(shows[3], "coins"));
+		Assert.Contains("dialogs: \n", shows[4]);
+		Assert.Contains("i\tDailyGiftSystem::RewardsCollectedCount\t1", File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")));
+		string next = HostRun.run(data, "wait 3\ntap ContinueButton\nwait 2\ntap DailyGiftButton\nwait 1\nshow\nquit\n");
+		Assert.Contains("dialogs: \n", Regex.Split(next, "> show\n")[1]);
+		Assert.DoesNotContain("Exception:", output.Replace("SocketException", ""));
+		Directory.Delete(data, true);
+	}
+
+	[Fact]
+	public void coins_spent_spawn_the_mystery_box_whose_reward_is_doubled_after_a_video()
+	{
+		string data = ReturningPlayer.copy(with(LEVEL_5, "i:MysteryBoxManager::CoinCounter:99"));
+		ReturningPlayer.ab_overrides(data, MYSTERY_BOX_DOZER_DOLLARS);
+		string output = HostRun.run(data, "wait 3\ntap ContinueButton\nwait 2\ntouch CoinDropButton\nwait 1\nshow\nenter Collector MysteryBox(Clone)\nwait 1\nshow\n" +
+			"tap DoubleButton\nwait 3\nshow\ntap CollectDoubleButton\nwait 1\nshow\nquit\n");
+		string[] shows = Regex.Split(output, "> show\n");
+		// the hundredth coin spent spawns the box
+		Assert.Matches(new Regex(@"board: .*MysteryBox x1"), shows[1]);
+		Assert.Contains("dialogs: MysteryBoxDialog\n", shows[2]);
+		Assert.Contains("label RewardDozerDollars: Dozer Dollars!\n", shows[2]);
+		Assert.DoesNotContain("MysteryBox x1", shows[2]);
+		Assert.Contains("dialogs: MysteryBoxVideoDialog\n", shows[3]);
+		Assert.Equal(value(shows[3], "dozer dollars") + 6, value(shows[4], "dozer dollars"));
+		Assert.Contains("i\tMysteryBoxManager::RewardsCollectedCount\t1", File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")));
+		Assert.DoesNotContain("Exception:", output.Replace("SocketException", ""));
+		Directory.Delete(data, true);
+	}
+
+	[Fact]
+	public void the_mystery_box_waits_for_its_level_and_its_daily_cap_and_without_the_video_gives_the_base_reward()
+	{
+		string drop = "wait 3\ntap ContinueButton\nwait 2\ntouch CoinDropButton\nwait 1\nshow\nquit\n";
+		// below the unlock level (4) no box spawns, the coins spent are not counted
+		string locked = ReturningPlayer.copy("i:Player.Level:3", "i:current_xp:100", "i:Player.PrevLevelXp:90", "i:Player.NextLevelXp:200", "i:MysteryBoxManager::CoinCounter:99");
+		Assert.DoesNotContain("MysteryBox x1", HostRun.run(locked, drop));
+		Assert.Contains("i\tMysteryBoxManager::CoinCounter\t99", File.ReadAllText(Path.Combine(locked, "PlayerPrefs.txt")));
+		// five boxes already collected today: the cap
+		string capped = ReturningPlayer.copy(with(LEVEL_5, "i:MysteryBoxManager::CoinCounter:99", "i:MysteryBoxManager::RewardsCollectedCount:5",
+			"s:MysteryBoxManager::LastResetDate:" + DateTime.UtcNow.ToBinary()));
+		Assert.DoesNotContain("MysteryBox x1", HostRun.run(capped, drop));
+		// collected, the base reward
+		string data = ReturningPlayer.copy(with(LEVEL_5, "i:MysteryBoxManager::CoinCounter:99"));
+		ReturningPlayer.ab_overrides(data, MYSTERY_BOX_DOZER_DOLLARS);
+		string[] shows = Regex.Split(HostRun.run(data, "wait 3\ntap ContinueButton\nwait 2\ntouch CoinDropButton\nwait 1\nenter Collector MysteryBox(Clone)\nwait 1\n" +
+			"show\ntap CollectButton\nwait 1\nshow\nquit\n"), "> show\n");
+		Assert.Contains("dialogs: MysteryBoxDialog\n", shows[1]);
+		Assert.Equal(value(shows[1], "dozer dollars") + 3, value(shows[2], "dozer dollars"));
+		Directory.Delete(locked, true);
+		Directory.Delete(capped, true);
+		Directory.Delete(data, true);
+	}
+
+	[Fact]
+	public void a_spin_from_a_video_turns_the_wheel_to_a_reward_and_bought_spins_answered_unpaid_give_none()
+	{
+		string data = ReturningPlayer.copy(LEVEL_5);
+		string rewards = "";
+		for (int i = 1; i <= 8; i++)
+		{
+			rewards += (i > 1 ? ", " : "") + "\"FortuneWheel.Rewards.Reward" + i + ".Type\": \"PremiumCurrency\", \"FortuneWheel.Rewards.Reward" + i + ".Value\": 4";
+		}
+		ReturningPlayer.ab_overrides(data, rewards);
+		string output = HostRun.run(data, "wait 3\ntap ContinueButton\nwait 2\ntap SpinWheelButton\nwait 1\ntap WheelSpinButton\nwait 1\ntap WheelBuyButton\nwait 2\nshow\n" +
+			"tap WheelVideoButton\nwait 2\nshow\ntap WheelSpinButton\nwait 4\nshow\ntap WheelCloseButton\nwait 1\nshow\nquit\n");
+		string[] shows = Regex.Split(output, "> show\n");
+		// no spins: a spin turns nothing, the purchase answered unpaid gives none
+		Assert.Contains("dialogs: SpinWheelScreen\n", shows[1]);
+		Assert.Contains("label SpinWheelSpinsAmount: 0\n", shows[1]);
+		Assert.Contains("label OutOfSpins: Out of spins!\n", shows[1]);
+		// a video gives a spin; the spin gives the reward it lands on
+		Assert.Contains("[AdColony] showing incentivized AdColony_SpinWheel", shows[1]);
+		Assert.Contains("label SpinWheelSpinsAmount: 1\n", shows[2]);
+		Assert.Contains("label SpinWheelSpinsAmount: 0\n", shows[3]);
+		Assert.Equal(value(shows[2], "dozer dollars") + 4, value(shows[3], "dozer dollars"));
+		Assert.Contains("dialogs: \n", shows[4]);
+		string prefs = File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt"));
+		Assert.Contains("i\tPlayerResource.WheelTokens.Amount\t0", prefs);
+		Assert.Contains("i\tSpinWheelManager::VideosWatched\t1", prefs);
+		Assert.DoesNotContain("Exception:", output.Replace("SocketException", ""));
+		Directory.Delete(data, true);
+	}
+
+	[Fact]
+	public void during_a_season_the_daily_prize_spawns_the_seasonal_prize_which_collected_opens_its_reward_hunt()
+	{
+		string data = ReturningPlayer.copy(LEVEL_5);
+		string commands = "wait 3\ntap ContinueButton\nwait 2\ntap SeasonalPrizeButton\nwait 1\nshow\nenter Collector SeasonalPrizeTheme01(Clone)\nwait 1\nshow\n" +
+			"tap CloseButton\nwait 1\nshow\nquit\n";
+		// no season running: no daily prize
+		Assert.DoesNotContain("SeasonalPrizeTheme01 x1", HostRun.run(data, commands));
+		ReturningPlayer.ab_overrides(data, "\"SEASONAL_CONTENT_DETAILS_THEME\": 1, \"SEASONAL_CONTENT_DETAILS_START_DATE\": \"2020-01-01\", \"SEASONAL_CONTENT_DETAILS_END_DATE\": \"2099-12-31\"");
+		string output = HostRun.run(data, commands);
+		string[] shows = Regex.Split(output, "> show\n");
+		Assert.Matches(new Regex(@"board: .*SeasonalPrizeTheme01 x1"), shows[1]);
+		Assert.Contains("dialogs: SeasonalRewardHuntDialog\n", shows[2]);
+		Assert.Contains("label Title: Holiday Hunt\n", shows[2]);
+		Assert.DoesNotContain("SeasonalPrizeTheme01 x1", shows[2]);
+		Assert.Contains("dialogs: \n", shows[3]);
+		Assert.Contains("SeasonalContent.DailySpawnResetDate", File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")));
+		Assert.DoesNotContain("Exception:", output.Replace("SocketException", ""));
+		Directory.Delete(data, true);
+	}
+
+	private static string[] with(string[] values, params string[] more)
+	{
+		string[] all = new string[values.Length + more.Length];
+		values.CopyTo(all, 0);
+		more.CopyTo(all, values.Length);
+		return all;
+	}
+
+	// a number that show printed ("coins: 30")
+	public static int value(string show, string name)
+	{
+		return int.Parse(Regex.Match(show, "^" + name + ": (-?\\d+)$", RegexOptions.Multiline).Groups[1].Value);
+	}
+}
+
+// A returning player: one who went through the first-time tutorial (made once, then copied for each test), with the
+// given saved values (TYPE:KEY:VALUE, the key may hold "::"), as a longer play would have saved them
+public static class ReturningPlayer
+{
+	private static readonly Lazy<string> s_base = new Lazy<string>(Steps.player_with_a_prize_on_the_board);
+
+	public static string copy(params string[] values)
+	{
+		string data = HostRun.new_data_folder();
+		foreach (string file in Directory.GetFiles(s_base.Value))
+		{
+			File.Copy(file, Path.Combine(data, Path.GetFileName(file)));
+		}
+		string prefs = Path.Combine(data, "PlayerPrefs.txt");
+		string text = File.ReadAllText(prefs);
+		foreach (string value in values)
+		{
+			int first = value.IndexOf(':');
+			int last = value.LastIndexOf(':');
+			string type = value.Substring(0, first);
+			string key = value.Substring(first + 1, last - first - 1);
+			string line = type + "\t" + key + "\t" + value.Substring(last + 1);
+			Regex existing = new Regex("^" + type + "\t" + Regex.Escape(key) + "\t.*$", RegexOptions.Multiline);
+			text = existing.IsMatch(text) ? existing.Replace(text, line) : text.TrimEnd('\n') + "\n" + line + "\n";
+		}
+		File.WriteAllText(prefs, text);
+		return data;
+	}
+
+	// the player's A/B values (the game's override file): JSON members
+	public static void ab_overrides(string data, string members)
+	{
+		File.WriteAllText(Path.Combine(data, "ABVariableOverrides.json"), "{ " + members + " }");
+	}
+}

@@ -1,0 +1,83 @@
+using System.IO;
+using System.Text.RegularExpressions;
+using Xunit;
+
+// The Casino's mini-games through the host: the slot machine (a slot chip from the board gives a spin, the HUD's spin
+// button opens the slot machine with its lever, its back button puts it away; without spins the buy-spins dialog sells
+// spins for dozer dollars) and the gamblers box (a chance chip opens it, its reel lands on a reward given when it
+// closes). The player plays the Chip Dozer at level 25 (a returning player's saved state) on its first board, as the
+// machine lays it out (a slot chip and a chance chip among its chips). The lever is pulled by dragging it down, which the
+// host's touch (held in place) does not do.
+public class MiniGamesSlotsTests
+{
+	private static readonly string[] CASINO_PLAYER =
+	{
+		"i:Player.Level:25", "i:current_xp:2100", "i:Player.PrevLevelXp:2020", "i:Player.NextLevelXp:2200", "s:LastActiveMachine:Casino",
+		"i:AB.CasinoEnabled:1", "i:TutorialSection.ChipDozer:9",
+	};
+
+	[Fact]
+	public void a_slot_chip_gives_a_spin_and_the_spin_button_opens_the_slot_machine_until_its_back_button()
+	{
+		string data = ReturningPlayer.copy(CASINO_PLAYER);
+		string output = HostRun.run(data, "wait 3\ntap ContinueButton\nwait 1\nenter Collector CoinSlots(Clone)\nwait 1\ntap SpinButton\nwait 2\nshow\n" +
+			"touch LeverButton\nwait 1\nshow\ntap BackButton\nwait 2\nshow\nquit\n");
+		string[] shows = Regex.Split(output, "> show\n");
+		Assert.Contains("label SpinsCounter: Spins: 1\n", shows[1]);
+		Assert.Contains("label Label: BackButton\n", shows[1]);
+		Assert.DoesNotContain("CoinSlots", shows[1]);
+		// a touch that does not drag the lever down spins nothing
+		Assert.Contains("label SpinsCounter: Spins: 1\n", shows[2]);
+		Assert.DoesNotContain("SpinsCounter", shows[3]);
+		Assert.Contains("i\tMiniGame.SlotMachine.Consumable\t1", File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")));
+		Assert.DoesNotContain("Exception:", output.Replace("SocketException", ""));
+		Directory.Delete(data, true);
+	}
+
+	[Fact]
+	public void without_spins_the_spin_button_opens_the_buy_spins_dialog_whose_spins_cost_dozer_dollars()
+	{
+		string data = ReturningPlayer.copy(CASINO_PLAYER);
+		string output = HostRun.run(data, "wait 3\ntap ContinueButton\nwait 1\ntap SpinButton\nwait 1\nshow\ntap BuySpins\nwait 1\nshow\n" +
+			"tap SpinButton\nwait 2\nshow\nquit\n");
+		string[] shows = Regex.Split(output, "> show\n");
+		Assert.Contains("dialogs: BuySpinsDialog\n", shows[1]);
+		Assert.Contains("label Cost: 3 Dozer Dollars\n", shows[1]);
+		Assert.Contains("dialogs: \n", shows[2]);
+		Assert.Equal(GiftsTests.value(shows[1], "dozer dollars") - 3, GiftsTests.value(shows[2], "dozer dollars"));
+		Assert.Contains("label SpinsCounter: Spins: 5\n", shows[3]);
+
+		// not enough dozer dollars: the dialog stays, no spins
+		string poor = ReturningPlayer.copy(CASINO_PLAYER);
+		Steps.set_saved_values(poor, "i:total_dozer_dollars:2");
+		string[] poor_shows = Regex.Split(HostRun.run(poor, "wait 3\ntap ContinueButton\nwait 1\ntap SpinButton\nwait 1\ntap BuySpins\nwait 1\nshow\nquit\n"), "> show\n");
+		Assert.Contains("dialogs: BuySpinsDialog\n", poor_shows[1]);
+		Assert.Contains("dozer dollars: 2\n", poor_shows[1]);
+		Assert.DoesNotContain("i\tMiniGame.SlotMachine.Consumable\t5", File.ReadAllText(Path.Combine(poor, "PlayerPrefs.txt")));
+		Directory.Delete(data, true);
+		Directory.Delete(poor, true);
+	}
+
+	[Fact]
+	public void a_chance_chip_opens_the_gamblers_box_whose_reward_showers_coins_when_it_closes()
+	{
+		string data = ReturningPlayer.copy(CASINO_PLAYER);
+		string output = HostRun.run(data, "wait 3\ntap ContinueButton\nwait 1\nshow\nenter Collector CoinGambler(Clone)\nwait 1\nshow\nwait 4\nshow\nwait 3\nshow\nquit\n");
+		string[] shows = Regex.Split(output, "> show\n");
+		int gold = gold_coins(shows[1]);
+		// the box's reel of rewards
+		Assert.Contains("label Amount: 10\n", shows[2]);
+		Assert.DoesNotContain("CoinGambler", shows[2]);
+		// the first chance chip of the machine lands on the jackpot: its popup and its coin shower on the board
+		Assert.Contains("label PopupText: Jackpot!\n", shows[3]);
+		Assert.DoesNotContain("label Amount: 10\n", shows[3]);
+		Assert.True(gold_coins(shows[4]) >= gold + 20, shows[4]);
+		Assert.DoesNotContain("Exception:", output.Replace("SocketException", ""));
+		Directory.Delete(data, true);
+	}
+
+	private static int gold_coins(string show)
+	{
+		return int.Parse(Regex.Match(show, @"CoinGold x(\d+)").Groups[1].Value);
+	}
+}

@@ -1,8 +1,8 @@
 // Dialog and screen prefabs: the helpers that make a dialog (a UI panel with DialogBase), its texts and its buttons
 // (OnClickUseCallbackRegistry naming the callback they call), the screens that ScreenResourceLoader opens per
-// ScreenType (the Welcome screen: WelcomeScreenDisplay's texts and WelcomeScreenContinueButton), the exit dialog of the
-// back button, the menu dialog of the HUD's menu button (Menus), the Info screen (the special coins, per machine) and the
-// Screens parent in the UI.
+// ScreenType (the Welcome screen: WelcomeScreenDisplay's texts and WelcomeScreenContinueButton; the Settings screen of
+// Options.cs), the exit dialog of the back button, the menu dialog of the HUD's menu button (Menus), the Info screen (the
+// special coins, per machine) and the Screens parent in the UI.
 using UnityEngine;
 
 public static class Dialogs
@@ -80,7 +80,8 @@ public static class Dialogs
 			StartBuilder.value(data_type, "m_screen", ScreenType.MachineSelect, "m_resource_id", Legacy.ResourceManager.ResourceId.MachineSelectionScrollBase),
 			StartBuilder.value(data_type, "m_screen", ScreenType.Info, "m_resource_id", INFO_SCREENS[0][0], "m_machine_id", INFO_SCREENS[0][2]),
 			StartBuilder.value(data_type, "m_screen", ScreenType.Info, "m_resource_id", INFO_SCREENS[1][0], "m_machine_id", INFO_SCREENS[1][2]),
-			StartBuilder.value(data_type, "m_screen", ScreenType.Treasure, "m_or_resource_loader", Ads.treasure_screen_loader(screens), "m_is_dialog", true));
+			StartBuilder.value(data_type, "m_screen", ScreenType.Treasure, "m_or_resource_loader", Ads.treasure_screen_loader(screens), "m_is_dialog", true),
+			StartBuilder.value(data_type, "m_screen", ScreenType.Settings, "m_or_resource_loader", Options.build_loader(screens)));
 	}
 
 	// a dialog prefab: a panel with DialogBase and a background sprite

@@ -25,6 +25,7 @@ public static class MainScene
 		typeof(CoinDozerMetricsHandler), typeof(BonusItemsManager), typeof(BonusItemSlideInButtonsManager),
 		typeof(CoinDropLimiter), typeof(FlyoffManager), typeof(FXPoolManager), typeof(TapHereIndicator),
 		typeof(NotEnoughCurrencyDialogManager), typeof(FpsTracker),
+		typeof(GooglePlayGamesManager),
 	};
 
 	public static void build()
@@ -43,6 +44,7 @@ public static class MainScene
 		CoinLoop.build(managers);
 		Gifts.build(managers);
 		SpinWheels.build(managers);
+		Options.build(managers);
 		Items.build_prize_lines(managers.transform.Find("CollectionsManager").gameObject, Machines.identifiers());
 
 		// the game camera looks at the board from above its front edge

@@ -28,6 +28,9 @@ public static class Startup
 		Levels.register();
 		MachineSelection.register();
 		Options.register();
+		Prizes.register();
+		Puzzles.register();
+		Impulse.register();
 		SceneManager.register_scene(FIRST_SCENE, LoadingScene.build);
 		SceneManager.register_scene(MainScene.NAME, MainScene.build);
 	}

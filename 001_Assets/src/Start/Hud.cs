@@ -27,6 +27,8 @@ public static class Hud
 		new object[] { "BonusItemsButton", "Menus.bonus_items_button_pressed", 0, -490 },
 		new object[] { "DailyGiftButton", "DailyGiftSystem.OpenDailyGiftDialog", 100, -490 },
 		new object[] { "ShakeButton", "OnShakeButtonClicked", 200, -490 },
+		new object[] { "SpinWheelButton", "SpinWheel.on_show_spin_wheel_screen_receiver", -300, -390 },
+		new object[] { "SeasonalPrizeButton", "SeasonalContent.SpawnDailyPrize", -200, -390 },
 	};
 	private const int OWN_BUTTON_X = 300;
 	private const int OWN_BUTTON_Y = -490;
@@ -107,6 +109,7 @@ public static class Hud
 		{
 			button(layout, (string)row[0], (string)row[1], (int)row[2], (int)row[3], true);
 		}
+		Gifts.build_hud(layout);
 		foreach (string[] badge in BADGES)
 		{
 			Transform badge_button = hud.transform.Find(badge[0]);
@@ -138,6 +141,7 @@ public static class Hud
 				}
 			}
 		}
+		MiniGamesSlots.build_hud(hud);
 		return hud;
 	}
 

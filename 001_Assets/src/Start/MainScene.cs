@@ -43,6 +43,8 @@ public static class MainScene
 		Shop.build(managers);
 		Ads.build(managers);
 		CoinLoop.build(managers);
+		Gifts.build(managers);
+		SpinWheels.build(managers);
 		Options.build(managers);
 		Items.build_prize_lines(managers.transform.Find("CollectionsManager").gameObject, Machines.identifiers());
 		Prizes.build(managers);
@@ -56,6 +58,8 @@ public static class MainScene
 
 		GameObject ui = Ui.build_root(root);
 		Hud.build(ui);
+		MiniGamesSlots.build_ui(ui);
+		SpinWheels.build_ui(ui);
 		Dialogs.build_screens(ui);
 		Shop.build_ui(ui, managers);
 		Dialogs.build_menus(managers);

@@ -19,6 +19,9 @@ public static class Startup
 		Items.register();
 		CoinLoop.register();
 		Machines.register();
+		MiniGamesSlots.register();
+		Gifts.register();
+		SpinWheels.register();
 		Hud.register();
 		Dialogs.register();
 		Tutorials.register();

@@ -2,7 +2,8 @@
 // singleton that Main.init() and the jobs reach through Instance (and the automation data request menu, which starts
 // when the automation setting is on), the machine parent (MachineProxy beside one
 // ResourceLoader per machine, see Machines.cs) with the prize lines and offer packs, the game camera, and the NGUI root
-// (Ui.cs) with the HUD, the screens, the tutorials and prompts (Hud.cs, Dialogs.cs, Tutorials.cs).
+// (Ui.cs) with the HUD, the screens, the tutorials and prompts (Hud.cs, Dialogs.cs, Tutorials.cs); the bonus items'
+// and the shaking's parts (BonusItems.cs, Shaking.cs).
 using System;
 using UnityEngine;
 
@@ -18,7 +19,7 @@ public static class MainScene
 		typeof(RegenManagerUI), typeof(Menus),
 		typeof(ItemStorage), typeof(Spawner), typeof(CollectionsManager), typeof(CollectionsManagerUI), typeof(PuzzleManager),
 		typeof(KompuGacha), typeof(MiniGameManager),
-		typeof(FTUESpawnManager), typeof(EarthquakeSystem), typeof(ShakeSystem), typeof(CoinEffectGiant),
+		typeof(FTUESpawnManager), typeof(EarthquakeSystem), Shaking.system_type(), typeof(CoinEffectGiant),
 		typeof(CoinEffectPrizeBox), typeof(GameCenterScript), typeof(GameCenterItemHandler),
 		typeof(OfferWallManagerCoinDozer), typeof(IncentiveManager), typeof(IAPHelper), typeof(ShopManager),
 		typeof(OfferPackManager), typeof(ProductSaleManager), typeof(RateUsSystem), typeof(MachineUnlockEvents),
@@ -43,8 +44,11 @@ public static class MainScene
 		Shop.build(managers);
 		Ads.build(managers);
 		CoinLoop.build(managers);
+		Gifts.build(managers);
+		SpinWheels.build(managers);
 		Options.build(managers);
 		Items.build_prize_lines(managers.transform.Find("CollectionsManager").gameObject, Machines.identifiers());
+		Prizes.build(managers);
 
 		// the game camera looks at the board from above its front edge
 		GameObject game_camera = StartBuilder.child(root, "GameCamera", typeof(Camera));
@@ -52,15 +56,17 @@ public static class MainScene
 		game_camera.transform.localPosition = new Vector3(0f, 2.6f, -3.4f);
 		game_camera.transform.localRotation = Quaternion.Euler(40f, 0f, 0f);
 		game_camera.GetComponent<Camera>().cullingMask = ~(1 << Ui.LAYER);
-		StartBuilder.set_field(managers.transform.Find("EarthquakeSystem").GetComponent<EarthquakeSystem>(), "m_camera_to_shake", game_camera.GetComponent<Camera>());
-		StartBuilder.set_field(managers.transform.Find("ShakeSystem").GetComponent<ShakeSystem>(), "m_camera_to_shake", game_camera.GetComponent<Camera>());
 
 		GameObject ui = Ui.build_root(root);
 		Hud.build(ui);
+		MiniGamesSlots.build_ui(ui);
+		SpinWheels.build_ui(ui);
 		Dialogs.build_screens(ui);
 		Shop.build_ui(ui, managers);
 		Dialogs.build_menus(managers);
 		Tutorials.build(ui, managers);
+		BonusItems.build(managers);
+		Shaking.build(managers, ui, game_camera.GetComponent<Camera>());
 
 		GameObject parts = StartBuilder.child(root, "MainParts");
 		Main main = root.AddComponent<Main>();
@@ -81,6 +87,7 @@ public static class MainScene
 			"m_item_bomb_explosion_target", StartBuilder.child(root, "ItemBombExplosionTarget").transform,
 			"m_coin_drop_system", part<CoinDropSystem>(parts),
 			"m_display_value_manager", part<DisplayValueManager>(parts));
+		Puzzles.build(managers, parts.transform.Find("PuzzleManagerUI").GetComponent<PuzzleManagerUI>());
 		Ui.wire_debug_widget(StartBuilder.load(root));
 	}
 

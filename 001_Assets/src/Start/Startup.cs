@@ -19,12 +19,20 @@ public static class Startup
 		Items.register();
 		CoinLoop.register();
 		Machines.register();
+		MiniGamesSlots.register();
+		Gifts.register();
+		SpinWheels.register();
 		Hud.register();
 		Dialogs.register();
 		Tutorials.register();
 		Levels.register();
 		MachineSelection.register();
+		BonusItems.register();
+		Shaking.register();
 		Options.register();
+		Prizes.register();
+		Puzzles.register();
+		Impulse.register();
 		SceneManager.register_scene(FIRST_SCENE, LoadingScene.build);
 		SceneManager.register_scene(MainScene.NAME, MainScene.build);
 	}

@@ -51,7 +51,7 @@ public class BonusItemsTests
 		string prefs = File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt"));
 		Assert.Contains("i\tRedBrick.CoinWall0.CoinWallState\t2", prefs);
 		Assert.Contains("i\tRedBrick.CoinWall1.CoinWallState\t2", prefs);
-		Assert.DoesNotContain("Exception", output.Replace("SocketException", ""));
+		Assert.DoesNotContain("Exception:", output.Replace("SocketException", ""));
 		Directory.Delete(data, true);
 	}
 

@@ -19,6 +19,7 @@ namespace CoinDozerHost
 	{
 		private const int TOUCH_HOLD_FRAMES = 3;
 		private const int FRAMES_AFTER_INPUT = 2;
+		private const float TOUCH_PULL_SHARE = 0.9f;
 
 		public static int Main(string[] args)
 		{
@@ -129,7 +130,8 @@ namespace CoinDozerHost
 			return true;
 		}
 
-		// a touch down and up at the screen point of the active object NAME (held for hold_frames in between)
+		// a touch down and up on the active object NAME: a tap at its screen point; a touch (hold_frames > 0) begins there
+		// and moves down across the object to end near its lower edge, as a finger pulling a lever does
 		private static void touch_object(string name, int hold_frames)
 		{
 			GameObject target = GameObject.Find(name);
@@ -140,18 +142,43 @@ namespace CoinDozerHost
 				Console.WriteLine("> no active object to touch: " + name);
 				return;
 			}
-			Vector2 position = new Vector2(point.x, point.y);
-			Input.add_touch(0, position, TouchPhase.Began);
-			Engine.run_frame();
-			for (int i = 0; i < hold_frames; i++)
+			Vector2 start = new Vector2(point.x, point.y);
+			Vector2 end = start;
+			if (hold_frames > 0)
 			{
-				Input.add_touch(0, position, TouchPhase.Stationary);
+				float half_height = screen_half_height(target, camera);
+				end.y = point.y - half_height * TOUCH_PULL_SHARE;
+			}
+			Input.add_touch(0, start, TouchPhase.Began);
+			Engine.run_frame();
+			for (int i = 1; i <= hold_frames; i++)
+			{
+				Input.add_touch(0, Vector2.Lerp(start, end, (float)i / hold_frames), TouchPhase.Moved);
 				Engine.run_frame();
 			}
-			Input.add_touch(0, position, TouchPhase.Ended);
+			Input.add_touch(0, end, TouchPhase.Ended);
 			Engine.run_frame();
 			Engine.run_frames(FRAMES_AFTER_INPUT);
-			Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "> {0} {1} at ({2:0}, {3:0})", hold_frames > 0 ? "touch" : "tap", name, point.x, point.y));
+			Console.WriteLine(string.Format(CultureInfo.InvariantCulture, "> {0} {1} at ({2:0}, {3:0})", hold_frames > 0 ? "touch" : "tap", name, start.x, start.y));
+		}
+
+		// half the height on the screen of the object's colliders, as the camera that sees it projects them
+		private static float screen_half_height(GameObject target, Camera camera)
+		{
+			float low = float.MaxValue;
+			float high = float.MinValue;
+			foreach (Collider collider in target.GetComponentsInChildren<Collider>())
+			{
+				Bounds bounds = collider.bounds;
+				for (int corner = 0; corner < 8; corner++)
+				{
+					Vector3 world = bounds.center + Vector3.Scale(bounds.extents, new Vector3((corner & 1) == 0 ? -1f : 1f, (corner & 2) == 0 ? -1f : 1f, (corner & 4) == 0 ? -1f : 1f));
+					float y = camera.WorldToScreenPoint(world).y;
+					low = Mathf.Min(low, y);
+					high = Mathf.Max(high, y);
+				}
+			}
+			return high > low ? (high - low) / 2f : 0f;
 		}
 
 		// what the physics would do: OBJECT (or every loose item on the board) enters the trigger TRIGGER

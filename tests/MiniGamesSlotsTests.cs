@@ -6,8 +6,8 @@ using Xunit;
 // button opens the slot machine with its lever, its back button puts it away; without spins the buy-spins dialog sells
 // spins for dozer dollars) and the gamblers box (a chance chip opens it, its reel lands on a reward given when it
 // closes). The player plays the Chip Dozer at level 25 (a returning player's saved state) on its first board, as the
-// machine lays it out (a slot chip and a chance chip among its chips). The lever is pulled by dragging it down, which the
-// host's touch (held in place) does not do.
+// machine lays it out (a slot chip and a chance chip among its chips). The lever is pulled by the host's touch, which
+// moves down across it.
 public class MiniGamesSlotsTests
 {
 	private static readonly string[] CASINO_PLAYER =
@@ -17,19 +17,25 @@ public class MiniGamesSlotsTests
 	};
 
 	[Fact]
-	public void a_slot_chip_gives_a_spin_and_the_spin_button_opens_the_slot_machine_until_its_back_button()
+	public void a_slot_chip_gives_a_spin_that_the_lever_spends_on_the_reels_whose_win_drops_onto_the_board()
 	{
 		string data = ReturningPlayer.copy(CASINO_PLAYER);
 		string output = HostRun.run(data, "wait 3\ntap ContinueButton\nwait 1\nenter Collector CoinSlots(Clone)\nwait 1\ntap SpinButton\nwait 2\nshow\n" +
-			"touch LeverButton\nwait 1\nshow\ntap BackButton\nwait 2\nshow\nquit\n");
+			"touch LeverButton\nwait 15\nshow\ntap CloseButton\nwait 6\nshow\ntap BackButton\nwait 2\nshow\nquit\n");
 		string[] shows = Regex.Split(output, "> show\n");
 		Assert.Contains("label SpinsCounter: Spins: 1\n", shows[1]);
 		Assert.Contains("label Label: BackButton\n", shows[1]);
 		Assert.DoesNotContain("CoinSlots", shows[1]);
-		// a touch that does not drag the lever down spins nothing
-		Assert.Contains("label SpinsCounter: Spins: 1\n", shows[2]);
-		Assert.DoesNotContain("SpinsCounter", shows[3]);
-		Assert.Contains("i\tMiniGame.SlotMachine.Consumable\t1", File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")));
+		// the lever pulled down spins the reels: the spin is spent, the reels land on a win, and out of spins the
+		// buy-spins dialog follows
+		Assert.Contains("label SpinsCounter: Spins: 0\n", shows[2]);
+		Assert.Contains("label RewardLabel: Coins!\n", shows[2]);
+		Assert.Contains("label RewardAmount: 10\n", shows[2]);
+		Assert.Contains("dialogs: BuySpinsDialog\n", shows[2]);
+		// the won coins drop from the slot machine onto the board
+		Assert.Equal(gold_coins(shows[1]) + 10, gold_coins(shows[3]));
+		Assert.DoesNotContain("SpinsCounter", shows[4]);
+		Assert.Contains("i\tMiniGame.SlotMachine.Consumable\t0", File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")));
 		Assert.DoesNotContain("Exception:", output.Replace("SocketException", ""));
 		Directory.Delete(data, true);
 	}

@@ -67,33 +67,8 @@ public class CryptoUtilities
 
 	public static string gc_hash_crypt(string key, string[] data)
 	{
-		return managed_crypt(key, data);
+		return _gcapi_crypt(key, data, data.Length);
 	}
-
-	// The NativeUtilities plugin is not in this build: its crypt(3)-shaped hash in managed code, as the servers compute it:
-	// the key's first two characters (the salt), then 11 characters of ./0-9A-Za-z from the MD5 of the salt followed by
-	// the data items in ordinal order.
-	private static string managed_crypt(string key, string[] data)
-	{
-		string salt = (key ?? String.Empty).PadRight(2, '.').Substring(0, 2);
-		string[] sorted = (string[])data.Clone();
-		Array.Sort(sorted, StringComparer.Ordinal);
-		byte[] hash;
-		using (MD5 md5 = MD5.Create())
-		{
-			hash = md5.ComputeHash(Encoding.UTF8.GetBytes(salt + String.Concat(sorted)));
-		}
-
-		StringBuilder result = new StringBuilder(salt);
-		for (int i = 0; i < 11; ++i)
-		{
-			result.Append(CRYPT_CHARACTERS[hash[i] & 0x3F]);
-		}
-
-		return result.ToString();
-	}
-
-	private const string CRYPT_CHARACTERS = "./0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz";
 
 	#region ARC4 Encryption
 	public static string gc_rc4_decrypt(string key, string encoded)
@@ -184,7 +159,7 @@ public class CryptoUtilities
 
 	public static string gc_md5(string to_encrypt)
 	{
-		return to_encrypt.gc_md5();
+		return _gcapi_md5_string(to_encrypt);
 	}
 
 	public static string md5_hash(byte[] data)

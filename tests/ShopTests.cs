@@ -63,6 +63,26 @@ public class ShopTests
 		Directory.Delete(data, true);
 	}
 
+	[Fact]
+	public void a_themed_sale_from_the_ab_variables_shows_its_theme_in_the_shop_while_its_dates_last()
+	{
+		// the December sale (theme 12), from yesterday to three days on: the shop shows its theme
+		string format = "yyyy-MM-ddTHH:mm:ss";
+		string sale = ", \"THEMED_SALES_THEME\": 12, \"THEMED_SALES_START_DATE\": \"" + DateTime.Now.AddDays(-1).ToString(format) + "\"";
+		string data = player(NO_TUTORIAL + sale + ", \"THEMED_SALES_END_DATE\": \"" + DateTime.Now.AddDays(3).ToString(format) + "\"");
+		string output = HostRun.run(data, "wait 3\ntap CoinShopButton\nwait 1\nshow\nquit\n");
+		Assert.Contains("dialogs: ShopDialog\n", output);
+		Assert.Contains("label ThemedSale: Theme 12\n", output);
+		Directory.Delete(data, true);
+
+		// once its end has passed, no theme
+		data = player(NO_TUTORIAL + sale + ", \"THEMED_SALES_END_DATE\": \"" + DateTime.Now.AddHours(-1).ToString(format) + "\"");
+		output = HostRun.run(data, "wait 3\ntap CoinShopButton\nwait 1\nshow\nquit\n");
+		Assert.Contains("dialogs: ShopDialog\n", output);
+		Assert.DoesNotContain("ThemedSale", output);
+		Directory.Delete(data, true);
+	}
+
 	// a new player's data folder with the given A/B overrides
 	private static string player(string overrides)
 	{

@@ -289,6 +289,7 @@ public class Main : MonoBehaviourSingleton<Main>
 
 		// dollars, powerup bundles, etc.
 		OfferPackManager.Instance.init();
+		ShopSaleManager.Instance.init();
 
 		// now that offer pack manager has been initialized, we can process sales
 		IAPManager.Instance.process_sales();

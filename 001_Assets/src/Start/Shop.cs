@@ -3,9 +3,11 @@
 // offer packs; its IAPNewSaleValues is the coin sale) and the store's listed price of each SKU; under ShopManager the
 // shop's products (ShopProduct* naming their A/B variables and named values); under OfferPackManager the offer packs
 // (the starter pack, the timed weekend and value packs, the default sale pack that the shop shows) and their dialog;
-// in the UI the shop dialog (DialogShop with its coin and dozer dollar pages, ShopUI's buttons) that Menus opens
-// through its shop screen loader, and the status message line that tells the player how a purchase went.
+// the themed sales' ShopSaleManager with its month themes; in the UI the shop dialog (DialogShop with its coin and
+// dozer dollar pages, ShopUI's buttons, the themed sale's theme while one is on) that Menus opens through its shop
+// screen loader, and the status message line that tells the player how a purchase went.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 public static class Shop
@@ -114,6 +116,14 @@ public static class Shop
 		}
 		StartBuilder.set_fields(offer_packs.GetComponent<OfferPackManager>(), "m_default_shop_pack", default_pack,
 			"m_starter_pack_dialog", StartBuilder.resource_id(OFFER_PACK_DIALOG));
+
+		// the themed sales' manager with a theme for each month (named by its month); no theme for the normal shop
+		List<ShopSaleManager.ShopThemeData> themes = new List<ShopSaleManager.ShopThemeData>();
+		for (ShopSaleManager.ShopThemeType theme = ShopSaleManager.ShopThemeType.January; theme <= ShopSaleManager.ShopThemeType.December; theme++)
+		{
+			themes.Add(new ShopSaleManager.ShopThemeData { ShopThemeType = theme, DisplayName = theme.ToString() });
+		}
+		StartBuilder.set_field(StartBuilder.child(managers, "ShopSaleManager", typeof(ShopSaleManager)).GetComponent<ShopSaleManager>(), "m_shop_theme_data", themes);
 	}
 
 	// the Main scene's parts in the UI: Menus' shop screen loader beside the dialogs, and the status message line
@@ -175,6 +185,14 @@ public static class Shop
 		StartBuilder.set_field(offer_available, "m_named_value", "Shop.IsOfferPackAvailable");
 		StartBuilder.set_list(offer_available, "m_game_objects_to_activate", special_offer);
 		Dialogs.button(dozer_dollar_shop, "OpenCoinShop", "OnOpenCoinShopClicked", PAGE_TOP - ROW_HEIGHT * dollar_rows, false);
+
+		// while a themed sale is on, the shop shows its theme (a placeholder label of the theme's number)
+		UILabel themed_sale = Dialogs.text(dialog, "ThemedSale", "", PAGE_TOP + ROW_HEIGHT * 1.5f);
+		themed_sale.height = 40;
+		StartBuilder.set_fields(themed_sale.gameObject.AddComponent<ValueTextFieldNumberBinding>(), "m_named_value", "Shop.ThemeType", "m_prefix", "Theme ");
+		ValueEnableBinding themed_sale_active = dialog.AddComponent<ValueEnableBinding>();
+		StartBuilder.set_field(themed_sale_active, "m_named_value", "Shop.Sale.IsThemedSaleActive");
+		StartBuilder.set_list(themed_sale_active, "m_game_objects_to_activate", themed_sale.gameObject);
 		Dialogs.button(dialog, "Close", "CloseDialog", -340f, false);
 		return dialog;
 	}

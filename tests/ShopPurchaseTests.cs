@@ -1,13 +1,18 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using Xunit.Abstractions;
+using Xunit.Sdk;
 
 // The store's and Tapjoy's answers that only a test may give (a paid purchase, currency earned on the offer wall),
 // with the game run in this process from its start (the stand-ins' test hooks are reachable only here). Game statics
-// persist in a process, so the game starts once for this class (its tests run one after another) and each test leaves
-// the board as it found it.
+// persist in a process, so the game starts once for this class and its tests run one after another, in the order
+// written: each leaves the board as it found it, but for the paid purchases, last, which remove the ads for good.
+[TestCaseOrderer("ShopPurchaseTests+InWrittenOrder", "tests")]
 public class ShopPurchaseTests : IClassFixture<ShopPurchaseTests.Game>
 {
 	private readonly Game m_game;
@@ -15,40 +20,6 @@ public class ShopPurchaseTests : IClassFixture<ShopPurchaseTests.Game>
 	public ShopPurchaseTests(Game game)
 	{
 		m_game = game;
-	}
-
-	[Fact]
-	public void the_shop_shows_store_prices_an_unpaid_purchase_credits_nothing_and_a_paid_one_stops_at_the_receipt_check()
-	{
-		Assert.Equal("$0.99", price("Shop.PrimaryCurrency.Tier1.Price"));
-		Assert.Equal("$9.99", price("Shop.PrimaryCurrency.Tier4.Price"));
-		Assert.Equal("$4.99", price("Shop.PremiumCurrency.Tier3.Price"));
-		int coins = CoinManager.Instance.PlayerCoins;
-		int dollars = DozerDollarManager.Instance.PlayerDozerDollars;
-
-		// unpaid (the store's own answer): nothing credited, the shop says so
-		m_game.tap("CoinShopButton");
-		Engine.run_seconds(1f);
-		m_game.tap("PrimaryCurrencyTier1");
-		Engine.run_seconds(0.5f);
-		Assert.Equal(coins, CoinManager.Instance.PlayerCoins);
-		Assert.Equal("Purchase Cancelled", GameObject.Find("StatusText").GetComponent<UILabel>().text);
-
-		// paid (the test's own answer): the purchase goes on to the receipt check, whose first step encrypts the
-		// receipt with the device's native library (NativeUtilities); this machine has none, so the check stops the
-		// purchase there: nothing is credited and the store keeps the purchase unconsumed
-		GoogleIAB.test_answer_next_purchase_paid();
-		m_game.tap("PrimaryCurrencyTier2");
-		Engine.run_seconds(0.5f);
-		Assert.Contains("IAPPlatformGoogle.validate_purchase", m_game.Log.ToString());
-		Assert.Contains("NativeUtilities", m_game.Log.ToString());
-		Assert.Equal(coins, CoinManager.Instance.PlayerCoins);
-		Assert.Equal(dollars, DozerDollarManager.Instance.PlayerDozerDollars);
-		Assert.Contains("coins_tier_2", GoogleIAB.get_owned_skus());
-
-		m_game.tap("Close");
-		Engine.run_seconds(0.5f);
-		Assert.Equal(0, DialogManager.Instance.NumDialogs);
 	}
 
 	[Fact]
@@ -107,9 +78,75 @@ public class ShopPurchaseTests : IClassFixture<ShopPurchaseTests.Game>
 		Assert.True(com.dalratec.GCAdMobAndroid.instance().is_banner_visible());
 	}
 
+	[Fact]
+	public void the_shop_shows_store_prices_an_unpaid_purchase_credits_nothing_and_paid_ones_credit_through_the_receipt_check()
+	{
+		Assert.Equal("$0.99", price("Shop.PrimaryCurrency.Tier1.Price"));
+		Assert.Equal("$9.99", price("Shop.PrimaryCurrency.Tier4.Price"));
+		Assert.Equal("$4.99", price("Shop.PremiumCurrency.Tier3.Price"));
+		int coins = CoinManager.Instance.PlayerCoins;
+		int dollars = DozerDollarManager.Instance.PlayerDozerDollars;
+		Assert.True(AdSystem.BannerVisible);
+
+		// unpaid (the store's own answer): nothing credited, the shop says so
+		m_game.tap("CoinShopButton");
+		Engine.run_seconds(1f);
+		m_game.tap("PrimaryCurrencyTier1");
+		Engine.run_seconds(0.5f);
+		Assert.Equal(coins, CoinManager.Instance.PlayerCoins);
+		Assert.Equal("Purchase Cancelled", GameObject.Find("StatusText").GetComponent<UILabel>().text);
+		Assert.False(IAPOfferActionRemoveAds.HasPurchased);
+
+		// paid (the test's own answers): each purchase goes through the receipt check (its receipt encrypted by the
+		// device's library, sent to the validation server, which is not there: the check ends as a server error, which
+		// lets the purchase stand, and reports it to AppsFlyer), then the offer's action credits it
+		// - remove ads: the entitlement, kept owned by the store (not consumed)
+		GoogleIAB.test_answer_next_purchase_paid();
+		m_game.tap("RemoveAds");
+		m_game.run_until_logged("af_purchase revenue=2.99", 1);
+		Assert.True(IAPOfferActionRemoveAds.HasPurchased);
+		Assert.True(((NamedValueBool)NamedValueRegistry.Root.get_named_value("Shop.RemoveAds.Purchased")).Value);
+		Assert.Contains("remove_ads", GoogleIAB.get_owned_skus());
+		Assert.Equal(coins, CoinManager.Instance.PlayerCoins);
+		Assert.Equal(dollars, DozerDollarManager.Instance.PlayerDozerDollars);
+
+		// - coins: the tier's 200, the purchase consumed
+		GoogleIAB.test_answer_next_purchase_paid();
+		m_game.tap("PrimaryCurrencyTier2");
+		m_game.run_until_logged("af_purchase revenue=2.99", 2);
+		Assert.Equal(coins + 200, CoinManager.Instance.PlayerCoins);
+		Assert.Equal("+200 Coins!", GameObject.Find("StatusText").GetComponent<UILabel>().text);
+		Assert.DoesNotContain("coins_tier_2", GoogleIAB.get_owned_skus());
+
+		// - dozer dollars: the tier's 10
+		m_game.tap("OpenDozerDollarShop");
+		Engine.run_seconds(0.5f);
+		GoogleIAB.test_answer_next_purchase_paid();
+		m_game.tap("PremiumCurrencyTier1");
+		m_game.run_until_logged("af_purchase revenue=0.99", 1);
+		Assert.Equal(dollars + 10, DozerDollarManager.Instance.PlayerDozerDollars);
+		Assert.Equal(coins + 200, CoinManager.Instance.PlayerCoins);
+		Assert.DoesNotContain("Exception:", m_game.Log.ToString());
+
+		// back on the board the banner no longer shows: the ads are removed
+		m_game.tap("Close");
+		Engine.run_seconds(0.5f);
+		Assert.Equal(0, DialogManager.Instance.NumDialogs);
+		Assert.False(AdSystem.BannerVisible);
+		Assert.False(com.dalratec.GCAdMobAndroid.instance().is_banner_visible());
+	}
+
 	private static string price(string named_value)
 	{
 		return ((NamedValueString)NamedValueRegistry.Root.get_named_value(named_value)).Value;
+	}
+
+	public sealed class InWrittenOrder : ITestCaseOrderer
+	{
+		public IEnumerable<TTestCase> OrderTestCases<TTestCase>(IEnumerable<TTestCase> test_cases) where TTestCase : ITestCase
+		{
+			return test_cases.OrderBy(test_case => ((IReflectionMethodInfo)test_case.TestMethod.Method).MethodInfo.MetadataToken);
+		}
 	}
 
 	// the game, started once: a new player without the first-time tutorial (an A/B override in the data folder), on
@@ -149,6 +186,29 @@ public class ShopPurchaseTests : IClassFixture<ShopPurchaseTests.Game>
 			Engine.reset();
 			ThirdPartyStandIns.reset_all();
 			Directory.Delete(m_data_folder, true);
+		}
+
+		// runs the game until its output has the text the given number of times (answers from outside the program, such
+		// as a server's, come in real time), at most 10 game seconds
+		public void run_until_logged(string text, int times)
+		{
+			for (int i = 0; i < 100 && count(text) < times; i++)
+			{
+				Engine.run_seconds(0.1f);
+				System.Threading.Thread.Sleep(10);
+			}
+			Assert.Equal(times, count(text));
+		}
+
+		private int count(string text)
+		{
+			string log = Log.ToString();
+			int found = 0;
+			for (int at = log.IndexOf(text); at >= 0; at = log.IndexOf(text, at + text.Length))
+			{
+				found++;
+			}
+			return found;
 		}
 
 		// a touch down and up on the active object NAME, as the host's tap

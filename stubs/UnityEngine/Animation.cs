@@ -3,6 +3,8 @@
 // wrap mode is Once/Default stops (and rewinds) when its time passes the clip's length (or 0 when speed < 0); Loop,
 // PingPong and ClampForever play until stopped. Clips are added with AddClip, or by setting `clip` (the default clip).
 // playAutomatically (default true) plays the default clip when the component is enabled; disabling stops all states.
+// Each frame (its Update) the component sends the events of its states' clips whose time the state passed since the
+// last frame (also those up to its end when it ran out) to the scripts on its GameObject, as Unity does.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -48,6 +50,10 @@ namespace UnityEngine
 		// time at m_clock_base; the running time is m_time_base + (now - m_clock_base) * speed while enabled
 		private float m_time_base;
 		private float m_clock_base;
+		// the events: the clip time they were sent up to (NaN: none sent yet since the start), and whether the state ran
+		// out at its end (then the events up to it are still to be sent)
+		private float m_events_sent_until = float.NaN;
+		private bool m_ran_out;
 
 		internal AnimationState(AnimationClip clip, string name)
 		{
@@ -148,6 +154,35 @@ namespace UnityEngine
 			rebase();
 			m_enabled = true;
 			m_weight = 1f;
+			m_events_sent_until = float.NaN;
+			m_ran_out = false;
+		}
+
+		// the events passed since the last call, in the order the state passed them
+		internal List<AnimationEvent> passed_events()
+		{
+			List<AnimationEvent> passed = new List<AnimationEvent>();
+			bool playing = is_playing;
+			if (m_clip == null || (!playing && !m_ran_out))
+			{
+				return passed;
+			}
+			float now_time = playing ? running_time() : (m_speed >= 0f ? length : 0f);
+			m_ran_out = false;
+			float from = float.IsNaN(m_events_sent_until) ? (m_speed >= 0f ? float.NegativeInfinity : float.PositiveInfinity) : m_events_sent_until;
+			foreach (AnimationEvent evt in m_clip.events)
+			{
+				if (m_speed >= 0f ? (evt.time > from && evt.time <= now_time) : (evt.time < from && evt.time >= now_time))
+				{
+					passed.Add(evt);
+				}
+			}
+			if (m_speed < 0f)
+			{
+				passed.Reverse();
+			}
+			m_events_sent_until = now_time;
+			return passed;
 		}
 
 		internal void stop()
@@ -189,6 +224,7 @@ namespace UnityEngine
 			if ((m_speed >= 0f && t >= len) || (m_speed < 0f && t <= 0f))
 			{
 				stop();
+				m_ran_out = true;
 			}
 		}
 
@@ -296,6 +332,45 @@ namespace UnityEngine
 		private void OnDisable()
 		{
 			Stop();
+		}
+
+		// sends the clip events the states passed since the last frame
+		private void Update()
+		{
+			foreach (AnimationState state in new List<AnimationState>(m_states))
+			{
+				foreach (AnimationEvent evt in state.passed_events())
+				{
+					send_event(evt);
+				}
+			}
+		}
+
+		private void send_event(AnimationEvent evt)
+		{
+			bool received = false;
+			foreach (MonoBehaviour script in GetComponents<MonoBehaviour>())
+			{
+				System.Reflection.MethodInfo method = Messages.find_method(script.GetType(), evt.functionName, 1);
+				if (method == null)
+				{
+					continue;
+				}
+				System.Reflection.ParameterInfo[] parameters = method.GetParameters();
+				object arg = null;
+				if (parameters.Length == 1)
+				{
+					System.Type type = parameters[0].ParameterType;
+					arg = type == typeof(string) ? evt.stringParameter : type == typeof(float) ? (object)evt.floatParameter
+						: type == typeof(int) ? (object)evt.intParameter : type == typeof(AnimationEvent) ? evt : (object)evt.objectReferenceParameter;
+				}
+				object result;
+				received |= Messages.call(method, script, arg, out result);
+			}
+			if (!received && evt.messageOptions == SendMessageOptions.RequireReceiver)
+			{
+				Debug.LogError("AnimationEvent '" + evt.functionName + "' on animation '" + name + "' has no receiver!");
+			}
 		}
 
 		public bool IsPlaying(string name)

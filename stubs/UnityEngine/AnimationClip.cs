@@ -1,6 +1,8 @@
-// Engine stand-in (not Unity): AnimationClip (a named length and wrap mode; nothing is sampled) and WrapMode.
+// Engine stand-in (not Unity): AnimationClip (a named length and wrap mode; nothing is sampled), its AnimationEvents
+// (a function called at a time of the clip: the Animation playing it sends them, see Animation.cs) and WrapMode.
 // A start builder makes a placeholder with AnimationClip.create_blank("open", 0.5f) (or new AnimationClip + change_length).
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -21,6 +23,7 @@ namespace UnityEngine
 		private WrapMode m_wrap_mode = WrapMode.Default;
 		private bool m_legacy = true;
 		private Bounds m_local_bounds;
+		private List<AnimationEvent> m_events = new List<AnimationEvent>();
 
 		public AnimationClip()
 		{
@@ -49,6 +52,26 @@ namespace UnityEngine
 		public Bounds localBounds { get { return m_local_bounds; } set { m_local_bounds = value; } }
 		public bool empty { get { return m_length <= 0f; } }
 
+		// the clip's events, in time order
+		public AnimationEvent[] events
+		{
+			get
+			{
+				return m_events.ToArray();
+			}
+			set
+			{
+				m_events = new List<AnimationEvent>(value ?? new AnimationEvent[0]);
+				m_events.Sort((a, b) => a.time.CompareTo(b.time));
+			}
+		}
+
+		public void AddEvent(AnimationEvent evt)
+		{
+			m_events.Add(evt);
+			m_events.Sort((a, b) => a.time.CompareTo(b.time));
+		}
+
 		// no animated properties are applied
 		public void SampleAnimation(GameObject go, float time)
 		{
@@ -70,6 +93,19 @@ namespace UnityEngine
 		public void EnsureQuaternionContinuity()
 		{
 		}
+	}
+
+	// a function of the animated object's scripts called when the clip's time passes `time`, with one of the parameters
+	// (the one the function takes) or none
+	public sealed class AnimationEvent
+	{
+		public string functionName = string.Empty;
+		public float time;
+		public string stringParameter = string.Empty;
+		public float floatParameter;
+		public int intParameter;
+		public Object objectReferenceParameter;
+		public SendMessageOptions messageOptions = SendMessageOptions.RequireReceiver;
 	}
 
 	// base of animation clips (as Unity's)

@@ -15,9 +15,10 @@ public static class Machines
 		new object[] { "Casino", typeof(MachineCasino), "Machines/CasinoMachine", MachineType.Second },
 	};
 	private static readonly object[][] HAUNTED = { new object[] { "Haunted", typeof(MachineHaunted), "Machines/HauntedMachine", MachineType.First,
-		new[] { typeof(MiniGameGhostHunt), typeof(FullMoonMode), typeof(HauntedTutorialManager), typeof(Leaderboards), typeof(Achievements) } } };
+		new[] { typeof(MiniGameGhostHunt), typeof(FullMoonMode), typeof(Leaderboards), typeof(Achievements),
+		typeof(HauntedMachineAnimation) } } };
 	private static readonly object[][] JACKPOT = { new object[] { "Jackpot", typeof(MachineJackpot), "Machines/JackpotMachine", MachineType.First,
-		new[] { typeof(JackpotSlotMachine), typeof(JackpotSlotMachineUI), typeof(JackpotLetterManager), typeof(JackpotTutorialManager), typeof(DiceManager),
+		new[] { typeof(JackpotSlotMachine), typeof(JackpotSlotMachineUI), typeof(JackpotLetterManager), typeof(DiceManager),
 			typeof(JackpotMachineAnimation), typeof(JackpotCameraAnimation) } } };
 	private static readonly object[][] PIRATES = { new object[] { "Pirates", typeof(MachinePirates), "Machines/PiratesMachine", MachineType.First } };
 

@@ -58,6 +58,7 @@ public static class MainScene
 		Shop.build_ui(ui, managers);
 		Dialogs.build_menus(managers);
 		Tutorials.build(ui, managers);
+		Variants.build(ui);
 
 		GameObject parts = StartBuilder.child(root, "MainParts");
 		Main main = root.AddComponent<Main>();

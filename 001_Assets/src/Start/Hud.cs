@@ -43,7 +43,8 @@ public static class Hud
 		new object[] { MachineType.First, "Screens/OriginalMachineHUDVersion02", null, null },
 		new object[] { MachineType.Second, "Screens/CasinoMachineHUDVersion02", typeof(HUDCasino), new object[] { "SpinButton", "OnSpinButtonClicked", false } },
 	};
-	private static readonly object[][] HAUNTED = { new object[] { MachineType.First, "Screens/HauntedMachineHUD", typeof(HUDHaunted), null } };
+	private static readonly object[][] HAUNTED = { new object[] { MachineType.First, "Screens/HauntedMachineHUD", typeof(HUDHaunted),
+		new object[] { "FullMoonButton", "FullMoonMode.on_full_moon_dialog_receiver", true } } };
 	private static readonly object[][] JACKPOT = { new object[] { MachineType.First, "Screens/JackpotMachineHUD", typeof(HUDJackpot),
 		new object[] { "SpinsButton", "HUDJackpot.OnSpinsButtonClicked", true } } };
 	private static readonly object[][] PIRATES = { new object[] { MachineType.First, "Screens/PiratesMachineHUD", typeof(HUDPirates),
@@ -93,6 +94,7 @@ public static class Hud
 		Levels.build_hud(hud);
 		MachineSelection.build_hud(hud);
 		CoinLoop.build_counters(hud);
+		Variants.build_hud(hud, hud_component);
 		GameObject layout = hud;
 		if (hud_component == typeof(HUDHaunted) || hud_component == typeof(HUDJackpot))
 		{

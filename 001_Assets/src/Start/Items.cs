@@ -53,6 +53,13 @@ public static class Items
 		new object[] { "FullMoonGhost", "Ghost", "FullMoon", "Ghost", 1, consumable(1, "GhostHunt") },
 	};
 
+	// coins with a component of their own: the full moon's coins, which it turns back when it ends
+	private static readonly object[][] COIN_COMPONENTS =
+	{
+		new object[] { "FullMoonSilver", typeof(HauntedFullMoonCoin) },
+		new object[] { "FullMoonGhost", typeof(HauntedFullMoonCoin) },
+	};
+
 	private static object[] coins(int amount, RewardCoin.CoinBonusType bonus = RewardCoin.CoinBonusType.BonusNone)
 	{
 		return new object[] { typeof(RewardCoin), amount, "m_additional_bonus_coins", bonus };
@@ -89,6 +96,13 @@ public static class Items
 		new[] { "Pirates", "Bunny", "Red", "Blue", "Green", "Yellow" },
 	};
 	private const int PRIZE_SELL_VALUE = 10;
+	// a machine's own prize class, its rare prizes (item ids) and the effects its prizes play before they change (the
+	// full moon's spawn, transform and reversion): machine, class, rare items
+	private static readonly object[][] MACHINE_PRIZES =
+	{
+		new object[] { "Haunted", typeof(HauntedItemTypePrize), new[] { "Black" } },
+	};
+	private const float PRIZE_EFFECT_SECONDS = 0.5f;
 	private static readonly Vector3 PRIZE_SIZE = new Vector3(0.2f, 0.2f, 0.2f);
 
 	private static readonly Dictionary<string, Coin> s_coins = new Dictionary<string, Coin>();
@@ -125,7 +139,7 @@ public static class Items
 			GameObject[] displays = new GameObject[Collection.COLLECTION_SIZE];
 			for (int i = 0; i < prizes.Length; i++)
 			{
-				prizes[i] = prize(line[1], line[2 + i]);
+				prizes[i] = prize(line[0], line[1], line[2 + i]);
 				displays[i] = prizes[i].gameObject;
 			}
 			display.display_prefabs = displays;
@@ -134,15 +148,25 @@ public static class Items
 		collections_manager.GetComponent<CollectionsManager>().PREFAB_FX_NEW_PRIZE_SPARKLE = StartBuilder.template("NewPrizeSparkle", typeof(ParticleSystem), typeof(ParticleEmitter));
 	}
 
-	private static ItemTypePrize prize(string line, string item_id)
+	private static ItemTypePrize prize(string machine, string line, string item_id)
 	{
 		GameObject go = StartBuilder.template(line + item_id);
 		go.tag = "Trinket";
 		go.AddComponent<Rigidbody>();
 		go.AddComponent<BoxCollider>().size = PRIZE_SIZE;
-		ItemTypePrize prize = go.AddComponent<ItemTypePrize>();
+		object[] machine_prizes = System.Array.Find(MACHINE_PRIZES, row => (string)row[0] == machine);
+		ItemTypePrize prize = (ItemTypePrize)go.AddComponent(machine_prizes != null ? (System.Type)machine_prizes[1] : typeof(ItemTypePrize));
 		StartBuilder.set_fields(prize, "m_system_id", CollectionsManager.ITEM_SYSTEM_IDENTIFIER, "m_group_id", line, "m_item_id", item_id,
 			"m_metrics_id", line + item_id, "m_display_name", item_id + " " + line, "m_sell_value", PRIZE_SELL_VALUE);
+		if (machine_prizes != null)
+		{
+			StartBuilder.set_field(prize, "m_is_rare", System.Array.IndexOf((string[])machine_prizes[2], item_id) >= 0);
+			System.Type effect_type = StartBuilder.element_type(typeof(ItemTypePrize), "m_prize_event_effects_data");
+			StartBuilder.set_list(prize, "m_prize_event_effects_data", System.Array.ConvertAll(
+				new[] { PrizeEventEffectType.Spawn, PrizeEventEffectType.Transform, PrizeEventEffectType.Reversion },
+				type => StartBuilder.value(effect_type, "m_effect_type", type, "m_particle_effect_data", new ParticleSystem[0],
+					"m_sound_effect_data", new Sound.SerializableSoundData[0], "m_activation_delay", PRIZE_EFFECT_SECONDS)));
+		}
 		return prize;
 	}
 
@@ -179,6 +203,13 @@ public static class Items
 		}
 		ActivatorReward activator = go.AddComponent<ActivatorReward>();
 		StartBuilder.set_fields(activator, "m_trigger_type", Activator.TriggerType.OnCollection, "m_rewards", reward_components);
+		foreach (object[] row in COIN_COMPONENTS)
+		{
+			if ((string)row[0] == name)
+			{
+				go.AddComponent((System.Type)row[1]);
+			}
+		}
 		return coin;
 	}
 }

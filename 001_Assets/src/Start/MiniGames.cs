@@ -19,6 +19,8 @@ public static class MiniGames
 	private const string GHOST_HUNT_RESOURCE_BAR = "MiniGames/GhostHunt/ResourceBar";
 	private const string GHOST_HUNT_REWARD = "MiniGames/GhostHunt/RewardDialog";
 	private const string GHOST_HUNT_CANT_AFFORD = "MiniGames/GhostHunt/CantAffordDialog";
+	private const string FULL_MOON_DIALOG = "MiniGames/FullMoon/FullMoonDialog";
+	private const string FULL_MOON_CANT_AFFORD = "MiniGames/FullMoon/CantAffordDialog";
 
 	// fills the mini-game parts found on a machine prefab
 	public static void build(GameObject machine)
@@ -27,6 +29,12 @@ public static class MiniGames
 		if (ghost_hunt != null)
 		{
 			build_ghost_hunt(ghost_hunt);
+		}
+		FullMoonMode full_moon = machine.GetComponentInChildren<FullMoonMode>(true);
+		if (full_moon != null)
+		{
+			StartBuilder.set_fields(full_moon, "m_full_moon_dialog_id", register(FULL_MOON_DIALOG, full_moon_dialog()),
+				"m_cannot_afford_dialog_id", register(FULL_MOON_CANT_AFFORD, cant_afford_dialog("FullMoonCantAffordDialog", "FullMoon")));
 		}
 		JackpotSlotMachine slot_machine = machine.GetComponentInChildren<JackpotSlotMachine>(true);
 		if (slot_machine != null)
@@ -196,6 +204,16 @@ public static class MiniGames
 		Dialogs.button(dialog, "OpenBoxButton", "MiniGameGhostHuntRewardUI.OnOpenBoxButtonClicked", -50f, true);
 		closing_button(dialog, "ClaimRewardsButton", "MiniGameGhostHuntRewardUI.OnClaimRewardsButtonClicked", -180f);
 		closing_button(dialog, "BackButton", "MiniGameGhostHuntRewardUI.OnBackButtonClicked", -310f);
+		return dialog;
+	}
+
+	// the full moon's offer: more full moon time for dozer dollars
+	private static GameObject full_moon_dialog()
+	{
+		GameObject dialog = Dialogs.dialog("FullMoonDialog");
+		Dialogs.text(dialog, "Text", "Full Moon! Coins and prizes turn rare while it lasts. Buy more time with Dozer Dollars!", 250f);
+		Dialogs.button(dialog, "MoreTimeButton", "FullMoonMode.on_click_full_moon_more_time_receiver", 0f, true);
+		Dialogs.button(dialog, "CloseButton", "CloseDialog", -250f, false);
 		return dialog;
 	}
 

@@ -29,6 +29,26 @@ public static class Variants
 		} },
 	};
 
+	// the variants' HUD counters: HUD component, label, named value (a number), prefix
+	private static readonly object[][] HUD_COUNTERS =
+	{
+		new object[] { typeof(HUDHaunted), "GhostCoinCounter", "GhostHunt.ConsumableCount", "Ghost coins: " },
+		new object[] { typeof(HUDJackpot), "SpinCounter", "JackpotSlotMachine.Spins", "Spins: " },
+	};
+	private const float HUD_COUNTER_Y = 280f;
+
+	// the counters of the HUD with that component
+	public static void build_hud(GameObject hud, System.Type hud_component)
+	{
+		foreach (object[] counter in HUD_COUNTERS)
+		{
+			if ((System.Type)counter[0] == hud_component)
+			{
+				MiniGames.bound_label(hud, (string)counter[1], (string)counter[2], (string)counter[3], HUD_COUNTER_Y).width = 400;
+			}
+		}
+	}
+
 	private static System.Type tutorial_manager_of_app()
 	{
 		if (Platforms.IsHaunted)

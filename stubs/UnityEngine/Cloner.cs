@@ -6,7 +6,8 @@
 // Color, [Serializable] classes/structs, one-dimensional arrays and List<T> of those). Object references that point
 // inside the cloned tree are remapped to the clones, others stay; [Serializable] values, arrays and lists are
 // deep-copied element by element (by their declared type, as Unity does); null strings, arrays, lists and
-// [Serializable] class values come out as "", empty and new instances, as after a Unity round trip. Other fields keep
+// [Serializable] class values come out as "", empty and new instances (made without a constructor when the class has
+// no parameterless one, as Unity's serializer makes them), as after a Unity round trip. Other fields keep
 // what the new instance's constructor gave them. Built-in components (this assembly: Rigidbody, Renderer, Animation...)
 // are copied whole (every field not marked [NonSerialized], deep, references remapped), since their native state is
 // all serialized in Unity. The clone's root is named "X(Clone)"; Awake/OnEnable run on it (if it is active) after
@@ -534,7 +535,10 @@ namespace UnityEngine
 					object copy;
 					try
 					{
-						copy = System.Activator.CreateInstance(declared, true);
+						// as Unity's serializer: the parameterless constructor, else an instance made without one
+						copy = declared.IsValueType || declared.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null
+							? System.Activator.CreateInstance(declared, true)
+							: System.Runtime.Serialization.FormatterServices.GetUninitializedObject(declared);
 					}
 					catch (Exception)
 					{

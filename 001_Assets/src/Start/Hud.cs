@@ -94,7 +94,6 @@ public static class Hud
 		Levels.build_hud(hud);
 		MachineSelection.build_hud(hud);
 		CoinLoop.build_counters(hud);
-		Variants.build_hud(hud, hud_component);
 		GameObject layout = hud;
 		if (hud_component == typeof(HUDHaunted) || hud_component == typeof(HUDJackpot))
 		{
@@ -138,6 +137,7 @@ public static class Hud
 				}
 			}
 		}
+		Variants.build_hud(hud);
 		return hud;
 	}
 

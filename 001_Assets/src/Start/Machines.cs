@@ -19,7 +19,7 @@ public static class Machines
 		typeof(HauntedMachineAnimation) } } };
 	private static readonly object[][] JACKPOT = { new object[] { "Jackpot", typeof(MachineJackpot), "Machines/JackpotMachine", MachineType.First,
 		new[] { typeof(JackpotSlotMachine), typeof(JackpotSlotMachineUI), typeof(JackpotLetterManager), typeof(DiceManager),
-			typeof(JackpotMachineAnimation), typeof(JackpotCameraAnimation) } } };
+			typeof(JackpotMachineAnimation), typeof(JackpotCameraAnimation), typeof(JackpotEffect) } } };
 	private static readonly object[][] PIRATES = { new object[] { "Pirates", typeof(MachinePirates), "Machines/PiratesMachine", MachineType.First } };
 
 	// the coin (Items) of each coin field of the machine classes (a class has some of them), and the special coins

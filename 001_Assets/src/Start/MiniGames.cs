@@ -1,6 +1,9 @@
 // The machines' mini-game parts, built on the machine prefab's part objects (Machines.cs): the ghost hunt of Haunted
-// (its reward chests Tier0..Tier3 with their icons, the chest, the windows, the mini-game machine and input blocker)
-// and Jackpot's slot machine (its payouts parent, the reels' icons).
+// (its reward chests Tier0..Tier4 with their icons and what they may hold, the chest and its tier-up animation, the
+// windows over the board, the mini-game machine and input blocker, where the chest's coins fall, its start, replay
+// (a dozer dollar bar with the play-on, claim and get-more buttons), reward and can't-afford dialogs), Haunted's full
+// moon (its more-time dialog and can't-afford dialog), and Jackpot's slot machine (Jackpot.cs); the helpers of these
+// views (dozer dollar bar, can't-afford dialog, closing buttons, labels of numbers the game keeps).
 using UnityEngine;
 
 public static class MiniGames
@@ -36,29 +39,7 @@ public static class MiniGames
 			StartBuilder.set_fields(full_moon, "m_full_moon_dialog_id", register(FULL_MOON_DIALOG, full_moon_dialog()),
 				"m_cannot_afford_dialog_id", register(FULL_MOON_CANT_AFFORD, cant_afford_dialog("FullMoonCantAffordDialog", "FullMoon")));
 		}
-		JackpotSlotMachine slot_machine = machine.GetComponentInChildren<JackpotSlotMachine>(true);
-		if (slot_machine != null)
-		{
-			StartBuilder.set_field(slot_machine, "m_payout_parent", StartBuilder.child(slot_machine.gameObject, "Payouts"));
-		}
-		JackpotMachineAnimation animation = machine.GetComponentInChildren<JackpotMachineAnimation>(true);
-		if (animation != null)
-		{
-			StartBuilder.set_fields(animation, "m_primary_reel_icons", reel_icons(animation.gameObject, "Primary"),
-				"m_secondary_reel_icons", reel_icons(animation.gameObject, "Secondary"));
-		}
-	}
-
-	// the three icons of a reel row, each scaled by a tween when it wins
-	private static SpriteRenderer[] reel_icons(GameObject parent, string row)
-	{
-		SpriteRenderer[] icons = new SpriteRenderer[3];
-		for (int i = 0; i < icons.Length; i++)
-		{
-			icons[i] = StartBuilder.child<SpriteRenderer>(parent, row + "ReelIcon" + i);
-			icons[i].gameObject.AddComponent<TweenScale>().enabled = false;
-		}
-		return icons;
+		Jackpot.build(machine);
 	}
 
 	private static void build_ghost_hunt(MiniGameGhostHunt ghost_hunt)
@@ -133,11 +114,14 @@ public static class MiniGames
 		return StartBuilder.resource_id(path);
 	}
 
-	// a button with a second receiver: the dialog it is on closes too
-	private static GameObject closing_button(GameObject dialog, string name, string callback, float y)
+	// a button that closes the dialog it is on, then calls the callback (of DefaultCallbackRegistry)
+	public static GameObject closing_button(GameObject dialog, string name, string callback, float y)
 	{
-		GameObject button = Dialogs.button(dialog, name, callback, y, true);
+		GameObject button = Ui.button(dialog, name, 240, 90, 3);
+		button.transform.localPosition = new Vector3(0f, y, 0f);
 		StartBuilder.set_field(button.AddComponent<OnClickUseCallbackRegistry>(), "m_callback_name", "CloseDialog");
+		StartBuilder.set_fields(button.AddComponent<OnClickUseCallbackRegistry>(), "m_callback_name", callback, "m_use_default_registry", true);
+		Ui.label(button, "Label", name, 4);
 		return button;
 	}
 
@@ -167,9 +151,7 @@ public static class MiniGames
 	// get more dozer dollars in the shop
 	private static GameObject ghost_hunt_resource_bar()
 	{
-		GameObject bar = StartBuilder.template("GhostHuntResourceBar", typeof(UIPanel));
-		bar.layer = Ui.LAYER;
-		bar.GetComponent<UIPanel>().depth = 25;
+		GameObject bar = resource_bar("GhostHuntResourceBar");
 		bound_label(bar, "Points", "MiniGameGhostHunt.CurrentPointsEarned", "Points: ", 300f);
 		bound_label(bar, "Tier", "MiniGameGhostHunt.CurrentRewardTier", "Chest: ", 240f);
 		Dialogs.button(bar, "ReplayButton", "MiniGameGhostHunt.OnReplayBuyButtonClicked", 100f, true);
@@ -177,6 +159,16 @@ public static class MiniGames
 		Dialogs.button(bar, "ClaimButton", "MiniGameGhostHunt.OnReplayClaimClicked", -100f, true);
 		GameObject more = Dialogs.button(bar, "GetMoreGemsButton", "MiniGameGhostHunt.OnGetMoreGemsButtonClicked", -250f, true);
 		StartBuilder.set_field(more.AddComponent<OnClickBuyDozerDollars>(), "m_source", "GhostHunt");
+		return bar;
+	}
+
+	// a dozer dollar bar that slides in from the bottom (its tween played back dismisses it), with the fly-off of dozer
+	// dollars spent
+	public static GameObject resource_bar(string name)
+	{
+		GameObject bar = StartBuilder.template(name, typeof(UIPanel));
+		bar.layer = Ui.LAYER;
+		bar.GetComponent<UIPanel>().depth = 25;
 		GameObject fly_off = StartBuilder.child(bar, "FlyOff");
 		fly_off.SetActive(false);
 		TweenPosition tween = bar.AddComponent<TweenPosition>();
@@ -218,7 +210,7 @@ public static class MiniGames
 	}
 
 	// not enough dozer dollars: the dozer dollar shop (opened for the given source) or close
-	private static GameObject cant_afford_dialog(string name, string source)
+	public static GameObject cant_afford_dialog(string name, string source)
 	{
 		GameObject dialog = Dialogs.dialog(name);
 		Dialogs.text(dialog, "Text", "Not enough Dozer Dollars!", 250f);

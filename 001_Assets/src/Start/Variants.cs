@@ -37,15 +37,19 @@ public static class Variants
 	};
 	private const float HUD_COUNTER_Y = 280f;
 
-	// the counters of the HUD with that component
-	public static void build_hud(GameObject hud, System.Type hud_component)
+	// the variant's counters and views on a HUD prefab (by its HUD component)
+	public static void build_hud(GameObject hud)
 	{
 		foreach (object[] counter in HUD_COUNTERS)
 		{
-			if ((System.Type)counter[0] == hud_component)
+			if (hud.GetComponent((System.Type)counter[0]) != null)
 			{
 				MiniGames.bound_label(hud, (string)counter[1], (string)counter[2], (string)counter[3], HUD_COUNTER_Y).width = 400;
 			}
+		}
+		if (hud.GetComponent<HUDJackpot>() != null)
+		{
+			Jackpot.build_hud(hud, hud.GetComponent<HUDJackpot>());
 		}
 	}
 
@@ -58,9 +62,13 @@ public static class Variants
 		return Platforms.IsJackpot ? typeof(JackpotTutorialManager) : null;
 	}
 
-	// the tips of the app's tutorial manager
+	// the tips of the app's tutorial manager and the Jackpot app's views
 	public static void register()
 	{
+		if (Platforms.IsJackpot)
+		{
+			Jackpot.register();
+		}
 		foreach (object[] row in TUTORIALS)
 		{
 			if ((System.Type)row[0] == tutorial_manager_of_app())
@@ -73,9 +81,13 @@ public static class Variants
 		}
 	}
 
-	// the app's tutorial manager in the UI, with its tips
+	// the app's tutorial manager in the UI, with its tips, and the Jackpot slot machine's HUD loader
 	public static void build(GameObject ui)
 	{
+		if (Platforms.IsJackpot)
+		{
+			Jackpot.build_ui(ui);
+		}
 		System.Type manager_type = tutorial_manager_of_app();
 		if (manager_type == null)
 		{

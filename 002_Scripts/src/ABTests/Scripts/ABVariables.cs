@@ -258,6 +258,22 @@ public static class ABVariables
 		"OfferPack.DefaultSalePack.OfferText", "Coin Sale", "OfferPack.DefaultSalePack.DurationHours", 24.0f,
 	});
 
+	/// <summary> The Jackpot app's tuning, by the names the code gives (plain): the die's coins, each slot machine payout's
+	/// weight and currencies ("Jackpot.SlotMachine.Payouts.ID.*"), the weight of a spin without free spins icons, and the
+	/// spins between the JACKPOT letters' payouts. </summary>
+	public static readonly List<ABVariableBase> JACKPOT = define_variables(new object[]
+	{
+		"Jackpot.Die.RewardPrimaryCurrency", 5,
+		"Jackpot.SlotMachine.Payouts.Cherries.DefaultWeight", 4.0f, "Jackpot.SlotMachine.Payouts.Cherries.PrimaryCurrency", 10,
+		"Jackpot.SlotMachine.Payouts.Bells.DefaultWeight", 2.0f, "Jackpot.SlotMachine.Payouts.Bells.PrimaryCurrency", 20,
+		"Jackpot.SlotMachine.Payouts.Sevens.DefaultWeight", 1.0f, "Jackpot.SlotMachine.Payouts.Sevens.PrimaryCurrency", 30,
+		"Jackpot.SlotMachine.Payouts.Sevens.PremiumCurrency", 1,
+		"Jackpot.SlotMachine.Payouts.GoldBars.DefaultWeight", 1.0f, "Jackpot.SlotMachine.Payouts.GoldBars.PremiumCurrency", 3,
+		"Jackpot.SlotMachine.FreeSpins.None", 1.0f,
+		"Jackpot.Letters.J.Cooldown", 3, "Jackpot.Letters.A.Cooldown", 3, "Jackpot.Letters.C.Cooldown", 3, "Jackpot.Letters.K.Cooldown", 3,
+		"Jackpot.Letters.P.Cooldown", 3, "Jackpot.Letters.O.Cooldown", 3, "Jackpot.Letters.T.Cooldown", 3,
+	});
+
 	private static readonly ABVariableBool s_impulse_save_enabled = new ABVariableBool("IMPULSE_SAVE_ENABLED", true);
 	private static readonly ABVariableBool s_impulse_spawn_enabled = new ABVariableBool("IMPULSE_SPAWN_ENABLED", true);
 

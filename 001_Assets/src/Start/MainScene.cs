@@ -33,7 +33,7 @@ public static class MainScene
 		GameObject managers = StartBuilder.child(root, "Managers");
 		foreach (Type type in MANAGERS)
 		{
-			StartBuilder.child(managers, type.Name, type);
+			StartBuilder.child(managers, type.Name, Variants.manager_type(type));
 		}
 		build_sound(managers.transform.Find("Sound").gameObject);
 		Machines.build_parent(root, managers);
@@ -58,7 +58,7 @@ public static class MainScene
 		Shop.build_ui(ui, managers);
 		Dialogs.build_menus(managers);
 		Tutorials.build(ui, managers);
-		Variants.build(ui);
+		Variants.build(ui, managers);
 
 		GameObject parts = StartBuilder.child(root, "MainParts");
 		Main main = root.AddComponent<Main>();

@@ -53,6 +53,32 @@ public static class Variants
 		}
 	}
 
+	// the variant's own kind of a manager of the Main scene: Jackpot's shaking launches the dice, Pirates' fires the
+	// cannon (each with the particles it puts on what it throws)
+	private static readonly object[][] MANAGER_KINDS =
+	{
+		new object[] { "jackpot", typeof(ShakeSystem), typeof(ShakeSystemDice) },
+		new object[] { "pirates", typeof(ShakeSystem), typeof(ShakeSystemCannon) },
+	};
+
+	private static string app()
+	{
+		return Platforms.IsHaunted ? "haunted" : Platforms.IsJackpot ? "jackpot" : Platforms.IsPirates ? "pirates" : "standard";
+	}
+
+	// the class of the Main scene's manager of that type in this app
+	public static System.Type manager_type(System.Type type)
+	{
+		foreach (object[] row in MANAGER_KINDS)
+		{
+			if ((string)row[0] == app() && (System.Type)row[1] == type)
+			{
+				return (System.Type)row[2];
+			}
+		}
+		return type;
+	}
+
 	private static System.Type tutorial_manager_of_app()
 	{
 		if (Platforms.IsHaunted)
@@ -81,9 +107,15 @@ public static class Variants
 		}
 	}
 
-	// the app's tutorial manager in the UI, with its tips, and the Jackpot slot machine's HUD loader
-	public static void build(GameObject ui)
+	// the app's tutorial manager in the UI, with its tips, the Jackpot slot machine's HUD loader, and the particles the
+	// app's shaking puts on the dice or cannon coins
+	public static void build(GameObject ui, GameObject managers)
 	{
+		ShakeSystem shake_system = managers.transform.Find("ShakeSystem").GetComponent<ShakeSystem>();
+		if (StartBuilder.has_field(shake_system, "m_prize_particle_system_prefab"))
+		{
+			StartBuilder.set_field(shake_system, "m_prize_particle_system_prefab", StartBuilder.template("ShakeItemParticles", typeof(ParticleSystem)).GetComponent<ParticleSystem>());
+		}
 		if (Platforms.IsJackpot)
 		{
 			Jackpot.build_ui(ui);

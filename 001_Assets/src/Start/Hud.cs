@@ -1,8 +1,8 @@
 // The HUD: HUDManager's object in the UI (it loads the machine type's HUD prefab under itself when a machine starts)
-// and the HUD prefabs of the app's machines: the HUD's views of the other areas (Levels, MachineSelection, CoinLoop),
-// the HUD buttons along the bottom edge of the screen (each an OnClickUseCallbackRegistry calling its receiver), with the
-// machine's own HUD component (HUDCasino, HUDPirates: their spin button calls them; HUDHaunted, HUDJackpot: they load
-// the button layout, with its CoinDropIndicatorConfig, through a loader of their own).
+// and the HUD prefabs of the app's machines: the HUD's views of the other areas (Levels, MachineSelection, CoinLoop,
+// Impulse), the HUD buttons along the bottom edge of the screen (each an OnClickUseCallbackRegistry calling its
+// receiver), with the machine's own HUD component (HUDCasino, HUDPirates: their spin button calls them; HUDHaunted,
+// HUDJackpot: they load the button layout, with its CoinDropIndicatorConfig, through a loader of their own).
 using UnityEngine;
 
 public static class Hud
@@ -27,6 +27,8 @@ public static class Hud
 		new object[] { "BonusItemsButton", "Menus.bonus_items_button_pressed", 0, -490 },
 		new object[] { "DailyGiftButton", "DailyGiftSystem.OpenDailyGiftDialog", 100, -490 },
 		new object[] { "ShakeButton", "OnShakeButtonClicked", 200, -490 },
+		new object[] { "SpinWheelButton", "SpinWheel.on_show_spin_wheel_screen_receiver", -300, -390 },
+		new object[] { "SeasonalPrizeButton", "SeasonalContent.SpawnDailyPrize", -200, -390 },
 	};
 	private const int OWN_BUTTON_X = 300;
 	private const int OWN_BUTTON_Y = -490;
@@ -94,6 +96,8 @@ public static class Hud
 		Levels.build_hud(hud);
 		MachineSelection.build_hud(hud);
 		CoinLoop.build_counters(hud);
+		Impulse.build_hud(hud);
+		BonusItems.build_hud(hud);
 		GameObject layout = hud;
 		if (hud_component == typeof(HUDHaunted) || hud_component == typeof(HUDJackpot))
 		{
@@ -106,6 +110,7 @@ public static class Hud
 		{
 			button(layout, (string)row[0], (string)row[1], (int)row[2], (int)row[3], true);
 		}
+		Gifts.build_hud(layout);
 		foreach (string[] badge in BADGES)
 		{
 			Transform badge_button = hud.transform.Find(badge[0]);
@@ -137,6 +142,7 @@ public static class Hud
 				}
 			}
 		}
+		MiniGamesSlots.build_hud(hud);
 		Variants.build_hud(hud);
 		return hud;
 	}

@@ -37,6 +37,7 @@ public static class Items
 		new object[] { "XP200", "XP", "200", "XP200", 1, xp(200) },
 		// chips and the machines' own coins
 		new object[] { "Slots", "Slots", "", "ChipSlots", 1, consumable(1, "SlotMachine") },
+		new object[] { "JackpotSpin", "Slots", "", "ChipSlots", 1, effect(typeof(RewardJackpotSpin)) },
 		new object[] { "DollarSlots", "Dollar", "Slots", "DozerDollar", 1, dozer_dollars(1) },
 		new object[] { "Gambler", "Gambler", "", "Gambler", 1, consumable(1, "ChanceChip") },
 		new object[] { "GiantRewarder", "GiantRewarder", "", "GiantRewarder", 5, coins(1), effect(typeof(RewardDropGiant)) },

@@ -49,6 +49,7 @@ public static class Machines
 	{
 		new object[] { typeof(MachineHaunted), "m_dozer_dollar_coin_prefab", "Gem" },
 		new object[] { typeof(MachineJackpot), "m_dozer_dollar_coin_prefab", "Gem" },
+		new object[] { typeof(MachineJackpot), "m_slot_chip_prefab", "JackpotSpin" },
 		new object[] { typeof(MachinePirates), "m_dozer_dollar_coin_prefab", "Gem" },
 	};
 

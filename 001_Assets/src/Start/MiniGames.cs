@@ -153,12 +153,13 @@ public static class MiniGames
 	private static GameObject ghost_hunt_resource_bar()
 	{
 		GameObject bar = resource_bar("GhostHuntResourceBar");
-		bound_label(bar, "Points", "MiniGameGhostHunt.CurrentPointsEarned", "Points: ", 300f);
-		bound_label(bar, "Tier", "MiniGameGhostHunt.CurrentRewardTier", "Chest: ", 240f);
-		Dialogs.button(bar, "ReplayButton", "MiniGameGhostHunt.OnReplayBuyButtonClicked", 100f, true);
-		bound_label(bar, "ReplayCost", "MiniGameGhostHunt.ReplayPremiumCurrencyCost", "Play on: ", 30f);
-		Dialogs.button(bar, "ClaimButton", "MiniGameGhostHunt.OnReplayClaimClicked", -100f, true);
-		GameObject more = Dialogs.button(bar, "GetMoreGemsButton", "MiniGameGhostHunt.OnGetMoreGemsButtonClicked", -250f, true);
+		bound_label(bar, "Points", "MiniGameGhostHunt.CurrentPointsEarned", "Points: ", 560f);
+		bound_label(bar, "Tier", "MiniGameGhostHunt.CurrentRewardTier", "Chest: ", 510f);
+		Dialogs.button(bar, "ReplayButton", "MiniGameGhostHunt.OnReplayBuyButtonClicked", 440f, true).transform.localPosition = new Vector3(-250f, 440f, 0f);
+		bound_label(bar, "ReplayCost", "MiniGameGhostHunt.ReplayPremiumCurrencyCost", "Play on: ", 380f);
+		Dialogs.button(bar, "ClaimButton", "MiniGameGhostHunt.OnReplayClaimClicked", 440f, true);
+		GameObject more = Dialogs.button(bar, "GetMoreGemsButton", "MiniGameGhostHunt.OnGetMoreGemsButtonClicked", 440f, true);
+		more.transform.localPosition = new Vector3(250f, 440f, 0f);
 		StartBuilder.set_field(more.AddComponent<OnClickBuyDozerDollars>(), "m_source", "GhostHunt");
 		return bar;
 	}
@@ -216,6 +217,7 @@ public static class MiniGames
 		GameObject dialog = Dialogs.dialog(name);
 		Dialogs.text(dialog, "Text", "Not enough Dozer Dollars!", 250f);
 		GameObject shop = Ui.button(dialog, "GetMoreButton", 240, 90, 3);
+		shop.transform.localPosition = new Vector3(0f, -100f, 0f);
 		Ui.label(shop, "Label", "GetMoreButton", 4);
 		StartBuilder.set_field(shop.AddComponent<OnClickBuyDozerDollars>(), "m_source", source);
 		Dialogs.button(dialog, "CloseButton", "CloseDialog", -250f, false);

@@ -1,8 +1,8 @@
-// The app variants' own views (Haunted, Jackpot, Pirates; the machines and their mini-game parts are in Machines.cs and
-// MiniGames.cs): the variant's tutorial manager in the UI (HauntedTutorialManager, JackpotTutorialManager: their tips
-// open under it) with its tip prefabs (a text and the button that dismisses it, the game paused until then), the
-// variant's HUD labels and buttons (the ghost hunt's ghost coins, the full moon's countdown and its dialog, ...), and
-// the variant's dialogs (the full moon's more-time offer, not enough dozer dollars).
+// The app variants' own views (Haunted, Jackpot; their machines and mini-game parts are in Machines.cs, MiniGames.cs,
+// Jackpot.cs and MiniGamesSlots.cs): the variant's tutorial manager in the UI (HauntedTutorialManager,
+// JackpotTutorialManager: their tips open under it) with its tip prefabs (a text and the button that dismisses it, the
+// game paused until then), the variant's HUD counters (Haunted's ghost coins, Jackpot's spins) and the Jackpot app's
+// views (Jackpot.cs: its dialogs, the slot machine's HUD loader, the HUD's buy-spins dialog and letters).
 using UnityEngine;
 
 public static class Variants

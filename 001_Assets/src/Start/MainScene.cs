@@ -1,5 +1,6 @@
 // The Main scene: the Main component with its serialized parts, the "Managers" parent with a child per manager
-// singleton that Main.init() and the jobs reach through Instance, the machine parent (MachineProxy beside one
+// singleton that Main.init() and the jobs reach through Instance (and the automation data request menu, which starts
+// when the automation setting is on), the machine parent (MachineProxy beside one
 // ResourceLoader per machine, see Machines.cs) with the prize lines and offer packs, the game camera, and the NGUI root
 // (Ui.cs) with the HUD, the screens, the tutorials and prompts (Hud.cs, Dialogs.cs, Tutorials.cs); the bonus items'
 // and the shaking's parts (BonusItems.cs, Shaking.cs).
@@ -25,7 +26,7 @@ public static class MainScene
 		typeof(DailyGiftSystem), typeof(MysteryBoxManager), typeof(MenuNotifications),
 		typeof(CoinDozerMetricsHandler), typeof(BonusItemsManager), typeof(BonusItemSlideInButtonsManager),
 		typeof(CoinDropLimiter), typeof(FlyoffManager), typeof(FXPoolManager), typeof(TapHereIndicator),
-		typeof(NotEnoughCurrencyDialogManager), typeof(FpsTracker),
+		typeof(NotEnoughCurrencyDialogManager), typeof(FpsTracker), typeof(AutomationDataRequestMenuCD),
 		typeof(GooglePlayGamesManager),
 	};
 
@@ -88,7 +89,7 @@ public static class MainScene
 			"m_coin_drop_system", part<CoinDropSystem>(parts),
 			"m_display_value_manager", part<DisplayValueManager>(parts));
 		Puzzles.build(managers, parts.transform.Find("PuzzleManagerUI").GetComponent<PuzzleManagerUI>());
-		StartBuilder.load(root);
+		Ui.wire_debug_widget(StartBuilder.load(root));
 	}
 
 	// Sound: its channel prefab (an AudioSource) and its music source; its clips get blank placeholders

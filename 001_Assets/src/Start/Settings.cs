@@ -2,7 +2,8 @@
 // and the Google Play Games manager (GCGooglePlayGamesManager, with a blank default player picture); the debug build's
 // error display prefab (DebugManagerErrorDisplay); NotificationManagerSettings with the local notifications' prefabs
 // (coins full; one, two and three days after the session's start; each offer pack's start and its end coming, by the
-// A/B variable of its offer name, as Shop.cs names it).
+// A/B variable of its offer name, as Shop.cs names it); the metrics adapters (MetricsAdapterConfig: the GC metrics
+// adapter).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -22,6 +23,10 @@ public static class Settings
 		Resources.register(GCGooglePlayGamesManager.GAMES_MANAGER_NAME, play_games);
 
 		StartBuilder.register(ErrorDisplay.ASSET_FILE_NAME, StartBuilder.template(ErrorDisplay.ASSET_FILE_NAME, typeof(ErrorDisplay)));
+
+		MetricsAdapterConfig metrics = ScriptableObject.CreateInstance<MetricsAdapterConfig>();
+		StartBuilder.set_field(metrics, "m_metrics_adapters", new List<MetricsAdapterBase> { ScriptableObject.CreateInstance<GCMetricsAdapter>() });
+		Resources.register(MetricsAdapterConfig.ASSET_FILE_NAME, metrics);
 
 		NotificationManagerSettings notifications = ScriptableObject.CreateInstance<NotificationManagerSettings>();
 		List<GameObject> notification_types = new List<GameObject>();

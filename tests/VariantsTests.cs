@@ -7,10 +7,10 @@ using Xunit;
 // The app variants through the host (--app haunted|jackpot|pirates): Haunted's ghost hunt (ghost coins up to its cost
 // start it, windows tapped score points, the chest claimed drops its coins; replays and double points cost dozer
 // dollars) and full moon (a moon coin turns coins rare for a while, more time costs dozer dollars, the coins turn back
-// when it ends), with their tips; Jackpot's slot machine (spins bought open it with its lever; its payout table, back
-// to the board and its tip), the JACKPOT letters and the dice; Pirates' slot machine. Each player is a returning
-// player past the first-time tutorial whose saved board (PlayerPrefs.txt) holds the items the test needs. The slot
-// machines' levers are pulled by dragging them down, which the host's touch (held in place) does not do.
+// when it ends), with their tips; Jackpot's slot machine (spins bought or won open it; its payout table, back
+// to the board and its tip; its lever pulled: a win, double or nothing, the payout dropped, the coin wall offer), the
+// JACKPOT letters and the dice; Pirates' slot machine (its lever spends a spin on a reward). Each player is a returning player past the first-time tutorial
+// whose saved board (PlayerPrefs.txt) holds the items the test needs.
 public class VariantsTests
 {
 	private const string TO_THE_BOARD = "wait 3\ntap ContinueButton\nwait 1\n";
@@ -106,41 +106,62 @@ public class VariantsTests
 	}
 
 	[Fact]
-	public void spins_bought_or_won_open_the_jackpot_slot_machine_with_its_lever_payout_table_and_way_back_and_its_tip()
+	public void a_spin_bought_and_the_lever_pulled_win_coins_doubled_or_nothing_that_drop_onto_the_board_then_the_coin_wall_offer()
 	{
-		string data = player("Jackpot", new[] { "Basic", "Basic", "Basic", "Slots" });
-		string output = HostRun.run(data, TO_THE_BOARD + "tap SpinsButton\nwait 1\nshow\ntap BuySpinButton\nwait 2\nshow\ntouch LeverButton\nwait 3\nshow\n"
-			+ "tap PayoutButton\nwait 1\nshow\ntap CloseButton\nwait 1\ntap BackButton\nwait 2\nshow\ntap OK\nwait 1\nshow\n"
-			+ "enter Collector CoinJackpotSpin(Clone)\nwait 2\nshow\nquit\n", "--app jackpot");
+		// a full board; the slot machine's next spin is queued to land on three cherries
+		List<string> board = new List<string>(repeat("Basic", 75));
+		string data = player("Jackpot", board.ToArray(), "i\tSlotMachine::NumQueuedPayouts\t1", "i\tSlotMachine::PayoutQueue[0]::Type\t1",
+			"i\tSlotMachine::PayoutQueue[0]::Icon0\t5", "i\tSlotMachine::PayoutQueue[0]::Icon1\t5", "i\tSlotMachine::PayoutQueue[0]::Icon2\t5");
+		string output = HostRun.run(data, TO_THE_BOARD + "tap SpinsButton\nwait 1\nshow\ntap BuySpinButton\nwait 2\nshow\ntouch LeverButton\nwait 6\nshow\n"
+			+ "tap DoubleOrNothingButton\nwait 12\nshow\ntap PurchaseCoinWallButton\nwait 3\nshow\ntap OK\nwait 2\nquit\n", "--app jackpot");
 		List<string> shows = show_blocks(output);
 
 		// no spins: the buy-spins dialog; a spin bought for a dozer dollar shows the slot machine with its lever
 		Assert.Contains("dialogs: BuySpinsDialog\n", shows[0]);
 		Assert.Contains("dozer dollars: 9\n", shows[1]);
 		Assert.Contains("label Spins: Spins: 1\n", shows[1]);
-		Assert.Contains("label Label: PayoutButton\n", shows[1]);
-		// a touch that does not drag the lever down spins nothing
-		Assert.Contains("label Spins: Spins: 1\n", shows[2]);
-		// the payout table: the coins of three cherries
-		Assert.Contains("dialogs: PayoutTableDialog\n", shows[3]);
-		Assert.Contains("label Cherries: 3 Cherries: 10\n", shows[3]);
-		// back to the board: the slot machine put away, the spins button's tip the first time
+		// the lever pulled: three cherries, 10 coins, double or nothing?
+		Assert.Contains("dialogs: DoubleOrNothingDialog\n", shows[2]);
+		Assert.Contains("label Coins: Coins: 10\n", shows[2]);
+		Assert.Contains("label Spins: Spins: 0\n", shows[2]);
+		// doubled: 20 coins' worth dropped onto the board, which is now full: the coin wall offer
+		Assert.Contains("dialogs: CoinWallDialog\n", shows[3]);
+		Assert.Equal(75 + 20, number(shows[3], "CoinGold x") + 2 * number(shows[3], "CoinChipStack2 x") + 3 * number(shows[3], "CoinChipStack3 x")
+			+ 4 * number(shows[3], "CoinChipStack4 x"));
+		// the walls bought for dozer dollars, back on the board
+		Assert.Contains("dozer dollars: 4\n", shows[4]);
 		Assert.DoesNotContain("PayoutButton", shows[4]);
-		Assert.Contains("label Text: Won spins? Tap the spins button to play the slot machine!\n", shows[4]);
-		Assert.DoesNotContain("Won spins?", shows[5]);
-		// a spin won: the slot chip of the board shows the slot machine again
-		Assert.Contains("label Spins: Spins: 2\n", shows[6]);
-		Assert.Contains("label Label: PayoutButton\n", shows[6]);
-		Assert.Contains("i\tTutorial::SlotMachineButton\t1\n", File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")));
-
-		// no dozer dollars: the spin can't be bought
-		string poor = player("Jackpot", new[] { "Basic" }, "i\ttotal_dozer_dollars\t0");
-		List<string> poor_shows = show_blocks(HostRun.run(poor, TO_THE_BOARD + "tap SpinsButton\nwait 1\ntap BuySpinButton\nwait 1\nshow\nquit\n", "--app jackpot"));
-		Assert.Contains("dialogs: CantAffordSpinsDialog\n", poor_shows[0]);
-		Assert.Contains("label SpinCounter: Spins: 0\n", poor_shows[0]);
+		Dictionary<string, string> prefs = player_prefs(data);
+		Assert.Equal("2", prefs["Jackpot.CoinWall0.CoinWallState"]);
+		Assert.Equal("1", prefs["SlotMachine::DoubleOrNothingSpinCount"]);
 		Assert.DoesNotContain("Exception:", output.Replace("SocketException", ""));
 		Directory.Delete(data, true);
-		Directory.Delete(poor, true);
+	}
+
+	[Fact]
+	public void a_spin_won_opens_the_jackpot_slot_machine_with_its_payout_table_its_way_back_shows_the_tip_and_spins_cost_dozer_dollars()
+	{
+		string data = player("Jackpot", new[] { "Basic", "Basic", "Basic", "Slots" }, "i\ttotal_dozer_dollars\t0");
+		string output = HostRun.run(data, TO_THE_BOARD + "tap SpinsButton\nwait 1\ntap BuySpinButton\nwait 1\nshow\ntap CloseButton\nwait 1\n"
+			+ "enter Collector CoinJackpotSpin(Clone)\nwait 2\nshow\ntap PayoutButton\nwait 1\nshow\ntap CloseButton\nwait 1\ntap BackButton\nwait 2\nshow\n"
+			+ "tap OK\nwait 1\nshow\nquit\n", "--app jackpot");
+		List<string> shows = show_blocks(output);
+
+		// no dozer dollars: the spin can't be bought
+		Assert.Contains("dialogs: CantAffordSpinsDialog\n", shows[0]);
+		Assert.Contains("label SpinCounter: Spins: 0\n", shows[0]);
+		// the slot chip of the board wins a spin: the slot machine shows
+		Assert.Contains("label Spins: Spins: 1\n", shows[1]);
+		Assert.Contains("label Label: PayoutButton\n", shows[1]);
+		// the payout table: the coins of three cherries
+		Assert.Contains("dialogs: PayoutTableDialog\n", shows[2]);
+		Assert.Contains("label Cherries: 3 Cherries: 10\n", shows[2]);
+		// back to the board: the slot machine put away, the spins button's tip the first time
+		Assert.DoesNotContain("PayoutButton", shows[3]);
+		Assert.Contains("label Text: Won spins? Tap the spins button to play the slot machine!\n", shows[3]);
+		Assert.DoesNotContain("Won spins?", shows[4]);
+		Assert.Contains("i\tTutorial::SlotMachineButton\t1\n", File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")));
+		Directory.Delete(data, true);
 	}
 
 	[Fact]
@@ -165,16 +186,21 @@ public class VariantsTests
 	}
 
 	[Fact]
-	public void a_slot_chip_gives_the_pirates_a_spin_and_the_spin_button_opens_their_slot_machine()
+	public void a_slot_chip_gives_the_pirates_a_spin_that_their_slot_machine_spends_on_a_reward_dropped_onto_the_board()
 	{
 		string data = player("Pirates", new[] { "Basic", "Basic", "Basic", "Slots" });
-		string output = HostRun.run(data, TO_THE_BOARD + "enter Collector CoinSlots(Clone)\nwait 1\ntap SpinButton\nwait 2\nshow\ntap BackButton\nwait 2\nshow\nquit\n",
-			"--app pirates");
+		string output = HostRun.run(data, TO_THE_BOARD + "enter Collector CoinSlots(Clone)\nwait 1\ntap SpinButton\nwait 2\nshow\ntouch LeverButton\nwait 15\nshow\n"
+			+ "tap CloseButton\nwait 2\nshow\nquit\n", "--app pirates");
 		List<string> shows = show_blocks(output);
 		Assert.Contains("label SpinsCounter: Spins: 1\n", shows[0]);
 		Assert.Contains("board: CoinGold x3\n", shows[0]);
-		Assert.DoesNotContain("SpinsCounter", shows[1]);
-		Assert.Contains("i\tMiniGame.SlotMachine.Consumable\t1", File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")));
+		// the lever pulled: the spin spent on the reels' reward, a free spin's slot chip dropped onto the board
+		Assert.Contains("label SpinsCounter: Spins: 0\n", shows[1]);
+		Assert.Contains("label RewardLabel: Free Spin!\n", shows[1]);
+		Assert.Contains("dialogs: BuySpinsDialog\n", shows[1]);
+		Assert.DoesNotContain("SpinsCounter", shows[2]);
+		Assert.Contains("board: CoinGold x3, CoinSlots x1\n", shows[2]);
+		Assert.Contains("i\tMiniGame.SlotMachine.Consumable\t0", File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")));
 		Directory.Delete(data, true);
 	}
 

@@ -93,7 +93,8 @@ public static class Jackpot
 		GameObject payout_table = Dialogs.dialog("PayoutTableDialog");
 		for (int i = 0; i < PAYOUTS.Length; i++)
 		{
-			MiniGames.bound_label(payout_table, (string)PAYOUTS[i][0], "Payout." + PAYOUTS[i][0] + ".PrimaryCurrency", "3 " + PAYOUTS[i][0] + ": ", 300f - 60f * i);
+			MiniGames.bound_label(payout_table, (string)PAYOUTS[i][0], "Payout." + PAYOUTS[i][0] + ".PrimaryCurrency", "3 " + PAYOUTS[i][0] + ": ", 300f - 100f * i);
+			MiniGames.bound_label(payout_table, PAYOUTS[i][0] + "DozerDollars", "Payout." + PAYOUTS[i][0] + ".PremiumCurrency", "and Dozer Dollars: ", 250f - 100f * i);
 		}
 		Dialogs.button(payout_table, "CloseButton", "CloseDialog", -250f, false);
 		StartBuilder.register(PAYOUT_TABLE, payout_table);
@@ -132,7 +133,7 @@ public static class Jackpot
 		GameObject hud = StartBuilder.template("JackpotSlotMachineHUD", typeof(UIPanel));
 		hud.layer = Ui.LAYER;
 		GameObject lever_object = StartBuilder.child(hud, "Lever");
-		GameObject handle = Ui.button(lever_object, "LeverButton", 120, 400, 5);
+		GameObject handle = Ui.button(lever_object, "LeverButton", 120, 600, 5);
 		handle.transform.localPosition = new Vector3(280f, 0f, 0f);
 		Animation lever_animation = lever_object.AddComponent<Animation>();
 		foreach (string clip in new[] { "Slots_LeverPull", "LeverReturn", "LeverIdle" })

@@ -67,6 +67,7 @@ public static class MainScene
 		Tutorials.build(ui, managers);
 		BonusItems.build(managers);
 		Shaking.build(managers, ui, game_camera.GetComponent<Camera>());
+		Variants.build(ui);
 
 		GameObject parts = StartBuilder.child(root, "MainParts");
 		Main main = root.AddComponent<Main>();

@@ -1,5 +1,6 @@
 // Shaking the board: the app's shake system (the Pirates' ShakeSystemCannon fires coins from its cannon: the cannon,
-// its fire position and its fire particles, named parts of the machine, and the sparkle of the coins it fires), the
+// its fire position and its fire particles, named parts of the machine, and the sparkle of the coins it fires; the
+// Jackpot's ShakeSystemDice launches the dice (Jackpot.cs), with the same sparkle), the
 // game camera that the shake and the earthquake shake, and the shake prompt a shake shows once: TutorialPromptManager's
 // shake parent loading "FTUE/ShakePrompt" (a ShakePromptBinding that a tap closes). (The HUD's shake button calling
 // OnShakeButtonClicked is in Hud.cs.)
@@ -22,7 +23,7 @@ public static class Shaking
 	// the shake system of the app's Main scene
 	public static System.Type system_type()
 	{
-		return Platforms.IsPirates ? typeof(ShakeSystemCannon) : typeof(ShakeSystem);
+		return Platforms.IsPirates ? typeof(ShakeSystemCannon) : Platforms.IsJackpot ? typeof(ShakeSystemDice) : typeof(ShakeSystem);
 	}
 
 	public static void register()
@@ -42,7 +43,7 @@ public static class Shaking
 		ShakeSystem shake_system = managers.GetComponentInChildren<ShakeSystem>(true);
 		StartBuilder.set_field(shake_system, "m_camera_to_shake", game_camera);
 		StartBuilder.set_field(managers.transform.Find("EarthquakeSystem").GetComponent<EarthquakeSystem>(), "m_camera_to_shake", game_camera);
-		if (shake_system is ShakeSystemCannon)
+		if (shake_system is ShakeSystemCannon || shake_system is ShakeSystemDice)
 		{
 			StartBuilder.set_field(shake_system, "m_prize_particle_system_prefab",
 				StartBuilder.template("CannonCoinSparkle", typeof(ParticleSystem)).GetComponent<ParticleSystem>());

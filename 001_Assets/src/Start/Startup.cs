@@ -33,6 +33,7 @@ public static class Startup
 		Prizes.register();
 		Puzzles.register();
 		Impulse.register();
+		Variants.register();
 		SceneManager.register_scene(FIRST_SCENE, LoadingScene.build);
 		SceneManager.register_scene(MainScene.NAME, MainScene.build);
 	}

@@ -339,13 +339,6 @@ public class AdSystem : MonoBehaviour
 		return provider_and_placement_array;
 		}
 
-	//The profile's limiters count an ad when it is on screen (a cached ad is not shown yet)
-	private void record_shown(AdMediation mediation, AdLimiterSet global_limiter)
-		{
-		if (mediation != null && mediation.m_limiter != null)
-			mediation.m_limiter.on_shown(global_limiter);
-		}
-
 	private T get_sdk_as<T>(string sdk_name) where T : class
 		{
 		if (sdk_name == null)
@@ -575,16 +568,11 @@ public class AdSystem : MonoBehaviour
 		}
 
 	public void banner_clicked_listener(string provider_and_placement)
-		{
-		if (on_banner_clicked_event != null)
-			on_banner_clicked_event();
-		}
+		{ }
 
 	public void banner_loaded_listener(string provider_and_placement)
 		{
 		resolve_banner_visibility();
-		if (on_banner_loaded_event != null)
-			on_banner_loaded_event();
 		}
 	#endregion
 
@@ -878,7 +866,6 @@ public class AdSystem : MonoBehaviour
 
 	public void incentivized_displayed_listener(string provider_and_placement)
 		{
-		record_shown(m_incentivized_mediation, m_curr_profile == null ? null : m_curr_profile.m_limiter_incentivized);
 		if (on_incentivized_displayed_event != null)
 			{
 			string[] provider_and_placement_split = split_provider_and_placement(provider_and_placement);
@@ -1216,7 +1203,6 @@ public class AdSystem : MonoBehaviour
 
 	public void interstitial_displayed_listener(string provider_and_placement)
 		{
-		record_shown(m_interstitial_mediation, m_curr_profile == null ? null : m_curr_profile.m_limiter_interstitial);
 		if (on_interstitial_displayed_event != null)
 			{
 			string[] provider_and_placement_split = split_provider_and_placement(provider_and_placement);

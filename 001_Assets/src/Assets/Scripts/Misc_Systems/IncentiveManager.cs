@@ -8,12 +8,6 @@ public class IncentiveManager : MonoBehaviourSingleton<IncentiveManager>
     
     private const string REWARD_TYPE_SAVE_KEY = "Incentive.Type";
     private const string REWARD_SAVE_KEY = "Incentive.Reward";
-
-    // The rewarded videos a player may watch in a period, across all rewards
-    private const int GLOBAL_VIDEO_LIMIT = 10;
-    private const double GLOBAL_VIDEO_LIMIT_PERIOD_HOURS = 24.0;
-    private const string GLOBAL_VIDEO_PERIOD_START_SAVE_KEY = "Incentive.GlobalVideoPeriodStart";
-    private const string GLOBAL_VIDEO_COUNT_SAVE_KEY = "Incentive.GlobalVideoCount";
     
     private IncentiveReward[] m_list_rewards;
     private IncentiveRewardType m_reward_type;
@@ -24,38 +18,20 @@ public class IncentiveManager : MonoBehaviourSingleton<IncentiveManager>
         AdSystem.OnRewardGrantedEvent += on_video_success;
         AdSystem.OnRewardFailedToGrantEvent += on_reward_failure;
         AdSystem.OnIncentivizedFailedEvent += on_display_failure;
-        on_video_complete_event += count_global_video;
 
         load();
     }
 
-    // When rewarded videos may be watched again after the global limit was reached; in the past while under the limit
+    // No limit across the rewards: rewarded videos may always be watched again
     public DateTime GlobalVideoLimitResetDate
     {
-        get
-        {
-            DateTime period_start = PlayerPrefHelper.get_date(GLOBAL_VIDEO_PERIOD_START_SAVE_KEY, DateTime.MinValue);
-            if (period_start == DateTime.MinValue || PlayerPrefs.GetInt(GLOBAL_VIDEO_COUNT_SAVE_KEY, 0) < GLOBAL_VIDEO_LIMIT)
-            {
-                return DateTime.MinValue;
-            }
-
-            return period_start.AddHours(GLOBAL_VIDEO_LIMIT_PERIOD_HOURS);
-        }
+        get { return DateTime.MinValue; }
     }
 
-    // A rewarded video is ready to show for one of the rewards, and the global limit allows one
+    // A rewarded video is ready to show for one of the rewards
     public bool IsCachedVideoAvailable
     {
-        get
-        {
-            if (GlobalVideoLimitResetDate > DateTime.Now || AdSystem.Instance == null || m_list_rewards == null)
-            {
-                return false;
-            }
-
-            return m_list_rewards.Any(reward => AdSystem.Instance.has_cached_incentivized(get_placement(reward.Identifier)));
-        }
+        get { return m_list_rewards.Any(reward => AdSystem.Instance.has_cached_incentivized(get_placement(reward.Identifier))); }
     }
 
     // Shows a rewarded video for the reward; a video that cannot start counts as failed
@@ -82,19 +58,6 @@ public class IncentiveManager : MonoBehaviourSingleton<IncentiveManager>
             default:
                 return incentive_reward_type.ToString();
         }
-    }
-
-    private void count_global_video()
-    {
-        DateTime period_start = PlayerPrefHelper.get_date(GLOBAL_VIDEO_PERIOD_START_SAVE_KEY, DateTime.MinValue);
-        int count = PlayerPrefs.GetInt(GLOBAL_VIDEO_COUNT_SAVE_KEY, 0);
-        if (period_start == DateTime.MinValue || DateTime.Now >= period_start.AddHours(GLOBAL_VIDEO_LIMIT_PERIOD_HOURS))
-        {
-            PlayerPrefHelper.set_date(GLOBAL_VIDEO_PERIOD_START_SAVE_KEY, DateTime.Now);
-            count = 0;
-        }
-
-        PlayerPrefs.SetInt(GLOBAL_VIDEO_COUNT_SAVE_KEY, count + 1);
     }
 
     public void set_current_incentive(IncentiveRewardType incentive_reward_type, string incentive_reward = null)

@@ -2,8 +2,8 @@ using System;
 using System.Collections;
 using System.Globalization;
 
-//One frequency rule from an ad profile's "Limiter" lists. The AdSystem asks it before serving an ad
-//and tells it when an ad it let through went on screen.
+//One frequency rule from an ad profile's "Limiter" lists. The AdSystem asks it before serving an ad;
+//an ad its set lets through is counted.
 public abstract class AdLimiter
 {
 	//Reads the rule's settings from its JSON table (numbers arrive as doubles)
@@ -14,7 +14,7 @@ public abstract class AdLimiter
 	//True when this rule lets an ad through now
 	public abstract bool can_show();
 
-	//An ad this rule let through is on screen
+	//Its set let an ad through
 	public virtual void on_shown()
 	{
 	}

@@ -13,7 +13,8 @@ public class AdLimiterSet
 		}
 	}
 
-	//True when every rule of this set and, unless one of them ignores it, every rule of the global set lets the ad through
+	//True when every rule of this set and, unless one of them ignores it, every rule of the global set lets the ad through;
+	//each rule (and the global set it answered to) then counts the ad
 	public bool should_show(AdLimiterSet global_limiter)
 	{
 		foreach (AdLimiter limiter in m_limiters)
@@ -29,21 +30,12 @@ public class AdLimiterSet
 			return false;
 		}
 
-		return true;
-	}
-
-	//An ad this set let through is on screen: each rule (and the global set it answered to) counts it
-	public void on_shown(AdLimiterSet global_limiter)
-	{
 		foreach (AdLimiter limiter in m_limiters)
 		{
 			limiter.on_shown();
 		}
 
-		if (uses_global(global_limiter))
-		{
-			global_limiter.on_shown(null);
-		}
+		return true;
 	}
 
 	private bool uses_global(AdLimiterSet global_limiter)

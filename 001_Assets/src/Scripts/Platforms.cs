@@ -7,15 +7,15 @@ using System;
 /// </summary>
 public static class Platforms
 {
-	public const string APP_SETTING = "COIN_DOZER_APP";
-	public const string STORE_SETTING = "COIN_DOZER_STORE";
+	private const string APP_SETTING = "COIN_DOZER_APP";
+	private const string STORE_SETTING = "COIN_DOZER_STORE";
 
-	public const string APP_STANDARD = "standard";
-	public const string APP_HAUNTED = "haunted";
-	public const string APP_JACKPOT = "jackpot";
-	public const string APP_PIRATES = "pirates";
-	public const string STORE_GOOGLE = "google";
-	public const string STORE_AMAZON = "amazon";
+	private const string APP_STANDARD = "standard";
+	private const string APP_HAUNTED = "haunted";
+	private const string APP_JACKPOT = "jackpot";
+	private const string APP_PIRATES = "pirates";
+	private const string STORE_GOOGLE = "google";
+	private const string STORE_AMAZON = "amazon";
 
 	private static string s_app = read_setting(APP_SETTING, APP_STANDARD, APP_STANDARD, APP_HAUNTED, APP_JACKPOT, APP_PIRATES);
 	private static string s_store = read_setting(STORE_SETTING, STORE_GOOGLE, STORE_GOOGLE, STORE_AMAZON);

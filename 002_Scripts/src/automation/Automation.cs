@@ -9,8 +9,8 @@ using UnityEngine;
 /// </summary>
 public class Automation : Singleton<Automation>
 {
-	public const string ENABLED_SETTING = "COIN_DOZER_AUTOMATION";
-	public const string CONFIG_SETTING = "COIN_DOZER_AUTOMATION_CONFIG";
+	private const string ENABLED_SETTING = "COIN_DOZER_AUTOMATION";
+	private const string CONFIG_SETTING = "COIN_DOZER_AUTOMATION_CONFIG";
 
 	public Automation()
 	{

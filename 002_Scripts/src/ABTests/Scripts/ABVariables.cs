@@ -72,7 +72,6 @@ public static class ABVariables
 	public static readonly ABVariableInt FULL_MOON_MODE_PREMIUM_COST = new ABVariableInt("FULL_MOON_MODE_PREMIUM_COST", 5);
 	public static readonly ABVariableInt GHOST_COIN_BOX_COST = new ABVariableInt("GHOST_COIN_BOX_COST", 5);
 	public static readonly ABVariableInt GHOST_HUNT_DOUBLE_POINTS_COSTS = new ABVariableInt("GHOST_HUNT_DOUBLE_POINTS_COSTS", 5);
-	public static readonly ABVariableInt PREMIUM_CURRENCY_COST_ANY_PRIZE_BASE = new ABVariableInt("PREMIUM_CURRENCY_COST_ANY_PRIZE_BASE", 5);
 	public static readonly ABVariableInt PREMIUM_CURRENCY_COST_CHANCE_CHIP = new ABVariableInt("PREMIUM_CURRENCY_COST_CHANCE_CHIP", 3);
 	public static readonly ABVariableInt PREMIUM_CURRENCY_COST_COIN_SHOWER = new ABVariableInt("PREMIUM_CURRENCY_COST_COIN_SHOWER", 5);
 	public static readonly ABVariableInt PREMIUM_CURRENCY_COST_COIN_WALL = new ABVariableInt("PREMIUM_CURRENCY_COST_COIN_WALL", 5);
@@ -83,11 +82,7 @@ public static class ABVariables
 	public static readonly ABVariableInt PREMIUM_CURRENCY_COST_PRIZE_BOX = new ABVariableInt("PREMIUM_CURRENCY_COST_PRIZE_BOX", 5);
 	public static readonly ABVariableInt PREMIUM_CURRENCY_COST_PRIZE_LINE_TIER_UNLOCK = new ABVariableInt("PREMIUM_CURRENCY_COST_PRIZE_LINE_TIER_UNLOCK", 10);
 	public static readonly ABVariableInt PREMIUM_CURRENCY_COST_PUZZLE_PIECE_BASE = new ABVariableInt("PREMIUM_CURRENCY_COST_PUZZLE_PIECE_BASE", 5);
-	public static readonly ABVariableInt PREMIUM_CURRENCY_COST_PUZZLE_PIECE_CAP = new ABVariableInt("PREMIUM_CURRENCY_COST_PUZZLE_PIECE_CAP", 20);
-	public static readonly ABVariableInt PREMIUM_CURRENCY_COST_PUZZLE_PIECE_INCREMENT = new ABVariableInt("PREMIUM_CURRENCY_COST_PUZZLE_PIECE_INCREMENT", 2);
 	public static readonly ABVariableInt PREMIUM_CURRENCY_COST_SPEED_COIN = new ABVariableInt("PREMIUM_CURRENCY_COST_SPEED_COIN", 3);
-	public static readonly ABVariableInt SEASONAL_CONTENT_PURCHASE_INCREMENT = new ABVariableInt("SEASONAL_CONTENT_PURCHASE_INCREMENT", 2);
-	public static readonly ABVariableInt SEASONAL_CONTENT_PURCHASE_PREMIUM_COST_BASE = new ABVariableInt("SEASONAL_CONTENT_PURCHASE_PREMIUM_COST_BASE", 5);
 	public static readonly ABVariableInt SEASONAL_CONTENT_PURCHASE_RESET_TIME_IN_HOURS = new ABVariableInt("SEASONAL_CONTENT_PURCHASE_RESET_TIME_IN_HOURS", 24);
 	public static readonly ABVariableInt SEASONAL_CONTENT_REWARD_HUNT_REPLAY_PREMIUM_CURRENCY_COST = new ABVariableInt("SEASONAL_CONTENT_REWARD_HUNT_REPLAY_PREMIUM_CURRENCY_COST", 5);
 	/// <summary> Dozer dollars to keep playing the ghost hunt, by reward tier (tiers 0 to MAX_REWARD_TIER - 1; plain). </summary>
@@ -222,12 +217,12 @@ public static class ABVariables
 
 	/// <summary> The machines' special-coin weights "CoinWeights.GROUP.Initial"/".Max" (and the casino's chips under
 	/// Machine.ChipWeightsABVarPrefix): every group starts at weight 1 and may grow to 2 (plain: an even pick). </summary>
-	public static readonly Dictionary<string, ABVariableFloat> COIN_WEIGHTS = create_coin_weights();
+	private static readonly Dictionary<string, ABVariableFloat> COIN_WEIGHTS = create_coin_weights();
 
 	/// <summary> The shop's products and the offer packs, by the names their Leanplum ids give (plain): each shop tier's
 	/// IAP offer, its coins or dozer dollars, no sale offer (empty) and 20% more in a sale; each pack's offer, coins,
 	/// dozer dollars, texts and hours on offer, and the starter pack's coin drops and idle seconds before it shows. </summary>
-	public static readonly List<ABVariableBase> SHOP_AND_OFFER_PACKS = define_variables(new object[]
+	private static readonly List<ABVariableBase> SHOP_AND_OFFER_PACKS = define_variables(new object[]
 	{
 		"Shop.PrimaryCurrency.Tier1.OfferName", "offer.coins.one", "Shop.PrimaryCurrency.Tier1.Value", 60,
 		"Shop.PrimaryCurrency.Tier1.SaleOfferName", "", "Shop.PrimaryCurrency.Tier1.SaleValue", 72,
@@ -261,7 +256,7 @@ public static class ABVariables
 	/// <summary> The Jackpot app's tuning, by the names the code gives (plain): the die's coins, each slot machine payout's
 	/// weight and currencies ("Jackpot.SlotMachine.Payouts.ID.*"), the weight of a spin without free spins icons, and the
 	/// spins between the JACKPOT letters' payouts. </summary>
-	public static readonly List<ABVariableBase> JACKPOT = define_variables(new object[]
+	private static readonly List<ABVariableBase> JACKPOT = define_variables(new object[]
 	{
 		"Jackpot.Die.RewardPrimaryCurrency", 5,
 		"Jackpot.SlotMachine.Payouts.Cherries.DefaultWeight", 4.0f, "Jackpot.SlotMachine.Payouts.Cherries.PrimaryCurrency", 10,

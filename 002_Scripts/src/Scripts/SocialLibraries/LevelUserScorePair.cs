@@ -2,12 +2,4 @@
 */
 public class LevelUserScorePair
 {
-	public LevelUserScorePair(string user_id, int score)
-	{
-		UserId = user_id;
-		Score = score;
-	}
-
-	public string UserId { get; private set; }
-	public int Score { get; private set; }
 }

@@ -7,10 +7,10 @@ using System;
 /// </summary>
 public static class GCServerSettings
 {
-	public const string METRICS_URL_SETTING = "COIN_DOZER_METRICS_URL";
-	public const string DEFAULT_METRICS_URL = "http://127.0.0.1:8737/";
+	private const string METRICS_URL_SETTING = "COIN_DOZER_METRICS_URL";
+	private const string DEFAULT_METRICS_URL = "http://127.0.0.1:8737/";
 
-	public static string MetricsUrl
+	private static string MetricsUrl
 	{
 		get
 		{

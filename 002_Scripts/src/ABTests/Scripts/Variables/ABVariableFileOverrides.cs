@@ -12,8 +12,8 @@ using UnityEngine;
 /// </summary>
 public class ABVariableFileOverrides : Singleton<ABVariableFileOverrides>
 {
-	public const string OVERRIDE_FILE_NAME = "ABVariableOverrides.json";
-	public const string EXPORT_FILE_NAME = "ABVariableExport.json";
+	private const string OVERRIDE_FILE_NAME = "ABVariableOverrides.json";
+	private const string EXPORT_FILE_NAME = "ABVariableExport.json";
 
 	public static bool VerboseLoggingEnabled = false;
 

@@ -10,7 +10,7 @@ using UnityEngine;
 public static class SaveSystem
 {
 	/// <summary> The save the game writes (the one DebugDataWipe deletes). </summary>
-	public const string SAVE_NAME = "CoinDozerHauntedSave";
+	private const string SAVE_NAME = "CoinDozerHauntedSave";
 
 	private const string KEY_SEPARATOR = "::";
 	private const string KEY_LIST_SUFFIX = "::SaveSystemKeys";

@@ -1,5 +1,4 @@
 using System.Globalization;
-using System.Text;
 
 /// <summary> Extension methods on string. </summary>
 public static class StringExtensions
@@ -10,9 +9,9 @@ public static class StringExtensions
 		return string.Format(CultureInfo.InvariantCulture, format, args);
 	}
 
-	/// <summary> The lower-case hex MD5 of the text's UTF-8 bytes (as CryptoUtilities.gc_md5, computed in managed code). </summary>
+	/// <summary> The lower-case hex MD5 of the text (CryptoUtilities.gc_md5). </summary>
 	public static string gc_md5(this string to_encrypt)
 	{
-		return CryptoUtilities.md5_hash(Encoding.UTF8.GetBytes(to_encrypt ?? string.Empty));
+		return CryptoUtilities.gc_md5(to_encrypt);
 	}
 }

@@ -1,58 +1,11 @@
-using System;
-
-/// <summary> A Leanplum-backed string A/B value (Var.Define) that the local override file can replace; as ABVariableBool. </summary>
-public class ABVariableString : ABVariable<string>
+/// <summary> A Leanplum-backed string A/B value that the local override file can replace. </summary>
+public class ABVariableString : ABVariableOverridable<string>
 {
-	public ABVariableString( string name, string default_value ) : base( name, default_value )
+	public ABVariableString( string name, string default_value ) : base( name, default_value ) {}
+
+	protected override bool get_override( string name, out string value )
 	{
-		try
-		{			
-			m_internal_variable = LeanplumSDK.Var.Define( name, default_value ); 
-
-			// The override will be returned to all of the registered value changed listeners
-			string overrided_result = ABVariableFileOverrides.Instance.get_string_variable_override( name );
-			
-			if( overrided_result != null )
-			{
-				OverrideEnabled = true;
-				m_value = overrided_result;
-
-				if( ABVariableFileOverrides.VerboseLoggingEnabled )
-				{
-#if DEBUG
-					UnityEngine.Debug.Log( string.Format( "ABVariable<{0}>: {1}\nOverride set... Replacing internal value ({2}), with the overridden value ({3})", typeof( string ), Name, DefaultValue, m_value ) );
-#endif
-				}
-			}
-			
-			m_internal_variable.ValueChanged += var_value_changed_listener;
-		}
-		catch( Exception ex )
-		{
-#if DEBUG
-			UnityEngine.Debug.LogError( "Exception thrown when creating a variable: " + Name + "\nException: " + ex.ToString() );
-#endif
-		}
-	}
-
-	protected override void on_override_file_loaded_listener()
-	{
-		ABVariableFileOverrides.on_override_file_loaded_event -= on_override_file_loaded_listener;
-
-		// The override will be returned to all of the registered value changed listeners
-		string overrided_result = ABVariableFileOverrides.Instance.get_string_variable_override( Name );
-		
-		if( overrided_result != null )
-		{
-			OverrideEnabled = true;
-			m_value = overrided_result;
-
-			if( ABVariableFileOverrides.VerboseLoggingEnabled )
-			{
-#if DEBUG
-				UnityEngine.Debug.Log( string.Format( "ABVariable<{0}>: {1}\n<color=red>ASYNC</COLOR>Override set... Replacing internal value ({2}), with the overridden value ({3})", typeof(string), Name, DefaultValue, m_value ) );
-#endif
-			}
-		}
+		value = ABVariableFileOverrides.Instance.get_string_variable_override( name );
+		return value != null;
 	}
 }

@@ -5,7 +5,6 @@
 /// </summary>
 public enum Platform
 {
-	Unknown,
 	Android,
 	IPhone,
 	IPad,

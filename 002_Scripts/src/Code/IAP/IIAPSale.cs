@@ -1,8 +1,4 @@
 //A sale that swaps the offers on sale in and out (IAPSale); IAPManager reports the active one.
 public interface IIAPSale
 {
-	string SaleName { get; }
-	bool should_activate();
-	void activate();
-	void deactivate();
 }

@@ -15,9 +15,7 @@ public class HttpCallRequest
 	public enum HttpMethods
 	{
 		GET,
-		POST,
-		PUT,
-		DELETE
+		POST
 	}
 
 	private const int TIMEOUT_SECONDS = 30;

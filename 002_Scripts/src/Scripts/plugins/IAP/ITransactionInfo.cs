@@ -4,7 +4,6 @@ using System.Collections.Generic;
 public interface ITransactionInfo
 {
 	TransactionResult Status { get; }
-	IAPOffer Offer { get; }
 	string Error { get; }
 	Dictionary<string, string> AdditionalMetrics { get; }
 }

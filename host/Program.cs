@@ -181,7 +181,8 @@ namespace CoinDozerHost
 			return high > low ? (high - low) / 2f : 0f;
 		}
 
-		// what the physics would do: OBJECT (or every loose item on the board) enters the trigger TRIGGER
+		// what the physics would do: OBJECT (or every loose item on the board) enters the trigger TRIGGER; when TRIGGER's
+		// collider is not a trigger, the two solid bodies meet (OnCollisionEnter on both)
 		private static void enter_trigger(string trigger_name, string object_name)
 		{
 			GameObject trigger = GameObject.Find(trigger_name);
@@ -206,9 +207,18 @@ namespace CoinDozerHost
 					entering.Add(other);
 				}
 			}
+			Collider trigger_collider = trigger.GetComponent<Collider>();
+			bool solid = trigger_collider != null && !trigger_collider.isTrigger;
 			foreach (GameObject other in entering)
 			{
-				Engine.send_trigger_enter(trigger, other);
+				if (solid)
+				{
+					Engine.send_collision_enter(trigger, other);
+				}
+				else
+				{
+					Engine.send_trigger_enter(trigger, other);
+				}
 			}
 			Engine.run_frames(FRAMES_AFTER_INPUT);
 			Console.WriteLine(string.Format("> enter {0}: {1} object(s)", trigger_name, entering.Count));

@@ -2,7 +2,8 @@
 // each a flat box with a Rigidbody, a mesh collider and a box collider (the "box" variant), the Coin component with its
 // ids and shake points, and an ActivatorReward on collection with the rewards it gives (its coins, XP, dozer dollars,
 // a mini-game's consumable, an effect); the prize lines of each machine (a Collection with its four prize prefabs and
-// the bonus its tier levels up, under CollectionsManager) and the new-prize sparkle.
+// the bonus its tier levels up, under CollectionsManager) and the new-prize sparkle; the prize that carries the bomb
+// (ItemBomb) and the target its blast sends the prizes and puzzle pieces to (the collector).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -93,6 +94,9 @@ public static class Items
 	private const int PRIZE_LINE_BONUS_TEXT = 7;
 	private const int PRIZE_SELL_VALUE = 10;
 	private static readonly Vector3 PRIZE_SIZE = new Vector3(0.2f, 0.2f, 0.2f);
+	// the prizes (line + item) that carry the bomb: ItemBomb, its instance data saved under GameSaveKeys' "Item.Bomb"; a
+	// spawned one explodes when it first meets the board or an item, a saved one as its saved state says
+	private static readonly string[] BOMB_PRIZES = { "WatchBlack" };
 
 	private static readonly Dictionary<string, Coin> s_coins = new Dictionary<string, Coin>();
 
@@ -148,7 +152,19 @@ public static class Items
 		ItemTypePrize prize = go.AddComponent<ItemTypePrize>();
 		StartBuilder.set_fields(prize, "m_system_id", CollectionsManager.ITEM_SYSTEM_IDENTIFIER, "m_group_id", line, "m_item_id", item_id,
 			"m_metrics_id", line + item_id, "m_display_name", item_id + " " + line, "m_sell_value", PRIZE_SELL_VALUE);
+		if (System.Array.IndexOf(BOMB_PRIZES, line + item_id) >= 0)
+		{
+			StartBuilder.set_field(go.AddComponent<ItemBomb>(), "m_instance_data_save_key", GameSaveKeys.Ids.ItemBombInstanceData);
+		}
 		return prize;
+	}
+
+	// the target of the bombs' blasts (Main's m_item_bomb_explosion_target): the collector
+	public static Transform bomb_explosion_target(GameObject scene_root)
+	{
+		Transform target = StartBuilder.child(scene_root, "ItemBombExplosionTarget").transform;
+		target.localPosition = Machines.COLLECTOR_POSITION;
+		return target;
 	}
 
 	// the prize lines of the given machines: per line its name and its four prizes

@@ -61,6 +61,8 @@ public static class Machines
 		new object[] { "ImpulseSaveTransform", new Vector3(0f, 1.2f, 0.9f) },
 		new object[] { "BoxSpawnTransform", new Vector3(0f, 1.2f, 0.5f) },
 	};
+	// the collector along the front edge of the board (where a bomb's blast sends the prizes, Items.cs)
+	public static readonly Vector3 COLLECTOR_POSITION = new Vector3(0f, 0f, -2.2f);
 	// the coin walls along the sides of the board: lowered (inactive) until a wall coin or bonus raises them
 	private const float WALL_LOWERED_Y = -0.2f;
 	private const float WALL_RAISED_Y = 0.2f;
@@ -188,7 +190,7 @@ public static class Machines
 		StartBuilder.set_fields(drop_button.AddComponent<CoinDropButton>(), "m_drop_zone_front", drop_front, "m_drop_zone_back", drop_back);
 
 		// the collector along the front edge and the gutters along the sides (triggers the items fall into)
-		trigger(root, "Collector", typeof(DetectorCollection), new Vector3(0f, 0f, -2.2f), new Vector3(2f, 0.4f, 0.3f));
+		trigger(root, "Collector", typeof(DetectorCollection), COLLECTOR_POSITION, new Vector3(2f, 0.4f, 0.3f));
 		GameObject gutter = trigger(root, "Gutter", typeof(DetectorGutter), new Vector3(0f, -0.3f, -0.5f), new Vector3(3f, 0.2f, 4f));
 		gutter.GetComponent<DetectorGutter>().m_on_gutter_particle_prefab = StartBuilder.template("GutterSplash", typeof(ParticleSystem));
 

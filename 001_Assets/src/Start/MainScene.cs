@@ -84,7 +84,7 @@ public static class MainScene
 			"m_coin_bonus_system", part<CoinBonusSystem>(parts),
 			"m_manager_parent", managers,
 			"m_physic_material_settings_initializer", part<PhysicMaterialSettingsInitializer>(parts),
-			"m_item_bomb_explosion_target", StartBuilder.child(root, "ItemBombExplosionTarget").transform,
+			"m_item_bomb_explosion_target", Items.bomb_explosion_target(root),
 			"m_coin_drop_system", part<CoinDropSystem>(parts),
 			"m_display_value_manager", part<DisplayValueManager>(parts));
 		Puzzles.build(managers, parts.transform.Find("PuzzleManagerUI").GetComponent<PuzzleManagerUI>());

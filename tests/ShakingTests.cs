@@ -5,7 +5,8 @@ using Xunit;
 
 // Shaking the board through the host: shake points from guttered items, a shake by the HUD's button or the device
 // spending them (the vibration of a large shake, the shake prompt after the first), the earthquake of a giant coin's
-// landing adding coins, the Pirates' cannon firing coins. The players have gone through the first-time tutorial.
+// landing adding coins, the Pirates' cannon firing coins, a bomb's blast when it meets the board. The players have gone
+// through the first-time tutorial.
 public class ShakingTests
 {
 	[Fact]
@@ -72,5 +73,47 @@ public class ShakingTests
 		Assert.Contains("label ShakePoints: Shake: 5\n", shows[1]);
 		Assert.Contains("CoinGold x48,", shows[1]);
 		Directory.Delete(data, true);
+	}
+
+	[Fact]
+	public void a_bomb_meeting_the_board_blasts_once_and_saves_its_state_and_one_saved_without_a_state_stays_quiet()
+	{
+		// the bomb (the Watch line's Black prize) on a returning player's board, saved live, beside a prize and coins
+		string data = BonusItemsTests.returning_player(bomb_board("i\tItem.Bomb[0].exploded\t0"));
+		string output = HostRun.run(data, BonusItemsTests.TO_THE_BOARD + "show\nenter Floor WatchBlack(Clone)\nenter CoinGold(Clone) WatchBlack(Clone)\nquit\n");
+		string after_show = output.Substring(output.IndexOf("> show"));
+
+		Assert.Contains("board: BearBlue x1, CoinGold x2, WatchBlack x1\n", BonusItemsTests.show_blocks(output)[0]);
+		// it meets the board: the blast (its shake, the device vibrating) sends the items about it off, the prize towards the
+		// collector; a coin meeting it afterwards sets off nothing more; its exploded state is saved
+		Assert.Single(Regex.Matches(after_show, "Vibrate"));
+		Assert.True(after_show.IndexOf("Vibrate") < after_show.IndexOf("> enter Floor: 1 object(s)"));
+		string prefs = File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt"));
+		Assert.Contains("i\tItem.Bomb[0].exploded\t1\n", prefs);
+		Assert.Contains("i\tItem.Bomb[0].layer\t2\n", prefs);
+		Directory.Delete(data, true);
+
+		// saved without its state: taken as already exploded, it stays quiet
+		data = BonusItemsTests.returning_player(bomb_board());
+		output = HostRun.run(data, BonusItemsTests.TO_THE_BOARD + "show\nenter Floor WatchBlack(Clone)\nquit\n");
+		Assert.DoesNotContain("Vibrate", output.Substring(output.IndexOf("> show")));
+		Directory.Delete(data, true);
+	}
+
+	// the first machine's saved board: the bomb (first), a prize and two coins, with the given saved values
+	private static string[] bomb_board(params string[] values)
+	{
+		List<string> lines = new List<string> { "i\tMachine.RedBrick.FirstTimeInit\t1", "i\tItemStorage.NumCollectables.RedBrick\t4" };
+		string[] items = { "Prize:Watch:Black", "Prize:Bear:Blue", "Coin:Basic:", "Coin:Basic:" };
+		for (int i = 0; i < items.Length; i++)
+		{
+			string[] ids = items[i].Split(':');
+			string key = string.Format("s\tRedBrick.Item[{0:00}].", i);
+			lines.Add(key + "SystemID\t" + ids[0]);
+			lines.Add(key + "GroupID\t" + ids[1]);
+			lines.Add(key + "ItemID\t" + ids[2]);
+		}
+		lines.AddRange(values);
+		return lines.ToArray();
 	}
 }

@@ -8,8 +8,8 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 // A/B-test values and multivariate tests, metrics (queued, saved, pushed to the metrics server stand-in), the debug
-// menu of a development build and the automation data request menu, each run through the host as a player (or the
-// automation harness) would drive it.
+// menu of a development build (its cheats, rewarded video tests and slot spins) and the automation data request menu
+// (its requests), each run through the host as a player (or the automation harness) would drive it.
 public class ToolsTests
 {
 	[Fact]
@@ -108,18 +108,61 @@ public class ToolsTests
 	}
 
 	[Fact]
-	public void the_automation_menu_answers_a_touch_at_its_origin_when_the_automation_setting_is_on()
+	public void the_debug_menus_video_ad_tests_show_through_the_ad_network_and_grant_and_its_slots_item_awards_spins()
 	{
-		// the origin is where the coin drop button is touched (360, 1035 from the bottom: 246 from the top)
+		// a Casino (Chip Dozer) player of a development build: the Plugins menu's rewarded videos, then the Minigames
+		// menu's slot machine spins
+		string data = BonusItemsTests.returning_player("i\tPlayer.Level\t25", "i\tcurrent_xp\t2100", "i\tPlayer.PrevLevelXp\t2020",
+			"i\tPlayer.NextLevelXp\t2200", "s\tLastActiveMachine\tCasino", "i\tAB.CasinoEnabled\t1", "i\tTutorialSection.ChipDozer\t9");
+		string output = HostRun.run(data, BonusItemsTests.TO_THE_BOARD + "show\ntap DebugButton\ntap [Plugins]\ntap Show_Video_(coins)\nwait 2\nshow\n"
+			+ "tap Show_Video_(DD)\nwait 2\nshow\ntap [Go_Back]\ntap [Minigames]\ntap [Slots]\ntap Award_5_Spins\nwait 1\ntap SpinButton\nwait 2\nshow\nquit\n",
+			"--development");
+		List<string> shows = BonusItemsTests.show_blocks(output);
+
+		Assert.DoesNotContain("no active object", output);
+		// each video shown by the ad network's stand-in, its reward granted when it completes
+		Assert.Contains("[AdColony] showing incentivized AdColony_FreeCoins", output);
+		Assert.Contains("label StatusText: +6 Free Coins!\n", shows[1]);
+		Assert.Equal(GiftsTests.value(shows[0], "coins") + 6, GiftsTests.value(shows[1], "coins"));
+		Assert.Contains("[AdColony] showing incentivized AdColony_FreeDozerDollars", output);
+		Assert.Equal(GiftsTests.value(shows[1], "dozer dollars") + 1, GiftsTests.value(shows[2], "dozer dollars"));
+		// the spins awarded: the slot machine opens with them, and they are saved
+		Assert.Contains("label SpinsCounter: Spins: 5\n", shows[3]);
+		Assert.Contains("i\tMiniGame.SlotMachine.Consumable\t5\n", File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")));
+		Directory.Delete(data, true);
+	}
+
+	[Fact]
+	public void the_automation_menu_answers_status_resources_variable_export_and_close_requests_at_its_origin_column()
+	{
+		// the harness touches the menu's column: the origin toggles the menu on, each row below it is a request (row
+		// 1 status, 2 resources, 5 export of the local variables, 8 close). The host touches named objects: the plow's
+		// touch point moves down the screen and back (under a pixel a frame), so the origin is put where the plow is
+		// touched 28 frames after reaching the board (x 360, y 400 from the top) and each later touch, timed in frames
+		// (a tap takes 4), lands on a row: 405, then 402 and 401 as the plow comes back, then 408
 		Dictionary<string, string> settings = new Dictionary<string, string>
 		{
 			{ "COIN_DOZER_AUTOMATION", "1" },
-			{ "COIN_DOZER_AUTOMATION_CONFIG", "{\"DataRequestMenuOrigin\":[360,246]}" },
+			{ "COIN_DOZER_AUTOMATION_CONFIG", "{\"DataRequestMenuOrigin\":[360,400]}" },
 		};
-		string data = HostRun.new_data_folder();
-		string output = HostRun.run(data, "wait 2\ntouch CoinDropButton\nquit\n", "", settings);
-		Assert.Contains("Automation: DataRequestMenu {\"DataRequestMenu\":[360,246],\"GeneralStatus\":[360,247],", output);
-		Assert.Contains("\"CloseApplication\":[360,254],\"Active\":true}", output);
+		string data = BonusItemsTests.returning_player();
+		File.WriteAllText(Path.Combine(data, "ABVariableOverrides.json"), "{\"PREMIUM_CURRENCY_STARTING_AMOUNT\": 25}");
+		string output = HostRun.run(data, BonusItemsTests.TO_THE_BOARD + frames(28) + "tap Plow\n" + frames(2) + "tap Plow\n"
+			+ frames(158) + "tap Plow\n" + frames(75) + "tap Plow\n" + frames(4) + "tap Plow\nshow\nquit\n", "", settings);
+
+		Assert.Contains("Automation: DataRequestMenu {\"DataRequestMenu\":[360,400],\"GeneralStatus\":[360,401],\"Resources\":[360,402],", output);
+		Assert.Contains("\"ExportLocalVariables\":[360,405],", output);
+		Assert.Contains("\"CloseApplication\":[360,408],\"Active\":true}", output);
+		// the local variables (the override file's value) written to the data folder
+		Assert.Contains("Automation: ExportLocalVariables null", output);
+		Assert.Contains("\"PREMIUM_CURRENCY_STARTING_AMOUNT\":25,", File.ReadAllText(Path.Combine(data, "ABVariableExport.json")));
+		Assert.Contains("Automation: Resources {\"Level\":1,\"XP\":0,\"Coins\":{\"CurrentCoins\":\"30\",\"TotalCoins\":\"0\"},"
+			+ "\"DozerDollars\":{\"CurrentDozerDollars\":\"25\",", output);
+		Assert.Contains("Automation: GeneralStatus {\"Settings\":{\"NotificationsEnabled\":true,\"VibrationEnabled\":true,", output);
+		// the close request quits the app: the commands after it are not run
+		Assert.Contains("Automation: CloseApplication {", output);
+		Assert.DoesNotContain("> show", output);
+		Assert.Contains("host: quit", output);
 		Directory.Delete(data, true);
 
 		// off: the menu does not start
@@ -127,6 +170,12 @@ public class ToolsTests
 		settings["COIN_DOZER_AUTOMATION"] = "0";
 		Assert.DoesNotContain("Automation:", HostRun.run(data, "wait 2\ntouch CoinDropButton\nquit\n", "", settings));
 		Directory.Delete(data, true);
+	}
+
+	// a wait of that many frames (the host runs 60 a game second)
+	private static string frames(int count)
+	{
+		return "wait " + (count / 60.0).ToString("0.0000", System.Globalization.CultureInfo.InvariantCulture) + "\n";
 	}
 
 	private static int free_port()

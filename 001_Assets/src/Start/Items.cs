@@ -38,6 +38,7 @@ public static class Items
 		new object[] { "XP200", "XP", "200", "XP200", 1, xp(200) },
 		// chips and the machines' own coins
 		new object[] { "Slots", "Slots", "", "ChipSlots", 1, consumable(1, "SlotMachine") },
+		new object[] { "JackpotSpin", "Slots", "", "ChipSlots", 1, effect(typeof(RewardJackpotSpin)) },
 		new object[] { "DollarSlots", "Dollar", "Slots", "DozerDollar", 1, dozer_dollars(1) },
 		new object[] { "Gambler", "Gambler", "", "Gambler", 1, consumable(1, "ChanceChip") },
 		new object[] { "GiantRewarder", "GiantRewarder", "", "GiantRewarder", 5, coins(1), effect(typeof(RewardDropGiant)) },
@@ -52,6 +53,13 @@ public static class Items
 		new object[] { "Ghost", "Ghost", "", "Ghost", 1, consumable(1, "GhostHunt") },
 		new object[] { "FullMoonSilver", "Silver", "FullMoon", "Silver", 2, coins(10, RewardCoin.CoinBonusType.BonusRewardSilver) },
 		new object[] { "FullMoonGhost", "Ghost", "FullMoon", "Ghost", 1, consumable(1, "GhostHunt") },
+	};
+
+	// coins with a component of their own: the full moon's coins, which it turns back when it ends
+	private static readonly object[][] COIN_COMPONENTS =
+	{
+		new object[] { "FullMoonSilver", typeof(HauntedFullMoonCoin) },
+		new object[] { "FullMoonGhost", typeof(HauntedFullMoonCoin) },
 	};
 
 	private static object[] coins(int amount, RewardCoin.CoinBonusType bonus = RewardCoin.CoinBonusType.BonusNone)
@@ -93,6 +101,13 @@ public static class Items
 	private const int PRIZE_LINE_BONUS = 6;
 	private const int PRIZE_LINE_BONUS_TEXT = 7;
 	private const int PRIZE_SELL_VALUE = 10;
+	// a machine's own prize class, its rare prizes (item ids) and the effects its prizes play before they change (the
+	// full moon's spawn, transform and reversion): machine, class, rare items
+	private static readonly object[][] MACHINE_PRIZES =
+	{
+		new object[] { "Haunted", typeof(HauntedItemTypePrize), new[] { "Black" } },
+	};
+	private const float PRIZE_EFFECT_SECONDS = 0.5f;
 	private static readonly Vector3 PRIZE_SIZE = new Vector3(0.2f, 0.2f, 0.2f);
 	// the prizes (line + item) that carry the bomb: ItemBomb, its instance data saved under GameSaveKeys' "Item.Bomb"; a
 	// spawned one explodes when it first meets the board or an item, a saved one as its saved state says
@@ -133,7 +148,7 @@ public static class Items
 			GameObject[] displays = new GameObject[Collection.COLLECTION_SIZE];
 			for (int i = 0; i < prizes.Length; i++)
 			{
-				prizes[i] = prize(line[1], line[2 + i]);
+				prizes[i] = prize(line[0], line[1], line[2 + i]);
 				displays[i] = prizes[i].gameObject;
 			}
 			display.display_prefabs = displays;
@@ -143,15 +158,25 @@ public static class Items
 		collections_manager.GetComponent<CollectionsManager>().PREFAB_FX_NEW_PRIZE_SPARKLE = StartBuilder.template("NewPrizeSparkle", typeof(ParticleSystem), typeof(ParticleEmitter));
 	}
 
-	private static ItemTypePrize prize(string line, string item_id)
+	private static ItemTypePrize prize(string machine, string line, string item_id)
 	{
 		GameObject go = StartBuilder.template(line + item_id);
 		go.tag = "Trinket";
 		go.AddComponent<Rigidbody>();
 		go.AddComponent<BoxCollider>().size = PRIZE_SIZE;
-		ItemTypePrize prize = go.AddComponent<ItemTypePrize>();
+		object[] machine_prizes = System.Array.Find(MACHINE_PRIZES, row => (string)row[0] == machine);
+		ItemTypePrize prize = (ItemTypePrize)go.AddComponent(machine_prizes != null ? (System.Type)machine_prizes[1] : typeof(ItemTypePrize));
 		StartBuilder.set_fields(prize, "m_system_id", CollectionsManager.ITEM_SYSTEM_IDENTIFIER, "m_group_id", line, "m_item_id", item_id,
 			"m_metrics_id", line + item_id, "m_display_name", item_id + " " + line, "m_sell_value", PRIZE_SELL_VALUE);
+		if (machine_prizes != null)
+		{
+			StartBuilder.set_field(prize, "m_is_rare", System.Array.IndexOf((string[])machine_prizes[2], item_id) >= 0);
+			System.Type effect_type = StartBuilder.element_type(typeof(ItemTypePrize), "m_prize_event_effects_data");
+			StartBuilder.set_list(prize, "m_prize_event_effects_data", System.Array.ConvertAll(
+				new[] { PrizeEventEffectType.Spawn, PrizeEventEffectType.Transform, PrizeEventEffectType.Reversion },
+				type => StartBuilder.value(effect_type, "m_effect_type", type, "m_particle_effect_data", new ParticleSystem[0],
+					"m_sound_effect_data", new Sound.SerializableSoundData[0], "m_activation_delay", PRIZE_EFFECT_SECONDS)));
+		}
 		if (System.Array.IndexOf(BOMB_PRIZES, line + item_id) >= 0)
 		{
 			StartBuilder.set_field(go.AddComponent<ItemBomb>(), "m_instance_data_save_key", GameSaveKeys.Ids.ItemBombInstanceData);
@@ -214,6 +239,13 @@ public static class Items
 		}
 		ActivatorReward activator = go.AddComponent<ActivatorReward>();
 		StartBuilder.set_fields(activator, "m_trigger_type", Activator.TriggerType.OnCollection, "m_rewards", reward_components);
+		foreach (object[] row in COIN_COMPONENTS)
+		{
+			if ((string)row[0] == name)
+			{
+				go.AddComponent((System.Type)row[1]);
+			}
+		}
 		return coin;
 	}
 }

@@ -16,10 +16,11 @@ public static class Machines
 		new object[] { "Casino", typeof(MachineCasino), "Machines/CasinoMachine", MachineType.Second },
 	};
 	private static readonly object[][] HAUNTED = { new object[] { "Haunted", typeof(MachineHaunted), "Machines/HauntedMachine", MachineType.First,
-		new[] { typeof(MiniGameGhostHunt), typeof(FullMoonMode), typeof(HauntedTutorialManager), typeof(Leaderboards), typeof(AchievementsHaunted) } } };
+		new[] { typeof(MiniGameGhostHunt), typeof(FullMoonMode), typeof(Leaderboards), typeof(AchievementsHaunted),
+		typeof(HauntedMachineAnimation) } } };
 	private static readonly object[][] JACKPOT = { new object[] { "Jackpot", typeof(MachineJackpot), "Machines/JackpotMachine", MachineType.First,
-		new[] { typeof(JackpotSlotMachine), typeof(JackpotSlotMachineUI), typeof(JackpotLetterManager), typeof(JackpotTutorialManager), typeof(DiceManager),
-			typeof(JackpotMachineAnimation), typeof(JackpotCameraAnimation) } } };
+		new[] { typeof(JackpotSlotMachine), typeof(JackpotSlotMachineUI), typeof(JackpotLetterManager), typeof(DiceManager),
+			typeof(JackpotMachineAnimation), typeof(JackpotCameraAnimation), typeof(JackpotEffect) } } };
 	private static readonly object[][] PIRATES = { new object[] { "Pirates", typeof(MachinePirates), "Machines/PiratesMachine", MachineType.First } };
 
 	// the coin (Items) of each coin field of the machine classes (a class has some of them), and the special coins
@@ -48,6 +49,7 @@ public static class Machines
 	{
 		new object[] { typeof(MachineHaunted), "m_dozer_dollar_coin_prefab", "Gem" },
 		new object[] { typeof(MachineJackpot), "m_dozer_dollar_coin_prefab", "Gem" },
+		new object[] { typeof(MachineJackpot), "m_slot_chip_prefab", "JackpotSpin" },
 		new object[] { typeof(MachinePirates), "m_dozer_dollar_coin_prefab", "Gem" },
 	};
 

@@ -31,6 +31,7 @@ public static class MiniGamesSlots
 	private static readonly object[][] MACHINES =
 	{
 		new object[] { "Casino", true, true },
+		new object[] { "Pirates", true, false },
 	};
 
 	// the slot machine's rewards: identifier, name shown when won, reward class, amount, then its field and value

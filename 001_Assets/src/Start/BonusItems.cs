@@ -6,7 +6,8 @@
 // and the spot the box drops its items from, the giant coin bonus sparkle; the machine's BonusTestTimer with the offers
 // it picks from (BonusTest per offer, the trackers of the items near the front edge) and the HUD's slide-in buttons
 // (BonusItemSlideInButton with its BonusButtonToast sliding in), the ones that are not premium items calling where
-// their offer leads.
+// their offer leads; the cross promotion's offers (BonusTestCrossPromo, BonusItemSlideInButtonCrossPromo) of the other
+// Coin Dozer apps, whose tap opens the app's store address.
 // MainScene.cs calls build, Machines.cs build_machine per machine prefab, Hud.cs build_hud per HUD prefab.
 using System.Collections.Generic;
 using UnityEngine;
@@ -62,6 +63,16 @@ public static class BonusItems
 		new object[] { "DailyGift", typeof(BonusTestDailyGift), "", 0, false, "Your daily gift is ready!", "DailyGiftSystem.OpenDailyGiftDialog" },
 		new object[] { "SpecialOffer", typeof(BonusTestSpecialOffer), "", 0, false, "Special offer!", "OfferPackManager.on_open_starter_pack_dialog" },
 		new object[] { "ChipDozerUnlock", typeof(BonusTestChipDozerUnlock), "", 0, false, "The Chip Dozer is unlocked!", "Menus.load_machine_select" },
+	};
+
+	// the cross promotion's offers, one per other Coin Dozer app: its key (the URL key, the A/B variables' and the save
+	// keys' identifier: "Toast.KEY.Enabled"...), its app, its text
+	private static readonly object[][] CROSS_PROMOS =
+	{
+		new object[] { "CoinDozerVanilla", AppType.STANDARD, "Play Coin Dozer! Free in the store!" },
+		new object[] { "CoinDozerHaunted", AppType.HAUNTED, "Play Coin Dozer: Haunted! Free in the store!" },
+		new object[] { "CoinDozerJackpot", AppType.JACKPOT, "Play Coin Dozer: Jackpot! Free in the store!" },
+		new object[] { "CoinDozerPirates", AppType.PIRATES, "Play Coin Dozer: Pirates! Free in the store!" },
 	};
 
 	// the prize box drops three prizes, the ghost coin box its ghost coins (the A/B reward amount), each pushed its way
@@ -185,6 +196,20 @@ public static class BonusItems
 				StartBuilder.set_field(test, "m_item_colliders", new ItemCollisionTracker[] { edge.GetComponent<ItemCollisionTracker>() });
 			}
 		}
+		foreach (object[] promo in cross_promos())
+		{
+			string package = URLData.Instance.get_package_by_app_type((AppType)promo[1]);
+			StartBuilder.set_fields(StartBuilder.child(timer, promo[0] + "Test", typeof(BonusTestCrossPromo)).GetComponent<BonusTestCrossPromo>(),
+				"m_identifier", promo[0], "m_variable_identifier", promo[0], "m_save_identifier", promo[0],
+				"m_bundle_identifier_google", package, "m_bundle_identifier_amazon", package);
+		}
+	}
+
+	// the cross promotion's offers of the other apps
+	private static List<object[]> cross_promos()
+	{
+		AppType own = (AppType)System.Enum.Parse(typeof(AppType), Platforms.App.ToUpperInvariant());
+		return new List<object[]>(System.Array.FindAll(CROSS_PROMOS, row => (AppType)row[1] != own));
 	}
 
 	// a HUD's slide-in offers, from the right
@@ -199,13 +224,19 @@ public static class BonusItems
 			{
 				continue;
 			}
-			slide_in(slide_ins, (string)offer[0], premium, (string)offer[5], (string)offer[6]);
+			slide_in(slide_ins, (string)offer[0], premium, (string)offer[5], (string)offer[6], typeof(BonusItemSlideInButton));
+		}
+		foreach (object[] promo in cross_promos())
+		{
+			BonusItemSlideInButton offer = slide_in(slide_ins, (string)promo[0], "", (string)promo[2], "", typeof(BonusItemSlideInButtonCrossPromo));
+			System.Type url_type = offer.GetType().GetField("m_url_type", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).FieldType;
+			StartBuilder.set_field(offer, "m_url_type", System.Enum.Parse(url_type, (string)promo[0]));
 		}
 	}
 
-	// a slide-in offer: BonusItemSlideInButton (its callbacks for the button below it) over the toast that slides in,
-	// the toast's button and its text (with the item's cost)
-	private static void slide_in(GameObject parent, string identifier, string premium, string text, string callback)
+	// a slide-in offer: a BonusItemSlideInButton of the type given (its callbacks for the button below it) over the toast
+	// that slides in, the toast's button and its text (with the item's cost)
+	private static BonusItemSlideInButton slide_in(GameObject parent, string identifier, string premium, string text, string callback, System.Type type)
 	{
 		GameObject slide_in = StartBuilder.child(parent, identifier + "SlideIn");
 		slide_in.transform.localPosition = TOAST_POSITION;
@@ -232,9 +263,10 @@ public static class BonusItems
 			cost_label(button, identifier + "OfferCost", premium, -40f);
 		}
 
-		BonusItemSlideInButton offer = slide_in.AddComponent<BonusItemSlideInButton>();
+		BonusItemSlideInButton offer = (BonusItemSlideInButton)slide_in.AddComponent(type);
 		StartBuilder.set_fields(offer, "m_button", toast.GetComponent<BonusButtonToast>(), "m_send_display_event_to_metrics", true);
 		item_button(offer, identifier, premium, TOAST_SOURCE, premium.Length > 0);
+		return offer;
 	}
 
 	// a BonusItemButton's item, source, confirmation (the item's buy button and header) and cannot-afford dialog (an

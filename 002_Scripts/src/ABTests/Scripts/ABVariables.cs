@@ -274,7 +274,8 @@ public static class ABVariables
 
 	/// <summary> Defaults of the variables the callers name by pattern ("PREFIX*SUFFIX", * = an identifier from the
 	/// game's data) without giving one (plain): even weights, an amount of 1, coins as the wheel's reward type, the
-	/// interstitial limits in minutes and coins, and -1 ("no override") for the ghost hunt tutorial coins. </summary>
+	/// interstitial limits in minutes and coins, -1 ("no override") for the ghost hunt tutorial coins, and the cross
+	/// promotion's toasts off (when on: no set priority, the other toasts' 5 seconds, no level or day limit). </summary>
 	private static readonly Dictionary<string, object> PATTERN_DEFAULTS = new Dictionary<string, object>()
 	{
 		{ "DailyGift.Weights.*", 1.0f },
@@ -293,6 +294,11 @@ public static class ABVariables
 		{ "InterstitialValues.*.GlobalCoolDownEnabled", 1.0f },
 		{ "InterstitialValues.*.GlobalFrequencyCapEnabled", 1.0f },
 		{ "InterstitialValues.*.IdleDisplayTime", 5.0f },
+		{ "Toast.*.Enabled", false },
+		{ "Toast.*.PriorityValue", 0 },
+		{ "Toast.*.Duration", 5.0f },
+		{ "Toast.*.MinLevel", 0 },
+		{ "Toast.*.TotalDays", 0 },
 	};
 
 	private static HashSet<string> s_reported_missing = new HashSet<string>();

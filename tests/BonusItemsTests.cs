@@ -5,7 +5,8 @@ using Xunit;
 
 // Bonus items through the host: the bonus items dialog of the HUD's button, an item's confirmation and its effect on
 // the board for its dozer dollars, the cannot-afford dialog; the slide-in offers on the main screen leading to the
-// item's purchase. The players have gone through the first-time tutorial (their saved values written before the run).
+// item's purchase, or the cross promotion's to the store. The players have gone through the first-time tutorial (their
+// saved values written before the run).
 public class BonusItemsTests
 {
 	// the returning player's way to the board: the welcome screen's continue button
@@ -100,6 +101,24 @@ public class BonusItemsTests
 		Assert.Contains("CoinGold x53,", shows[4]);
 		// the offer bought weighs more next time
 		Assert.Contains("i\tBonusTest.CoinShower\t28", File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")));
+		Directory.Delete(data, true);
+	}
+
+	[Fact]
+	public void the_cross_promotion_offer_turned_on_slides_in_and_its_tap_opens_the_apps_store_page_then_waits_its_cooldown()
+	{
+		// the Haunted app's offer, turned on (A/B override) and put first
+		string data = returning_player();
+		File.WriteAllText(Path.Combine(data, "ABVariableOverrides.json"), "{ \"Toast.CoinDozerHaunted.Enabled\": true, \"Toast.CoinDozerHaunted.PriorityValue\": 100 }");
+		string output = HostRun.run(data, TO_THE_BOARD + "wait 5\nshow\ntap CoinDozerHauntedOffer\nwait 0.5\nshow\nquit\n");
+		List<string> shows = show_blocks(output);
+		Assert.Contains("label CoinDozerHauntedOfferText: Play Coin Dozer: Haunted! Free in the store!\n", shows[0]);
+		Assert.Contains("OpenURL: market://details?id=com.dalratec.coindozer.haunted\n> tap CoinDozerHauntedOffer", output);
+		Assert.DoesNotContain("CoinDozerHauntedOffer", shows[1]);
+		// shown within the hour (the A/B cooldown): the next offer instead
+		output = HostRun.run(data, TO_THE_BOARD + "wait 5\nshow\nquit\n");
+		Assert.DoesNotContain("CoinDozerHauntedOffer", output);
+		Assert.Contains("label GiantCoinOfferText: ", output);
 		Directory.Delete(data, true);
 	}
 

@@ -111,6 +111,8 @@ public class GiftsTests
 		string prefs = File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt"));
 		Assert.Contains("i\tPlayerResource.WheelTokens.Amount\t0", prefs);
 		Assert.Contains("i\tSpinWheelManager::VideosWatched\t1", prefs);
+		// leaving, the free spin's return is notified
+		Assert.Contains("[notifications] scheduled \"Spin Wheel\" at ", output);
 		Assert.DoesNotContain("Exception:", output.Replace("SocketException", ""));
 		Directory.Delete(data, true);
 	}

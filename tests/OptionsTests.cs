@@ -80,6 +80,32 @@ public class OptionsTests
 		Assert.InRange(hours, 43.5, 44.5);
 		Directory.Delete(data, true);
 	}
+
+	[Fact]
+	public void pausing_during_a_themed_sale_schedules_its_start_day_in_progress_and_end_and_with_no_sale_none()
+	{
+		// the December sale (theme 12) from two days on to five: its start, a day into it and a day before its end
+		string format = "yyyy-MM-ddTHH:mm:ss";
+		System.DateTime start = System.DateTime.Now.AddDays(2);
+		string data = Saves.returning_player(0);
+		File.WriteAllText(Path.Combine(data, "ABVariableOverrides.json"), "{ \"THEMED_SALES_ENABLED\": true, \"THEMED_SALES_THEME\": 12, " +
+			"\"THEMED_SALES_START_DATE\": \"" + start.ToString(format) + "\", \"THEMED_SALES_END_DATE\": \"" + start.AddDays(3).ToString(format) + "\" }");
+		string output = HostRun.run(data, RETURN_TO_BOARD + "pause\nresume\nquit\n");
+		string time = "yyyy-MM-dd HH:mm:ss";
+		Assert.Matches(new Regex(@"\[notifications\] scheduled ""Sale Started"" at " + start.ToString(time) + ": Coin Dozer: December sale has started! 20% More on all purchases!\n"
+			+ @"\[notifications\] scheduled ""Sale In Progress"" at " + start.AddDays(1).ToString(time) + ": Coin Dozer: December Sale! 20% More on all purchases!\n"
+			+ @"\[notifications\] scheduled ""Sale Ending"" at " + start.AddDays(2).ToString(time) + @": Coin Dozer: December Sale is almost over! 20% More on all purchases!\n"
+			+ @"(.*\n)*> pause\n"), output);
+		Directory.Delete(data, true);
+
+		// no sale (the defaults): the other notifications only, and nothing thrown
+		data = Saves.returning_player(0);
+		output = HostRun.run(data, RETURN_TO_BOARD + "pause\nresume\nquit\n");
+		Assert.Matches(new Regex(@"(\[notifications\] scheduled ""Day Notification"" .*\n){3}> pause\n"), output);
+		Assert.DoesNotContain("scheduled \"Sale", output);
+		Assert.DoesNotContain("Exception:", output.Replace("SocketException", ""));
+		Directory.Delete(data, true);
+	}
 }
 
 // A player's save in the data folder: reading the saved values, and a returning player given by their save.

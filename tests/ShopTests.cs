@@ -68,7 +68,7 @@ public class ShopTests
 	{
 		// the December sale (theme 12), from yesterday to three days on: the shop shows its theme
 		string format = "yyyy-MM-ddTHH:mm:ss";
-		string sale = ", \"THEMED_SALES_THEME\": 12, \"THEMED_SALES_START_DATE\": \"" + DateTime.Now.AddDays(-1).ToString(format) + "\"";
+		string sale = ", \"THEMED_SALES_ENABLED\": true, \"THEMED_SALES_THEME\": 12, \"THEMED_SALES_START_DATE\": \"" + DateTime.Now.AddDays(-1).ToString(format) + "\"";
 		string data = player(NO_TUTORIAL + sale + ", \"THEMED_SALES_END_DATE\": \"" + DateTime.Now.AddDays(3).ToString(format) + "\"");
 		string output = HostRun.run(data, "wait 3\ntap CoinShopButton\nwait 1\nshow\nquit\n");
 		Assert.Contains("dialogs: ShopDialog\n", output);

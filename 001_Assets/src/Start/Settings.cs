@@ -2,7 +2,8 @@
 // and the Google Play Games manager (GCGooglePlayGamesManager, with a blank default player picture); the debug build's
 // error display prefab (DebugManagerErrorDisplay); NotificationManagerSettings with the local notifications' prefabs
 // (coins full; one, two and three days after the session's start; each offer pack's start and its end coming, by the
-// A/B variable of its offer name, as Shop.cs names it); the metrics adapters (MetricsAdapterConfig: the GC metrics
+// A/B variable of its offer name, as Shop.cs names it; a themed sale's start, its day in progress and its end coming;
+// the spin wheel's free spin back); the metrics adapters (MetricsAdapterConfig: the GC metrics
 // adapter).
 using System.Collections.Generic;
 using UnityEngine;
@@ -54,6 +55,10 @@ public static class Settings
 		new object[] { typeof(NotificationDay), day_notification(1) },
 		new object[] { typeof(NotificationDay), day_notification(2) },
 		new object[] { typeof(NotificationDay), day_notification(3) },
+		new object[] { typeof(NotificationThemedSaleStarted), new object[0] },
+		new object[] { typeof(NotificationThemedSaleInProgress), new object[0] },
+		new object[] { typeof(NotificationThemedSaleEnding), new object[0] },
+		new object[] { typeof(NotificationSpinWheel), new object[0] },
 	};
 
 	// the offer packs (Shop.cs) whose start and coming end are notified

@@ -43,7 +43,7 @@ public static class ABVariables
 	public static readonly ABVariableBool SPECIAL_COIN_RUBBERBANDING_ENABLED = new ABVariableBool("SPECIAL_COIN_RUBBERBANDING_ENABLED", true);
 	public static readonly ABVariableBool SPIN_WHEEL_ENABLED = new ABVariableBool("SPIN_WHEEL_ENABLED", true);
 	public static readonly ABVariableBool STARTER_PACK_ENABLED = new ABVariableBool("STARTER_PACK_ENABLED", true);
-	public static readonly ABVariableBool THEMED_SALES_ENABLED = new ABVariableBool("THEMED_SALES_ENABLED", true);
+	public static readonly ABVariableBool THEMED_SALES_ENABLED = new ABVariableBool("THEMED_SALES_ENABLED", false); // turned on with its dates (its notifications need them)
 
 	// Dated events: no dates (DateTime.TryParse fails), so the event is off until dates are set. Themes: 0 = none.
 	public static readonly ABVariableString BOOST_SALE_START_DATE = new ABVariableString("BOOST_SALE_START_DATE", string.Empty);

@@ -6,8 +6,8 @@ using Xunit;
 
 // The app variants through the host (--app haunted|jackpot|pirates): Haunted's ghost hunt (ghost coins up to its cost
 // start it, windows tapped score points, the chest claimed drops its coins; replays and double points cost dozer
-// dollars) and full moon (a moon coin turns coins rare for a while, more time costs dozer dollars, the coins turn back
-// when it ends), with their tips; Jackpot's slot machine (spins bought or won open it; its payout table, back
+// dollars) and full moon (a moon coin turns coins rare for a while, and the new coins and prizes as they appear, more
+// time costs dozer dollars, the coins turn back when it ends), with their tips; Jackpot's slot machine (spins bought or won open it; its payout table, back
 // to the board and its tip; its lever pulled: a win, double or nothing, the payout dropped, the coin wall offer), the
 // JACKPOT letters and the dice; Pirates' slot machine (its lever spends a spin on a reward). Each player is a returning player past the first-time tutorial
 // whose saved board (PlayerPrefs.txt) holds the items the test needs.
@@ -97,11 +97,39 @@ public class VariantsTests
 		set_saved_values(data, "f\tFullMoonMode::FullMoonModeTimeRemaining\t2", "i\tFullMoonMode::NearMissTriggeredThisSession\t1");
 		string second = HostRun.run(data, TO_THE_BOARD + "show\nwait 4\nshow\nquit\n", "--app haunted");
 		List<string> second_shows = show_blocks(second);
-		Assert.Contains("CoinFullMoonSilver x" + rare, second_shows[0]);
+		// (the coins laid back on the board are checked as new coins are: some more may turn)
+		Assert.True(number(second_shows[0], "CoinFullMoonSilver x") >= rare, second_shows[0]);
 		Assert.DoesNotContain("CoinFullMoonSilver", second_shows[1]);
 		Assert.Equal(30, number(second_shows[1], "CoinGold x"));
 		Assert.DoesNotContain("A moon coin!", second);
 		Assert.Equal("0", player_prefs(data)["FullMoonMode::FullMoonModeTimeRemaining"]);
+		Directory.Delete(data, true);
+	}
+
+	[Fact]
+	public void during_a_full_moon_a_dropped_coin_and_the_prizes_of_a_prize_box_turn_as_it_decides_and_outside_it_they_stay()
+	{
+		// the full moon's chances: every new coin turns full moon silver, none on the field, every new prize rare
+		string chances = "{ \"FULL_MOON_COIN_DROP_TRANSFORM_CHANCE\": 1.0, \"FULL_MOON_COIN_FIELD_TRANSFORM_CHANCE\": 0.0, "
+			+ "\"FULL_MOON_COIN_TRANSFORM_TO_GHOST_CHANCE\": 0.0, \"FULL_MOON_PRIZE_TRANSFORM_CHANCE\": 1.0 }";
+		string commands = TO_THE_BOARD + "show\ntouch CoinDropButton\nwait 1\nshow\ntap BonusItemsButton\nwait 0.5\ntap PrizeBoxButton\nwait 0.5\n"
+			+ "tap PrizeBoxConfirmationButton\nwait 3\nshow\nquit\n";
+		string data = player("Haunted", repeat("Basic", 5), "f\tFullMoonMode::FullMoonModeTimeRemaining\t100", "i\tFullMoonMode::NearMissTriggeredThisSession\t1",
+			"i\ttotal_dozer_dollars\t40");
+		File.WriteAllText(Path.Combine(data, "ABVariableOverrides.json"), chances);
+		List<string> shows = show_blocks(HostRun.run(data, commands, "--app haunted"));
+		Assert.Equal(number(shows[0], "CoinFullMoonSilver x") + 1, number(shows[1], "CoinFullMoonSilver x"));
+		Assert.Equal(number(shows[0], "CoinGold x"), number(shows[1], "CoinGold x"));
+		Assert.Contains("PumpkinBlack x3", shows[2]);
+		Assert.DoesNotContain("PumpkinOrange", shows[2]);
+		Directory.Delete(data, true);
+
+		// no full moon: the dropped coin stays gold
+		data = player("Haunted", repeat("Basic", 5), "i\ttotal_dozer_dollars\t40");
+		File.WriteAllText(Path.Combine(data, "ABVariableOverrides.json"), chances);
+		shows = show_blocks(HostRun.run(data, commands, "--app haunted"));
+		Assert.Equal(number(shows[0], "CoinGold x") + 1, number(shows[1], "CoinGold x"));
+		Assert.DoesNotContain("CoinFullMoonSilver", shows[1]);
 		Directory.Delete(data, true);
 	}
 

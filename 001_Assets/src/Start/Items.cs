@@ -3,7 +3,9 @@
 // ids and shake points, and an ActivatorReward on collection with the rewards it gives (its coins, XP, dozer dollars,
 // a mini-game's consumable, an effect); the prize lines of each machine (a Collection with its four prize prefabs and
 // the bonus its tier levels up, under CollectionsManager) and the new-prize sparkle; the prize that carries the bomb
-// (ItemBomb) and the target its blast sends the prizes and puzzle pieces to (the collector).
+// (ItemBomb) and the target its blast sends the prizes and puzzle pieces to (the collector); a machine's coins and prizes
+// that call back as they appear (TimedCallbackRegistry with the item as its object: the Haunted machine's full moon
+// checks each new one).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -62,6 +64,14 @@ public static class Items
 		new object[] { "FullMoonGhost", typeof(HauntedFullMoonCoin) },
 	};
 
+	// a machine's coins that call back (default registry, the coin as its object) a moment after they appear: machine,
+	// coin, callback
+	private static readonly string[][] MACHINE_COINS =
+	{
+		new[] { "Haunted", "Gold", "FullMoonMode.on_new_coin_full_moon_check_receiver" },
+	};
+	private const float APPEARANCE_CALLBACK_SECONDS = 0.1f;
+
 	private static object[] coins(int amount, RewardCoin.CoinBonusType bonus = RewardCoin.CoinBonusType.BonusNone)
 	{
 		return new object[] { typeof(RewardCoin), amount, "m_additional_bonus_coins", bonus };
@@ -102,10 +112,11 @@ public static class Items
 	private const int PRIZE_LINE_BONUS_TEXT = 7;
 	private const int PRIZE_SELL_VALUE = 10;
 	// a machine's own prize class, its rare prizes (item ids) and the effects its prizes play before they change (the
-	// full moon's spawn, transform and reversion): machine, class, rare items
+	// full moon's spawn, transform and reversion), the callback its prizes call a moment after they appear (default
+	// registry, the prize as its object): machine, class, rare items, callback
 	private static readonly object[][] MACHINE_PRIZES =
 	{
-		new object[] { "Haunted", typeof(HauntedItemTypePrize), new[] { "Black" } },
+		new object[] { "Haunted", typeof(HauntedItemTypePrize), new[] { "Black" }, "FullMoonMode.on_new_prize_full_moon_check_receiver" },
 	};
 	private const float PRIZE_EFFECT_SECONDS = 0.5f;
 	private static readonly Vector3 PRIZE_SIZE = new Vector3(0.2f, 0.2f, 0.2f);
@@ -129,6 +140,20 @@ public static class Items
 			System.Array.Copy(row, 5, rewards, 0, rewards.Length);
 			s_coins[(string)row[0]] = coin((string)row[0], (string)row[1], (string)row[2], (string)row[3], (int)row[4], rewards);
 		}
+		foreach (string[] row in MACHINE_COINS)
+		{
+			if (System.Array.IndexOf(Machines.identifiers(), row[0]) >= 0)
+			{
+				call_back_on_appearance(s_coins[row[1]].gameObject, row[2]);
+			}
+		}
+	}
+
+	// the item calls the callback (default registry, the item as its object) a moment after it appears
+	private static void call_back_on_appearance(GameObject item, string callback)
+	{
+		StartBuilder.set_fields(item.AddComponent<TimedCallbackRegistry>(), "m_callback_name", callback, "m_callback_object", item,
+			"m_use_default_registry", true, "m_seconds_until_call", APPEARANCE_CALLBACK_SECONDS);
 	}
 
 	// the prize lines of the given machines, as Collections under CollectionsManager, and its new-prize sparkle
@@ -176,6 +201,7 @@ public static class Items
 				new[] { PrizeEventEffectType.Spawn, PrizeEventEffectType.Transform, PrizeEventEffectType.Reversion },
 				type => StartBuilder.value(effect_type, "m_effect_type", type, "m_particle_effect_data", new ParticleSystem[0],
 					"m_sound_effect_data", new Sound.SerializableSoundData[0], "m_activation_delay", PRIZE_EFFECT_SECONDS)));
+			call_back_on_appearance(go, (string)machine_prizes[3]);
 		}
 		if (System.Array.IndexOf(BOMB_PRIZES, line + item_id) >= 0)
 		{

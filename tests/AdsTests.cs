@@ -6,8 +6,6 @@ using Xunit;
 // data folder; a development build, so that Chartboost and Tapjoy print what they show).
 public class AdsTests
 {
-	private const string NO_TUTORIAL = "\"FTUE_TUTORIAL_ENABLED\": false, \"COIN_SHOP_FTUE_ENABLED\": false";
-
 	// the interstitial limits of a new player (10 minutes and 100 coins after the install, 5 minutes and 50 coins after
 	// an update, 3 minutes after any interstitial) lifted for a placement, and its idle time made 3 s
 	private static string no_new_player_limits(string placement)
@@ -20,7 +18,7 @@ public class AdsTests
 	[Fact]
 	public void the_free_dozer_dollars_button_shows_a_video_and_grants_its_reward()
 	{
-		string data = player(NO_TUTORIAL);
+		string data = Saves.new_player_with_ab_overrides(Saves.NO_TUTORIAL_OVERRIDES);
 		string output = HostRun.run(data, "wait 3\ntap FreeDozerDollarsButton\nwait 1\nshow\nquit\n");
 		Assert.Contains("[AdColony] showing incentivized AdColony_FreeDozerDollars", output);
 		Assert.Contains("dozer dollars: 11", output);
@@ -30,7 +28,7 @@ public class AdsTests
 	[Fact]
 	public void an_idle_player_gets_an_interstitial_and_quitting_shows_the_quit_ad_first()
 	{
-		string data = player(NO_TUTORIAL + ", " + no_new_player_limits("Idle") + ", " + no_new_player_limits("Exit"));
+		string data = Saves.new_player_with_ab_overrides(Saves.NO_TUTORIAL_OVERRIDES + ", " + no_new_player_limits("Idle") + ", " + no_new_player_limits("Exit"));
 		string output = HostRun.run(data, "wait 2\nshow\nwait 3\nkey escape\nwait 0.5\nkey escape\nwait 0.5\ntap Quit\nwait 1\nshow\nquit\n", "--development");
 		string[] parts = output.Split("> show");
 		Assert.DoesNotContain("[Chartboost] showing interstitial", parts[0]);
@@ -45,8 +43,8 @@ public class AdsTests
 	public void the_remove_ads_offer_comes_instead_of_an_interstitial_when_its_count_is_reached()
 	{
 		// a player in the remove-ads promotion (case IntervalAds of its A/B test) who has seen 24 interstitials
-		string data = player(NO_TUTORIAL + ", " + no_new_player_limits("Idle"));
-		File.WriteAllText(Path.Combine(data, "PlayerPrefs.txt"), "i\tAB::RemoveAdsPromo\t1\ni\tAds.RemoveAdsInterstitialCount\t24\n");
+		string data = Saves.new_save("i:AB::RemoveAdsPromo:1", "i:Ads.RemoveAdsInterstitialCount:24");
+		Saves.set_ab_overrides(data, Saves.NO_TUTORIAL_OVERRIDES + ", " + no_new_player_limits("Idle"));
 		string output = HostRun.run(data, "wait 6\nshow\nkey escape\nwait 0.5\nshow\nquit\n", "--development");
 		string[] shows = output.Split("> show");
 		Assert.DoesNotContain("[Chartboost] showing interstitial", output);
@@ -59,7 +57,7 @@ public class AdsTests
 	[Fact]
 	public void free_coins_open_the_offer_wall_and_more_games_the_more_games_page()
 	{
-		string data = player(NO_TUTORIAL);
+		string data = Saves.new_player_with_ab_overrides(Saves.NO_TUTORIAL_OVERRIDES);
 		string output = HostRun.run(data, "wait 3\ntap FreeCoinsButton\nwait 1\nshow\nkey escape\nwait 0.5\nkey escape\nwait 0.5\ntap MoreGames\nwait 1\nshow\nquit\n", "--development");
 		string[] shows = output.Split("> show");
 		// the offer wall was shown and closed (Tapjoy asks for its next content), no offer completed: no coins
@@ -67,13 +65,5 @@ public class AdsTests
 		Assert.Contains("coins: 30\n", shows[1]);
 		Assert.Contains("[Chartboost] showing interstitial Chartboost_more_games_exit", shows[1]);
 		Directory.Delete(data, true);
-	}
-
-	// a new player's data folder with the given A/B overrides
-	private static string player(string overrides)
-	{
-		string data = HostRun.new_data_folder();
-		File.WriteAllText(Path.Combine(data, "ABVariableOverrides.json"), "{" + overrides + "}");
-		return data;
 	}
 }

@@ -8,17 +8,14 @@ using Xunit;
 // item's purchase. The players have gone through the first-time tutorial (their saved values written before the run).
 public class BonusItemsTests
 {
-	// the returning player's way to the board: the welcome screen's continue button
-	public const string TO_THE_BOARD = "wait 3\ntap ContinueButton\nwait 1\n";
-
 	[Fact]
 	public void the_bonus_items_dialog_lists_the_items_and_each_bought_after_its_confirmation_spends_dozer_dollars_and_starts_its_effect()
 	{
-		string data = returning_player("i\ttotal_dozer_dollars\t40");
-		string output = HostRun.run(data, TO_THE_BOARD + "tap BonusItemsButton\nwait 0.5\nshow\ntap CoinShowerButton\nwait 0.5\nshow\n"
+		string data = Saves.returning_player("i:total_dozer_dollars:40");
+		string output = HostRun.run(data, Steps.TO_THE_BOARD + "tap BonusItemsButton\nwait 0.5\nshow\ntap CoinShowerButton\nwait 0.5\nshow\n"
 			+ buy("CoinShower") + "wait 1.5\nshow\n" + buy("GiantCoin") + "wait 1.5\nshow\n" + buy("GiftCoins") + buy("SpeedCoin") + "show\n"
 			+ buy("PrizeBox") + "wait 2\nshow\n" + buy("CoinWalls") + "show\ntap CloseButton\nwait 1.5\nquit\n");
-		List<string> shows = show_blocks(output);
+		List<string> shows = HostRun.show_blocks(output);
 
 		// the dialog: every item of the machine with its cost
 		Assert.Contains("dialogs: BonusItemsDialog\n", shows[0]);
@@ -48,7 +45,7 @@ public class BonusItemsTests
 		// the walls rise once the dialog is closed (their state saved as the player leaves)
 		Assert.Contains("dozer dollars: 14\n", shows[6]);
 		Assert.Contains("label PopupText: Coin Walls!\n", shows[6]);
-		string prefs = File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt"));
+		string prefs = Saves.saved_text(data);
 		Assert.Contains("i\tRedBrick.CoinWall0.CoinWallState\t2", prefs);
 		Assert.Contains("i\tRedBrick.CoinWall1.CoinWallState\t2", prefs);
 		Assert.DoesNotContain("Exception:", output.Replace("SocketException", ""));
@@ -58,10 +55,10 @@ public class BonusItemsTests
 	[Fact]
 	public void a_cancelled_confirmation_spends_nothing_and_too_few_dozer_dollars_open_the_cannot_afford_dialog_to_the_shop()
 	{
-		string data = returning_player("i\ttotal_dozer_dollars\t7");
-		string output = HostRun.run(data, TO_THE_BOARD + "tap BonusItemsButton\nwait 0.5\ntap GiantCoinButton\nwait 0.5\ntap CancelButton\nwait 2\nshow\n"
+		string data = Saves.returning_player("i:total_dozer_dollars:7");
+		string output = HostRun.run(data, Steps.TO_THE_BOARD + "tap BonusItemsButton\nwait 0.5\ntap GiantCoinButton\nwait 0.5\ntap CancelButton\nwait 2\nshow\n"
 			+ buy("CoinWalls") + buy("GiantCoin") + "wait 2\nshow\ntap GetDozerDollars\nwait 1\nshow\nquit\n");
-		List<string> shows = show_blocks(output);
+		List<string> shows = HostRun.show_blocks(output);
 
 		Assert.Contains("dialogs: BonusItemsDialog\n", shows[0]);
 		Assert.Contains("dozer dollars: 7\n", shows[0]);
@@ -80,12 +77,12 @@ public class BonusItemsTests
 	[Fact]
 	public void on_the_board_the_offer_whose_conditions_hold_slides_in_and_leads_to_its_purchase()
 	{
-		string data = returning_player();
+		string data = Saves.returning_player();
 		// the first offer after the interval: the giant coin (the board is full); then a special coin at the front edge
 		// makes the coin shower's offer take its place
-		string output = HostRun.run(data, TO_THE_BOARD + "show\nwait 5\nshow\nenter FrontEdgeTracker CoinRed(Clone)\nwait 6.5\nshow\n"
+		string output = HostRun.run(data, Steps.TO_THE_BOARD + "show\nwait 5\nshow\nenter FrontEdgeTracker CoinRed(Clone)\nwait 6.5\nshow\n"
 			+ "tap CoinShowerOffer\nwait 0.5\nshow\ntap CoinShowerConfirmationButton\nwait 1.5\nshow\nquit\n");
-		List<string> shows = show_blocks(output);
+		List<string> shows = HostRun.show_blocks(output);
 
 		Assert.DoesNotContain("OfferText", shows[0]);
 		Assert.Contains("label GiantCoinOfferText: Giant Coin! Shake up the board!\n", shows[1]);
@@ -99,7 +96,7 @@ public class BonusItemsTests
 		Assert.Contains("dozer dollars: 5\n", shows[4]);
 		Assert.Contains("CoinGold x53,", shows[4]);
 		// the offer bought weighs more next time
-		Assert.Contains("i\tBonusTest.CoinShower\t28", File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")));
+		Assert.Contains("i\tBonusTest.CoinShower\t28", Saves.saved_text(data));
 		Directory.Delete(data, true);
 	}
 
@@ -118,24 +115,5 @@ public class BonusItemsTests
 			prizes += int.Parse(match.Groups[2].Value);
 		}
 		return prizes;
-	}
-
-	// a data folder of a player past the first-time tutorial, with the given saved values (TYPE<tab>KEY<tab>VALUE)
-	public static string returning_player(params string[] lines)
-	{
-		string data = HostRun.new_data_folder();
-		File.WriteAllText(Path.Combine(data, "PlayerPrefs.txt"), "i\tftue_tutorial_section\t4\n" + string.Join("\n", lines) + "\n");
-		return data;
-	}
-
-	// the text each "show" printed
-	public static List<string> show_blocks(string output)
-	{
-		List<string> blocks = new List<string>();
-		foreach (Match match in Regex.Matches(output, @"> show\n(.*?\nxp: \d+)", RegexOptions.Singleline))
-		{
-			blocks.Add(match.Groups[1].Value);
-		}
-		return blocks;
 	}
 }

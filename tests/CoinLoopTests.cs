@@ -12,10 +12,10 @@ public class CoinLoopTests
 	[Fact]
 	public void a_touch_drops_a_gift_coin_first_then_coins_up_to_the_drop_indicators_then_the_out_of_coins_dialog()
 	{
-		string data = data_folder("i\tGiftManager:GiftType:0\t1", "i\ttotal_coins\t7");
-		string output = HostRun.run(data, "wait 3\ntouch CoinDropButton\nshow\n" + repeat("touch CoinDropButton\n", 7) + "show\n"
+		string data = Saves.new_save("i:GiftManager:GiftType:0:1", "i:total_coins:7");
+		string output = HostRun.run(data, "wait 3\ntouch CoinDropButton\nshow\n" + Steps.repeat("touch CoinDropButton\n", 7) + "show\n"
 			+ "wait 4\ntouch CoinDropButton\nwait 1.5\ntouch CoinDropButton\nwait 1\nshow\nenter Collector CoinSilver(Clone)\nwait 1\nshow\nquit\n");
-		List<string> shows = show_blocks(output);
+		List<string> shows = HostRun.show_blocks(output);
 
 		// the gift coin drops first and costs no coin; its counter goes
 		Assert.Contains("CoinGift x1, CoinGold x45,", shows[0]);
@@ -42,18 +42,18 @@ public class CoinLoopTests
 	public void a_wall_coin_raises_the_walls_until_their_timer_lowers_them_and_a_landing_coin_turns_silver_by_the_bonus_odds()
 	{
 		// a board of a wall coin and two coins, the silver-on-landing bonus just upgraded to level 1
-		string data = data_folder(board("Wall", "Basic", "Basic"), "i\tChanceToChangeBasicToSilverOnLanding.level\t1");
+		string data = Saves.new_save(Saves.with(Saves.board("RedBrick", "Wall", "Basic", "Basic"), "i:ChanceToChangeBasicToSilverOnLanding.level:1"));
 		string first = HostRun.run(data, "wait 2\nenter Collector CoinWall(Clone)\ntouch CoinDropButton\nwait 1\nenter CoinLandingTrigger *\nshow\nquit\n");
 		// the dropped coin landed and turned silver; the walls are up, on their timer
-		Assert.Matches(new Regex(@"board: CoinGold x2, CoinSilver x1\n"), show_blocks(first)[0]);
-		Dictionary<string, string> prefs = player_prefs(data);
+		Assert.Matches(new Regex(@"board: CoinGold x2, CoinSilver x1\n"), HostRun.show_blocks(first)[0]);
+		Dictionary<string, string> prefs = Saves.saved_values(data);
 		Assert.Equal("2", prefs["RedBrick.CoinWall0.CoinWallState"]);
 		Assert.Equal("2", prefs["RedBrick.CoinWall1.CoinWallState"]);
 		Assert.InRange(float.Parse(prefs["RedBrick.CoinWall0.CoinWallRemainingTime"], System.Globalization.CultureInfo.InvariantCulture), 5f, 10f);
 
 		// the same player again: the walls come back up and go down when their time is over
 		HostRun.run(data, "wait 2\ntouch CoinDropButton\nwait 12\nquit\n");
-		prefs = player_prefs(data);
+		prefs = Saves.saved_values(data);
 		Assert.Equal("3", prefs["RedBrick.CoinWall0.CoinWallState"]);
 		Assert.Equal("3", prefs["RedBrick.CoinWall1.CoinWallState"]);
 		Directory.Delete(data, true);
@@ -62,10 +62,10 @@ public class CoinLoopTests
 	[Fact]
 	public void collected_coins_give_their_coins_xp_and_dozer_dollars_and_a_guttered_coin_gives_shake_points()
 	{
-		string data = data_folder(board("Dollar:DozerDollar", "XP:15", "Red", "Blue", "Basic"));
+		string data = Saves.new_save(Saves.board("RedBrick", "Dollar:DozerDollar", "XP:15", "Red", "Blue", "Basic"));
 		string output = HostRun.run(data, "wait 2\nenter Collector CoinDollar(Clone)\nenter Collector CoinXP15(Clone)\nenter Collector CoinRed(Clone)\n"
 			+ "enter Gutter CoinBlue(Clone)\nwait 3\nshow\nquit\n");
-		string shown = show_blocks(output)[0];
+		string shown = HostRun.show_blocks(output)[0];
 		Assert.Contains("board: CoinGold x1\n", shown);
 		Assert.Contains("coins: 35\n", shown);
 		Assert.Contains("dozer dollars: 11\n", shown);
@@ -80,67 +80,14 @@ public class CoinLoopTests
 	public void coins_collected_together_show_the_multi_coin_popups_and_feed_the_coin_bonus_that_turns_coins_special()
 	{
 		string data = HostRun.new_data_folder();
-		string output = HostRun.run(data, "wait 3\nenter Collector CoinGold(Clone)\nshow\n" + repeat("enter Collector CoinGold(Clone)\n", 3) + "show\n"
+		string output = HostRun.run(data, "wait 3\nenter Collector CoinGold(Clone)\nshow\n" + Steps.repeat("enter Collector CoinGold(Clone)\n", 3) + "show\n"
 			+ "wait 1.5\nshow\nquit\n");
-		List<string> shows = show_blocks(output);
+		List<string> shows = HostRun.show_blocks(output);
 		Assert.Contains("label PopupText: Single Coin!", shows[0]);
 		Assert.Contains("label PopupText: Coin Attack!", shows[1]);
 		Assert.Contains("CoinGold x41, CoinRed x1, CoinSilver x1\n", shows[1]);
 		// four coins at once: a coin of the board turned silver
 		Assert.Contains("CoinGold x40, CoinRed x1, CoinSilver x2\n", shows[2]);
 		Directory.Delete(data, true);
-	}
-
-	// a data folder whose PlayerPrefs.txt holds the given lines (TYPE<tab>KEY<tab>VALUE)
-	private static string data_folder(params string[] lines)
-	{
-		string data = HostRun.new_data_folder();
-		File.WriteAllText(Path.Combine(data, "PlayerPrefs.txt"), string.Join("\n", lines) + "\n");
-		return data;
-	}
-
-	// the saved board of the first machine: coins of the given groups (GROUP or GROUP:ITEM), already played once
-	private static string board(params string[] coins)
-	{
-		List<string> lines = new List<string> { "i\tMachine.RedBrick.FirstTimeInit\t1", "i\tItemStorage.NumCollectables.RedBrick\t" + coins.Length };
-		for (int i = 0; i < coins.Length; i++)
-		{
-			string[] ids = coins[i].Split(':');
-			string key = string.Format("s\tRedBrick.Item[{0:00}].", i);
-			lines.Add(key + "SystemID\tCoin");
-			lines.Add(key + "GroupID\t" + ids[0]);
-			lines.Add(key + "ItemID\t" + (ids.Length > 1 ? ids[1] : ""));
-		}
-		return string.Join("\n", lines);
-	}
-
-	private static Dictionary<string, string> player_prefs(string data)
-	{
-		Dictionary<string, string> prefs = new Dictionary<string, string>();
-		foreach (string line in File.ReadAllLines(Path.Combine(data, "PlayerPrefs.txt")))
-		{
-			string[] parts = line.Split('\t');
-			if (parts.Length == 3)
-			{
-				prefs[parts[1]] = parts[2];
-			}
-		}
-		return prefs;
-	}
-
-	// the text each "show" printed
-	private static List<string> show_blocks(string output)
-	{
-		List<string> blocks = new List<string>();
-		foreach (Match match in Regex.Matches(output, @"> show\n(.*?\nxp: \d+)", RegexOptions.Singleline))
-		{
-			blocks.Add(match.Groups[1].Value);
-		}
-		return blocks;
-	}
-
-	private static string repeat(string text, int count)
-	{
-		return string.Concat(System.Linq.Enumerable.Repeat(text, count));
 	}
 }

@@ -19,9 +19,9 @@ public class GiftsTests
 	[Fact]
 	public void the_daily_gift_is_a_video_then_the_reward_claimed_once_a_period()
 	{
-		string data = ReturningPlayer.copy(LEVEL_5);
-		ReturningPlayer.ab_overrides(data, "\"DailyGift.Weights.DozerDollars\": 0, \"DailyGift.Weights.SilverBurst\": 0, \"DailyGift.Weights.GiftCoins\": 0, \"DailyGift.Amounts.Coins\": 25");
-		string output = HostRun.run(data, "wait 3\ntap ContinueButton\nwait 2\ntap DailyGiftButton\nwait 1\nshow\ntap WatchVideo\nwait 3\nshow\n" +
+		string data = Saves.player_with_a_prize_on_the_board(LEVEL_5);
+		Saves.set_ab_overrides(data, "\"DailyGift.Weights.DozerDollars\": 0, \"DailyGift.Weights.SilverBurst\": 0, \"DailyGift.Weights.GiftCoins\": 0, \"DailyGift.Amounts.Coins\": 25");
+		string output = HostRun.run(data, Steps.TO_THE_BOARD + "wait 1\ntap DailyGiftButton\nwait 1\nshow\ntap WatchVideo\nwait 3\nshow\n" +
 			"tap ClaimButton\nwait 1\nshow\ntap DailyGiftButton\nwait 1\nshow\nquit\n");
 		string[] shows = Regex.Split(output, "> show\n");
 		Assert.Contains("dialogs: DailyGiftDialog\n", shows[1]);
@@ -32,10 +32,10 @@ public class GiftsTests
 		Assert.Contains("label RewardCoins: Coins!\n", shows[2]);
 		Assert.DoesNotContain("label RewardDozerDollars", shows[2]);
 		// claimed; the button gives no second gift in the period, in this session or the next
-		Assert.Equal(value(shows[2], "coins") + 25, value(shows[3], "coins"));
+		Assert.Equal(HostRun.number_after(shows[2], "\ncoins: ") + 25, HostRun.number_after(shows[3], "\ncoins: "));
 		Assert.Contains("dialogs: \n", shows[4]);
-		Assert.Contains("i\tDailyGiftSystem::RewardsCollectedCount\t1", File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")));
-		string next = HostRun.run(data, "wait 3\ntap ContinueButton\nwait 2\ntap DailyGiftButton\nwait 1\nshow\nquit\n");
+		Assert.Contains("i\tDailyGiftSystem::RewardsCollectedCount\t1", Saves.saved_text(data));
+		string next = HostRun.run(data, Steps.TO_THE_BOARD + "wait 1\ntap DailyGiftButton\nwait 1\nshow\nquit\n");
 		Assert.Contains("dialogs: \n", Regex.Split(next, "> show\n")[1]);
 		Assert.DoesNotContain("Exception:", output.Replace("SocketException", ""));
 		Directory.Delete(data, true);
@@ -44,9 +44,9 @@ public class GiftsTests
 	[Fact]
 	public void coins_spent_spawn_the_mystery_box_whose_reward_is_doubled_after_a_video()
 	{
-		string data = ReturningPlayer.copy(with(LEVEL_5, "i:MysteryBoxManager::CoinCounter:99"));
-		ReturningPlayer.ab_overrides(data, MYSTERY_BOX_DOZER_DOLLARS);
-		string output = HostRun.run(data, "wait 3\ntap ContinueButton\nwait 2\ntouch CoinDropButton\nwait 1\nshow\nenter Collector MysteryBox(Clone)\nwait 1\nshow\n" +
+		string data = Saves.player_with_a_prize_on_the_board(Saves.with(LEVEL_5, "i:MysteryBoxManager::CoinCounter:99"));
+		Saves.set_ab_overrides(data, MYSTERY_BOX_DOZER_DOLLARS);
+		string output = HostRun.run(data, Steps.TO_THE_BOARD + "wait 1\ntouch CoinDropButton\nwait 1\nshow\nenter Collector MysteryBox(Clone)\nwait 1\nshow\n" +
 			"tap DoubleButton\nwait 3\nshow\ntap CollectDoubleButton\nwait 1\nshow\nquit\n");
 		string[] shows = Regex.Split(output, "> show\n");
 		// the hundredth coin spent spawns the box
@@ -55,8 +55,8 @@ public class GiftsTests
 		Assert.Contains("label RewardDozerDollars: Dozer Dollars!\n", shows[2]);
 		Assert.DoesNotContain("MysteryBox x1", shows[2]);
 		Assert.Contains("dialogs: MysteryBoxVideoDialog\n", shows[3]);
-		Assert.Equal(value(shows[3], "dozer dollars") + 6, value(shows[4], "dozer dollars"));
-		Assert.Contains("i\tMysteryBoxManager::RewardsCollectedCount\t1", File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")));
+		Assert.Equal(HostRun.number_after(shows[3], "\ndozer dollars: ") + 6, HostRun.number_after(shows[4], "\ndozer dollars: "));
+		Assert.Contains("i\tMysteryBoxManager::RewardsCollectedCount\t1", Saves.saved_text(data));
 		Assert.DoesNotContain("Exception:", output.Replace("SocketException", ""));
 		Directory.Delete(data, true);
 	}
@@ -64,22 +64,22 @@ public class GiftsTests
 	[Fact]
 	public void the_mystery_box_waits_for_its_level_and_its_daily_cap_and_without_the_video_gives_the_base_reward()
 	{
-		string drop = "wait 3\ntap ContinueButton\nwait 2\ntouch CoinDropButton\nwait 1\nshow\nquit\n";
+		string drop = Steps.TO_THE_BOARD + "wait 1\ntouch CoinDropButton\nwait 1\nshow\nquit\n";
 		// below the unlock level (4) no box spawns, the coins spent are not counted
-		string locked = ReturningPlayer.copy("i:Player.Level:3", "i:current_xp:100", "i:Player.PrevLevelXp:90", "i:Player.NextLevelXp:200", "i:MysteryBoxManager::CoinCounter:99");
+		string locked = Saves.player_with_a_prize_on_the_board("i:Player.Level:3", "i:current_xp:100", "i:Player.PrevLevelXp:90", "i:Player.NextLevelXp:200", "i:MysteryBoxManager::CoinCounter:99");
 		Assert.DoesNotContain("MysteryBox x1", HostRun.run(locked, drop));
-		Assert.Contains("i\tMysteryBoxManager::CoinCounter\t99", File.ReadAllText(Path.Combine(locked, "PlayerPrefs.txt")));
+		Assert.Contains("i\tMysteryBoxManager::CoinCounter\t99", Saves.saved_text(locked));
 		// five boxes already collected today: the cap
-		string capped = ReturningPlayer.copy(with(LEVEL_5, "i:MysteryBoxManager::CoinCounter:99", "i:MysteryBoxManager::RewardsCollectedCount:5",
+		string capped = Saves.player_with_a_prize_on_the_board(Saves.with(LEVEL_5, "i:MysteryBoxManager::CoinCounter:99", "i:MysteryBoxManager::RewardsCollectedCount:5",
 			"s:MysteryBoxManager::LastResetDate:" + DateTime.UtcNow.ToBinary()));
 		Assert.DoesNotContain("MysteryBox x1", HostRun.run(capped, drop));
 		// collected, the base reward
-		string data = ReturningPlayer.copy(with(LEVEL_5, "i:MysteryBoxManager::CoinCounter:99"));
-		ReturningPlayer.ab_overrides(data, MYSTERY_BOX_DOZER_DOLLARS);
-		string[] shows = Regex.Split(HostRun.run(data, "wait 3\ntap ContinueButton\nwait 2\ntouch CoinDropButton\nwait 1\nenter Collector MysteryBox(Clone)\nwait 1\n" +
+		string data = Saves.player_with_a_prize_on_the_board(Saves.with(LEVEL_5, "i:MysteryBoxManager::CoinCounter:99"));
+		Saves.set_ab_overrides(data, MYSTERY_BOX_DOZER_DOLLARS);
+		string[] shows = Regex.Split(HostRun.run(data, Steps.TO_THE_BOARD + "wait 1\ntouch CoinDropButton\nwait 1\nenter Collector MysteryBox(Clone)\nwait 1\n" +
 			"show\ntap CollectButton\nwait 1\nshow\nquit\n"), "> show\n");
 		Assert.Contains("dialogs: MysteryBoxDialog\n", shows[1]);
-		Assert.Equal(value(shows[1], "dozer dollars") + 3, value(shows[2], "dozer dollars"));
+		Assert.Equal(HostRun.number_after(shows[1], "\ndozer dollars: ") + 3, HostRun.number_after(shows[2], "\ndozer dollars: "));
 		Directory.Delete(locked, true);
 		Directory.Delete(capped, true);
 		Directory.Delete(data, true);
@@ -88,14 +88,14 @@ public class GiftsTests
 	[Fact]
 	public void a_spin_from_a_video_turns_the_wheel_to_a_reward_and_bought_spins_answered_unpaid_give_none()
 	{
-		string data = ReturningPlayer.copy(LEVEL_5);
+		string data = Saves.player_with_a_prize_on_the_board(LEVEL_5);
 		string rewards = "";
 		for (int i = 1; i <= 8; i++)
 		{
 			rewards += (i > 1 ? ", " : "") + "\"FortuneWheel.Rewards.Reward" + i + ".Type\": \"PremiumCurrency\", \"FortuneWheel.Rewards.Reward" + i + ".Value\": 4";
 		}
-		ReturningPlayer.ab_overrides(data, rewards);
-		string output = HostRun.run(data, "wait 3\ntap ContinueButton\nwait 2\ntap SpinWheelButton\nwait 1\ntap WheelSpinButton\nwait 1\ntap WheelBuyButton\nwait 2\nshow\n" +
+		Saves.set_ab_overrides(data, rewards);
+		string output = HostRun.run(data, Steps.TO_THE_BOARD + "wait 1\ntap SpinWheelButton\nwait 1\ntap WheelSpinButton\nwait 1\ntap WheelBuyButton\nwait 2\nshow\n" +
 			"tap WheelVideoButton\nwait 2\nshow\ntap WheelSpinButton\nwait 4\nshow\ntap WheelCloseButton\nwait 1\nshow\nquit\n");
 		string[] shows = Regex.Split(output, "> show\n");
 		// no spins: a spin turns nothing, the purchase answered unpaid gives none
@@ -106,9 +106,9 @@ public class GiftsTests
 		Assert.Contains("[AdColony] showing incentivized AdColony_SpinWheel", shows[1]);
 		Assert.Contains("label SpinWheelSpinsAmount: 1\n", shows[2]);
 		Assert.Contains("label SpinWheelSpinsAmount: 0\n", shows[3]);
-		Assert.Equal(value(shows[2], "dozer dollars") + 4, value(shows[3], "dozer dollars"));
+		Assert.Equal(HostRun.number_after(shows[2], "\ndozer dollars: ") + 4, HostRun.number_after(shows[3], "\ndozer dollars: "));
 		Assert.Contains("dialogs: \n", shows[4]);
-		string prefs = File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt"));
+		string prefs = Saves.saved_text(data);
 		Assert.Contains("i\tPlayerResource.WheelTokens.Amount\t0", prefs);
 		Assert.Contains("i\tSpinWheelManager::VideosWatched\t1", prefs);
 		Assert.DoesNotContain("Exception:", output.Replace("SocketException", ""));
@@ -118,12 +118,12 @@ public class GiftsTests
 	[Fact]
 	public void during_a_season_the_daily_prize_spawns_the_seasonal_prize_which_collected_opens_its_reward_hunt()
 	{
-		string data = ReturningPlayer.copy(LEVEL_5);
-		string commands = "wait 3\ntap ContinueButton\nwait 2\ntap SeasonalPrizeButton\nwait 1\nshow\nenter Collector SeasonalPrizeTheme01(Clone)\nwait 1\nshow\n" +
+		string data = Saves.player_with_a_prize_on_the_board(LEVEL_5);
+		string commands = Steps.TO_THE_BOARD + "wait 1\ntap SeasonalPrizeButton\nwait 1\nshow\nenter Collector SeasonalPrizeTheme01(Clone)\nwait 1\nshow\n" +
 			"tap CloseButton\nwait 1\nshow\nquit\n";
 		// no season running: no daily prize
 		Assert.DoesNotContain("SeasonalPrizeTheme01 x1", HostRun.run(data, commands));
-		ReturningPlayer.ab_overrides(data, "\"SEASONAL_CONTENT_DETAILS_THEME\": 1, \"SEASONAL_CONTENT_DETAILS_START_DATE\": \"2020-01-01\", \"SEASONAL_CONTENT_DETAILS_END_DATE\": \"2099-12-31\"");
+		Saves.set_ab_overrides(data, "\"SEASONAL_CONTENT_DETAILS_THEME\": 1, \"SEASONAL_CONTENT_DETAILS_START_DATE\": \"2020-01-01\", \"SEASONAL_CONTENT_DETAILS_END_DATE\": \"2099-12-31\"");
 		string output = HostRun.run(data, commands);
 		string[] shows = Regex.Split(output, "> show\n");
 		Assert.Matches(new Regex(@"board: .*SeasonalPrizeTheme01 x1"), shows[1]);
@@ -131,58 +131,8 @@ public class GiftsTests
 		Assert.Contains("label Title: Holiday Hunt\n", shows[2]);
 		Assert.DoesNotContain("SeasonalPrizeTheme01 x1", shows[2]);
 		Assert.Contains("dialogs: \n", shows[3]);
-		Assert.Contains("SeasonalContent.DailySpawnResetDate", File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")));
+		Assert.Contains("SeasonalContent.DailySpawnResetDate", Saves.saved_text(data));
 		Assert.DoesNotContain("Exception:", output.Replace("SocketException", ""));
 		Directory.Delete(data, true);
-	}
-
-	private static string[] with(string[] values, params string[] more)
-	{
-		string[] all = new string[values.Length + more.Length];
-		values.CopyTo(all, 0);
-		more.CopyTo(all, values.Length);
-		return all;
-	}
-
-	// a number that show printed ("coins: 30")
-	public static int value(string show, string name)
-	{
-		return int.Parse(Regex.Match(show, "^" + name + ": (-?\\d+)$", RegexOptions.Multiline).Groups[1].Value);
-	}
-}
-
-// A returning player: one who went through the first-time tutorial (made once, then copied for each test), with the
-// given saved values (TYPE:KEY:VALUE, the key may hold "::"), as a longer play would have saved them
-public static class ReturningPlayer
-{
-	private static readonly Lazy<string> s_base = new Lazy<string>(Steps.player_with_a_prize_on_the_board);
-
-	public static string copy(params string[] values)
-	{
-		string data = HostRun.new_data_folder();
-		foreach (string file in Directory.GetFiles(s_base.Value))
-		{
-			File.Copy(file, Path.Combine(data, Path.GetFileName(file)));
-		}
-		string prefs = Path.Combine(data, "PlayerPrefs.txt");
-		string text = File.ReadAllText(prefs);
-		foreach (string value in values)
-		{
-			int first = value.IndexOf(':');
-			int last = value.LastIndexOf(':');
-			string type = value.Substring(0, first);
-			string key = value.Substring(first + 1, last - first - 1);
-			string line = type + "\t" + key + "\t" + value.Substring(last + 1);
-			Regex existing = new Regex("^" + type + "\t" + Regex.Escape(key) + "\t.*$", RegexOptions.Multiline);
-			text = existing.IsMatch(text) ? existing.Replace(text, line) : text.TrimEnd('\n') + "\n" + line + "\n";
-		}
-		File.WriteAllText(prefs, text);
-		return data;
-	}
-
-	// the player's A/B values (the game's override file): JSON members
-	public static void ab_overrides(string data, string members)
-	{
-		File.WriteAllText(Path.Combine(data, "ABVariableOverrides.json"), "{ " + members + " }");
 	}
 }

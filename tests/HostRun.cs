@@ -1,10 +1,12 @@
 // Test helper: runs the built host program (host.dll beside the tests) as its own process, as a player would start
-// it, on a data folder, feeding commands on standard input; returns what it printed (standard output and error).
+// it, on a data folder, feeding commands on standard input; returns what it printed (standard output and error), and
+// reads the state each "show" printed. Steps: the commands a player gives again and again in the tests.
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Text;
+using System.Text.RegularExpressions;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -26,8 +28,11 @@ public static class HostRun
 	}
 
 	// runs the host with the given options and commands (one a line), and the given settings (environment variables)
-	// added to the test's own; returns standard output and error
-	public static string run(string data_folder, string commands, string options = "", IDictionary<string, string> settings = null)
+	// added to the test's own; returns standard output and error. With kill_at_line, the host is ended without quitting
+	// (as when the app is killed) once it has printed a line starting with that text kill_at_count times; what it
+	// printed until then is returned.
+	public static string run(string data_folder, string commands, string options = "", IDictionary<string, string> settings = null,
+		string kill_at_line = null, int kill_at_count = 1)
 	{
 		string host = Path.Combine(AppContext.BaseDirectory, "host.dll");
 		ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + host + "\" --data \"" + data_folder + "\" " + options)
@@ -47,7 +52,8 @@ public static class HostRun
 		}
 		using (Process process = Process.Start(start))
 		{
-			Task<string> output = process.StandardOutput.ReadToEndAsync();
+			Task<string> output = kill_at_line == null ? process.StandardOutput.ReadToEndAsync()
+				: Task.Run(() => output_until_line(process.StandardOutput, kill_at_line, kill_at_count));
 			Task<string> error = process.StandardError.ReadToEndAsync();
 			foreach (string line in commands.TrimEnd('\n').Split('\n'))
 			{
@@ -59,6 +65,18 @@ public static class HostRun
 					Thread.Sleep(pause);
 				}
 			}
+			if (kill_at_line != null)
+			{
+				// the input is left open: at its end the host would quit
+				bool printed = output.Wait(TIMEOUT_MS);
+				process.Kill(true);
+				process.WaitForExit();
+				if (!printed)
+				{
+					throw new TimeoutException("the host did not print \"" + kill_at_line + "\" in time:\n" + error.Result);
+				}
+				return output.Result + error.Result;
+			}
 			process.StandardInput.Close();
 			if (!process.WaitForExit(TIMEOUT_MS))
 			{
@@ -67,5 +85,58 @@ public static class HostRun
 			}
 			return output.Result + error.Result;
 		}
+	}
+
+	// the lines read up to the count-th one starting with the text
+	private static string output_until_line(StreamReader reader, string line_start, int count)
+	{
+		StringBuilder output = new StringBuilder();
+		string line;
+		while ((line = reader.ReadLine()) != null)
+		{
+			output.Append(line).Append('\n');
+			if (line.StartsWith(line_start) && --count == 0)
+			{
+				break;
+			}
+		}
+		return output.ToString();
+	}
+
+	// the text each "show" printed, from its screen to its XP
+	public static List<string> show_blocks(string output)
+	{
+		List<string> blocks = new List<string>();
+		foreach (Match match in Regex.Matches(output, @"> show\n(.*?\nxp: \d+)", RegexOptions.Singleline))
+		{
+			blocks.Add(match.Groups[1].Value);
+		}
+		return blocks;
+	}
+
+	// the number after the text in what a show printed, e.g. ("\ncoins: ") or ("CoinGold x"); 0 if the text is not there
+	public static int number_after(string show, string text)
+	{
+		Match match = Regex.Match(show, Regex.Escape(text) + @"(-?\d+)");
+		return match.Success ? int.Parse(match.Groups[1].Value) : 0;
+	}
+}
+
+// What a player does again and again in these tests.
+public static class Steps
+{
+	// a new player's first-time tutorial: a coin dropped and collected, the initial prize collected, every screen tapped
+	public const string FTUE = "wait 3\ntouch CoinDropButton\nwait 1\nenter Collector CoinGold(Clone)\nwait 1\ntap OK\nwait 1\n" +
+		"enter Collector BearPink(Clone)\nwait 1\ntap OK\nwait 1\ntap OK\nwait 1\n";
+
+	// a returning player's way to the board: the welcome screen's continue button
+	public const string TO_THE_BOARD = "wait 3\ntap ContinueButton\nwait 1\n";
+
+	// two runs of six coins collected together: the coin bonus counter reaches its requirement, a special item drops
+	public static readonly string SPECIAL_DROP = repeat(repeat("enter Collector CoinGold(Clone)\n", 6) + "wait 1.5\n", 2);
+
+	public static string repeat(string text, int times)
+	{
+		return new StringBuilder().Insert(0, text, times).ToString();
 	}
 }

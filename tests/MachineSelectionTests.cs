@@ -13,7 +13,7 @@ public class MachineSelectionTests
 	{
 		string data = level_24_player();
 		string output = HostRun.run(data,
-			"wait 3\ntap ContinueButton\nwait 1\ntap MachinesButton\nwait 2\nshow\ntap Close\nwait 1\ntap CasinoColumn/Machine\nwait 1\nshow\n" +
+			Steps.TO_THE_BOARD + "tap MachinesButton\nwait 2\nshow\ntap Close\nwait 1\ntap CasinoColumn/Machine\nwait 1\nshow\n" +
 			"tap RedBrickColumn/Machine\nwait 2\nshow\nenter Collector BearBlue(Clone)\nwait 4\nshow\n" +
 			"tap MachinesButton\nwait 2\ntap CasinoColumn/Machine\nwait 2\nshow\ntap OK\nwait 1\ntap MachinesButton\nwait 2\n" +
 			"tap RedBrickColumn/Machine\nwait 2\nshow\nquit\n");
@@ -50,14 +50,14 @@ public class MachineSelectionTests
 		// the A/B buckets of this player: the layout without the HUD menu, the Chip Dozer enabled; the dozers-added
 		// dialog of level 8 already seen
 		string data = level_24_player("i:AB.CasinoEnabled:1", "i:MachineUnlock.EverShownDozersAddedDialog:1");
-		File.WriteAllText(Path.Combine(data, "ABVariableOverrides.json"), "{ \"HUD_MENU_ENABLED\": false }");
-		string output = HostRun.run(data, "wait 3\ntap ContinueButton\nwait 1\nenter Collector BearBlue(Clone)\nwait 1\nshow\n" +
+		Saves.set_ab_overrides(data, "\"HUD_MENU_ENABLED\": false");
+		string output = HostRun.run(data, Steps.TO_THE_BOARD + "enter Collector BearBlue(Clone)\nwait 1\nshow\n" +
 			"tap Play\nwait 2\nshow\nquit\n");
 		string[] shows = Regex.Split(output, "> show\n");
 		Assert.Contains("dialogs: ChipDozerUnlockedDialog(Clone)\n", shows[1]);
 		Assert.Contains("label Text: You unlocked the Chip Dozer!\n", shows[1]);
 		Assert.Contains("screen: MachineSelect\n", shows[2]);
-		Assert.Contains("i\tMachineUnlock.Casino.DialogShown\t1", File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")));
+		Assert.Contains("i\tMachineUnlock.Casino.DialogShown\t1", Saves.saved_text(data));
 		Directory.Delete(data, true);
 	}
 
@@ -66,10 +66,7 @@ public class MachineSelectionTests
 	// plus the given saved values
 	private static string level_24_player(params string[] more_values)
 	{
-		string data = Steps.player_with_a_prize_on_the_board();
-		Steps.set_saved_values(data, "i:Player.Level:24", "i:current_xp:2019", "i:Player.PrevLevelXp:1902", "i:Player.NextLevelXp:2020");
-		File.AppendAllText(Path.Combine(data, "PlayerPrefs.txt"), "i\tRateUsSystem::Rated\t1\n");
-		Steps.set_saved_values(data, more_values);
-		return data;
+		return Saves.player_with_a_prize_on_the_board(Saves.with(new[] { "i:Player.Level:24", "i:current_xp:2019", "i:Player.PrevLevelXp:1902",
+			"i:Player.NextLevelXp:2020", "i:RateUsSystem::Rated:1" }, more_values));
 	}
 }

@@ -9,9 +9,6 @@ using Xunit;
 // collected, the level, the wallet) is written to the data folder's PlayerPrefs.txt before the run.
 public class PrizesAndPuzzlesTests
 {
-	// two runs of six coins collected together: the coin bonus drops a special, the prize drop that a puzzle piece takes
-	private static readonly string SPECIAL_DROP = Steps.SPECIAL_DROP;
-	private const string CONTINUE = "wait 3\ntap ContinueButton\nwait 1\n";
 	// the player at the level that unlocks the puzzles, whose next prize drop is a piece of the first board
 	private static readonly string[] PUZZLES_UNLOCKED =
 	{
@@ -23,12 +20,12 @@ public class PrizesAndPuzzlesTests
 	public void a_collected_prize_is_counted_a_full_tier_pays_its_bonus_an_upgrade_raises_it_for_dozer_dollars_and_a_sold_prize_pays_coins()
 	{
 		// the Watch line one prize short of its first tier, that prize on the board; every Bear at 7, its tier held at 6
-		string data = returning_player(board("Prize:Watch:White", "Coin:Basic:"), "i:collectable.Watch.0:1", "i:collectable.Watch.1:1",
+		string data = Saves.returning_player_with_board("RedBrick", new[] { "Prize:Watch:White", "Basic" }, "i:collectable.Watch.0:1", "i:collectable.Watch.1:1",
 			"i:collectable.Watch.2:1", "i:collectable.Bear.0:7", "i:collectable.Bear.1:7", "i:collectable.Bear.2:7", "i:collectable.Bear.3:7");
-		string output = HostRun.run(data, CONTINUE + "enter Collector WatchWhite(Clone)\nwait 3\nshow\n"
+		string output = HostRun.run(data, Steps.TO_THE_BOARD + "enter Collector WatchWhite(Clone)\nwait 3\nshow\n"
 			+ "tap BearPrizes/UpgradeButton\nwait 1\nshow\ntap UnlockTierButton\nwait 1\nshow\n"
 			+ "tap BearPrizes/Prize1\nwait 1\nshow\ntap SellButton\nwait 1\nshow\nquit\n");
-		List<string> shows = show_blocks(output);
+		List<string> shows = HostRun.show_blocks(output);
 
 		// the prize counted (+XP), its line's first tier complete: the Prize screen opens on it
 		Assert.Contains("screen: Prize\ndialogs: CollectionsManagerDialogBaked(Clone)\n", shows[0]);
@@ -48,7 +45,7 @@ public class PrizesAndPuzzlesTests
 		Assert.Contains("label BearTier: Tier 6\n", shows[4]);
 
 		// the tiers' bonuses: Watch's at 1, Bear's raised to 7 by the upgrade and back to 6
-		Dictionary<string, string> prefs = player_prefs(data);
+		Dictionary<string, string> prefs = Saves.saved_values(data);
 		Assert.Equal("1", prefs["collectable.Watch.3"]);
 		Assert.Equal("1", prefs["SpecialDropFrequencyModifier.level"]);
 		Assert.Equal("7", prefs["ChanceToChangeBasicToSilverOnLanding.highest_level"]);
@@ -60,13 +57,13 @@ public class PrizesAndPuzzlesTests
 	[Fact]
 	public void puzzle_pieces_spawn_by_the_counter_and_the_timer_fill_their_board_a_board_unlocks_or_spawns_for_dozer_dollars_and_a_full_board_pays()
 	{
-		string data = returning_player(board(coins(14)), add(PUZZLES_UNLOCKED, NEXT_DROP_A_PIECE));
-		string output = HostRun.run(data, CONTINUE + SPECIAL_DROP + "show\nenter Collector PuzzleTicket\nwait 2\nshow\n"
+		string data = Saves.returning_player_with_board("RedBrick", Saves.coins(14), Saves.with(PUZZLES_UNLOCKED, NEXT_DROP_A_PIECE));
+		string output = HostRun.run(data, Steps.TO_THE_BOARD + Steps.SPECIAL_DROP + "show\nenter Collector PuzzleTicket\nwait 2\nshow\n"
 			+ "tap TicketPiece\nwait 1\nshow\ntap CloseButton\nwait 1\n"
 			+ "tap HorseFrenzyButton\nwait 1\nshow\ntap UnlockPuzzleButton\nwait 1\nshow\n"
 			+ "tap HorseFrenzyCloseButton\nwait 1\ntap CarnivalButton\nwait 1\ntap HorseFrenzyButton\nwait 1\nshow\ntap SpawnPieceButton\nwait 1\nshow\n"
 			+ "tap PuzzlesBackButton\nwait 1\nenter Collector PuzzleHorse\nenter Collector PuzzleSaddle\nwait 1\nshow\nquit\n");
-		List<string> shows = show_blocks(output);
+		List<string> shows = HostRun.show_blocks(output);
 
 		// the counter's piece takes the prize drop; collected, it fills its board, shown with the board's dialog
 		Assert.Matches(new Regex(@"board: .*PuzzleTicket x1"), shows[0]);
@@ -89,26 +86,26 @@ public class PrizesAndPuzzlesTests
 		Assert.Contains("label HorseFrenzyComplete: 100% complete\n", shows[7]);
 		Assert.Contains("dozer dollars: 5\n", shows[7]);
 		Assert.EndsWith("xp: 125", shows[7]);
-		Dictionary<string, string> prefs = player_prefs(data);
+		Dictionary<string, string> prefs = Saves.saved_values(data);
 		Assert.Equal("1", prefs["Puzzle.carnivala_Ticket"]);
 		Assert.Equal("0", prefs["Puzzle.HF.Lock"]);
 		Directory.Delete(data, true);
 
 		// an unlocked board's timer spawns its piece when its time is up
-		data = returning_player(board(coins(2)), add(PUZZLES_UNLOCKED, "i:Puzzle.HF.Lock:0", "f:Puzzle.HF.Timer:1798"));
-		Assert.Matches(new Regex(@"board: .*PuzzleHorse x1"), show_blocks(HostRun.run(data, CONTINUE + "wait 2\nshow\nquit\n"))[0]);
+		data = Saves.returning_player_with_board("RedBrick", Saves.coins(2), Saves.with(PUZZLES_UNLOCKED, "i:Puzzle.HF.Lock:0", "f:Puzzle.HF.Timer:1798"));
+		Assert.Matches(new Regex(@"board: .*PuzzleHorse x1"), HostRun.show_blocks(HostRun.run(data, Steps.TO_THE_BOARD + "wait 2\nshow\nquit\n"))[0]);
 		Directory.Delete(data, true);
 	}
 
 	[Fact]
 	public void dozer_dollars_buy_the_next_piece_on_impulse_and_save_a_guttered_piece_back_onto_the_board()
 	{
-		string data = returning_player(board(coins(14)), add(PUZZLES_UNLOCKED, NEXT_DROP_A_PIECE));
-		string output = HostRun.run(data, CONTINUE + SPECIAL_DROP + "enter Collector PuzzleTicket\nwait 2\n"
+		string data = Saves.returning_player_with_board("RedBrick", Saves.coins(14), Saves.with(PUZZLES_UNLOCKED, NEXT_DROP_A_PIECE));
+		string output = HostRun.run(data, Steps.TO_THE_BOARD + Steps.SPECIAL_DROP + "enter Collector PuzzleTicket\nwait 2\n"
 			+ "tap CarnivalCloseButton\nwait 1\nshow\ntap BuyPieceButton\nwait 1\nshow\n"
 			+ "tap CarnivalCloseButton\nwait 1\ntap PuzzlesBackButton\nwait 1\nenter Gutter PuzzleBalloon\nwait 1\nshow\n"
 			+ "tap ImpulseSaveButton\nwait 1\nshow\ntap SaveItemButton\nwait 1\nshow\nquit\n");
-		List<string> shows = show_blocks(output);
+		List<string> shows = HostRun.show_blocks(output);
 
 		// closing the board of the piece just collected offers the next piece
 		Assert.Contains("dialogs: PuzzleCarnivalScrollBase(Clone), CarnivalPuzzle, ImpulseSpawnPuzzlePieceDialog\n", shows[0]);
@@ -131,18 +128,18 @@ public class PrizesAndPuzzlesTests
 	public void without_the_dozer_dollars_a_tier_upgrade_a_board_unlock_an_impulse_spawn_and_an_impulse_save_open_the_not_enough_dialog()
 	{
 		// the Watch line one prize short of its first tier (its bonus, a drop more before the next piece: one more count)
-		string data = returning_player(board(add(coins(14), "Prize:Watch:White", "Prize:Bear:Blue")), add(PUZZLES_UNLOCKED,
+		string data = Saves.returning_player_with_board("RedBrick", Saves.with(Saves.coins(14), "Prize:Watch:White", "Prize:Bear:Blue"), Saves.with(PUZZLES_UNLOCKED,
 			"i:Puzzle.carnivala_spawn_counter:3", "i:total_dozer_dollars:2", "i:dozer_dollars_unlocked:1", "i:collectable.Watch.0:1",
 			"i:collectable.Watch.1:1", "i:collectable.Watch.2:1"));
 		string not_enough = "wait 1\nshow\ntap CloseButton\nwait 1\n";
-		string output = HostRun.run(data, CONTINUE + "enter Collector WatchWhite(Clone)\nwait 3\ntap WatchPrizes/UpgradeButton\nwait 1\ntap UnlockTierButton\n"
+		string output = HostRun.run(data, Steps.TO_THE_BOARD + "enter Collector WatchWhite(Clone)\nwait 3\ntap WatchPrizes/UpgradeButton\nwait 1\ntap UnlockTierButton\n"
 			+ not_enough + "tap PrizesPuzzlesButton\nwait 1\ntap CarnivalButton\nwait 1\ntap HorseFrenzyButton\nwait 1\ntap UnlockPuzzleButton\n" + not_enough
-			+ "tap CarnivalCloseButton\nwait 1\ntap PuzzlesBackButton\nwait 1\n" + SPECIAL_DROP + "enter Collector PuzzleTicket\nwait 2\n"
+			+ "tap CarnivalCloseButton\nwait 1\ntap PuzzlesBackButton\nwait 1\n" + Steps.SPECIAL_DROP + "enter Collector PuzzleTicket\nwait 2\n"
 			+ "tap CarnivalCloseButton\nwait 1\ntap BuyPieceButton\n" + not_enough
 			+ "tap NoThanksButton\nwait 1\ntap CarnivalCloseButton\nwait 1\ntap PuzzlesBackButton\nwait 1\n"
 			+ "enter Gutter BearBlue(Clone)\nwait 1\ntap ImpulseSaveButton\nwait 1\ntap SaveItemButton\n" + not_enough
 			+ "tap NoThanksButton\nwait 1\nshow\nquit\n");
-		List<string> shows = show_blocks(output);
+		List<string> shows = HostRun.show_blocks(output);
 
 		Assert.Equal(5, shows.Count);
 		for (int i = 0; i < 4; i++)
@@ -154,81 +151,9 @@ public class PrizesAndPuzzlesTests
 		// nothing was bought: the tier limit, the board's lock, no piece spawned, the prize not saved
 		Assert.DoesNotContain("PuzzleBalloon", shows[2]);
 		Assert.DoesNotContain("BearBlue", shows[4]);
-		Dictionary<string, string> prefs = player_prefs(data);
+		Dictionary<string, string> prefs = Saves.saved_values(data);
 		Assert.Equal("0", prefs.GetValueOrDefault("collectable.Watch.::TierUnlock", "0"));
 		Assert.Equal("1", prefs.GetValueOrDefault("Puzzle.HF.Lock", "1"));
 		Directory.Delete(data, true);
-	}
-
-	// a data folder of a player who finished the first-time tutorial, with the given board and saved values
-	// (TYPE:KEY:VALUE, TYPE i, f or s)
-	private static string returning_player(string[] board_lines, params string[] values)
-	{
-		string data = HostRun.new_data_folder();
-		List<string> lines = new List<string> { "i\tftue_tutorial_section\t4", "i\tMachine.RedBrick.FirstTimeInit\t1" };
-		lines.AddRange(board_lines);
-		foreach (string value in values)
-		{
-			lines.Add(string.Join("\t", value.Split(new char[] { ':' }, 3)));
-		}
-		File.WriteAllText(Path.Combine(data, "PlayerPrefs.txt"), string.Join("\n", lines) + "\n");
-		return data;
-	}
-
-	// the saved board of the first machine: items SYSTEM:GROUP:ITEM
-	private static string[] board(params string[] items)
-	{
-		List<string> lines = new List<string> { "i\tItemStorage.NumCollectables.RedBrick\t" + items.Length };
-		for (int i = 0; i < items.Length; i++)
-		{
-			string[] ids = items[i].Split(':');
-			string key = string.Format("s\tRedBrick.Item[{0:00}].", i);
-			lines.Add(key + "SystemID\t" + ids[0]);
-			lines.Add(key + "GroupID\t" + ids[1]);
-			lines.Add(key + "ItemID\t" + ids[2]);
-		}
-		return lines.ToArray();
-	}
-
-	private static string[] coins(int count)
-	{
-		string[] coins = new string[count];
-		for (int i = 0; i < count; i++)
-		{
-			coins[i] = "Coin:Basic:";
-		}
-		return coins;
-	}
-
-	private static string[] add(string[] first, params string[] more)
-	{
-		List<string> all = new List<string>(first);
-		all.AddRange(more);
-		return all.ToArray();
-	}
-
-	private static Dictionary<string, string> player_prefs(string data)
-	{
-		Dictionary<string, string> prefs = new Dictionary<string, string>();
-		foreach (string line in File.ReadAllLines(Path.Combine(data, "PlayerPrefs.txt")))
-		{
-			string[] parts = line.Split('\t');
-			if (parts.Length == 3)
-			{
-				prefs[parts[1]] = parts[2];
-			}
-		}
-		return prefs;
-	}
-
-	// the text each "show" printed
-	private static List<string> show_blocks(string output)
-	{
-		List<string> blocks = new List<string>();
-		foreach (Match match in Regex.Matches(output, @"> show\n(.*?\nxp: \d+)", RegexOptions.Singleline))
-		{
-			blocks.Add(match.Groups[1].Value);
-		}
-		return blocks;
 	}
 }

@@ -23,19 +23,19 @@ public class ProgressionTests
 		// the XP coin: 50 XP, level 2 (40 XP) with 11 of the next 60, the level-up popup, and the first of the machine's
 		// level bonuses (25 coins) paid
 		Assert.Matches(new Regex(@"board: .*CoinXP50 x1"), shows[2]);
-		int coins_before = coins(shows[2]);
+		int coins_before = HostRun.number_after(shows[2], "\ncoins: ");
 		Assert.Contains("level: 2\n", shows[3]);
 		Assert.Contains("xp: 51\n", shows[3]);
 		Assert.Contains("label LevelLabel: Level 2\n", shows[3]);
 		Assert.Contains("label XPLabel: XP 18%\n", shows[3]);
 		Assert.Contains("label PopupText: Level Up!\n", shows[3]);
 		Assert.Contains("label PopupLevelLabel: Level 2\n", shows[3]);
-		Assert.Equal(coins_before + 25, coins(shows[3]));
+		Assert.Equal(coins_before + 25, HostRun.number_after(shows[3], "\ncoins: "));
 
 		// the popup goes after its time; the level is saved with the game
 		Assert.DoesNotContain("Level Up!", shows[4]);
 		Assert.DoesNotContain("Exception:", output.Replace("SocketException", ""));
-		Assert.Contains("i\tPlayer.Level\t2", File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")));
+		Assert.Contains("i\tPlayer.Level\t2", Saves.saved_text(data));
 		Directory.Delete(data, true);
 	}
 
@@ -48,18 +48,18 @@ public class ProgressionTests
 		string first = HostRun.run(data, Steps.FTUE + Steps.repeat("touch CoinDropButton\nwait 0.5\n", 10) + "show\nwait 30\nshow\nquit\n");
 		string[] shows = Regex.Split(first, "> show\n");
 		Assert.Matches(new Regex(@"label RegenCountdownLabel: Next coin in 0:\d\d\n"), shows[1]);
-		int coins_at_quit = coins(shows[2]);
-		Assert.Equal(coins(shows[1]) + 1, coins_at_quit);
+		int coins_at_quit = HostRun.number_after(shows[2], "\ncoins: ");
+		Assert.Equal(HostRun.number_after(shows[1], "\ncoins: ") + 1, coins_at_quit);
 		Assert.True(coins_at_quit < 30);
 
 		// five minutes away (the saved logoff time): a coin a minute, shown on the welcome screen with the rates and the limit
-		set_logoff_minutes_ago(data, 5);
+		Saves.set_saved_values(data, "s:logoff_time:" + DateTime.Now.AddMinutes(-5).ToBinary());
 		string second = HostRun.run(data, "wait 3\nshow\ntap ContinueButton\nwait 1\nshow\nquit\n");
 		shows = Regex.Split(second, "> show\n");
 		Assert.Contains("dialogs: WelcomeDialog(Clone)\n", shows[1]);
 		Assert.Contains("label WelcomeText: While you were offline you gained 5 coins.\n", shows[1]);
 		Assert.Contains("label RegenRatesText: 60 Seconds 30 Seconds 30 Coins\n", shows[1]);
-		Assert.Equal(coins_at_quit + 5, coins(shows[1]));
+		Assert.Equal(coins_at_quit + 5, HostRun.number_after(shows[1], "\ncoins: "));
 		Assert.Contains("screen: Main\n", shows[2]);
 		Assert.Contains("dialogs: \n", shows[2]);
 		Directory.Delete(data, true);
@@ -72,14 +72,14 @@ public class ProgressionTests
 		HostRun.run(data, Steps.FTUE + Steps.repeat("touch CoinDropButton\nwait 0.5\n", 5) + "quit\n");
 
 		// an hour away: the coins up to the limit (30) only
-		set_logoff_minutes_ago(data, 60);
+		Saves.set_saved_values(data, "s:logoff_time:" + DateTime.Now.AddMinutes(-60).ToBinary());
 		string capped = HostRun.run(data, "wait 3\nshow\ntap ContinueButton\nwait 1\nquit\n");
 		Assert.Matches(new Regex(@"label WelcomeText: While you were offline you gained [1-9] coins\.\n"), capped);
 		Assert.Contains("coins: 30\n", capped);
 		Assert.DoesNotContain("label RegenCountdownLabel", capped);
 
 		// at the limit: no coins, the over-limit text
-		set_logoff_minutes_ago(data, 60);
+		Saves.set_saved_values(data, "s:logoff_time:" + DateTime.Now.AddMinutes(-60).ToBinary());
 		string full = HostRun.run(data, "wait 3\nshow\nquit\n");
 		Assert.Contains("label WelcomeText: You already have more coins than the Coin Regeneration Limit.\n", full);
 		Assert.Contains("coins: 30\n", full);
@@ -90,33 +90,18 @@ public class ProgressionTests
 	public void the_level_bonus_raises_the_regen_limit_with_its_popup_and_the_welcome_screen_shows_the_new_limit()
 	{
 		// a player at level 2, one XP short of 3: the next level's bonus is the machine's second, +1 regen limit
-		string data = Steps.player_with_a_prize_on_the_board();
-		Steps.set_saved_values(data, "i:Player.Level:2", "i:current_xp:99", "i:Player.PrevLevelXp:40", "i:Player.NextLevelXp:100");
+		string data = Saves.player_with_a_prize_on_the_board("i:Player.Level:2", "i:current_xp:99", "i:Player.PrevLevelXp:40", "i:Player.NextLevelXp:100");
 		string output = HostRun.run(data, "wait 3\nshow\ntap ContinueButton\nwait 1\nenter Collector BearBlue(Clone)\nwait 0.5\nshow\nwait 3.5\nshow\nquit\n");
 		string[] shows = Regex.Split(output, "> show\n");
 		Assert.Contains("label RegenRatesText: 60 Seconds 30 Seconds 30 Coins\n", shows[1]);
 		Assert.Contains("level: 3\n", shows[2]);
 		Assert.Contains("label PopupText: Level Up!\n", shows[2]);
 		Assert.Contains("label PopupText: +1 Coin Regeneration Limit!\n", shows[3]);
-		Assert.Contains("i\tLevelBonusManager.RegenLimitBonus\t1", File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")));
+		Assert.Contains("i\tLevelBonusManager.RegenLimitBonus\t1", Saves.saved_text(data));
 
-		set_logoff_minutes_ago(data, 5);
+		Saves.set_saved_values(data, "s:logoff_time:" + DateTime.Now.AddMinutes(-5).ToBinary());
 		string second = HostRun.run(data, "wait 3\nshow\nquit\n");
 		Assert.Contains("label RegenRatesText: 60 Seconds 30 Seconds 31 Coins\n", second);
 		Directory.Delete(data, true);
-	}
-
-	private static int coins(string show)
-	{
-		return int.Parse(Regex.Match(show, @"\ncoins: (\d+)\n").Groups[1].Value);
-	}
-
-	// the player's last logoff, as LogoffTimeTracking saved it (DateTime.ToBinary in the prefs file), moved back
-	private static void set_logoff_minutes_ago(string data, int minutes)
-	{
-		string prefs = Path.Combine(data, "PlayerPrefs.txt");
-		string text = Regex.Replace(File.ReadAllText(prefs), @"s\tlogoff_time\t-?\d+",
-			"s\tlogoff_time\t" + DateTime.Now.AddMinutes(-minutes).ToBinary());
-		File.WriteAllText(prefs, text);
 	}
 }

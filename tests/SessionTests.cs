@@ -1,10 +1,8 @@
 using System;
-using System.Diagnostics;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Text;
 using System.Text.RegularExpressions;
-using System.Threading;
 using Xunit;
 
 // Issue 10, through the program's start: boot, the start of a session (new and returning player), the HUD's screens and
@@ -23,14 +21,14 @@ public class SessionTests
 		Assert.Contains("----- Main init finished -----", first);
 		Assert.Contains("screen: Main", first);
 		Assert.DoesNotContain("on_dns_query_complete: Exception", first);
-		Assert.False(has_pref(data, "Loading::UserDeniedPermissionAccessCoarseLocationCount"));
+		Assert.False(Saves.saved_values(data).ContainsKey("Loading::UserDeniedPermissionAccessCoarseLocationCount"));
 
-		set_pref(data, "i", "QuitInterstitialDisplayed", "1");
+		Saves.set_saved_values(data, "i:QuitInterstitialDisplayed:1");
 		string second = HostRun.run(data, "wait 2\nshow\nquit\n");
 		Assert.DoesNotContain("Main init finished", second);
 		Assert.DoesNotContain("> wait", second);
 		Assert.Contains("host: quit\n", second);
-		Assert.Equal("0", pref(data, "QuitInterstitialDisplayed"));
+		Assert.Equal("0", Saves.saved_values(data)["QuitInterstitialDisplayed"]);
 
 		Assert.Contains("----- Main init finished -----", HostRun.run(data, "wait 2\nquit\n"));
 		Directory.Delete(data, true);
@@ -48,10 +46,10 @@ public class SessionTests
 		string[] first_states = states(first);
 		Assert.Matches(new Regex(@"^board: .*CoinGold x\d+.*\ncoins: 30\n"), first_states[0]);
 		Assert.Contains("coins: 27", first_states[1]);
-		Assert.Equal("RedBrick", pref(data, "LastActiveMachine"));
+		Assert.Equal("RedBrick", Saves.saved_values(data)["LastActiveMachine"]);
 
-		set_pref(data, "i", "ftue_tutorial_section", "4");
-		set_pref(data, "s", "logoff_time", DateTime.Now.AddHours(-2).ToBinary().ToString());
+		Saves.set_saved_values(data, "i:ftue_tutorial_section:4");
+		Saves.set_saved_values(data, "s:logoff_time:" + DateTime.Now.AddHours(-2).ToBinary());
 		string second = HostRun.run(data, "wait 3\nshow\ntap ContinueButton\nwait 1\nshow\nquit\n");
 		Assert.Contains("screen: Welcome\ndialogs: WelcomeDialog(Clone)\n", second);
 		Assert.Contains("label WelcomeText: While you were offline you gained 3 coins.\n", second);
@@ -61,7 +59,7 @@ public class SessionTests
 		Assert.Matches(new Regex(@"> tap ContinueButton.*\n.*\n> show\nscreen: Main\ndialogs: \n"), second);
 
 		// at the regeneration limit, nothing more comes while away
-		set_pref(data, "s", "logoff_time", DateTime.Now.AddHours(-2).ToBinary().ToString());
+		Saves.set_saved_values(data, "s:logoff_time:" + DateTime.Now.AddHours(-2).ToBinary());
 		string third = HostRun.run(data, "wait 3\nshow\nquit\n");
 		Assert.Contains("label WelcomeText: You already have more coins than the Coin Regeneration Limit.\n", third);
 		Assert.Contains("coins: 30\n", third);
@@ -73,8 +71,8 @@ public class SessionTests
 	[Fact]
 	public void hud_buttons_open_screens_and_dialogs_and_the_back_key_leads_to_the_exit_dialog_and_quit()
 	{
-		string data = returning_player();
-		string output = HostRun.run(data, "wait 3\ntap ContinueButton\nwait 1\n"
+		string data = Saves.returning_player();
+		string output = HostRun.run(data, Steps.TO_THE_BOARD
 			+ "tap MenuButton\nwait 1\nshow\ntap Close\nwait 1\nshow\ntap MenuButton\nwait 1\nkey escape\nwait 1\nshow\n"
 			+ "tap SettingsButton\nwait 1\nshow\nkey escape\nwait 1\nshow\n"
 			+ "tap TreasuresButton\nwait 1\nshow\nkey escape\nwait 1\nshow\n"
@@ -105,18 +103,22 @@ public class SessionTests
 	[Fact]
 	public void the_game_saves_every_31_seconds_and_on_pause_and_a_second_run_goes_on_from_it()
 	{
-		string data = returning_player();
+		string data = Saves.returning_player();
 		// killed after the autosave: the state after a coin collected is kept (a run killed before it would lose it)
-		string[] first = states(run_killed(data, "wait 3\ntap ContinueButton\nwait 1\nshow\nenter Collector CoinSilver(Clone)\nwait 34\nshow\n", "xp: ", 2));
+		string killed = HostRun.run(data, Steps.TO_THE_BOARD + "show\nenter Collector CoinSilver(Clone)\nwait 34\nshow\n", kill_at_line: "xp: ", kill_at_count: 2);
+		Assert.DoesNotContain("host: quit", killed);
+		string[] first = states(killed);
 		Assert.NotEqual(first[0], first[1]);
 		// killed after going to the background: the state after a prize collected (XP, its collection) is kept
-		string[] second = states(run_killed(data, "wait 3\ntap ContinueButton\nwait 1\nshow\nenter Collector BearPink(Clone)\nwait 1\nshow\npause\n", "> pause"));
+		killed = HostRun.run(data, Steps.TO_THE_BOARD + "show\nenter Collector BearPink(Clone)\nwait 1\nshow\npause\n", kill_at_line: "> pause");
+		Assert.DoesNotContain("host: quit", killed);
+		string[] second = states(killed);
 		Assert.Equal(first[1], second[0]);
 		Assert.NotEqual(second[0], second[1]);
 
-		string[] third = states(HostRun.run(data, "wait 3\ntap ContinueButton\nwait 1\nshow\nquit\n"));
+		string[] third = states(HostRun.run(data, Steps.TO_THE_BOARD + "show\nquit\n"));
 		Assert.Equal(second[1], third[0]);
-		Assert.Equal("1", pref(data, "collectable.Bear.0"));
+		Assert.Equal("1", Saves.saved_values(data)["collectable.Bear.0"]);
 		Directory.Delete(data, true);
 	}
 
@@ -127,18 +129,20 @@ public class SessionTests
 		string data = HostRun.new_data_folder();
 		DateTime before = DateTime.Now;
 		HostRun.run(data, "wait 2\npause\nwait 1\nresume\nwait 2\nquit\n");
-		Assert.Equal("2", pref(data, "Sessions:num_played"));
-		DateTime logoff = DateTime.FromBinary(long.Parse(pref(data, "logoff_time")));
+		Dictionary<string, string> values = Saves.saved_values(data);
+		Assert.Equal("2", values["Sessions:num_played"]);
+		DateTime logoff = DateTime.FromBinary(long.Parse(values["logoff_time"]));
 		Assert.True(logoff >= before && logoff <= DateTime.Now);
-		float game_time = float.Parse(pref(data, "GameTime.Elapsed"), System.Globalization.CultureInfo.InvariantCulture);
-		float session_time = float.Parse(pref(data, "SessionManager.GameTime.Elapsed"), System.Globalization.CultureInfo.InvariantCulture);
+		float game_time = float.Parse(values["GameTime.Elapsed"], System.Globalization.CultureInfo.InvariantCulture);
+		float session_time = float.Parse(values["SessionManager.GameTime.Elapsed"], System.Globalization.CultureInfo.InvariantCulture);
 		Assert.InRange(game_time, 2f, 10f);
 		Assert.InRange(session_time, 2f, 10f);
 
 		HostRun.run(data, "wait 3\nquit\n");
-		Assert.Equal("3", pref(data, "Sessions:num_played"));
-		Assert.True(float.Parse(pref(data, "SessionManager.GameTime.Elapsed"), System.Globalization.CultureInfo.InvariantCulture) > session_time + 1f);
-		Assert.True(float.Parse(pref(data, "GameTime.Elapsed"), System.Globalization.CultureInfo.InvariantCulture) > game_time + 1f);
+		values = Saves.saved_values(data);
+		Assert.Equal("3", values["Sessions:num_played"]);
+		Assert.True(float.Parse(values["SessionManager.GameTime.Elapsed"], System.Globalization.CultureInfo.InvariantCulture) > session_time + 1f);
+		Assert.True(float.Parse(values["GameTime.Elapsed"], System.Globalization.CultureInfo.InvariantCulture) > game_time + 1f);
 		Directory.Delete(data, true);
 	}
 
@@ -148,8 +152,8 @@ public class SessionTests
 	[InlineData("jackpot")]
 	public void haunted_and_jackpot_huds_load_their_buttons(string app)
 	{
-		string data = returning_player("--app " + app);
-		string output = HostRun.run(data, "wait 3\ntap ContinueButton\nwait 1\ntap SettingsButton\nwait 1\nshow\nquit\n", "--app " + app);
+		string data = Saves.returning_player();
+		string output = HostRun.run(data, Steps.TO_THE_BOARD + "tap SettingsButton\nwait 1\nshow\nquit\n", "--app " + app);
 		Assert.Contains("> tap SettingsButton at", output);
 		Assert.Contains("screen: Settings\n", output);
 		Directory.Delete(data, true);
@@ -160,69 +164,5 @@ public class SessionTests
 	{
 		return output.Split("> show\n").Skip(1).Select(show => show.Substring(show.IndexOf("board: ")))
 			.Select(state => string.Join("\n", state.Split('\n').Take(5))).ToArray();
-	}
-
-	// a player who has played a first run and is past the first-time flow
-	private static string returning_player(string options = "")
-	{
-		string data = HostRun.new_data_folder();
-		HostRun.run(data, "wait 2\nquit\n", options);
-		set_pref(data, "i", "ftue_tutorial_section", "4");
-		return data;
-	}
-
-	// runs the host until it prints a line starting with the marker for the count-th time, then ends it without quitting
-	// (as when the app is killed)
-	private static string run_killed(string data_folder, string commands, string marker, int count = 1)
-	{
-		string host = Path.Combine(AppContext.BaseDirectory, "host.dll");
-		ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + host + "\" --data \"" + data_folder + "\"")
-		{
-			RedirectStandardInput = true,
-			RedirectStandardOutput = true,
-			UseShellExecute = false,
-			WorkingDirectory = AppContext.BaseDirectory,
-		};
-		StringBuilder output = new StringBuilder();
-		using (Process process = Process.Start(start))
-		{
-			process.StandardInput.Write(commands);
-			process.StandardInput.Flush();
-			string line;
-			while ((line = process.StandardOutput.ReadLine()) != null)
-			{
-				output.Append(line).Append('\n');
-				if (line.StartsWith(marker) && --count == 0)
-				{
-					break;
-				}
-			}
-			process.Kill(true);
-			process.WaitForExit();
-		}
-		Assert.DoesNotContain("host: quit", output.ToString());
-		return output.ToString();
-	}
-
-	private static string[] pref_lines(string data_folder)
-	{
-		return File.ReadAllLines(Path.Combine(data_folder, "PlayerPrefs.txt"));
-	}
-
-	private static bool has_pref(string data_folder, string key)
-	{
-		return pref_lines(data_folder).Any(line => line.Split('\t').Length == 3 && line.Split('\t')[1] == key);
-	}
-
-	private static string pref(string data_folder, string key)
-	{
-		return pref_lines(data_folder).Select(line => line.Split('\t')).First(fields => fields.Length == 3 && fields[1] == key)[2];
-	}
-
-	// sets a saved value in the data folder's PlayerPrefs.txt (TYPE<tab>KEY<tab>VALUE lines)
-	private static void set_pref(string data_folder, string type, string key, string value)
-	{
-		string[] lines = pref_lines(data_folder).Where(line => !(line.Split('\t').Length == 3 && line.Split('\t')[1] == key)).ToArray();
-		File.WriteAllLines(Path.Combine(data_folder, "PlayerPrefs.txt"), lines.Concat(new[] { type + "\t" + key + "\t" + value }));
 	}
 }

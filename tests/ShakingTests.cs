@@ -9,15 +9,18 @@ using Xunit;
 // through the first-time tutorial.
 public class ShakingTests
 {
+	// the first machine's board: the bomb (the Watch line's Black prize, first), a prize and two coins
+	private static readonly string[] BOMB_BOARD = { "Prize:Watch:Black", "Prize:Bear:Blue", "Basic", "Basic" };
+
 	[Fact]
 	public void guttered_items_give_shake_points_a_shake_spends_them_and_a_giant_coin_landing_starts_an_earthquake_that_adds_coins()
 	{
-		string data = BonusItemsTests.returning_player("i\tshake_points\t320", "i\tExtraCoinsAfterGiantBonus.level\t2");
-		string output = HostRun.run(data, BonusItemsTests.TO_THE_BOARD + "show\nenter Gutter CoinRed(Clone)\nenter Gutter CoinBlue(Clone)\n"
+		string data = Saves.returning_player("i:shake_points:320", "i:ExtraCoinsAfterGiantBonus.level:2");
+		string output = HostRun.run(data, Steps.TO_THE_BOARD + "show\nenter Gutter CoinRed(Clone)\nenter Gutter CoinBlue(Clone)\n"
 			+ "enter Gutter CoinSilver(Clone)\nshow\nshake\nwait 1\nshow\nwait 5\nshow\ntap ShakePromptStep\nwait 0.5\nshow\n"
 			+ "tap BonusItemsButton\nwait 0.5\ntap GiantCoinButton\nwait 0.5\ntap GiantCoinConfirmationButton\nwait 0.5\ntap CloseButton\nwait 1.5\nshow\n"
 			+ "enter CoinLandingTrigger CoinGiant(Clone)\nwait 2\nshow\nquit\n");
-		List<string> shows = BonusItemsTests.show_blocks(output);
+		List<string> shows = HostRun.show_blocks(output);
 
 		// three special coins guttered: 2 points each, a small shake's worth
 		Assert.Contains("label ShakePoints: Shake: 320\n", shows[0]);
@@ -33,15 +36,15 @@ public class ShakingTests
 		int landing = output.IndexOf("> tap CloseButton");
 		Assert.DoesNotContain("Vibrate", output.Substring(0, landing));
 		Assert.Contains("Vibrate", output.Substring(landing));
-		string prefs = File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt"));
+		string prefs = Saves.saved_text(data);
 		Assert.Contains("i\tshake_points\t1\n", prefs);
 		Assert.Contains("i\tshake_tutorial\t1\n", prefs);
 		Directory.Delete(data, true);
 
 		// a full meter: the HUD's button shakes the board hard, with the vibration
-		data = BonusItemsTests.returning_player("i\tshake_points\t960");
-		output = HostRun.run(data, BonusItemsTests.TO_THE_BOARD + "tap ShakeButton\nwait 0.5\nshow\nquit\n");
-		Assert.Contains("label ShakePoints: Shake: 5\n", BonusItemsTests.show_blocks(output)[0]);
+		data = Saves.returning_player("i:shake_points:960");
+		output = HostRun.run(data, Steps.TO_THE_BOARD + "tap ShakeButton\nwait 0.5\nshow\nquit\n");
+		Assert.Contains("label ShakePoints: Shake: 5\n", HostRun.show_blocks(output)[0]);
 		Assert.Contains("Vibrate", output.Substring(output.IndexOf("> tap ContinueButton")));
 		Directory.Delete(data, true);
 	}
@@ -49,11 +52,11 @@ public class ShakingTests
 	[Fact]
 	public void no_shake_during_an_earthquake_nor_with_too_few_points()
 	{
-		string data = BonusItemsTests.returning_player("i\tshake_points\t400");
-		string output = HostRun.run(data, BonusItemsTests.TO_THE_BOARD
+		string data = Saves.returning_player("i:shake_points:400");
+		string output = HostRun.run(data, Steps.TO_THE_BOARD
 			+ "tap BonusItemsButton\nwait 0.5\ntap GiantCoinButton\nwait 0.5\ntap GiantCoinConfirmationButton\nwait 0.5\ntap CloseButton\nwait 1.5\n"
 			+ "enter CoinLandingTrigger CoinGiant(Clone)\nshake\nshow\nwait 1.5\nshake\nshow\ntap ShakeButton\nwait 0.5\nshake\nshow\nquit\n");
-		List<string> shows = BonusItemsTests.show_blocks(output);
+		List<string> shows = HostRun.show_blocks(output);
 
 		Assert.Contains("label ShakePoints: Shake: 400\n", shows[0]);
 		Assert.Contains("label ShakePoints: Shake: 75\n", shows[1]);
@@ -64,9 +67,9 @@ public class ShakingTests
 	[Fact]
 	public void the_pirates_shake_fires_coins_from_the_cannon()
 	{
-		string data = BonusItemsTests.returning_player("i\tshake_points\t960");
-		string output = HostRun.run(data, BonusItemsTests.TO_THE_BOARD + "show\nshake\nwait 1\nshow\nquit\n", "--app pirates");
-		List<string> shows = BonusItemsTests.show_blocks(output);
+		string data = Saves.returning_player("i:shake_points:960");
+		string output = HostRun.run(data, Steps.TO_THE_BOARD + "show\nshake\nwait 1\nshow\nquit\n", "--app pirates");
+		List<string> shows = HostRun.show_blocks(output);
 
 		Assert.Contains("CoinGold x45,", shows[0]);
 		// a large shake: three coins fired
@@ -79,41 +82,24 @@ public class ShakingTests
 	public void a_bomb_meeting_the_board_blasts_once_and_saves_its_state_and_one_saved_without_a_state_stays_quiet()
 	{
 		// the bomb (the Watch line's Black prize) on a returning player's board, saved live, beside a prize and coins
-		string data = BonusItemsTests.returning_player(bomb_board("i\tItem.Bomb[0].exploded\t0"));
-		string output = HostRun.run(data, BonusItemsTests.TO_THE_BOARD + "show\nenter Floor WatchBlack(Clone)\nenter CoinGold(Clone) WatchBlack(Clone)\nquit\n");
+		string data = Saves.returning_player_with_board("RedBrick", BOMB_BOARD, "i:Item.Bomb[0].exploded:0");
+		string output = HostRun.run(data, Steps.TO_THE_BOARD + "show\nenter Floor WatchBlack(Clone)\nenter CoinGold(Clone) WatchBlack(Clone)\nquit\n");
 		string after_show = output.Substring(output.IndexOf("> show"));
 
-		Assert.Contains("board: BearBlue x1, CoinGold x2, WatchBlack x1\n", BonusItemsTests.show_blocks(output)[0]);
+		Assert.Contains("board: BearBlue x1, CoinGold x2, WatchBlack x1\n", HostRun.show_blocks(output)[0]);
 		// it meets the board: the blast (its shake, the device vibrating) sends the items about it off, the prize towards the
 		// collector; a coin meeting it afterwards sets off nothing more; its exploded state is saved
 		Assert.Single(Regex.Matches(after_show, "Vibrate"));
 		Assert.True(after_show.IndexOf("Vibrate") < after_show.IndexOf("> enter Floor: 1 object(s)"));
-		string prefs = File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt"));
+		string prefs = Saves.saved_text(data);
 		Assert.Contains("i\tItem.Bomb[0].exploded\t1\n", prefs);
 		Assert.Contains("i\tItem.Bomb[0].layer\t2\n", prefs);
 		Directory.Delete(data, true);
 
 		// saved without its state: taken as already exploded, it stays quiet
-		data = BonusItemsTests.returning_player(bomb_board());
-		output = HostRun.run(data, BonusItemsTests.TO_THE_BOARD + "show\nenter Floor WatchBlack(Clone)\nquit\n");
+		data = Saves.returning_player_with_board("RedBrick", BOMB_BOARD);
+		output = HostRun.run(data, Steps.TO_THE_BOARD + "show\nenter Floor WatchBlack(Clone)\nquit\n");
 		Assert.DoesNotContain("Vibrate", output.Substring(output.IndexOf("> show")));
 		Directory.Delete(data, true);
-	}
-
-	// the first machine's saved board: the bomb (first), a prize and two coins, with the given saved values
-	private static string[] bomb_board(params string[] values)
-	{
-		List<string> lines = new List<string> { "i\tMachine.RedBrick.FirstTimeInit\t1", "i\tItemStorage.NumCollectables.RedBrick\t4" };
-		string[] items = { "Prize:Watch:Black", "Prize:Bear:Blue", "Coin:Basic:", "Coin:Basic:" };
-		for (int i = 0; i < items.Length; i++)
-		{
-			string[] ids = items[i].Split(':');
-			string key = string.Format("s\tRedBrick.Item[{0:00}].", i);
-			lines.Add(key + "SystemID\t" + ids[0]);
-			lines.Add(key + "GroupID\t" + ids[1]);
-			lines.Add(key + "ItemID\t" + ids[2]);
-		}
-		lines.AddRange(values);
-		return lines.ToArray();
 	}
 }

@@ -159,7 +159,7 @@ public class ShopPurchaseTests : IClassFixture<ShopPurchaseTests.Game>
 		public Game()
 		{
 			m_data_folder = HostRun.new_data_folder();
-			File.WriteAllText(Path.Combine(m_data_folder, "ABVariableOverrides.json"), "{\"FTUE_TUTORIAL_ENABLED\": false, \"COIN_SHOP_FTUE_ENABLED\": false}");
+			Saves.set_ab_overrides(m_data_folder, Saves.NO_TUTORIAL_OVERRIDES);
 			Environment.SetEnvironmentVariable("COIN_DOZER_APP", "standard");
 			Environment.SetEnvironmentVariable("COIN_DOZER_STORE", "google");
 			Engine.init(m_data_folder, false);

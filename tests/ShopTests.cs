@@ -7,12 +7,10 @@ using Xunit;
 // first-time tutorial: an A/B override in their data folder).
 public class ShopTests
 {
-	private const string NO_TUTORIAL = "\"FTUE_TUTORIAL_ENABLED\": false, \"COIN_SHOP_FTUE_ENABLED\": false";
-
 	[Fact]
 	public void the_coin_and_dozer_dollar_shops_list_their_tiers()
 	{
-		string data = player(NO_TUTORIAL);
+		string data = Saves.new_player_with_ab_overrides(Saves.NO_TUTORIAL_OVERRIDES);
 		string output = HostRun.run(data, "wait 3\ntap CoinShopButton\nwait 1\nshow\ntap OpenDozerDollarShop\nwait 1\nshow\nquit\n");
 		string[] shows = output.Split("> show");
 		Assert.Contains("dialogs: ShopDialog", shows[1]);
@@ -28,7 +26,7 @@ public class ShopTests
 	public void the_starter_pack_opens_after_the_welcome_screen_and_its_purchase_goes_to_the_store()
 	{
 		// a returning player who has dropped the coins the pack asks for (none, by an A/B override)
-		string data = player(NO_TUTORIAL + ", \"OfferPack.StarterPack01.RequirementCoins\": 0");
+		string data = Saves.new_player_with_ab_overrides(Saves.NO_TUTORIAL_OVERRIDES + ", \"OfferPack.StarterPack01.RequirementCoins\": 0");
 		HostRun.run(data, "wait 2\nquit\n");
 
 		// the store is set up once the game has seen a connection (it looks 10 s after the start, and every 10 s);
@@ -47,11 +45,9 @@ public class ShopTests
 	public void an_active_coin_sale_opens_the_coin_shop_after_the_welcome_screen()
 	{
 		// a player whose first coin sale started a day ago (the sale's start is saved on the first day)
-		string data = player(NO_TUTORIAL);
+		string data = Saves.new_player_with_ab_overrides(Saves.NO_TUTORIAL_OVERRIDES);
 		HostRun.run(data, "wait 2\nquit\n");
-		string prefs = Path.Combine(data, "PlayerPrefs.txt");
-		string yesterday = DateTime.UtcNow.AddDays(-1).ToBinary().ToString();
-		File.WriteAllText(prefs, Regex.Replace(File.ReadAllText(prefs), @"(IAP::PrimaryCoinSale::StartDate\t)-?\d+", "${1}" + yesterday));
+		Saves.set_saved_values(data, "s:IAP::PrimaryCoinSale::StartDate:" + DateTime.UtcNow.AddDays(-1).ToBinary());
 
 		// the shop opens on the coin page with the sale's amounts and the sale's pack, which the player opens
 		string output = HostRun.run(data, "wait 3\ntap ContinueButton\nwait 1\nshow\ntap SpecialOffer\nwait 1\nshow\nquit\n");
@@ -69,25 +65,17 @@ public class ShopTests
 		// the December sale (theme 12), from yesterday to three days on: the shop shows its theme
 		string format = "yyyy-MM-ddTHH:mm:ss";
 		string sale = ", \"THEMED_SALES_THEME\": 12, \"THEMED_SALES_START_DATE\": \"" + DateTime.Now.AddDays(-1).ToString(format) + "\"";
-		string data = player(NO_TUTORIAL + sale + ", \"THEMED_SALES_END_DATE\": \"" + DateTime.Now.AddDays(3).ToString(format) + "\"");
+		string data = Saves.new_player_with_ab_overrides(Saves.NO_TUTORIAL_OVERRIDES + sale + ", \"THEMED_SALES_END_DATE\": \"" + DateTime.Now.AddDays(3).ToString(format) + "\"");
 		string output = HostRun.run(data, "wait 3\ntap CoinShopButton\nwait 1\nshow\nquit\n");
 		Assert.Contains("dialogs: ShopDialog\n", output);
 		Assert.Contains("label ThemedSale: Theme 12\n", output);
 		Directory.Delete(data, true);
 
 		// once its end has passed, no theme
-		data = player(NO_TUTORIAL + sale + ", \"THEMED_SALES_END_DATE\": \"" + DateTime.Now.AddHours(-1).ToString(format) + "\"");
+		data = Saves.new_player_with_ab_overrides(Saves.NO_TUTORIAL_OVERRIDES + sale + ", \"THEMED_SALES_END_DATE\": \"" + DateTime.Now.AddHours(-1).ToString(format) + "\"");
 		output = HostRun.run(data, "wait 3\ntap CoinShopButton\nwait 1\nshow\nquit\n");
 		Assert.Contains("dialogs: ShopDialog\n", output);
 		Assert.DoesNotContain("ThemedSale", output);
 		Directory.Delete(data, true);
-	}
-
-	// a new player's data folder with the given A/B overrides
-	private static string player(string overrides)
-	{
-		string data = HostRun.new_data_folder();
-		File.WriteAllText(Path.Combine(data, "ABVariableOverrides.json"), "{" + overrides + "}");
-		return data;
 	}
 }

@@ -15,14 +15,13 @@ public class ToolsTests
 	[Fact]
 	public void the_override_file_changes_a_tuning_value_and_the_multivariate_tests_are_assigned_and_saved()
 	{
-		string data = HostRun.new_data_folder();
-		File.WriteAllText(Path.Combine(data, "ABVariableOverrides.json"), "{\"PREMIUM_CURRENCY_STARTING_AMOUNT\": 25}");
+		string data = Saves.new_player_with_ab_overrides("\"PREMIUM_CURRENCY_STARTING_AMOUNT\": 25");
 
 		string output = HostRun.run(data, "wait 2\nshow\nquit\n");
 		Assert.Contains("----- Main init finished -----", output);
 		// a new player starts with PREMIUM_CURRENCY_STARTING_AMOUNT dozer dollars: the file's 25 instead of the default 10
 		Assert.Contains("dozer dollars: 25", output);
-		string prefs = File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt"));
+		string prefs = Saves.saved_text(data);
 		Assert.Contains("i\tAB::RemoveAdsPromo\t0\n", prefs);
 		Assert.Matches(new Regex("i\tAB::IAP::FirstSale\t[0-9]+\n"), prefs);
 		Assert.Matches(new Regex("i\tAB::IAP::SecondSale\t[0-9]+\n"), prefs);
@@ -47,7 +46,7 @@ public class ToolsTests
 			saved.Add(Path.GetFileName(file));
 		}
 		Assert.NotEmpty(saved);
-		Assert.Contains("i\tStatistics::CoinsDroppedLifetime\t1\n", File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")));
+		Assert.Contains("i\tStatistics::CoinsDroppedLifetime\t1\n", Saves.saved_text(data));
 
 		// with the server up, the saved packets are pushed (then deleted) and the heartbeat is sent
 		Process server = start_metrics_server(record, settings);
@@ -112,23 +111,22 @@ public class ToolsTests
 	{
 		// a Casino (Chip Dozer) player of a development build: the Plugins menu's rewarded videos, then the Minigames
 		// menu's slot machine spins
-		string data = BonusItemsTests.returning_player("i\tPlayer.Level\t25", "i\tcurrent_xp\t2100", "i\tPlayer.PrevLevelXp\t2020",
-			"i\tPlayer.NextLevelXp\t2200", "s\tLastActiveMachine\tCasino", "i\tAB.CasinoEnabled\t1", "i\tTutorialSection.ChipDozer\t9");
-		string output = HostRun.run(data, BonusItemsTests.TO_THE_BOARD + "show\ntap DebugButton\ntap [Plugins]\ntap Show_Video_(coins)\nwait 2\nshow\n"
+		string data = Saves.returning_player(Saves.CASINO_PLAYER);
+		string output = HostRun.run(data, Steps.TO_THE_BOARD + "show\ntap DebugButton\ntap [Plugins]\ntap Show_Video_(coins)\nwait 2\nshow\n"
 			+ "tap Show_Video_(DD)\nwait 2\nshow\ntap [Go_Back]\ntap [Minigames]\ntap [Slots]\ntap Award_5_Spins\nwait 1\ntap SpinButton\nwait 2\nshow\nquit\n",
 			"--development");
-		List<string> shows = BonusItemsTests.show_blocks(output);
+		List<string> shows = HostRun.show_blocks(output);
 
 		Assert.DoesNotContain("no active object", output);
 		// each video shown by the ad network's stand-in, its reward granted when it completes
 		Assert.Contains("[AdColony] showing incentivized AdColony_FreeCoins", output);
 		Assert.Contains("label StatusText: +6 Free Coins!\n", shows[1]);
-		Assert.Equal(GiftsTests.value(shows[0], "coins") + 6, GiftsTests.value(shows[1], "coins"));
+		Assert.Equal(HostRun.number_after(shows[0], "\ncoins: ") + 6, HostRun.number_after(shows[1], "\ncoins: "));
 		Assert.Contains("[AdColony] showing incentivized AdColony_FreeDozerDollars", output);
-		Assert.Equal(GiftsTests.value(shows[1], "dozer dollars") + 1, GiftsTests.value(shows[2], "dozer dollars"));
+		Assert.Equal(HostRun.number_after(shows[1], "\ndozer dollars: ") + 1, HostRun.number_after(shows[2], "\ndozer dollars: "));
 		// the spins awarded: the slot machine opens with them, and they are saved
 		Assert.Contains("label SpinsCounter: Spins: 5\n", shows[3]);
-		Assert.Contains("i\tMiniGame.SlotMachine.Consumable\t5\n", File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")));
+		Assert.Contains("i\tMiniGame.SlotMachine.Consumable\t5\n", Saves.saved_text(data));
 		Directory.Delete(data, true);
 	}
 
@@ -145,9 +143,9 @@ public class ToolsTests
 			{ "COIN_DOZER_AUTOMATION", "1" },
 			{ "COIN_DOZER_AUTOMATION_CONFIG", "{\"DataRequestMenuOrigin\":[360,400]}" },
 		};
-		string data = BonusItemsTests.returning_player();
-		File.WriteAllText(Path.Combine(data, "ABVariableOverrides.json"), "{\"PREMIUM_CURRENCY_STARTING_AMOUNT\": 25}");
-		string output = HostRun.run(data, BonusItemsTests.TO_THE_BOARD + frames(28) + "tap Plow\n" + frames(2) + "tap Plow\n"
+		string data = Saves.returning_player();
+		Saves.set_ab_overrides(data, "\"PREMIUM_CURRENCY_STARTING_AMOUNT\": 25");
+		string output = HostRun.run(data, Steps.TO_THE_BOARD + frames(28) + "tap Plow\n" + frames(2) + "tap Plow\n"
 			+ frames(158) + "tap Plow\n" + frames(75) + "tap Plow\n" + frames(4) + "tap Plow\nshow\nquit\n", "", settings);
 
 		Assert.Contains("Automation: DataRequestMenu {\"DataRequestMenu\":[360,400],\"GeneralStatus\":[360,401],\"Resources\":[360,402],", output);

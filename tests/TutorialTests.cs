@@ -39,7 +39,7 @@ public class TutorialTests
 		Assert.DoesNotContain("Exception:", first.Replace("SocketException", ""));
 
 		// the finished steps are saved: the returning player gets the welcome screen, no tutorial
-		Assert.Contains("i\tftue_tutorial_section\t4", File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")));
+		Assert.Contains("i\tftue_tutorial_section\t4", Saves.saved_text(data));
 		string second = HostRun.run(data, "wait 3\nshow\nquit\n");
 		Assert.Contains("dialogs: WelcomeDialog(Clone)\n", second);
 		Assert.DoesNotContain("FTUESection", second);
@@ -56,48 +56,7 @@ public class TutorialTests
 		Assert.Contains("dialogs: FTUEShopSection01(Clone)\n", shows[1]);
 		Assert.Contains("label Text: Out of coins? Get more in the coin shop!", shows[1]);
 		Assert.Contains("dialogs: \n", shows[2]);
-		Assert.Contains("i\tcoin_shop_tutorial_section\t1", File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")));
+		Assert.Contains("i\tcoin_shop_tutorial_section\t1", Saves.saved_text(data));
 		Directory.Delete(data, true);
-	}
-}
-
-// What a player does again and again in these tests.
-public static class Steps
-{
-	// a new player's first-time tutorial: a coin dropped and collected, the initial prize collected, every screen tapped
-	public const string FTUE = "wait 3\ntouch CoinDropButton\nwait 1\nenter Collector CoinGold(Clone)\nwait 1\ntap OK\nwait 1\n" +
-		"enter Collector BearPink(Clone)\nwait 1\ntap OK\nwait 1\ntap OK\nwait 1\n";
-
-	// two runs of six coins collected together: the coin bonus counter reaches its requirement, a special item drops
-	public static readonly string SPECIAL_DROP = repeat(repeat("enter Collector CoinGold(Clone)\n", 6) + "wait 1.5\n", 2);
-
-	public static string repeat(string text, int times)
-	{
-		return new System.Text.StringBuilder().Insert(0, text, times).ToString();
-	}
-
-	// a new data folder: a player who went through the first-time tutorial and got its first scripted prize, BearBlue,
-	// left on the board
-	public static string player_with_a_prize_on_the_board()
-	{
-		string data = HostRun.new_data_folder();
-		HostRun.run(data, FTUE + SPECIAL_DROP + "quit\n");
-		return data;
-	}
-
-	// sets saved values (TYPE:KEY:VALUE, TYPE i, f or s) in the data folder's PlayerPrefs.txt, as a longer play would
-	// have saved them
-	public static void set_saved_values(string data, params string[] values)
-	{
-		string prefs = Path.Combine(data, "PlayerPrefs.txt");
-		string text = File.ReadAllText(prefs);
-		foreach (string value in values)
-		{
-			string[] parts = value.Split(new char[] { ':' }, 3);
-			string line = parts[0] + "\t" + parts[1] + "\t" + parts[2];
-			Regex key = new Regex("^" + parts[0] + "\t" + Regex.Escape(parts[1]) + "\t.*$", RegexOptions.Multiline);
-			text = key.IsMatch(text) ? key.Replace(text, line) : text.TrimEnd('\n') + "\n" + line + "\n";
-		}
-		File.WriteAllText(prefs, text);
 	}
 }

@@ -1,7 +1,5 @@
-using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Text.RegularExpressions;
 using Xunit;
 
 // The app variants through the host (--app haunted|jackpot|pirates): Haunted's ghost hunt (ghost coins up to its cost
@@ -13,33 +11,32 @@ using Xunit;
 // whose saved board (PlayerPrefs.txt) holds the items the test needs.
 public class VariantsTests
 {
-	private const string TO_THE_BOARD = "wait 3\ntap ContinueButton\nwait 1\n";
 	private const string HUNT = "tap PlayButton\nwait 4\ntouch Window0\nwait 1\ntouch Window1\nwait 1\ntouch Window4\nwait 10\n";
 
 	[Fact]
 	public void ghost_coins_up_to_the_cost_start_the_ghost_hunt_whose_windows_score_points_and_whose_chest_drops_its_coins()
 	{
-		string data = player("Haunted", new[] { "Ghost", "Basic", "Basic", "Basic" }, "i\tGhostHunt::CurrentConsumables\t49");
-		string output = HostRun.run(data, TO_THE_BOARD + "enter Collector CoinGhost(Clone)\nwait 3\nshow\n" + HUNT + "show\n"
+		string data = Saves.returning_player_with_board("Haunted", new[] { "Ghost", "Basic", "Basic", "Basic" }, "i:GhostHunt::CurrentConsumables:49");
+		string output = HostRun.run(data, Steps.TO_THE_BOARD + "enter Collector CoinGhost(Clone)\nwait 3\nshow\n" + HUNT + "show\n"
 			+ "tap OK\nwait 1\ntap ClaimButton\nwait 1\nshow\ntap OpenBoxButton\nwait 1\ntap ClaimRewardsButton\nwait 5\nshow\nquit\n", "--app haunted");
-		List<string> shows = show_blocks(output);
+		List<string> shows = HostRun.show_blocks(output);
 
 		// the fiftieth ghost coin: the hunt's start dialog
 		Assert.Contains("dialogs: GhostHuntStartDialog\n", shows[0]);
 		Assert.Contains("label GhostCoinCounter: Ghost coins: 50\n", shows[0]);
 		Assert.Contains("board: CoinGold x3\n", shows[0]);
 		// three windows opened: their points, the replay options and the keep-playing tip of the first hunt
-		Assert.True(number(shows[1], "label Points: Points: ") > 0, shows[1]);
+		Assert.True(HostRun.number_after(shows[1], "label Points: Points: ") > 0, shows[1]);
 		Assert.Contains("label Label: ReplayButton\n", shows[1]);
 		Assert.Contains("label Text: Keep playing to open the next chest!\n", shows[1]);
 		Assert.Contains("label GhostCoinCounter: Ghost coins: 0\n", shows[1]);
 		// claimed: the chest's dialog with its coins, which fall onto the board
 		Assert.Contains("dialogs: GhostHuntRewardDialog\n", shows[2]);
-		int coins = number(shows[2], "label Coins: Coins: ");
+		int coins = HostRun.number_after(shows[2], "label Coins: Coins: ");
 		Assert.True(coins > 0, shows[2]);
 		Assert.Contains("dialogs: \n", shows[3]);
-		Assert.Equal(3 + coins, number(shows[3], "CoinGold x"));
-		string prefs = File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt"));
+		Assert.Equal(3 + coins, HostRun.number_after(shows[3], "CoinGold x"));
+		string prefs = Saves.saved_text(data);
 		Assert.Contains("i\tGhostHunt::TotalTimesCompleted\t1\n", prefs);
 		Assert.Contains("i\tTutorial::GhostHuntKeepPlaying\t1\n", prefs);
 		Assert.DoesNotContain("Exception:", output.Replace("SocketException", ""));
@@ -49,16 +46,16 @@ public class VariantsTests
 	[Fact]
 	public void double_points_replays_and_full_moon_time_cost_dozer_dollars_and_without_them_the_cant_afford_dialogs_open()
 	{
-		string data = player("Haunted", new[] { "Ghost", "Basic" }, "i\tGhostHunt::CurrentConsumables\t49", "i\ttotal_dozer_dollars\t5");
-		string output = HostRun.run(data, TO_THE_BOARD + "enter Collector CoinGhost(Clone)\nwait 3\n" + HUNT.Replace("PlayButton", "DoublePointsButton")
+		string data = Saves.returning_player_with_board("Haunted", new[] { "Ghost", "Basic" }, "i:GhostHunt::CurrentConsumables:49", "i:total_dozer_dollars:5");
+		string output = HostRun.run(data, Steps.TO_THE_BOARD + "enter Collector CoinGhost(Clone)\nwait 3\n" + HUNT.Replace("PlayButton", "DoublePointsButton")
 			+ "show\ntap OK\nwait 1\ntap ReplayButton\nwait 1\nshow\ntap CloseButton\nwait 1\ntap ClaimButton\nwait 1\ntap BackButton\nwait 1\nshow\n"
 			+ "tap ClaimButton\nwait 1\ntap OpenBoxButton\nwait 1\ntap ClaimRewardsButton\nwait 5\ntap FullMoonButton\nwait 1\ntap MoreTimeButton\nwait 1\nshow\nquit\n",
 			"--app haunted");
-		List<string> shows = show_blocks(output);
+		List<string> shows = HostRun.show_blocks(output);
 
 		// double points bought: every ghost's points doubled
 		Assert.Contains("dozer dollars: 0\n", shows[0]);
-		Assert.Equal(0, number(shows[0], "label Points: Points: ") % 10);
+		Assert.Equal(0, HostRun.number_after(shows[0], "label Points: Points: ") % 10);
 		// playing on costs dozer dollars too: none left, the can't-afford dialog and no new hunt
 		Assert.Contains("dialogs: GhostHuntCantAffordDialog\n", shows[1]);
 		Assert.Contains("label GhostCoinCounter: Ghost coins: 0\n", shows[1]);
@@ -67,41 +64,39 @@ public class VariantsTests
 		Assert.Contains("label Label: ReplayButton\n", shows[2]);
 		// the full moon's more time: not enough dozer dollars
 		Assert.Contains("dialogs: FullMoonDialog, FullMoonCantAffordDialog\n", shows[3]);
-		Assert.Contains("i\tStatistics::FullMoonTimesBought\t0\n", File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")));
+		Assert.Contains("i\tStatistics::FullMoonTimesBought\t0\n", Saves.saved_text(data));
 		Directory.Delete(data, true);
 	}
 
 	[Fact]
 	public void a_moon_coin_starts_the_full_moon_that_turns_coins_rare_with_its_tip_more_time_for_dozer_dollars_and_its_end_turns_them_back()
 	{
-		List<string> board = new List<string> { "Moon", "Prize:Pumpkin:Orange" };
-		board.AddRange(repeat("Basic", 30));
-		string data = player("Haunted", board.ToArray());
-		string output = HostRun.run(data, TO_THE_BOARD + "enter Collector CoinMoon(Clone)\nwait 3\nshow\ntap OK\nwait 1\nshow\n"
+		string data = Saves.returning_player_with_board("Haunted", Saves.with(new[] { "Moon", "Prize:Pumpkin:Orange" }, Saves.coins(30)));
+		string output = HostRun.run(data, Steps.TO_THE_BOARD + "enter Collector CoinMoon(Clone)\nwait 3\nshow\ntap OK\nwait 1\nshow\n"
 			+ "tap FullMoonButton\nwait 1\ntap MoreTimeButton\nwait 1\nshow\nquit\n", "--app haunted");
-		List<string> shows = show_blocks(output);
+		List<string> shows = HostRun.show_blocks(output);
 
 		// the first moon coin: its tip, the game paused until it is tapped; some coins of the board turned full moon silver
 		Assert.Contains("label Text: A moon coin! The full moon turns coins and prizes rare.\n", shows[0]);
-		int rare = number(shows[1], "CoinFullMoonSilver x");
+		int rare = HostRun.number_after(shows[1], "CoinFullMoonSilver x");
 		Assert.True(rare > 0, shows[1]);
-		Assert.Equal(30, rare + number(shows[1], "CoinGold x"));
+		Assert.Equal(30, rare + HostRun.number_after(shows[1], "CoinGold x"));
 		// more time bought from the full moon's dialog
 		Assert.Contains("dialogs: FullMoonDialog\n", shows[2]);
 		Assert.Contains("dozer dollars: 5\n", shows[2]);
-		Dictionary<string, string> prefs = player_prefs(data);
+		Dictionary<string, string> prefs = Saves.saved_values(data);
 		Assert.InRange(float.Parse(prefs["FullMoonMode::FullMoonModeTimeRemaining"], System.Globalization.CultureInfo.InvariantCulture), 140f, 150f);
 		Assert.Equal("1", prefs["Tutorial::MoonCoinCollectIndexKey"]);
 
 		// the same player with the full moon's last seconds (its near miss past): it ends, the coins turn back, no tip again
-		set_saved_values(data, "f\tFullMoonMode::FullMoonModeTimeRemaining\t2", "i\tFullMoonMode::NearMissTriggeredThisSession\t1");
-		string second = HostRun.run(data, TO_THE_BOARD + "show\nwait 4\nshow\nquit\n", "--app haunted");
-		List<string> second_shows = show_blocks(second);
+		Saves.set_saved_values(data, "f:FullMoonMode::FullMoonModeTimeRemaining:2", "i:FullMoonMode::NearMissTriggeredThisSession:1");
+		string second = HostRun.run(data, Steps.TO_THE_BOARD + "show\nwait 4\nshow\nquit\n", "--app haunted");
+		List<string> second_shows = HostRun.show_blocks(second);
 		Assert.Contains("CoinFullMoonSilver x" + rare, second_shows[0]);
 		Assert.DoesNotContain("CoinFullMoonSilver", second_shows[1]);
-		Assert.Equal(30, number(second_shows[1], "CoinGold x"));
+		Assert.Equal(30, HostRun.number_after(second_shows[1], "CoinGold x"));
 		Assert.DoesNotContain("A moon coin!", second);
-		Assert.Equal("0", player_prefs(data)["FullMoonMode::FullMoonModeTimeRemaining"]);
+		Assert.Equal("0", Saves.saved_values(data)["FullMoonMode::FullMoonModeTimeRemaining"]);
 		Directory.Delete(data, true);
 	}
 
@@ -109,12 +104,11 @@ public class VariantsTests
 	public void a_spin_bought_and_the_lever_pulled_win_coins_doubled_or_nothing_that_drop_onto_the_board_then_the_coin_wall_offer()
 	{
 		// a full board; the slot machine's next spin is queued to land on three cherries
-		List<string> board = new List<string>(repeat("Basic", 75));
-		string data = player("Jackpot", board.ToArray(), "i\tSlotMachine::NumQueuedPayouts\t1", "i\tSlotMachine::PayoutQueue[0]::Type\t1",
-			"i\tSlotMachine::PayoutQueue[0]::Icon0\t5", "i\tSlotMachine::PayoutQueue[0]::Icon1\t5", "i\tSlotMachine::PayoutQueue[0]::Icon2\t5");
-		string output = HostRun.run(data, TO_THE_BOARD + "tap SpinsButton\nwait 1\nshow\ntap BuySpinButton\nwait 2\nshow\ntouch LeverButton\nwait 6\nshow\n"
+		string data = Saves.returning_player_with_board("Jackpot", Saves.coins(75), "i:SlotMachine::NumQueuedPayouts:1", "i:SlotMachine::PayoutQueue[0]::Type:1",
+			"i:SlotMachine::PayoutQueue[0]::Icon0:5", "i:SlotMachine::PayoutQueue[0]::Icon1:5", "i:SlotMachine::PayoutQueue[0]::Icon2:5");
+		string output = HostRun.run(data, Steps.TO_THE_BOARD + "tap SpinsButton\nwait 1\nshow\ntap BuySpinButton\nwait 2\nshow\ntouch LeverButton\nwait 6\nshow\n"
 			+ "tap DoubleOrNothingButton\nwait 12\nshow\ntap PurchaseCoinWallButton\nwait 3\nshow\ntap OK\nwait 2\nquit\n", "--app jackpot");
-		List<string> shows = show_blocks(output);
+		List<string> shows = HostRun.show_blocks(output);
 
 		// no spins: the buy-spins dialog; a spin bought for a dozer dollar shows the slot machine with its lever
 		Assert.Contains("dialogs: BuySpinsDialog\n", shows[0]);
@@ -126,12 +120,12 @@ public class VariantsTests
 		Assert.Contains("label Spins: Spins: 0\n", shows[2]);
 		// doubled: 20 coins' worth dropped onto the board, which is now full: the coin wall offer
 		Assert.Contains("dialogs: CoinWallDialog\n", shows[3]);
-		Assert.Equal(75 + 20, number(shows[3], "CoinGold x") + 2 * number(shows[3], "CoinChipStack2 x") + 3 * number(shows[3], "CoinChipStack3 x")
-			+ 4 * number(shows[3], "CoinChipStack4 x"));
+		Assert.Equal(75 + 20, HostRun.number_after(shows[3], "CoinGold x") + 2 * HostRun.number_after(shows[3], "CoinChipStack2 x")
+			+ 3 * HostRun.number_after(shows[3], "CoinChipStack3 x") + 4 * HostRun.number_after(shows[3], "CoinChipStack4 x"));
 		// the walls bought for dozer dollars, back on the board
 		Assert.Contains("dozer dollars: 4\n", shows[4]);
 		Assert.DoesNotContain("PayoutButton", shows[4]);
-		Dictionary<string, string> prefs = player_prefs(data);
+		Dictionary<string, string> prefs = Saves.saved_values(data);
 		Assert.Equal("2", prefs["Jackpot.CoinWall0.CoinWallState"]);
 		Assert.Equal("1", prefs["SlotMachine::DoubleOrNothingSpinCount"]);
 		Assert.DoesNotContain("Exception:", output.Replace("SocketException", ""));
@@ -141,11 +135,11 @@ public class VariantsTests
 	[Fact]
 	public void a_spin_won_opens_the_jackpot_slot_machine_with_its_payout_table_its_way_back_shows_the_tip_and_spins_cost_dozer_dollars()
 	{
-		string data = player("Jackpot", new[] { "Basic", "Basic", "Basic", "Slots" }, "i\ttotal_dozer_dollars\t0");
-		string output = HostRun.run(data, TO_THE_BOARD + "tap SpinsButton\nwait 1\ntap BuySpinButton\nwait 1\nshow\ntap CloseButton\nwait 1\n"
+		string data = Saves.returning_player_with_board("Jackpot", new[] { "Basic", "Basic", "Basic", "Slots" }, "i:total_dozer_dollars:0");
+		string output = HostRun.run(data, Steps.TO_THE_BOARD + "tap SpinsButton\nwait 1\ntap BuySpinButton\nwait 1\nshow\ntap CloseButton\nwait 1\n"
 			+ "enter Collector CoinJackpotSpin(Clone)\nwait 2\nshow\ntap PayoutButton\nwait 1\nshow\ntap CloseButton\nwait 1\ntap BackButton\nwait 2\nshow\n"
 			+ "tap OK\nwait 1\nshow\nquit\n", "--app jackpot");
-		List<string> shows = show_blocks(output);
+		List<string> shows = HostRun.show_blocks(output);
 
 		// no dozer dollars: the spin can't be bought
 		Assert.Contains("dialogs: CantAffordSpinsDialog\n", shows[0]);
@@ -160,17 +154,17 @@ public class VariantsTests
 		Assert.DoesNotContain("PayoutButton", shows[3]);
 		Assert.Contains("label Text: Won spins? Tap the spins button to play the slot machine!\n", shows[3]);
 		Assert.DoesNotContain("Won spins?", shows[4]);
-		Assert.Contains("i\tTutorial::SlotMachineButton\t1\n", File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")));
+		Assert.Contains("i\tTutorial::SlotMachineButton\t1\n", Saves.saved_text(data));
 		Directory.Delete(data, true);
 	}
 
 	[Fact]
 	public void a_jackpot_letter_and_a_die_collected_give_their_coins_and_a_shake_launches_the_dice()
 	{
-		string data = player("Jackpot", new[] { "Basic", "Basic", "Basic", "JackpotLetters:Letter:J", "Die:Die:" }, "i\tshake_points\t400");
-		string output = HostRun.run(data, TO_THE_BOARD + "show\nenter Collector LetterJ(Clone)\nenter Collector Die(Clone)\nwait 1\nshow\n"
+		string data = Saves.returning_player_with_board("Jackpot", new[] { "Basic", "Basic", "Basic", "JackpotLetters:Letter:J", "Die:Die:" }, "i:shake_points:400");
+		string output = HostRun.run(data, Steps.TO_THE_BOARD + "show\nenter Collector LetterJ(Clone)\nenter Collector Die(Clone)\nwait 1\nshow\n"
 			+ "tap ShakeButton\nwait 2\nshow\nquit\n", "--app jackpot");
-		List<string> shows = show_blocks(output);
+		List<string> shows = HostRun.show_blocks(output);
 
 		Assert.Contains("board: CoinGold x3, Die x1, LetterJ x1\n", shows[0]);
 		Assert.DoesNotContain("label LetterJ", shows[0]);
@@ -180,7 +174,7 @@ public class VariantsTests
 		Assert.Contains("board: CoinGold x3\n", shows[1]);
 		// a shake spends its points and launches two dice onto the board
 		Assert.Contains("board: CoinGold x3, Die x2\n", shows[2]);
-		Assert.Contains("i\tJackpotLetterManager::JIsCollected\t1\n", File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")));
+		Assert.Contains("i\tJackpotLetterManager::JIsCollected\t1\n", Saves.saved_text(data));
 		Assert.DoesNotContain("ABVariables: no variable", output);
 		Directory.Delete(data, true);
 	}
@@ -188,10 +182,10 @@ public class VariantsTests
 	[Fact]
 	public void a_slot_chip_gives_the_pirates_a_spin_that_their_slot_machine_spends_on_a_reward_dropped_onto_the_board()
 	{
-		string data = player("Pirates", new[] { "Basic", "Basic", "Basic", "Slots" });
-		string output = HostRun.run(data, TO_THE_BOARD + "enter Collector CoinSlots(Clone)\nwait 1\ntap SpinButton\nwait 2\nshow\ntouch LeverButton\nwait 15\nshow\n"
+		string data = Saves.returning_player_with_board("Pirates", new[] { "Basic", "Basic", "Basic", "Slots" });
+		string output = HostRun.run(data, Steps.TO_THE_BOARD + "enter Collector CoinSlots(Clone)\nwait 1\ntap SpinButton\nwait 2\nshow\ntouch LeverButton\nwait 15\nshow\n"
 			+ "tap CloseButton\nwait 2\nshow\nquit\n", "--app pirates");
-		List<string> shows = show_blocks(output);
+		List<string> shows = HostRun.show_blocks(output);
 		Assert.Contains("label SpinsCounter: Spins: 1\n", shows[0]);
 		Assert.Contains("board: CoinGold x3\n", shows[0]);
 		// the lever pulled: the spin spent on the reels' reward, a free spin's slot chip dropped onto the board
@@ -200,86 +194,7 @@ public class VariantsTests
 		Assert.Contains("dialogs: BuySpinsDialog\n", shows[1]);
 		Assert.DoesNotContain("SpinsCounter", shows[2]);
 		Assert.Contains("board: CoinGold x3, CoinSlots x1\n", shows[2]);
-		Assert.Contains("i\tMiniGame.SlotMachine.Consumable\t0", File.ReadAllText(Path.Combine(data, "PlayerPrefs.txt")));
+		Assert.Contains("i\tMiniGame.SlotMachine.Consumable\t0", Saves.saved_text(data));
 		Directory.Delete(data, true);
-	}
-
-	// a returning player past the first-time tutorial on the machine's saved board: items GROUP[:ITEM] (coins) or
-	// SYSTEM:GROUP:ITEM (prizes, letters, dice), and other saved values (TYPE<tab>KEY<tab>VALUE)
-	private static string player(string machine, string[] items, params string[] values)
-	{
-		List<string> lines = new List<string>
-		{
-			"s\tlogoff_time\t" + DateTime.Now.ToBinary(), "i\tftue_tutorial_section\t4", "s\tLastActiveMachine\t" + machine,
-			"i\tMachine." + machine + ".FirstTimeInit\t1", "i\tItemStorage.NumCollectables." + machine + "\t" + items.Length,
-		};
-		for (int i = 0; i < items.Length; i++)
-		{
-			string[] ids = items[i].Split(':');
-			bool coin = ids.Length < 3;
-			string key = string.Format("s\t{0}.Item[{1:00}].", machine, i);
-			lines.Add(key + "SystemID\t" + (coin ? "Coin" : ids[0]));
-			lines.Add(key + "GroupID\t" + (coin ? ids[0] : ids[1]));
-			lines.Add(key + "ItemID\t" + (coin ? (ids.Length > 1 ? ids[1] : "") : ids[2]));
-		}
-		lines.AddRange(values);
-		string data = HostRun.new_data_folder();
-		File.WriteAllText(Path.Combine(data, "PlayerPrefs.txt"), string.Join("\n", lines) + "\n");
-		return data;
-	}
-
-	// replaces saved values (TYPE<tab>KEY<tab>VALUE lines) in the data folder's PlayerPrefs.txt
-	private static void set_saved_values(string data, params string[] values)
-	{
-		string prefs = Path.Combine(data, "PlayerPrefs.txt");
-		string text = File.ReadAllText(prefs);
-		foreach (string value in values)
-		{
-			string[] parts = value.Split('\t');
-			text = Regex.Replace(text, "^" + parts[0] + "\t" + Regex.Escape(parts[1]) + "\t.*$", value.Replace("$", "$$"), RegexOptions.Multiline);
-		}
-		File.WriteAllText(prefs, text);
-	}
-
-	private static string[] repeat(string item, int count)
-	{
-		string[] items = new string[count];
-		for (int i = 0; i < count; i++)
-		{
-			items[i] = item;
-		}
-		return items;
-	}
-
-	// the number after the text in a show block (0 if the text is not there)
-	private static int number(string show, string text)
-	{
-		Match match = Regex.Match(show, Regex.Escape(text) + @"(\d+)");
-		return match.Success ? int.Parse(match.Groups[1].Value) : 0;
-	}
-
-	private static Dictionary<string, string> player_prefs(string data)
-	{
-		Dictionary<string, string> prefs = new Dictionary<string, string>();
-		foreach (string line in File.ReadAllLines(Path.Combine(data, "PlayerPrefs.txt")))
-		{
-			string[] parts = line.Split('\t');
-			if (parts.Length == 3)
-			{
-				prefs[parts[1]] = parts[2];
-			}
-		}
-		return prefs;
-	}
-
-	// the text each "show" printed
-	private static List<string> show_blocks(string output)
-	{
-		List<string> blocks = new List<string>();
-		foreach (Match match in Regex.Matches(output, @"> show\n(.*?\nxp: \d+)", RegexOptions.Singleline))
-		{
-			blocks.Add(match.Groups[1].Value);
-		}
-		return blocks;
 	}
 }

@@ -56,12 +56,11 @@ public class ProgressionTests
 		Saves.set_saved_values(data, "s:logoff_time:" + DateTime.Now.AddMinutes(-5).ToBinary());
 		string second = HostRun.run(data, "wait 3\nshow\ntap ContinueButton\nwait 1\nshow\nquit\n");
 		shows = Regex.Split(second, "> show\n");
-		Assert.Contains("dialogs: WelcomeDialog(Clone)\n", shows[1]);
+		Assert.Contains("screen: Welcome\ndialogs: WelcomeDialog(Clone)\n", shows[1]);
 		Assert.Contains("label WelcomeText: While you were offline you gained 5 coins.\n", shows[1]);
 		Assert.Contains("label RegenRatesText: 60 Seconds 30 Seconds 30 Coins\n", shows[1]);
 		Assert.Equal(coins_at_quit + 5, HostRun.number_after(shows[1], "\ncoins: "));
-		Assert.Contains("screen: Main\n", shows[2]);
-		Assert.Contains("dialogs: \n", shows[2]);
+		Assert.Contains("screen: Main\ndialogs: \n", shows[2]);
 		Directory.Delete(data, true);
 	}
 
@@ -69,12 +68,14 @@ public class ProgressionTests
 	public void time_away_fills_the_wallet_only_up_to_the_regen_limit_and_a_full_wallet_gets_none()
 	{
 		string data = HostRun.new_data_folder();
-		HostRun.run(data, Steps.FTUE + Steps.repeat("touch CoinDropButton\nwait 0.5\n", 5) + "quit\n");
+		string first = HostRun.run(data, Steps.FTUE + Steps.repeat("touch CoinDropButton\nwait 0.5\n", 5) + "show\nquit\n");
+		int coins_at_quit = HostRun.number_after(first, "\ncoins: ");
+		Assert.InRange(coins_at_quit, 21, 29);
 
 		// an hour away: the coins up to the limit (30) only
 		Saves.set_saved_values(data, "s:logoff_time:" + DateTime.Now.AddMinutes(-60).ToBinary());
 		string capped = HostRun.run(data, "wait 3\nshow\ntap ContinueButton\nwait 1\nquit\n");
-		Assert.Matches(new Regex(@"label WelcomeText: While you were offline you gained [1-9] coins\.\n"), capped);
+		Assert.Contains("label WelcomeText: While you were offline you gained " + (30 - coins_at_quit) + " coins.\n", capped);
 		Assert.Contains("coins: 30\n", capped);
 		Assert.DoesNotContain("label RegenCountdownLabel", capped);
 

@@ -5,64 +5,24 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Issue 10, through the program's start: boot, the start of a session (new and returning player), the HUD's screens and
-// dialogs with the back key and quitting, saving and loading, sessions and play time.
+// Issue 10, through the program's start: boot after the quit ad, the HUD's screens and dialogs with the back key and
+// quitting, saving and loading, sessions and play time. A new player's boot and first-time flow and a returning
+// player's restored save are in StartTests, the welcome screen with the coins regenerated while away in
+// ProgressionTests, the Haunted and Jackpot HUDs' buttons in VariantsTests.
 public class SessionTests
 {
-	// boot: the device permission, Leanplum and metrics on the advertiser id, the variables, then Main; a run that last
-	// ended on the quit ad quits at once (and the next one boots)
+	// boot (a new player's: StartTests): a run that last ended on the quit ad quits at once, and the next one boots
 	[Fact]
-	public void boot_loads_main_after_the_variables_and_quits_at_once_after_the_quit_ad()
+	public void boot_quits_at_once_after_the_quit_ad_and_the_next_run_loads_main()
 	{
-		string data = HostRun.new_data_folder();
-		string first = HostRun.run(data, "wait 2\nshow\nquit\n");
-		Assert.Contains("Load Time: Leanplum Download Complete", first);
-		Assert.Contains("[AppsFlyer] initialized", first);
-		Assert.Contains("----- Main init finished -----", first);
-		Assert.Contains("screen: Main", first);
-		Assert.DoesNotContain("on_dns_query_complete: Exception", first);
-		Assert.False(Saves.saved_values(data).ContainsKey("Loading::UserDeniedPermissionAccessCoarseLocationCount"));
-
-		Saves.set_saved_values(data, "i:QuitInterstitialDisplayed:1");
-		string second = HostRun.run(data, "wait 2\nshow\nquit\n");
-		Assert.DoesNotContain("Main init finished", second);
-		Assert.DoesNotContain("> wait", second);
-		Assert.Contains("host: quit\n", second);
+		string data = Saves.new_save("i:QuitInterstitialDisplayed:1");
+		string output = HostRun.run(data, "wait 2\nshow\nquit\n");
+		Assert.DoesNotContain("Main init finished", output);
+		Assert.DoesNotContain("> wait", output);
+		Assert.Contains("host: quit\n", output);
 		Assert.Equal("0", Saves.saved_values(data)["QuitInterstitialDisplayed"]);
 
 		Assert.Contains("----- Main init finished -----", HostRun.run(data, "wait 2\nquit\n"));
-		Directory.Delete(data, true);
-	}
-
-	// a new player: the initial board of the last machine and the first-time flow; back after two hours past the first-
-	// time flow: the saved board and the welcome-back screen with the coins regenerated while away
-	[Fact]
-	public void a_new_player_gets_the_first_time_flow_and_a_returning_player_the_coins_earned_while_away()
-	{
-		string data = HostRun.new_data_folder();
-		string first = HostRun.run(data, "wait 2\nshow\ntouch CoinDropButton\ntouch CoinDropButton\ntouch CoinDropButton\nwait 1\nshow\nquit\n");
-		Assert.Contains("dialogs: FTUESection01(Clone)\n", first);
-		Assert.Contains("label Text: Tap the board to drop a coin!\n", first);
-		string[] first_states = states(first);
-		Assert.Matches(new Regex(@"^board: .*CoinGold x\d+.*\ncoins: 30\n"), first_states[0]);
-		Assert.Contains("coins: 27", first_states[1]);
-		Assert.Equal("RedBrick", Saves.saved_values(data)["LastActiveMachine"]);
-
-		Saves.set_saved_values(data, "i:ftue_tutorial_section:4");
-		Saves.set_saved_values(data, "s:logoff_time:" + DateTime.Now.AddHours(-2).ToBinary());
-		string second = HostRun.run(data, "wait 3\nshow\ntap ContinueButton\nwait 1\nshow\nquit\n");
-		Assert.Contains("screen: Welcome\ndialogs: WelcomeDialog(Clone)\n", second);
-		Assert.Contains("label WelcomeText: While you were offline you gained 3 coins.\n", second);
-		Assert.Contains("label RegenRatesText: 60 Seconds 30 Seconds 30 Coins\n", second);
-		// the saved board (the coins dropped never landed: there is no physics) and the coins with the 3 regenerated
-		Assert.Equal(first_states[0], states(second)[0]);
-		Assert.Matches(new Regex(@"> tap ContinueButton.*\n.*\n> show\nscreen: Main\ndialogs: \n"), second);
-
-		// at the regeneration limit, nothing more comes while away
-		Saves.set_saved_values(data, "s:logoff_time:" + DateTime.Now.AddHours(-2).ToBinary());
-		string third = HostRun.run(data, "wait 3\nshow\nquit\n");
-		Assert.Contains("label WelcomeText: You already have more coins than the Coin Regeneration Limit.\n", third);
-		Assert.Contains("coins: 30\n", third);
 		Directory.Delete(data, true);
 	}
 
@@ -143,19 +103,6 @@ public class SessionTests
 		Assert.Equal("3", values["Sessions:num_played"]);
 		Assert.True(float.Parse(values["SessionManager.GameTime.Elapsed"], System.Globalization.CultureInfo.InvariantCulture) > session_time + 1f);
 		Assert.True(float.Parse(values["GameTime.Elapsed"], System.Globalization.CultureInfo.InvariantCulture) > game_time + 1f);
-		Directory.Delete(data, true);
-	}
-
-	// the Haunted and Jackpot HUDs load their button layout through their own loader
-	[Theory]
-	[InlineData("haunted")]
-	[InlineData("jackpot")]
-	public void haunted_and_jackpot_huds_load_their_buttons(string app)
-	{
-		string data = Saves.returning_player();
-		string output = HostRun.run(data, Steps.TO_THE_BOARD + "tap SettingsButton\nwait 1\nshow\nquit\n", "--app " + app);
-		Assert.Contains("> tap SettingsButton at", output);
-		Assert.Contains("screen: Settings\n", output);
 		Directory.Delete(data, true);
 	}
 

@@ -18,7 +18,8 @@ public class VariantsTests
 	{
 		string data = Saves.returning_player_with_board("Haunted", new[] { "Ghost", "Basic", "Basic", "Basic" }, "i:GhostHunt::CurrentConsumables:49");
 		string output = HostRun.run(data, Steps.TO_THE_BOARD + "enter Collector CoinGhost(Clone)\nwait 3\nshow\n" + HUNT + "show\n"
-			+ "tap OK\nwait 1\ntap ClaimButton\nwait 1\nshow\ntap OpenBoxButton\nwait 1\ntap ClaimRewardsButton\nwait 5\nshow\nquit\n", "--app haunted");
+			+ "tap OK\nwait 1\ntap ClaimButton\nwait 1\nshow\ntap OpenBoxButton\nwait 1\ntap ClaimRewardsButton\nwait 5\nshow\ntap SettingsButton\nwait 1\nshow\nquit\n",
+			"--app haunted");
 		List<string> shows = HostRun.show_blocks(output);
 
 		// the fiftieth ghost coin: the hunt's start dialog
@@ -39,6 +40,8 @@ public class VariantsTests
 		string prefs = Saves.saved_text(data);
 		Assert.Contains("i\tGhostHunt::TotalTimesCompleted\t1\n", prefs);
 		Assert.Contains("i\tTutorial::GhostHuntKeepPlaying\t1\n", prefs);
+		// the Haunted HUD, loaded through its own loader: its settings button opens the settings screen
+		Assert.Contains("screen: Settings\n", shows[4]);
 		Assert.DoesNotContain("Exception:", output.Replace("SocketException", ""));
 		Directory.Delete(data, true);
 	}
@@ -163,7 +166,7 @@ public class VariantsTests
 	{
 		string data = Saves.returning_player_with_board("Jackpot", new[] { "Basic", "Basic", "Basic", "JackpotLetters:Letter:J", "Die:Die:" }, "i:shake_points:400");
 		string output = HostRun.run(data, Steps.TO_THE_BOARD + "show\nenter Collector LetterJ(Clone)\nenter Collector Die(Clone)\nwait 1\nshow\n"
-			+ "tap ShakeButton\nwait 2\nshow\nquit\n", "--app jackpot");
+			+ "tap ShakeButton\nwait 2\nshow\ntap SettingsButton\nwait 1\nshow\nquit\n", "--app jackpot");
 		List<string> shows = HostRun.show_blocks(output);
 
 		Assert.Contains("board: CoinGold x3, Die x1, LetterJ x1\n", shows[0]);
@@ -174,6 +177,8 @@ public class VariantsTests
 		Assert.Contains("board: CoinGold x3\n", shows[1]);
 		// a shake spends its points and launches two dice onto the board
 		Assert.Contains("board: CoinGold x3, Die x2\n", shows[2]);
+		// the Jackpot HUD, loaded through its own loader: its settings button opens the settings screen
+		Assert.Contains("screen: Settings\n", shows[3]);
 		Assert.Contains("i\tJackpotLetterManager::JIsCollected\t1\n", Saves.saved_text(data));
 		Assert.DoesNotContain("ABVariables: no variable", output);
 		Directory.Delete(data, true);

@@ -66,12 +66,13 @@ public class GiftsTests
 	{
 		string drop = Steps.TO_THE_BOARD + "wait 1\ntouch CoinDropButton\nwait 1\nshow\nquit\n";
 		// below the unlock level (4) no box spawns, the coins spent are not counted
-		string locked = Saves.player_with_a_prize_on_the_board("i:Player.Level:3", "i:current_xp:100", "i:Player.PrevLevelXp:90", "i:Player.NextLevelXp:200", "i:MysteryBoxManager::CoinCounter:99");
+		string locked = Saves.player_with_a_prize_on_the_board("i:Player.Level:3", "i:current_xp:100", "i:Player.PrevLevelXp:90", "i:Player.NextLevelXp:200",
+			"i:MysteryBoxManager::CoinCounter:99");
 		Assert.DoesNotContain("MysteryBox x1", HostRun.run(locked, drop));
 		Assert.Contains("i\tMysteryBoxManager::CoinCounter\t99", Saves.saved_text(locked));
 		// five boxes already collected today: the cap
-		string capped = Saves.player_with_a_prize_on_the_board(Saves.with(LEVEL_5, "i:MysteryBoxManager::CoinCounter:99", "i:MysteryBoxManager::RewardsCollectedCount:5",
-			"s:MysteryBoxManager::LastResetDate:" + DateTime.UtcNow.ToBinary()));
+		string capped = Saves.player_with_a_prize_on_the_board(Saves.with(LEVEL_5, "i:MysteryBoxManager::CoinCounter:99",
+			"i:MysteryBoxManager::RewardsCollectedCount:5", "s:MysteryBoxManager::LastResetDate:" + DateTime.UtcNow.ToBinary()));
 		Assert.DoesNotContain("MysteryBox x1", HostRun.run(capped, drop));
 		// collected, the base reward
 		string data = Saves.player_with_a_prize_on_the_board(Saves.with(LEVEL_5, "i:MysteryBoxManager::CoinCounter:99"));

@@ -2,8 +2,9 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 // The start (001_Assets/src/Start) run through the host: Loading (the device permission, Leanplum and metrics on the
-// advertiser id, the variables), Main.init(), the first player screen (a new player's first-time flow), and a second run that goes on from the first one's save (a returning player's coins regenerated
-// while away and the welcome screen: ProgressionTests).
+// advertiser id, the variables), Main.init(), the first player screen (a new player's first-time flow), and a second
+// run that goes on from the first one's save (a returning player's coins regenerated while away and the welcome
+// screen: ProgressionTests).
 public class StartTests
 {
 	[Fact]

@@ -188,8 +188,8 @@ public class VariantsTests
 	public void a_slot_chip_gives_the_pirates_a_spin_that_their_slot_machine_spends_on_a_reward_dropped_onto_the_board()
 	{
 		string data = Saves.returning_player_with_board("Pirates", new[] { "Basic", "Basic", "Basic", "Slots" });
-		string output = HostRun.run(data, Steps.TO_THE_BOARD + "enter Collector CoinSlots(Clone)\nwait 1\ntap SpinButton\nwait 2\nshow\ntouch LeverButton\nwait 15\nshow\n"
-			+ "tap CloseButton\nwait 2\nshow\nquit\n", "--app pirates");
+		string output = HostRun.run(data, Steps.TO_THE_BOARD + "enter Collector CoinSlots(Clone)\nwait 1\ntap SpinButton\nwait 2\nshow\n"
+			+ "touch LeverButton\nwait 15\nshow\ntap CloseButton\nwait 2\nshow\nquit\n", "--app pirates");
 		List<string> shows = HostRun.show_blocks(output);
 		Assert.Contains("label SpinsCounter: Spins: 1\n", shows[0]);
 		Assert.Contains("board: CoinGold x3\n", shows[0]);

@@ -9,12 +9,6 @@ public class UIAtlas : MonoBehaviour
 {
 	[SerializeField] private List<UISpriteData> m_sprites = new List<UISpriteData>();
 
-	public List<UISpriteData> spriteList
-	{
-		get { return m_sprites; }
-		set { m_sprites = value ?? new List<UISpriteData>(); }
-	}
-
 	public UISpriteData GetSprite(string name)
 	{
 		if (string.IsNullOrEmpty(name))
@@ -37,8 +31,6 @@ public class UIAtlas : MonoBehaviour
 public class UISpriteData
 {
 	public string name = "Sprite";
-	public int x = 0;
-	public int y = 0;
 	public int width = 0;
 	public int height = 0;
 	public int paddingLeft = 0;

@@ -8,10 +8,8 @@ public abstract class UIBasicSprite : UIWidget
 	public enum Type
 	{
 		Simple,
-		Sliced,
 		Tiled,
 		Filled,
-		Advanced,
 	}
 
 	[SerializeField] protected Type m_type = Type.Simple;

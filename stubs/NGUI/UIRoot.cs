@@ -11,7 +11,6 @@ public class UIRoot : MonoBehaviour
 	{
 		Flexible,
 		Constrained,
-		ConstrainedOnMobiles,
 	}
 
 	public Scaling scalingStyle = Scaling.Constrained;

@@ -51,17 +51,6 @@ public static class AppsFlyer
 		track("event af_purchase revenue=" + (usd_price ?? string.Empty) + " currency=USD");
 	}
 
-	/// <summary>Own, for tests: is it initialised, and the events it has sent, oldest first.</summary>
-	public static bool is_initialized()
-	{
-		return s_initialized;
-	}
-
-	public static List<string> get_sent_events()
-	{
-		return new List<string>(s_sent);
-	}
-
 	internal static void reset()
 	{
 		s_initialized = false;

@@ -19,7 +19,6 @@ namespace GooglePlayGames
 
 		private static PlayGamesPlatform s_instance = null;
 		private static PlayGamesClientConfiguration s_configuration = PlayGamesClientConfiguration.DefaultConfiguration;
-		private static bool s_activated = false;
 
 		private readonly PlayGamesLocalUser m_local_user = new PlayGamesLocalUser();
 
@@ -46,24 +45,17 @@ namespace GooglePlayGames
 			s_configuration = configuration;
 		}
 
-		/// <summary>Makes Play Games the active social platform (here: marks it active) and returns it.</summary>
+		/// <summary>Makes Play Games the active social platform (here: nothing to switch) and returns it.</summary>
 		public static PlayGamesPlatform Activate()
 		{
-			s_activated = true;
 			debug_log("activated" + (s_configuration.saved_games_enabled() ? " with saved games" : string.Empty));
 			return Instance;
-		}
-
-		public static bool is_activated()
-		{
-			return s_activated;
 		}
 
 		internal static void reset()
 		{
 			s_instance = null;
 			s_configuration = PlayGamesClientConfiguration.DefaultConfiguration;
-			s_activated = false;
 			DebugLogEnabled = false;
 		}
 
@@ -167,16 +159,6 @@ namespace GooglePlayGames
 			get { return string.Empty; }
 		}
 
-		public bool isFriend
-		{
-			get { return false; }
-		}
-
-		public UserState state
-		{
-			get { return UserState.Offline; }
-		}
-
 		public Texture2D image
 		{
 			get { return null; }
@@ -185,27 +167,6 @@ namespace GooglePlayGames
 		public IUserProfile[] friends
 		{
 			get { return s_no_friends; }
-		}
-
-		public bool authenticated
-		{
-			get { return false; }
-		}
-
-		public bool underage
-		{
-			get { return false; }
-		}
-
-		/// <summary>Sign-in is refused, as through PlayGamesPlatform.Authenticate.</summary>
-		public void Authenticate(Action<bool> callback)
-		{
-			PlayGamesPlatform.Instance.Authenticate(callback, false);
-		}
-
-		public void LoadFriends(Action<bool> callback)
-		{
-			PlayGamesPlatform.Instance.LoadFriends(this, callback);
 		}
 	}
 }

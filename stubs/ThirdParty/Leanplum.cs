@@ -4,8 +4,8 @@
 // variable changes, so every variable keeps the default value the game defines it with. The callbacks run as after
 // such a start, on the main thread at the start of the frame after Start (ThirdParty.SdkCallbacks): each defined
 // variable's ValueChanged, then VariablesChanged, VariablesChangedAndNoDownloadsPending and Started(true). As in the
-// SDK, a handler added after that runs at once (Started with true, the others with no arguments). States, user ids,
-// attributes and tracked purchases are kept (get_* below) and go nowhere.
+// SDK, a handler added after that runs at once (Started with true, the others with no arguments). App ids, states,
+// user ids, attributes and tracked purchases are accepted and go nowhere.
 using System;
 using System.Collections.Generic;
 using ThirdParty;
@@ -24,15 +24,6 @@ namespace LeanplumSDK
 
 		private static bool s_start_called = false;
 		private static bool s_has_started = false;
-		private static bool s_development_mode = false;
-		private static string s_app_id = null;
-		private static string s_app_version = null;
-		private static string s_device_id = null;
-		private static string s_user_id = null;
-		private static string s_state = null;
-		private static bool s_state_paused = false;
-		private static readonly Dictionary<string, object> s_user_attributes = new Dictionary<string, object>();
-		private static readonly List<string> s_tracked_purchases = new List<string>();
 
 		public static event StartHandler Started
 		{
@@ -81,24 +72,18 @@ namespace LeanplumSDK
 
 		public static void SetAppIdForDevelopmentMode(string app_id, string access_key)
 		{
-			s_app_id = app_id;
-			s_development_mode = true;
 		}
 
 		public static void SetAppIdForProductionMode(string app_id, string access_key)
 		{
-			s_app_id = app_id;
-			s_development_mode = false;
 		}
 
 		public static void SetAppVersion(string version)
 		{
-			s_app_version = version;
 		}
 
 		public static void SetDeviceId(string device_id)
 		{
-			s_device_id = device_id;
 		}
 
 		public static void SetNetworkTimeout(int seconds, int download_seconds)
@@ -117,11 +102,6 @@ namespace LeanplumSDK
 				return;
 			}
 			s_start_called = true;
-			if (user_id != null)
-			{
-				s_user_id = user_id;
-			}
-			SetUserAttributes(attributes);
 			SdkCallbacks.post(on_start_answered);
 		}
 
@@ -132,19 +112,10 @@ namespace LeanplumSDK
 
 		public static void SetUserId(string user_id)
 		{
-			s_user_id = user_id;
 		}
 
 		public static void SetUserAttributes(IDictionary<string, object> attributes)
 		{
-			if (attributes == null)
-			{
-				return;
-			}
-			foreach (KeyValuePair<string, object> pair in attributes)
-			{
-				s_user_attributes[pair.Key] = pair.Value;
-			}
 		}
 
 		public static void AdvanceTo(string state)
@@ -164,70 +135,18 @@ namespace LeanplumSDK
 
 		public static void AdvanceTo(string state, string info, IDictionary<string, object> parameters)
 		{
-			s_state = state;
-			s_state_paused = false;
 		}
 
 		public static void PauseState()
 		{
-			s_state_paused = true;
 		}
 
 		public static void ResumeState()
 		{
-			s_state_paused = false;
 		}
 
 		public static void TrackGooglePlayPurchase(string item, long price_micros, string currency_code, string purchase_data, string data_signature, IDictionary<string, object> parameters)
 		{
-			s_tracked_purchases.Add(item);
-		}
-
-		// ----- own, for the host and tests: what the game told Leanplum -----
-		public static bool is_development_mode()
-		{
-			return s_development_mode;
-		}
-
-		public static string get_app_id()
-		{
-			return s_app_id;
-		}
-
-		public static string get_app_version()
-		{
-			return s_app_version;
-		}
-
-		public static string get_device_id()
-		{
-			return s_device_id;
-		}
-
-		public static string get_user_id()
-		{
-			return s_user_id;
-		}
-
-		public static string get_state()
-		{
-			return s_state;
-		}
-
-		public static bool is_state_paused()
-		{
-			return s_state_paused;
-		}
-
-		public static object get_user_attribute(string name)
-		{
-			object value;
-			return s_user_attributes.TryGetValue(name, out value) ? value : null;
-		}
-
-		public static List<string> get_tracked_purchases()
-		{
-			return new List<string>(s_tracked_purchases);
 		}
 
 		internal static void reset()
@@ -237,15 +156,6 @@ namespace LeanplumSDK
 			s_variables_changed_no_downloads = null;
 			s_start_called = false;
 			s_has_started = false;
-			s_development_mode = false;
-			s_app_id = null;
-			s_app_version = null;
-			s_device_id = null;
-			s_user_id = null;
-			s_state = null;
-			s_state_paused = false;
-			s_user_attributes.Clear();
-			s_tracked_purchases.Clear();
 			Var.reset();
 			LeanplumFactory.SDK = null;
 			SocketUtilsFactory.Utils = null;

@@ -143,12 +143,6 @@ namespace TapjoyUnity
 			});
 		}
 
-		/// <summary>The balance the Tapjoy server would hold for this user.</summary>
-		public static int get_balance()
-		{
-			return s_balance;
-		}
-
 		internal static void reset()
 		{
 			s_connected = false;
@@ -164,7 +158,6 @@ namespace TapjoyUnity
 			OnSpendCurrencyResponse = null;
 			OnSpendCurrencyResponseFailure = null;
 			TJPlacement.reset();
-			Internal.ApiBindingAndroid.reset();
 		}
 
 		internal static void debug_log(string message)
@@ -290,24 +283,11 @@ namespace TapjoyUnity
 
 namespace TapjoyUnity.Internal
 {
-	/// <summary>The SDK's Android binding; Install() puts it in place before the first call.</summary>
+	/// <summary>The SDK's Android binding; Install() puts it in place before the first call (nothing to install here).</summary>
 	public static class ApiBindingAndroid
 	{
-		private static bool s_installed = false;
-
-		public static bool is_installed()
-		{
-			return s_installed;
-		}
-
 		public static void Install()
 		{
-			s_installed = true;
-		}
-
-		internal static void reset()
-		{
-			s_installed = false;
 		}
 	}
 }

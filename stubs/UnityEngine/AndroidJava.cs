@@ -108,13 +108,6 @@ namespace UnityEngine
 		}
 	}
 
-	public class AndroidJavaException : Exception
-	{
-		public AndroidJavaException(string message) : base(message)
-		{
-		}
-	}
-
 	public class AndroidJavaObject : IDisposable
 	{
 		internal readonly string m_class_name;
@@ -138,24 +131,8 @@ namespace UnityEngine
 			m_instance = instance;
 		}
 
-		/// <summary>Host-facing: the C# stand-in instance behind this Java object (null if none).</summary>
-		public object stand_in_instance
-		{
-			get { return m_instance; }
-		}
-
 		public void Dispose()
 		{
-		}
-
-		public IntPtr GetRawObject()
-		{
-			return IntPtr.Zero;
-		}
-
-		public IntPtr GetRawClass()
-		{
-			return IntPtr.Zero;
 		}
 
 		public void Call(string methodName, params object[] args)
@@ -190,40 +167,6 @@ namespace UnityEngine
 				return default(ReturnType);
 			}
 			return convert<ReturnType>(call(m_type, null, methodName, args, typeof(ReturnType)));
-		}
-
-		public FieldType Get<FieldType>(string fieldName)
-		{
-			if (m_instance == null)
-			{
-				return default(FieldType);
-			}
-			return convert<FieldType>(get(m_type, m_instance, fieldName));
-		}
-
-		public void Set<FieldType>(string fieldName, FieldType val)
-		{
-			if (m_instance != null)
-			{
-				set(m_type, m_instance, fieldName, val);
-			}
-		}
-
-		public FieldType GetStatic<FieldType>(string fieldName)
-		{
-			if (m_type == null)
-			{
-				return default(FieldType);
-			}
-			return convert<FieldType>(get(m_type, null, fieldName));
-		}
-
-		public void SetStatic<FieldType>(string fieldName, FieldType val)
-		{
-			if (m_type != null)
-			{
-				set(m_type, null, fieldName, val);
-			}
 		}
 
 		// ---- reflection ----
@@ -337,42 +280,6 @@ namespace UnityEngine
 				return invoke(() => method.Invoke(instance, prepared));
 			}
 			return null;
-		}
-
-		static object get(Type type, object instance, string name)
-		{
-			BindingFlags flags = BindingFlags.Public | (instance == null ? BindingFlags.Static : BindingFlags.Instance);
-			FieldInfo field = type.GetField(name, flags);
-			if (field != null)
-			{
-				return field.GetValue(instance);
-			}
-			PropertyInfo property = type.GetProperty(name, flags);
-			if (property != null && property.CanRead && property.GetIndexParameters().Length == 0)
-			{
-				return invoke(() => property.GetValue(instance, null));
-			}
-			return null;
-		}
-
-		static void set(Type type, object instance, string name, object value)
-		{
-			BindingFlags flags = BindingFlags.Public | (instance == null ? BindingFlags.Static : BindingFlags.Instance);
-			FieldInfo field = type.GetField(name, flags);
-			object converted;
-			if (field != null)
-			{
-				if (try_convert(unwrap(value), field.FieldType, out converted))
-				{
-					field.SetValue(instance, converted);
-				}
-				return;
-			}
-			PropertyInfo property = type.GetProperty(name, flags);
-			if (property != null && property.CanWrite && try_convert(unwrap(value), property.PropertyType, out converted))
-			{
-				invoke(() => { property.SetValue(instance, converted, null); return null; });
-			}
 		}
 
 		static object invoke(Func<object> action)

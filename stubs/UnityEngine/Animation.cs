@@ -17,26 +17,6 @@ namespace UnityEngine
 		StopAll = 4
 	}
 
-	public enum QueueMode
-	{
-		CompleteOthers = 0,
-		PlayNow = 2
-	}
-
-	public enum AnimationBlendMode
-	{
-		Blend = 0,
-		Additive = 1
-	}
-
-	public enum AnimationCullingType
-	{
-		AlwaysAnimate = 0,
-		BasedOnRenderers = 1,
-		BasedOnClipBounds = 2,
-		BasedOnUserBounds = 3
-	}
-
 	public sealed class AnimationState
 	{
 		private AnimationClip m_clip;
@@ -46,7 +26,6 @@ namespace UnityEngine
 		private float m_speed = 1f;
 		private int m_layer;
 		private WrapMode m_wrap_mode = WrapMode.Default;
-		private AnimationBlendMode m_blend_mode = AnimationBlendMode.Blend;
 		// time at m_clock_base; the running time is m_time_base + (now - m_clock_base) * speed while enabled
 		private float m_time_base;
 		private float m_clock_base;
@@ -66,23 +45,7 @@ namespace UnityEngine
 		public float length { get { return m_clip != null ? m_clip.length : 0f; } }
 		public int layer { get { return m_layer; } set { m_layer = value; } }
 		public float weight { get { return m_weight; } set { m_weight = value; } }
-		public AnimationBlendMode blendMode { get { return m_blend_mode; } set { m_blend_mode = value; } }
 		public WrapMode wrapMode { get { return m_wrap_mode; } set { m_wrap_mode = value; } }
-
-		public bool enabled
-		{
-			get
-			{
-				update();
-				return m_enabled;
-			}
-			set
-			{
-				update();
-				rebase();
-				m_enabled = value;
-			}
-		}
 
 		public float speed
 		{
@@ -124,18 +87,6 @@ namespace UnityEngine
 			{
 				time = value * length;
 			}
-		}
-
-		public void AddMixingTransform(Transform mix)
-		{
-		}
-
-		public void AddMixingTransform(Transform mix, bool recursive)
-		{
-		}
-
-		public void RemoveMixingTransform(Transform mix)
-		{
 		}
 
 		// playing: enabled and not run out (non-looping states stop at their end)
@@ -254,10 +205,7 @@ namespace UnityEngine
 		private AnimationClip m_clip;
 		private List<AnimationState> m_states = new List<AnimationState>();
 		private bool m_play_automatically = true;
-		private bool m_animate_physics;
 		private WrapMode m_wrap_mode = WrapMode.Default;
-		private AnimationCullingType m_culling_type = AnimationCullingType.AlwaysAnimate;
-		private Bounds m_local_bounds;
 
 		// the default clip (Play() plays it); setting a clip that is not in the list adds it under its name
 		public AnimationClip clip
@@ -277,25 +225,6 @@ namespace UnityEngine
 		}
 
 		public bool playAutomatically { get { return m_play_automatically; } set { m_play_automatically = value; } }
-		public bool animatePhysics { get { return m_animate_physics; } set { m_animate_physics = value; } }
-		public AnimationCullingType cullingType { get { return m_culling_type; } set { m_culling_type = value; } }
-		public Bounds localBounds { get { return m_local_bounds; } set { m_local_bounds = value; } }
-
-		public WrapMode wrapMode
-		{
-			get
-			{
-				return m_wrap_mode;
-			}
-			set
-			{
-				m_wrap_mode = value;
-				foreach (AnimationState state in m_states)
-				{
-					state.wrapMode = value;
-				}
-			}
-		}
 
 		public AnimationState this[string name]
 		{
@@ -417,29 +346,9 @@ namespace UnityEngine
 			return true;
 		}
 
-		public void CrossFade(string animation)
-		{
-			Play(animation, PlayMode.StopSameLayer);
-		}
-
-		public void CrossFade(string animation, float fadeLength)
-		{
-			Play(animation, PlayMode.StopSameLayer);
-		}
-
-		public void CrossFade(string animation, float fadeLength, PlayMode mode)
-		{
-			Play(animation, mode);
-		}
-
 		public void Blend(string animation)
 		{
 			Blend(animation, 1f, 0.3f);
-		}
-
-		public void Blend(string animation, float targetWeight)
-		{
-			Blend(animation, targetWeight, 0.3f);
 		}
 
 		// plays the state alongside the others (nothing else stops)
@@ -455,36 +364,6 @@ namespace UnityEngine
 				state.start();
 			}
 			state.weight = targetWeight;
-		}
-
-		public AnimationState PlayQueued(string animation)
-		{
-			return PlayQueued(animation, QueueMode.CompleteOthers, PlayMode.StopSameLayer);
-		}
-
-		public AnimationState PlayQueued(string animation, QueueMode queue)
-		{
-			return PlayQueued(animation, queue, PlayMode.StopSameLayer);
-		}
-
-		// no queue is kept: the state plays now
-		public AnimationState PlayQueued(string animation, QueueMode queue, PlayMode mode)
-		{
-			if (!Play(animation, mode))
-			{
-				return null;
-			}
-			return find_state(animation);
-		}
-
-		public AnimationState CrossFadeQueued(string animation)
-		{
-			return PlayQueued(animation);
-		}
-
-		public AnimationState CrossFadeQueued(string animation, float fadeLength, QueueMode queue = QueueMode.CompleteOthers, PlayMode mode = PlayMode.StopSameLayer)
-		{
-			return PlayQueued(animation, queue, mode);
 		}
 
 		public void Stop()
@@ -504,40 +383,10 @@ namespace UnityEngine
 			}
 		}
 
-		public void Rewind()
-		{
-			foreach (AnimationState state in m_states)
-			{
-				state.time = 0f;
-			}
-		}
-
-		public void Rewind(string name)
-		{
-			AnimationState state = find_state(name);
-			if (state != null)
-			{
-				state.time = 0f;
-			}
-		}
-
-		public void Sample()
-		{
-		}
-
-		public void SyncLayer(int layer)
-		{
-		}
-
 		public AnimationClip GetClip(string name)
 		{
 			AnimationState state = find_state(name);
 			return state != null ? state.clip : null;
-		}
-
-		public int GetClipCount()
-		{
-			return m_states.Count;
 		}
 
 		public void AddClip(AnimationClip clip, string newName)
@@ -554,30 +403,6 @@ namespace UnityEngine
 			AnimationState state = new AnimationState(clip, newName);
 			state.wrapMode = m_wrap_mode;
 			m_states.Add(state);
-		}
-
-		public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame)
-		{
-			AddClip(clip, newName);
-		}
-
-		public void AddClip(AnimationClip clip, string newName, int firstFrame, int lastFrame, bool addLoopFrame)
-		{
-			AddClip(clip, newName);
-		}
-
-		public void RemoveClip(AnimationClip clip)
-		{
-			m_states.RemoveAll(state => state.clip == clip);
-			if (m_clip == clip)
-			{
-				m_clip = null;
-			}
-		}
-
-		public void RemoveClip(string clipName)
-		{
-			m_states.RemoveAll(state => state.name == clipName);
 		}
 
 		public IEnumerator GetEnumerator()

@@ -12,16 +12,6 @@ namespace UnityEngine
 		private float m_Value;
 		private float m_InTangent;
 		private float m_OutTangent;
-		private int m_TangentMode;
-
-		public Keyframe(float time, float value)
-		{
-			m_Time = time;
-			m_Value = value;
-			m_InTangent = 0f;
-			m_OutTangent = 0f;
-			m_TangentMode = 0;
-		}
 
 		public Keyframe(float time, float value, float inTangent, float outTangent)
 		{
@@ -29,14 +19,12 @@ namespace UnityEngine
 			m_Value = value;
 			m_InTangent = inTangent;
 			m_OutTangent = outTangent;
-			m_TangentMode = 0;
 		}
 
 		public float time { get { return m_Time; } set { m_Time = value; } }
 		public float value { get { return m_Value; } set { m_Value = value; } }
 		public float inTangent { get { return m_InTangent; } set { m_InTangent = value; } }
 		public float outTangent { get { return m_OutTangent; } set { m_OutTangent = value; } }
-		public int tangentMode { get { return m_TangentMode; } set { m_TangentMode = value; } }
 	}
 
 	[Serializable]
@@ -71,11 +59,6 @@ namespace UnityEngine
 				sort_keys();
 			}
 		}
-
-		public Keyframe this[int index] { get { return m_keys[index]; } }
-		public int length { get { return m_keys.Count; } }
-		public WrapMode preWrapMode { get { return m_pre_wrap_mode; } set { m_pre_wrap_mode = value; } }
-		public WrapMode postWrapMode { get { return m_post_wrap_mode; } set { m_post_wrap_mode = value; } }
 
 		public float Evaluate(float time)
 		{
@@ -117,68 +100,10 @@ namespace UnityEngine
 			return hermite(m_keys[index], m_keys[index + 1], time);
 		}
 
-		public int AddKey(float time, float value)
-		{
-			return AddKey(new Keyframe(time, value));
-		}
-
-		public int AddKey(Keyframe key)
-		{
-			for (int i = 0; i < m_keys.Count; i++)
-			{
-				if (m_keys[i].time == key.time)
-				{
-					return -1;
-				}
-			}
-			m_keys.Add(key);
-			sort_keys();
-			return m_keys.IndexOf(key);
-		}
-
-		public int MoveKey(int index, Keyframe key)
-		{
-			m_keys.RemoveAt(index);
-			m_keys.Add(key);
-			sort_keys();
-			return m_keys.IndexOf(key);
-		}
-
-		public void RemoveKey(int index)
-		{
-			m_keys.RemoveAt(index);
-		}
-
-		public void SmoothTangents(int index, float weight)
-		{
-			if (index <= 0 || index >= m_keys.Count - 1)
-			{
-				return;
-			}
-			Keyframe previous = m_keys[index - 1];
-			Keyframe next = m_keys[index + 1];
-			Keyframe key = m_keys[index];
-			float dt = next.time - previous.time;
-			float slope = dt != 0f ? (next.value - previous.value) / dt : 0f;
-			key.inTangent = slope;
-			key.outTangent = slope;
-			m_keys[index] = key;
-		}
-
-		public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-		{
-			return Linear(timeStart, value, timeEnd, value);
-		}
-
 		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
 		{
 			float tangent = timeEnd != timeStart ? (valueEnd - valueStart) / (timeEnd - timeStart) : 0f;
 			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
-		}
-
-		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
 		}
 
 		private void sort_keys()

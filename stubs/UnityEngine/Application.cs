@@ -6,31 +6,8 @@ namespace UnityEngine
 {
 	public enum RuntimePlatform
 	{
-		OSXEditor = 0,
-		OSXPlayer = 1,
-		WindowsPlayer = 2,
-		OSXWebPlayer = 3,
-		OSXDashboardPlayer = 4,
-		WindowsWebPlayer = 5,
-		WindowsEditor = 7,
 		IPhonePlayer = 8,
-		PS3 = 9,
-		XBOX360 = 10,
 		Android = 11,
-		LinuxPlayer = 13,
-		LinuxEditor = 16,
-		WebGLPlayer = 17,
-		WSAPlayerX86 = 18,
-		WSAPlayerX64 = 19,
-		WSAPlayerARM = 20,
-		TizenPlayer = 23,
-		PSP2 = 24,
-		PS4 = 25,
-		XboxOne = 27,
-		SamsungTVPlayer = 28,
-		WiiU = 30,
-		tvOS = 31,
-		Switch = 32,
 	}
 
 	public sealed class Application
@@ -68,12 +45,6 @@ namespace UnityEngine
 			logMessageReceivedThreaded = null;
 		}
 
-		[Obsolete("use Application.logMessageReceived")]
-		public static void RegisterLogCallback(LogCallback handler)
-		{
-			logMessageReceived += handler;
-		}
-
 		public static RuntimePlatform platform
 		{
 			get { return RuntimePlatform.Android; }
@@ -89,22 +60,7 @@ namespace UnityEngine
 			get { return true; }
 		}
 
-		public static bool isMobilePlatform
-		{
-			get { return true; }
-		}
-
-		public static bool isConsolePlatform
-		{
-			get { return false; }
-		}
-
 		public static string persistentDataPath
-		{
-			get { return s_persistent_data_path; }
-		}
-
-		public static string temporaryCachePath
 		{
 			get { return s_persistent_data_path; }
 		}
@@ -114,8 +70,6 @@ namespace UnityEngine
 			get { return s_target_frame_rate; }
 			set { s_target_frame_rate = value; }
 		}
-
-		public static bool runInBackground { get; set; }
 
 		public static void Quit()
 		{

@@ -1,6 +1,7 @@
 // Engine stand-in (not Unity): the attributes scripts put on their classes and fields. SerializeField marks a
 // non-public field as serialized (Instantiate copies it, see Cloner.cs); RequireComponent makes AddComponent add the
-// required components first; the others are editor hints kept for the scripts to compile.
+// required components first; the others are editor hints kept for the scripts to compile. UnityEngine.Serialization
+// holds only a placeholder: the game names that namespace in a `using` line and uses nothing from it.
 using System;
 
 namespace UnityEngine
@@ -26,25 +27,11 @@ namespace UnityEngine
 		{
 			m_Type0 = requiredComponent;
 		}
-
-		public RequireComponent(Type requiredComponent, Type requiredComponent2)
-		{
-			m_Type0 = requiredComponent;
-			m_Type1 = requiredComponent2;
-		}
-
-		public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3)
-		{
-			m_Type0 = requiredComponent;
-			m_Type1 = requiredComponent2;
-			m_Type2 = requiredComponent3;
-		}
 	}
 
 	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
 	public abstract class PropertyAttribute : Attribute
 	{
-		public int order { get; set; }
 	}
 
 	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
@@ -73,28 +60,14 @@ namespace UnityEngine
 			componentMenu = menuName;
 		}
 
-		public AddComponentMenu(string menuName, int order)
-		{
-			componentMenu = menuName;
-			componentOrder = order;
-		}
-
 		public string componentMenu { get; private set; }
-
-		public int componentOrder { get; private set; }
 	}
 }
 
 namespace UnityEngine.Serialization
 {
-	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = true)]
-	public class FormerlySerializedAsAttribute : Attribute
+	// the game names this namespace only in a `using` line; a C# namespace exists only when a type is in it
+	internal static class NamespacePlaceholder
 	{
-		public FormerlySerializedAsAttribute(string oldName)
-		{
-			this.oldName = oldName;
-		}
-
-		public string oldName { get; private set; }
 	}
 }

@@ -6,40 +6,13 @@ using System;
 
 namespace UnityEngine
 {
-	public enum AudioRolloffMode
-	{
-		Logarithmic = 0,
-		Linear = 1,
-		Custom = 2
-	}
-
-	public sealed class AudioListener : Behaviour
-	{
-		private static float s_volume = 1f;
-
-		public static float volume { get { return s_volume; } set { s_volume = value; } }
-		public static bool pause { get; set; }
-	}
-
 	public sealed class AudioSource : Behaviour
 	{
 		private AudioClip m_clip;
 		private float m_volume = 1f;
 		private float m_pitch = 1f;
 		private bool m_loop;
-		private bool m_mute;
 		private bool m_play_on_awake = true;
-		private int m_priority = 128;
-		private float m_pan_stereo;
-		private float m_spatial_blend;
-		private float m_min_distance = 1f;
-		private float m_max_distance = 500f;
-		private float m_doppler_level = 1f;
-		private float m_spread;
-		private bool m_bypass_effects;
-		private bool m_ignore_listener_pause;
-		private bool m_ignore_listener_volume;
-		private AudioRolloffMode m_rolloff_mode = AudioRolloffMode.Logarithmic;
 
 		// playback: while m_playing and not paused, position = m_position_base + (now - m_clock_base) * |pitch|
 		private bool m_playing;
@@ -51,33 +24,6 @@ namespace UnityEngine
 		public AudioClip clip { get { return m_clip; } set { m_clip = value; } }
 		public float volume { get { return m_volume; } set { m_volume = Mathf.Clamp01(value); } }
 		public bool loop { get { return m_loop; } set { m_loop = value; } }
-		public bool mute { get { return m_mute; } set { m_mute = value; } }
-		public bool playOnAwake { get { return m_play_on_awake; } set { m_play_on_awake = value; } }
-		public int priority { get { return m_priority; } set { m_priority = value; } }
-		public float panStereo { get { return m_pan_stereo; } set { m_pan_stereo = value; } }
-		public float spatialBlend { get { return m_spatial_blend; } set { m_spatial_blend = value; } }
-		public float minDistance { get { return m_min_distance; } set { m_min_distance = value; } }
-		public float maxDistance { get { return m_max_distance; } set { m_max_distance = value; } }
-		public float dopplerLevel { get { return m_doppler_level; } set { m_doppler_level = value; } }
-		public float spread { get { return m_spread; } set { m_spread = value; } }
-		public bool bypassEffects { get { return m_bypass_effects; } set { m_bypass_effects = value; } }
-		public bool ignoreListenerPause { get { return m_ignore_listener_pause; } set { m_ignore_listener_pause = value; } }
-		public bool ignoreListenerVolume { get { return m_ignore_listener_volume; } set { m_ignore_listener_volume = value; } }
-		public AudioRolloffMode rolloffMode { get { return m_rolloff_mode; } set { m_rolloff_mode = value; } }
-
-		public float pitch
-		{
-			get
-			{
-				return m_pitch;
-			}
-			set
-			{
-				update();
-				rebase();
-				m_pitch = value;
-			}
-		}
 
 		public bool isPlaying
 		{
@@ -92,8 +38,6 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isVirtual { get { return false; } }
-
 		// playback position in seconds
 		public float time
 		{
@@ -107,21 +51,6 @@ namespace UnityEngine
 				update();
 				m_position_base = Math.Max(0f, value);
 				m_clock_base = now();
-			}
-		}
-
-		public int timeSamples
-		{
-			get
-			{
-				return m_clip != null ? (int)(time * m_clip.frequency) : 0;
-			}
-			set
-			{
-				if (m_clip != null && m_clip.frequency > 0)
-				{
-					time = (float)value / m_clip.frequency;
-				}
 			}
 		}
 
@@ -144,26 +73,6 @@ namespace UnityEngine
 			Stop();
 		}
 
-		public void Play(ulong delay)
-		{
-			start(delay / 44100f);
-		}
-
-		public void PlayDelayed(float delay)
-		{
-			start(delay);
-		}
-
-		public void PlayScheduled(double time)
-		{
-			start(0f);
-		}
-
-		public void PlayOneShot(AudioClip clip)
-		{
-			PlayOneShot(clip, 1f);
-		}
-
 		public void PlayOneShot(AudioClip clip, float volumeScale)
 		{
 			if (clip == null)
@@ -172,14 +81,6 @@ namespace UnityEngine
 			}
 			float duration = clip.length / Math.Max(0.01f, Math.Abs(m_pitch));
 			m_one_shot_end = Math.Max(m_one_shot_end, now() + duration);
-		}
-
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
-		{
-		}
-
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)
-		{
 		}
 
 		public void Stop()
@@ -200,16 +101,6 @@ namespace UnityEngine
 			update();
 			rebase();
 			m_paused = true;
-		}
-
-		public void UnPause()
-		{
-			if (!m_paused)
-			{
-				return;
-			}
-			m_paused = false;
-			m_clock_base = now();
 		}
 
 		private void start(float delay)

@@ -33,29 +33,6 @@ namespace UnityEngine
 			SetMinMax(Vector3.Min(min, point), Vector3.Max(max, point));
 		}
 
-		public void Encapsulate(Bounds bounds)
-		{
-			Encapsulate(bounds.center - bounds.extents);
-			Encapsulate(bounds.center + bounds.extents);
-		}
-
-		public void Expand(float amount)
-		{
-			amount *= 0.5f;
-			m_Extents += new Vector3(amount, amount, amount);
-		}
-
-		public void Expand(Vector3 amount)
-		{
-			m_Extents += amount * 0.5f;
-		}
-
-		public bool Intersects(Bounds bounds)
-		{
-			Vector3 a_min = min, a_max = max, b_min = bounds.min, b_max = bounds.max;
-			return a_min.x <= b_max.x && a_max.x >= b_min.x && a_min.y <= b_max.y && a_max.y >= b_min.y && a_min.z <= b_max.z && a_max.z >= b_min.z;
-		}
-
 		public bool Contains(Vector3 point)
 		{
 			Vector3 a_min = min, a_max = max;
@@ -72,25 +49,8 @@ namespace UnityEngine
 			return Vector3.Min(Vector3.Max(point, min), max);
 		}
 
-		public bool IntersectRay(Ray ray)
-		{
-			float distance;
-			return IntersectRay(ray, out distance);
-		}
-
-		public bool IntersectRay(Ray ray, out float distance)
-		{
-			Vector3 normal;
-			bool hit = intersect_ray(ray, out distance, out normal);
-			if (hit && distance < 0f)
-			{
-				distance = 0f;
-			}
-			return hit;
-		}
-
-		// slab test: the distance along the ray to the box entry (negative when the origin is inside) and the entry face's normal
-		internal bool intersect_ray(Ray ray, out float distance, out Vector3 normal)
+		// slab test: the distance along the ray to the box entry (negative when the origin is inside)
+		internal bool intersect_ray(Ray ray, out float distance)
 		{
 			Vector3 origin = ray.origin;
 			Vector3 direction = ray.direction;
@@ -99,9 +59,7 @@ namespace UnityEngine
 			float t_enter = float.NegativeInfinity;
 			float t_exit = float.PositiveInfinity;
 			int enter_axis = -1;
-			float enter_sign = 0f;
 			distance = 0f;
-			normal = Vector3.zero;
 			for (int axis = 0; axis < 3; axis++)
 			{
 				float o = origin[axis];
@@ -118,19 +76,16 @@ namespace UnityEngine
 				}
 				float t1 = (lo - o) / d;
 				float t2 = (hi - o) / d;
-				float sign = -1f;
 				if (t1 > t2)
 				{
 					float swap = t1;
 					t1 = t2;
 					t2 = swap;
-					sign = 1f;
 				}
 				if (t1 > t_enter)
 				{
 					t_enter = t1;
 					enter_axis = axis;
-					enter_sign = sign;
 				}
 				if (t2 < t_exit)
 				{
@@ -146,21 +101,7 @@ namespace UnityEngine
 				return false;
 			}
 			distance = enter_axis < 0 ? 0f : t_enter;
-			if (enter_axis >= 0)
-			{
-				normal[enter_axis] = enter_sign;
-			}
 			return true;
-		}
-
-		public static bool operator ==(Bounds lhs, Bounds rhs)
-		{
-			return lhs.center == rhs.center && lhs.extents == rhs.extents;
-		}
-
-		public static bool operator !=(Bounds lhs, Bounds rhs)
-		{
-			return !(lhs == rhs);
 		}
 
 		public override bool Equals(object other)

@@ -20,17 +20,13 @@ namespace UnityEngine
 	public enum CameraClearFlags
 	{
 		Skybox = 1,
-		Color = 2,
-		SolidColor = 2,
 		Depth = 3,
-		Nothing = 4
 	}
 
 	public sealed class Camera : Behaviour
 	{
 		private float m_depth;
 		private int m_culling_mask = -1;
-		private int m_event_mask = -1;
 		private bool m_orthographic;
 		private float m_orthographic_size = 5f;
 		private float m_field_of_view = 60f;
@@ -39,23 +35,14 @@ namespace UnityEngine
 		private float m_aspect = -1f;
 		private Rect m_rect = new Rect(0f, 0f, 1f, 1f);
 		private CameraClearFlags m_clear_flags = CameraClearFlags.Skybox;
-		private Color m_background_color = new Color(0.19f, 0.3f, 0.47f, 0f);
-		private bool m_use_occlusion_culling = true;
-		private bool m_allow_hdr;
 
 		public float depth { get { return m_depth; } set { m_depth = value; } }
 		public int cullingMask { get { return m_culling_mask; } set { m_culling_mask = value; } }
-		public int eventMask { get { return m_event_mask; } set { m_event_mask = value; } }
 		public bool orthographic { get { return m_orthographic; } set { m_orthographic = value; } }
 		public float orthographicSize { get { return m_orthographic_size; } set { m_orthographic_size = value; } }
-		public float fieldOfView { get { return m_field_of_view; } set { m_field_of_view = value; } }
 		public float nearClipPlane { get { return m_near_clip_plane; } set { m_near_clip_plane = value; } }
 		public float farClipPlane { get { return m_far_clip_plane; } set { m_far_clip_plane = value; } }
 		public CameraClearFlags clearFlags { get { return m_clear_flags; } set { m_clear_flags = value; } }
-		public Color backgroundColor { get { return m_background_color; } set { m_background_color = value; } }
-		public bool useOcclusionCulling { get { return m_use_occlusion_culling; } set { m_use_occlusion_culling = value; } }
-		public bool allowHDR { get { return m_allow_hdr; } set { m_allow_hdr = value; } }
-		public bool hdr { get { return m_allow_hdr; } set { m_allow_hdr = value; } }
 
 		public float aspect
 		{
@@ -73,14 +60,6 @@ namespace UnityEngine
 				m_aspect = value;
 			}
 		}
-
-		public void ResetAspect()
-		{
-			m_aspect = -1f;
-		}
-
-		// normalized viewport rectangle
-		public Rect rect { get { return m_rect; } set { m_rect = value; } }
 
 		public Rect pixelRect
 		{
@@ -104,8 +83,6 @@ namespace UnityEngine
 		public int pixelWidth { get { return (int)Math.Round(pixelRect.width); } }
 		public int pixelHeight { get { return (int)Math.Round(pixelRect.height); } }
 
-		public static Camera current { get { return null; } }
-
 		public static Camera main
 		{
 			get
@@ -122,19 +99,6 @@ namespace UnityEngine
 		}
 
 		public static Camera[] allCameras { get { return enabled_cameras().ToArray(); } }
-
-		public static int allCamerasCount { get { return enabled_cameras().Count; } }
-
-		public static int GetAllCameras(Camera[] cameras)
-		{
-			List<Camera> list = enabled_cameras();
-			int count = Math.Min(cameras.Length, list.Count);
-			for (int i = 0; i < count; i++)
-			{
-				cameras[i] = list[i];
-			}
-			return count;
-		}
 
 		// the cameras that render: enabled, on an active GameObject; highest depth first (stable)
 		private static List<Camera> enabled_cameras()
@@ -159,48 +123,6 @@ namespace UnityEngine
 				return by_depth != 0 ? by_depth : result.IndexOf(a).CompareTo(result.IndexOf(b));
 			});
 			return sorted;
-		}
-
-		public void Render()
-		{
-		}
-
-		public void ResetProjectionMatrix()
-		{
-		}
-
-		public void ResetWorldToCameraMatrix()
-		{
-		}
-
-		// world -> camera space as Unity's (OpenGL convention: the camera looks down -z)
-		public Matrix4x4 worldToCameraMatrix
-		{
-			get
-			{
-				return Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse;
-			}
-		}
-
-		public Matrix4x4 cameraToWorldMatrix
-		{
-			get
-			{
-				return worldToCameraMatrix.inverse;
-			}
-		}
-
-		public Matrix4x4 projectionMatrix
-		{
-			get
-			{
-				if (m_orthographic)
-				{
-					float half_width = m_orthographic_size * aspect;
-					return Matrix4x4.Ortho(-half_width, half_width, -m_orthographic_size, m_orthographic_size, m_near_clip_plane, m_far_clip_plane);
-				}
-				return Matrix4x4.Perspective(m_field_of_view, aspect, m_near_clip_plane, m_far_clip_plane);
-			}
 		}
 
 		public Vector3 WorldToScreenPoint(Vector3 position)

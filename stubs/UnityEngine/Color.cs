@@ -28,32 +28,6 @@ namespace UnityEngine
 			a = 1f;
 		}
 
-		public float this[int index]
-		{
-			get
-			{
-				switch (index)
-				{
-					case 0: return r;
-					case 1: return g;
-					case 2: return b;
-					case 3: return a;
-					default: throw new IndexOutOfRangeException("Invalid Color index!");
-				}
-			}
-			set
-			{
-				switch (index)
-				{
-					case 0: r = value; break;
-					case 1: g = value; break;
-					case 2: b = value; break;
-					case 3: a = value; break;
-					default: throw new IndexOutOfRangeException("Invalid Color index!");
-				}
-			}
-		}
-
 		public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
 		public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
 		public static Color blue { get { return new Color(0f, 0f, 1f, 1f); } }
@@ -63,148 +37,7 @@ namespace UnityEngine
 		public static Color cyan { get { return new Color(0f, 1f, 1f, 1f); } }
 		public static Color magenta { get { return new Color(1f, 0f, 1f, 1f); } }
 		public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
-		public static Color grey { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
 		public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
-
-		public float grayscale { get { return 0.299f * r + 0.587f * g + 0.114f * b; } }
-
-		public float maxColorComponent { get { return Math.Max(Math.Max(r, g), b); } }
-
-		public Color linear
-		{
-			get
-			{
-				return new Color(gamma_to_linear(r), gamma_to_linear(g), gamma_to_linear(b), a);
-			}
-		}
-
-		public Color gamma
-		{
-			get
-			{
-				return new Color(linear_to_gamma(r), linear_to_gamma(g), linear_to_gamma(b), a);
-			}
-		}
-
-		public static Color Lerp(Color a, Color b, float t)
-		{
-			t = Mathf.Clamp01(t);
-			return LerpUnclamped(a, b, t);
-		}
-
-		public static Color LerpUnclamped(Color a, Color b, float t)
-		{
-			return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
-		}
-
-		public static void RGBToHSV(Color rgbColor, out float H, out float S, out float V)
-		{
-			float max = Math.Max(rgbColor.r, Math.Max(rgbColor.g, rgbColor.b));
-			float min = Math.Min(rgbColor.r, Math.Min(rgbColor.g, rgbColor.b));
-			float delta = max - min;
-			V = max;
-			S = max > 0f ? delta / max : 0f;
-			if (delta <= 0f)
-			{
-				H = 0f;
-				return;
-			}
-			float h;
-			if (max == rgbColor.r)
-			{
-				h = (rgbColor.g - rgbColor.b) / delta;
-			}
-			else if (max == rgbColor.g)
-			{
-				h = 2f + (rgbColor.b - rgbColor.r) / delta;
-			}
-			else
-			{
-				h = 4f + (rgbColor.r - rgbColor.g) / delta;
-			}
-			h /= 6f;
-			if (h < 0f)
-			{
-				h += 1f;
-			}
-			H = h;
-		}
-
-		public static Color HSVToRGB(float H, float S, float V)
-		{
-			return HSVToRGB(H, S, V, true);
-		}
-
-		public static Color HSVToRGB(float H, float S, float V, bool hdr)
-		{
-			if (S <= 0f)
-			{
-				return new Color(V, V, V, 1f);
-			}
-			float h = (H - (float)Math.Floor(H)) * 6f;
-			int sector = (int)Math.Floor(h);
-			float f = h - sector;
-			float p = V * (1f - S);
-			float q = V * (1f - S * f);
-			float t = V * (1f - S * (1f - f));
-			Color result;
-			switch (sector % 6)
-			{
-				case 0: result = new Color(V, t, p, 1f); break;
-				case 1: result = new Color(q, V, p, 1f); break;
-				case 2: result = new Color(p, V, t, 1f); break;
-				case 3: result = new Color(p, q, V, 1f); break;
-				case 4: result = new Color(t, p, V, 1f); break;
-				default: result = new Color(V, p, q, 1f); break;
-			}
-			if (!hdr)
-			{
-				result.r = Mathf.Clamp01(result.r);
-				result.g = Mathf.Clamp01(result.g);
-				result.b = Mathf.Clamp01(result.b);
-			}
-			return result;
-		}
-
-		public static Color operator +(Color a, Color b)
-		{
-			return new Color(a.r + b.r, a.g + b.g, a.b + b.b, a.a + b.a);
-		}
-
-		public static Color operator -(Color a, Color b)
-		{
-			return new Color(a.r - b.r, a.g - b.g, a.b - b.b, a.a - b.a);
-		}
-
-		public static Color operator *(Color a, Color b)
-		{
-			return new Color(a.r * b.r, a.g * b.g, a.b * b.b, a.a * b.a);
-		}
-
-		public static Color operator *(Color a, float b)
-		{
-			return new Color(a.r * b, a.g * b, a.b * b, a.a * b);
-		}
-
-		public static Color operator *(float b, Color a)
-		{
-			return new Color(a.r * b, a.g * b, a.b * b, a.a * b);
-		}
-
-		public static Color operator /(Color a, float b)
-		{
-			return new Color(a.r / b, a.g / b, a.b / b, a.a / b);
-		}
-
-		public static bool operator ==(Color lhs, Color rhs)
-		{
-			return (Vector4)lhs == (Vector4)rhs;
-		}
-
-		public static bool operator !=(Color lhs, Color rhs)
-		{
-			return !(lhs == rhs);
-		}
 
 		public static implicit operator Vector4(Color c)
 		{
@@ -234,29 +67,6 @@ namespace UnityEngine
 		public override string ToString()
 		{
 			return string.Format(CultureInfo.InvariantCulture, "RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
-		}
-
-		public string ToString(string format)
-		{
-			return string.Format(CultureInfo.InvariantCulture, "RGBA({0}, {1}, {2}, {3})", r.ToString(format, CultureInfo.InvariantCulture), g.ToString(format, CultureInfo.InvariantCulture), b.ToString(format, CultureInfo.InvariantCulture), a.ToString(format, CultureInfo.InvariantCulture));
-		}
-
-		private static float gamma_to_linear(float value)
-		{
-			if (value <= 0.04045f)
-			{
-				return value / 12.92f;
-			}
-			return (float)Math.Pow((value + 0.055f) / 1.055f, 2.4f);
-		}
-
-		private static float linear_to_gamma(float value)
-		{
-			if (value <= 0.0031308f)
-			{
-				return value * 12.92f;
-			}
-			return 1.055f * (float)Math.Pow(value, 1f / 2.4f) - 0.055f;
 		}
 	}
 }

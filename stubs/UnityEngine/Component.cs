@@ -52,44 +52,14 @@ namespace UnityEngine
 			return m_game_object.GetComponent<T>();
 		}
 
-		public Component GetComponent(string type)
-		{
-			return m_game_object.GetComponent(type);
-		}
-
-		public Component[] GetComponents(Type type)
-		{
-			return m_game_object.GetComponents(type);
-		}
-
 		public T[] GetComponents<T>()
 		{
 			return m_game_object.GetComponents<T>();
 		}
 
-		public void GetComponents<T>(List<T> results)
-		{
-			m_game_object.GetComponents<T>(results);
-		}
-
 		public T GetComponentInChildren<T>()
 		{
 			return m_game_object.GetComponentInChildren<T>(false);
-		}
-
-		public T GetComponentInChildren<T>(bool includeInactive)
-		{
-			return m_game_object.GetComponentInChildren<T>(includeInactive);
-		}
-
-		public Component GetComponentInChildren(Type type)
-		{
-			return m_game_object.GetComponentInChildren(type, false);
-		}
-
-		public Component GetComponentInChildren(Type type, bool includeInactive)
-		{
-			return m_game_object.GetComponentInChildren(type, includeInactive);
 		}
 
 		public T[] GetComponentsInChildren<T>()
@@ -102,51 +72,6 @@ namespace UnityEngine
 			return m_game_object.GetComponentsInChildren<T>(includeInactive);
 		}
 
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> result)
-		{
-			m_game_object.GetComponentsInChildren<T>(includeInactive, result);
-		}
-
-		public void GetComponentsInChildren<T>(List<T> results)
-		{
-			m_game_object.GetComponentsInChildren<T>(false, results);
-		}
-
-		public Component[] GetComponentsInChildren(Type t)
-		{
-			return m_game_object.GetComponentsInChildren(t, false);
-		}
-
-		public Component[] GetComponentsInChildren(Type t, bool includeInactive)
-		{
-			return m_game_object.GetComponentsInChildren(t, includeInactive);
-		}
-
-		public T GetComponentInParent<T>()
-		{
-			return m_game_object.GetComponentInParent<T>();
-		}
-
-		public Component GetComponentInParent(Type t)
-		{
-			return m_game_object.GetComponentInParent(t);
-		}
-
-		public T[] GetComponentsInParent<T>()
-		{
-			return m_game_object.GetComponentsInParent<T>(false);
-		}
-
-		public T[] GetComponentsInParent<T>(bool includeInactive)
-		{
-			return m_game_object.GetComponentsInParent<T>(includeInactive);
-		}
-
-		public Component[] GetComponentsInParent(Type t, bool includeInactive = false)
-		{
-			return m_game_object.GetComponentsInParent(t, includeInactive);
-		}
-
 		public void SendMessage(string methodName)
 		{
 			m_game_object.SendMessage(methodName);
@@ -157,54 +82,9 @@ namespace UnityEngine
 			m_game_object.SendMessage(methodName, value);
 		}
 
-		public void SendMessage(string methodName, object value, SendMessageOptions options)
-		{
-			m_game_object.SendMessage(methodName, value, options);
-		}
-
 		public void SendMessage(string methodName, SendMessageOptions options)
 		{
 			m_game_object.SendMessage(methodName, options);
-		}
-
-		public void BroadcastMessage(string methodName)
-		{
-			m_game_object.BroadcastMessage(methodName);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter)
-		{
-			m_game_object.BroadcastMessage(methodName, parameter);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			m_game_object.BroadcastMessage(methodName, parameter, options);
-		}
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options)
-		{
-			m_game_object.BroadcastMessage(methodName, options);
-		}
-
-		public void SendMessageUpwards(string methodName)
-		{
-			m_game_object.SendMessageUpwards(methodName);
-		}
-
-		public void SendMessageUpwards(string methodName, object value)
-		{
-			m_game_object.SendMessageUpwards(methodName, value);
-		}
-
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-		{
-			m_game_object.SendMessageUpwards(methodName, value, options);
-		}
-
-		public void SendMessageUpwards(string methodName, SendMessageOptions options)
-		{
-			m_game_object.SendMessageUpwards(methodName, options);
 		}
 	}
 
@@ -229,11 +109,6 @@ namespace UnityEngine
 		internal override bool enabled_flag
 		{
 			get { return m_enabled; }
-		}
-
-		public bool isActiveAndEnabled
-		{
-			get { return m_on && !m_destroyed; }
 		}
 	}
 

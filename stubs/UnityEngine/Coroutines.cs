@@ -64,36 +64,6 @@ namespace UnityEngine
 		}
 	}
 
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> m_Predicate;
-
-		public WaitWhile(Func<bool> predicate)
-		{
-			m_Predicate = predicate;
-		}
-
-		public override bool keepWaiting
-		{
-			get { return m_Predicate(); }
-		}
-	}
-
-	public class WaitForSecondsRealtime : CustomYieldInstruction
-	{
-		readonly float m_WaitUntil;
-
-		public WaitForSecondsRealtime(float time)
-		{
-			m_WaitUntil = Time.realtimeSinceStartup + time;
-		}
-
-		public override bool keepWaiting
-		{
-			get { return Time.realtimeSinceStartup < m_WaitUntil; }
-		}
-	}
-
 	public sealed class Coroutine : YieldInstruction
 	{
 		internal enum Wait
@@ -110,7 +80,6 @@ namespace UnityEngine
 
 		internal IEnumerator m_routine;
 		internal MonoBehaviour m_owner;
-		internal string m_method_name;
 		internal bool m_done;
 		internal Wait m_wait;
 		internal int m_wait_frame;
@@ -148,7 +117,7 @@ namespace UnityEngine
 			s_stamp = 0;
 		}
 
-		internal static Coroutine start(MonoBehaviour owner, IEnumerator routine, string method_name)
+		internal static Coroutine start(MonoBehaviour owner, IEnumerator routine)
 		{
 			GameObject go = owner.m_game_object;
 			if (owner.m_destroyed || (object)go == null || !go.m_in_scene || !go.m_active_h)
@@ -159,7 +128,6 @@ namespace UnityEngine
 			Coroutine coroutine = new Coroutine();
 			coroutine.m_routine = routine;
 			coroutine.m_owner = owner;
-			coroutine.m_method_name = method_name;
 			if (owner.m_coroutines == null)
 			{
 				owner.m_coroutines = new List<Coroutine>();
@@ -263,7 +231,7 @@ namespace UnityEngine
 			IEnumerator nested = current as IEnumerator;
 			if (nested != null)
 			{
-				Coroutine started = start(c.m_owner, nested, null);
+				Coroutine started = start(c.m_owner, nested);
 				if (started == null)
 				{
 					return true;
@@ -336,27 +304,6 @@ namespace UnityEngine
 			c.m_inner = null;
 			c.m_custom = null;
 			c.m_async = null;
-		}
-
-		internal static void stop(MonoBehaviour owner, IEnumerator routine, Coroutine coroutine, string method_name)
-		{
-			List<Coroutine> list = owner.m_coroutines;
-			if (list == null)
-			{
-				return;
-			}
-			for (int i = list.Count - 1; i >= 0; i--)
-			{
-				Coroutine c = list[i];
-				bool match = (routine != null && ReferenceEquals(c.m_routine, routine))
-					|| ((object)coroutine != null && ReferenceEquals(c, coroutine))
-					|| (method_name != null && c.m_method_name == method_name);
-				if (match)
-				{
-					stop_one(c);
-					list.RemoveAt(i);
-				}
-			}
 		}
 
 		internal static void stop_all(MonoBehaviour owner)
@@ -530,19 +477,6 @@ namespace UnityEngine
 					entry.cancelled = true;
 				}
 			}
-		}
-
-		internal static bool is_invoking(MonoBehaviour owner, string method)
-		{
-			for (int i = 0; i < s_invokes.Count; i++)
-			{
-				InvokeEntry entry = s_invokes[i];
-				if (!entry.cancelled && ReferenceEquals(entry.owner, owner) && (method == null || entry.method == method))
-				{
-					return true;
-				}
-			}
-			return false;
 		}
 	}
 }

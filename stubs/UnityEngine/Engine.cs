@@ -85,7 +85,6 @@ namespace UnityEngine
 		internal static bool s_in_frame;
 		internal static bool s_quit_requested;
 		static bool s_quit_done;
-		static bool s_paused;
 		static bool s_in_log_callback;
 		static bool s_in_scene_load;
 		static TextWriter s_out = Console.Out;
@@ -99,18 +98,12 @@ namespace UnityEngine
 			get { return s_quit_requested; }
 		}
 
-		public static bool is_paused
-		{
-			get { return s_paused; }
-		}
-
 		public static void init(string data_folder, bool development_build, int random_seed = 1)
 		{
 			string full = Path.GetFullPath(data_folder);
 			Directory.CreateDirectory(full);
 			Application.s_persistent_data_path = full;
 			Debug.s_debug_build = development_build;
-			SystemInfo.set_identity(full);
 			Random.InitState(random_seed);
 			PlayerPrefs.load(full);
 		}
@@ -192,7 +185,6 @@ namespace UnityEngine
 
 		public static void pause(bool paused)
 		{
-			s_paused = paused;
 			List<Component> targets = awake_components(true);
 			if (paused)
 			{
@@ -277,7 +269,6 @@ namespace UnityEngine
 			s_scene_dirty = false;
 			s_quit_requested = false;
 			s_quit_done = false;
-			s_paused = false;
 			Scheduler.reset();
 			Time.reset();
 			Input.clear();
@@ -289,37 +280,11 @@ namespace UnityEngine
 			Application.s_persistent_data_path = "";
 			Application.s_target_frame_rate = -1;
 			Debug.s_debug_build = false;
-			Screen.s_width = 720;
-			Screen.s_height = 1280;
-			QualitySettings.s_level = 3;
 		}
 
 		public static void send_trigger_enter(GameObject trigger, GameObject other)
 		{
 			send_trigger(trigger, other, (t) => t.OnTriggerEnter);
-		}
-
-		public static void send_trigger_exit(GameObject trigger, GameObject other)
-		{
-			send_trigger(trigger, other, (t) => t.OnTriggerExit);
-		}
-
-		public static void send_collision_enter(GameObject a, GameObject b)
-		{
-			if (!Object.alive(a) || !Object.alive(b))
-			{
-				return;
-			}
-			Collider collider_a = a.GetComponent<Collider>();
-			Collider collider_b = b.GetComponent<Collider>();
-			Vector3 position_a = a.transform.position;
-			Vector3 position_b = b.transform.position;
-			Vector3 contact = (position_a + position_b) * 0.5f;
-			Vector3 normal_a = (position_a - position_b).normalized;
-			Collision for_a = Collision.create(collider_b, Vector3.zero, contact, normal_a, collider_a);
-			Collision for_b = Collision.create(collider_a, Vector3.zero, contact, -normal_a, collider_b);
-			send_to_body(a, collider_a, (t) => t.OnCollisionEnter, for_a);
-			send_to_body(b, collider_b, (t) => t.OnCollisionEnter, for_b);
 		}
 
 		static void send_trigger(GameObject trigger, GameObject other, Func<MessageTable, System.Reflection.MethodInfo> pick)
@@ -691,7 +656,7 @@ namespace UnityEngine
 						MonoBehaviour behaviour = c as MonoBehaviour;
 						if (routine != null && (object)behaviour != null && !behaviour.m_destroyed)
 						{
-							Scheduler.start(behaviour, routine, "Start");
+							Scheduler.start(behaviour, routine);
 						}
 					}
 				}
@@ -1016,7 +981,6 @@ namespace UnityEngine
 				{
 					destroy_now(roots[i]);
 				}
-				Time.s_level_load_time = Time.s_time;
 				SceneManager.set_active(name);
 			}
 			Action builder;

@@ -26,17 +26,6 @@ namespace UnityEngine
 		{
 		}
 
-		public GameObject(string name, params Type[] components) : this(name, true)
-		{
-			if (components != null)
-			{
-				foreach (Type type in components)
-				{
-					AddComponent(type);
-				}
-			}
-		}
-
 		/// <summary>Internal: a GameObject that is (scene) or is not (asset or clone under construction) in the scene.</summary>
 		internal GameObject(string name, bool scene)
 		{
@@ -75,22 +64,6 @@ namespace UnityEngine
 			return go;
 		}
 
-		/// <summary>Host-facing: the live scene GameObjects in creation order (with include_inactive, also the inactive ones).</summary>
-		public static List<GameObject> all_scene_objects(bool include_inactive)
-		{
-			List<GameObject> result = new List<GameObject>();
-			List<GameObject> all = Engine.s_scene_objects;
-			for (int i = 0; i < all.Count; i++)
-			{
-				GameObject go = all[i];
-				if (!go.m_destroyed && (include_inactive || go.m_active_h))
-				{
-					result.Add(go);
-				}
-			}
-			return result;
-		}
-
 		public Transform transform
 		{
 			get { return m_transform; }
@@ -109,13 +82,6 @@ namespace UnityEngine
 		public bool activeInHierarchy
 		{
 			get { return m_active_h && !m_destroyed; }
-		}
-
-		[Obsolete("use activeSelf / SetActive")]
-		public bool active
-		{
-			get { return activeInHierarchy; }
-			set { SetActive(value); }
 		}
 
 		public bool isStatic { get; set; }
@@ -145,11 +111,6 @@ namespace UnityEngine
 		{
 			get { return m_layer; }
 			set { m_layer = value; }
-		}
-
-		public SceneManagement.Scene scene
-		{
-			get { return m_in_scene ? SceneManagement.SceneManager.GetActiveScene() : default(SceneManagement.Scene); }
 		}
 
 		// ---- components ----
@@ -252,38 +213,11 @@ namespace UnityEngine
 			return default(T);
 		}
 
-		public Component GetComponent(string type)
-		{
-			List<Component> components = m_components;
-			for (int i = 0; i < components.Count; i++)
-			{
-				Component component = components[i];
-				if (!component.m_destroyed && (component.GetType().Name == type || component.GetType().FullName == type))
-				{
-					return component;
-				}
-			}
-			return null;
-		}
-
-		public Component[] GetComponents(Type type)
-		{
-			List<Component> result = new List<Component>();
-			collect(this, type, result);
-			return result.ToArray();
-		}
-
 		public T[] GetComponents<T>()
 		{
 			List<T> result = new List<T>();
 			collect(this, result);
 			return result.ToArray();
-		}
-
-		public void GetComponents<T>(List<T> results)
-		{
-			results.Clear();
-			collect(this, results);
 		}
 
 		public T GetComponentInChildren<T>()
@@ -294,16 +228,6 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>(bool includeInactive)
 		{
 			return (T)(object)find_in_children(this, typeof(T), includeInactive);
-		}
-
-		public Component GetComponentInChildren(Type type)
-		{
-			return find_in_children(this, type, false);
-		}
-
-		public Component GetComponentInChildren(Type type, bool includeInactive)
-		{
-			return find_in_children(this, type, includeInactive);
 		}
 
 		public T[] GetComponentsInChildren<T>()
@@ -318,86 +242,6 @@ namespace UnityEngine
 			return result.ToArray();
 		}
 
-		public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
-		{
-			results.Clear();
-			collect_in_children(this, includeInactive, results);
-		}
-
-		public void GetComponentsInChildren<T>(List<T> results)
-		{
-			results.Clear();
-			collect_in_children(this, false, results);
-		}
-
-		public Component[] GetComponentsInChildren(Type type)
-		{
-			return GetComponentsInChildren(type, false);
-		}
-
-		public Component[] GetComponentsInChildren(Type type, bool includeInactive)
-		{
-			List<Component> result = new List<Component>();
-			collect_in_children(this, type, includeInactive, result);
-			return result.ToArray();
-		}
-
-		public T GetComponentInParent<T>()
-		{
-			return (T)(object)GetComponentInParent(typeof(T));
-		}
-
-		public Component GetComponentInParent(Type type)
-		{
-			for (Transform t = m_transform; (object)t != null; t = t.m_parent)
-			{
-				GameObject go = t.m_game_object;
-				if (!go.m_active_h)
-				{
-					continue;
-				}
-				Component component = go.GetComponent(type);
-				if ((object)component != null)
-				{
-					return component;
-				}
-			}
-			return null;
-		}
-
-		public T[] GetComponentsInParent<T>()
-		{
-			return GetComponentsInParent<T>(false);
-		}
-
-		public T[] GetComponentsInParent<T>(bool includeInactive)
-		{
-			List<T> result = new List<T>();
-			for (Transform t = m_transform; (object)t != null; t = t.m_parent)
-			{
-				GameObject go = t.m_game_object;
-				if (includeInactive || go.m_active_h)
-				{
-					collect(go, result);
-				}
-			}
-			return result.ToArray();
-		}
-
-		public Component[] GetComponentsInParent(Type type, bool includeInactive = false)
-		{
-			List<Component> result = new List<Component>();
-			for (Transform t = m_transform; (object)t != null; t = t.m_parent)
-			{
-				GameObject go = t.m_game_object;
-				if (includeInactive || go.m_active_h)
-				{
-					collect(go, type, result);
-				}
-			}
-			return result.ToArray();
-		}
-
 		internal static void collect<T>(GameObject go, List<T> result)
 		{
 			List<Component> components = go.m_components;
@@ -407,19 +251,6 @@ namespace UnityEngine
 				if (component is T && !component.m_destroyed)
 				{
 					result.Add((T)(object)component);
-				}
-			}
-		}
-
-		internal static void collect(GameObject go, Type type, List<Component> result)
-		{
-			List<Component> components = go.m_components;
-			for (int i = 0; i < components.Count; i++)
-			{
-				Component component = components[i];
-				if (type.IsInstanceOfType(component) && !component.m_destroyed)
-				{
-					result.Add(component);
 				}
 			}
 		}
@@ -461,20 +292,6 @@ namespace UnityEngine
 			}
 		}
 
-		internal static void collect_in_children(GameObject go, Type type, bool include_inactive, List<Component> result)
-		{
-			if (!include_inactive && !go.m_active_h)
-			{
-				return;
-			}
-			collect(go, type, result);
-			List<Transform> children = go.m_transform.m_children;
-			for (int i = 0; i < children.Count; i++)
-			{
-				collect_in_children(children[i].m_game_object, type, include_inactive, result);
-			}
-		}
-
 		// ---- messages ----
 
 		public void SendMessage(string methodName)
@@ -497,44 +314,9 @@ namespace UnityEngine
 			Messages.send(this, methodName, null, false, options);
 		}
 
-		public void BroadcastMessage(string methodName)
-		{
-			Messages.broadcast(this, methodName, null, false, SendMessageOptions.RequireReceiver);
-		}
-
 		public void BroadcastMessage(string methodName, object parameter)
 		{
 			Messages.broadcast(this, methodName, parameter, true, SendMessageOptions.RequireReceiver);
-		}
-
-		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-		{
-			Messages.broadcast(this, methodName, parameter, true, options);
-		}
-
-		public void BroadcastMessage(string methodName, SendMessageOptions options)
-		{
-			Messages.broadcast(this, methodName, null, false, options);
-		}
-
-		public void SendMessageUpwards(string methodName)
-		{
-			Messages.send_upwards(this, methodName, null, false, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessageUpwards(string methodName, object value)
-		{
-			Messages.send_upwards(this, methodName, value, true, SendMessageOptions.RequireReceiver);
-		}
-
-		public void SendMessageUpwards(string methodName, object value, SendMessageOptions options)
-		{
-			Messages.send_upwards(this, methodName, value, true, options);
-		}
-
-		public void SendMessageUpwards(string methodName, SendMessageOptions options)
-		{
-			Messages.send_upwards(this, methodName, null, false, options);
 		}
 
 		// ---- find ----
@@ -542,40 +324,6 @@ namespace UnityEngine
 		public static GameObject Find(string name)
 		{
 			return Engine.find_game_object(name);
-		}
-
-		public static GameObject FindWithTag(string tag)
-		{
-			return FindGameObjectWithTag(tag);
-		}
-
-		public static GameObject FindGameObjectWithTag(string tag)
-		{
-			List<GameObject> all = Engine.s_scene_objects;
-			for (int i = 0; i < all.Count; i++)
-			{
-				GameObject go = all[i];
-				if (!go.m_destroyed && go.m_active_h && go.m_tag == tag)
-				{
-					return go;
-				}
-			}
-			return null;
-		}
-
-		public static GameObject[] FindGameObjectsWithTag(string tag)
-		{
-			List<GameObject> result = new List<GameObject>();
-			List<GameObject> all = Engine.s_scene_objects;
-			for (int i = 0; i < all.Count; i++)
-			{
-				GameObject go = all[i];
-				if (!go.m_destroyed && go.m_active_h && go.m_tag == tag)
-				{
-					result.Add(go);
-				}
-			}
-			return result.ToArray();
 		}
 	}
 }

@@ -32,8 +32,6 @@ namespace UnityEngine
 			m_render_queue = source.m_render_queue;
 		}
 
-		public Shader shader { get { return m_shader; } set { m_shader = value; } }
-
 		public int renderQueue
 		{
 			get
@@ -53,20 +51,6 @@ namespace UnityEngine
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
-		public int passCount { get { return 1; } }
-
-		public string[] shaderKeywords
-		{
-			get
-			{
-				return new List<string>(m_keywords).ToArray();
-			}
-			set
-			{
-				m_keywords = new HashSet<string>(value ?? new string[0]);
-			}
-		}
 
 		public bool HasProperty(string propertyName)
 		{
@@ -81,19 +65,9 @@ namespace UnityEngine
 			return m_floats.ContainsKey(propertyName) || m_colors.ContainsKey(propertyName) || m_vectors.ContainsKey(propertyName) || m_textures.ContainsKey(propertyName);
 		}
 
-		public bool HasProperty(int nameID)
-		{
-			return HasProperty(Shader.name_of(nameID));
-		}
-
 		public void SetFloat(string name, float value)
 		{
 			m_floats[name] = value;
-		}
-
-		public void SetFloat(int nameID, float value)
-		{
-			SetFloat(Shader.name_of(nameID), value);
 		}
 
 		public float GetFloat(string name)
@@ -102,39 +76,9 @@ namespace UnityEngine
 			return m_floats.TryGetValue(name, out value) ? value : 0f;
 		}
 
-		public float GetFloat(int nameID)
-		{
-			return GetFloat(Shader.name_of(nameID));
-		}
-
-		public void SetInt(string name, int value)
-		{
-			SetFloat(name, value);
-		}
-
-		public void SetInt(int nameID, int value)
-		{
-			SetFloat(nameID, value);
-		}
-
-		public int GetInt(string name)
-		{
-			return (int)GetFloat(name);
-		}
-
-		public int GetInt(int nameID)
-		{
-			return (int)GetFloat(nameID);
-		}
-
 		public void SetColor(string name, Color value)
 		{
 			m_colors[name] = value;
-		}
-
-		public void SetColor(int nameID, Color value)
-		{
-			SetColor(Shader.name_of(nameID), value);
 		}
 
 		public Color GetColor(string name)
@@ -152,60 +96,15 @@ namespace UnityEngine
 			return name == "_Color" ? Color.white : new Color(0f, 0f, 0f, 0f);
 		}
 
-		public Color GetColor(int nameID)
-		{
-			return GetColor(Shader.name_of(nameID));
-		}
-
-		public void SetVector(string name, Vector4 value)
-		{
-			m_vectors[name] = value;
-		}
-
-		public void SetVector(int nameID, Vector4 value)
-		{
-			SetVector(Shader.name_of(nameID), value);
-		}
-
-		public Vector4 GetVector(string name)
-		{
-			Vector4 value;
-			if (m_vectors.TryGetValue(name, out value))
-			{
-				return value;
-			}
-			Color color;
-			if (m_colors.TryGetValue(name, out color))
-			{
-				return color;
-			}
-			return Vector4.zero;
-		}
-
-		public Vector4 GetVector(int nameID)
-		{
-			return GetVector(Shader.name_of(nameID));
-		}
-
 		public void SetTexture(string name, Texture value)
 		{
 			m_textures[name] = value;
-		}
-
-		public void SetTexture(int nameID, Texture value)
-		{
-			SetTexture(Shader.name_of(nameID), value);
 		}
 
 		public Texture GetTexture(string name)
 		{
 			Texture value;
 			return m_textures.TryGetValue(name, out value) ? value : null;
-		}
-
-		public Texture GetTexture(int nameID)
-		{
-			return GetTexture(Shader.name_of(nameID));
 		}
 
 		public void SetTextureOffset(string name, Vector2 value)
@@ -217,49 +116,6 @@ namespace UnityEngine
 		{
 			Vector2 value;
 			return m_texture_offsets.TryGetValue(name, out value) ? value : Vector2.zero;
-		}
-
-		public void SetTextureScale(string name, Vector2 value)
-		{
-			m_texture_scales[name] = value;
-		}
-
-		public Vector2 GetTextureScale(string name)
-		{
-			Vector2 value;
-			return m_texture_scales.TryGetValue(name, out value) ? value : Vector2.one;
-		}
-
-		public void EnableKeyword(string keyword)
-		{
-			m_keywords.Add(keyword);
-		}
-
-		public void DisableKeyword(string keyword)
-		{
-			m_keywords.Remove(keyword);
-		}
-
-		public bool IsKeywordEnabled(string keyword)
-		{
-			return m_keywords.Contains(keyword);
-		}
-
-		public bool SetPass(int pass)
-		{
-			return true;
-		}
-
-		public void Lerp(Material start, Material end, float t)
-		{
-			foreach (KeyValuePair<string, float> pair in start.m_floats)
-			{
-				SetFloat(pair.Key, Mathf.Lerp(pair.Value, end.GetFloat(pair.Key), t));
-			}
-			foreach (KeyValuePair<string, Color> pair in start.m_colors)
-			{
-				SetColor(pair.Key, Color.Lerp(pair.Value, end.GetColor(pair.Key), t));
-			}
 		}
 
 		public void CopyPropertiesFromMaterial(Material mat)

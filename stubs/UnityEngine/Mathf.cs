@@ -6,10 +6,7 @@ namespace UnityEngine
 	public struct Mathf
 	{
 		public const float PI = (float)Math.PI;
-		public const float Infinity = float.PositiveInfinity;
-		public const float NegativeInfinity = float.NegativeInfinity;
 		public const float Deg2Rad = PI * 2f / 360f;
-		public const float Rad2Deg = 1f / Deg2Rad;
 		public static readonly float Epsilon = float.Epsilon;
 
 		public static float Sin(float f)
@@ -20,36 +17,6 @@ namespace UnityEngine
 		public static float Cos(float f)
 		{
 			return (float)Math.Cos(f);
-		}
-
-		public static float Tan(float f)
-		{
-			return (float)Math.Tan(f);
-		}
-
-		public static float Asin(float f)
-		{
-			return (float)Math.Asin(f);
-		}
-
-		public static float Acos(float f)
-		{
-			return (float)Math.Acos(f);
-		}
-
-		public static float Atan(float f)
-		{
-			return (float)Math.Atan(f);
-		}
-
-		public static float Atan2(float y, float x)
-		{
-			return (float)Math.Atan2(y, x);
-		}
-
-		public static float Sqrt(float f)
-		{
-			return (float)Math.Sqrt(f);
 		}
 
 		public static float Abs(float f)
@@ -72,40 +39,6 @@ namespace UnityEngine
 			return a < b ? a : b;
 		}
 
-		public static float Min(params float[] values)
-		{
-			if (values.Length == 0)
-			{
-				return 0f;
-			}
-			float result = values[0];
-			for (int i = 1; i < values.Length; i++)
-			{
-				if (values[i] < result)
-				{
-					result = values[i];
-				}
-			}
-			return result;
-		}
-
-		public static int Min(params int[] values)
-		{
-			if (values.Length == 0)
-			{
-				return 0;
-			}
-			int result = values[0];
-			for (int i = 1; i < values.Length; i++)
-			{
-				if (values[i] < result)
-				{
-					result = values[i];
-				}
-			}
-			return result;
-		}
-
 		public static float Max(float a, float b)
 		{
 			return a > b ? a : b;
@@ -116,68 +49,9 @@ namespace UnityEngine
 			return a > b ? a : b;
 		}
 
-		public static float Max(params float[] values)
-		{
-			if (values.Length == 0)
-			{
-				return 0f;
-			}
-			float result = values[0];
-			for (int i = 1; i < values.Length; i++)
-			{
-				if (values[i] > result)
-				{
-					result = values[i];
-				}
-			}
-			return result;
-		}
-
-		public static int Max(params int[] values)
-		{
-			if (values.Length == 0)
-			{
-				return 0;
-			}
-			int result = values[0];
-			for (int i = 1; i < values.Length; i++)
-			{
-				if (values[i] > result)
-				{
-					result = values[i];
-				}
-			}
-			return result;
-		}
-
 		public static float Pow(float f, float p)
 		{
 			return (float)Math.Pow(f, p);
-		}
-
-		public static float Exp(float power)
-		{
-			return (float)Math.Exp(power);
-		}
-
-		public static float Log(float f, float p)
-		{
-			return (float)Math.Log(f, p);
-		}
-
-		public static float Log(float f)
-		{
-			return (float)Math.Log(f);
-		}
-
-		public static float Log10(float f)
-		{
-			return (float)Math.Log10(f);
-		}
-
-		public static float Ceil(float f)
-		{
-			return (float)Math.Ceiling(f);
 		}
 
 		public static float Floor(float f)
@@ -254,41 +128,6 @@ namespace UnityEngine
 			return a + (b - a) * Clamp01(t);
 		}
 
-		public static float LerpUnclamped(float a, float b, float t)
-		{
-			return a + (b - a) * t;
-		}
-
-		public static float LerpAngle(float a, float b, float t)
-		{
-			float delta = Repeat(b - a, 360f);
-			if (delta > 180f)
-			{
-				delta -= 360f;
-			}
-			return a + delta * Clamp01(t);
-		}
-
-		public static float MoveTowards(float current, float target, float maxDelta)
-		{
-			if (Abs(target - current) <= maxDelta)
-			{
-				return target;
-			}
-			return current + Sign(target - current) * maxDelta;
-		}
-
-		public static float MoveTowardsAngle(float current, float target, float maxDelta)
-		{
-			float delta = DeltaAngle(current, target);
-			if (-maxDelta < delta && delta < maxDelta)
-			{
-				return target;
-			}
-			target = current + delta;
-			return MoveTowards(current, target, maxDelta);
-		}
-
 		public static float SmoothStep(float from, float to, float t)
 		{
 			t = Clamp01(t);
@@ -296,64 +135,9 @@ namespace UnityEngine
 			return to * t + from * (1f - t);
 		}
 
-		public static float Gamma(float value, float absmax, float gamma)
-		{
-			bool negative = value < 0f;
-			float absval = Abs(value);
-			if (absval > absmax)
-			{
-				return negative ? -absval : absval;
-			}
-			float result = Pow(absval / absmax, gamma) * absmax;
-			return negative ? -result : result;
-		}
-
 		public static bool Approximately(float a, float b)
 		{
 			return Abs(b - a) < Max(1E-06f * Max(Abs(a), Abs(b)), Epsilon * 8f);
-		}
-
-		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
-		{
-			smoothTime = Max(0.0001f, smoothTime);
-			float omega = 2f / smoothTime;
-			float x = omega * deltaTime;
-			float exp = 1f / (1f + x + 0.48f * x * x + 0.235f * x * x * x);
-			float change = current - target;
-			float original_to = target;
-			float max_change = maxSpeed * smoothTime;
-			change = Clamp(change, -max_change, max_change);
-			target = current - change;
-			float temp = (currentVelocity + omega * change) * deltaTime;
-			currentVelocity = (currentVelocity - omega * temp) * exp;
-			float output = target + (change + temp) * exp;
-			if (original_to - current > 0f == output > original_to)
-			{
-				output = original_to;
-				currentVelocity = (output - original_to) / deltaTime;
-			}
-			return output;
-		}
-
-		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed)
-		{
-			return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, Time.deltaTime);
-		}
-
-		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
-		{
-			return SmoothDamp(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
-		}
-
-		public static float SmoothDampAngle(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
-		{
-			target = current + DeltaAngle(current, target);
-			return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, deltaTime);
-		}
-
-		public static float SmoothDampAngle(float current, float target, ref float currentVelocity, float smoothTime)
-		{
-			return SmoothDampAngle(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
 		}
 
 		public static float Repeat(float t, float length)
@@ -365,98 +149,6 @@ namespace UnityEngine
 		{
 			t = Repeat(t, length * 2f);
 			return length - Abs(t - length);
-		}
-
-		public static float InverseLerp(float a, float b, float value)
-		{
-			if (a != b)
-			{
-				return Clamp01((value - a) / (b - a));
-			}
-			return 0f;
-		}
-
-		public static float DeltaAngle(float current, float target)
-		{
-			float delta = Repeat(target - current, 360f);
-			if (delta > 180f)
-			{
-				delta -= 360f;
-			}
-			return delta;
-		}
-
-		public static bool IsPowerOfTwo(int value)
-		{
-			return value > 0 && (value & (value - 1)) == 0;
-		}
-
-		public static int NextPowerOfTwo(int value)
-		{
-			if (value <= 0)
-			{
-				return 0;
-			}
-			value--;
-			value |= value >> 1;
-			value |= value >> 2;
-			value |= value >> 4;
-			value |= value >> 8;
-			value |= value >> 16;
-			return value + 1;
-		}
-
-		public static int ClosestPowerOfTwo(int value)
-		{
-			int next = NextPowerOfTwo(value);
-			int previous = next >> 1;
-			if (value - previous < next - value)
-			{
-				return previous;
-			}
-			return next;
-		}
-
-		public static float PerlinNoise(float x, float y)
-		{
-			int xi = FloorToInt(x);
-			int yi = FloorToInt(y);
-			float xf = x - xi;
-			float yf = y - yi;
-			float u = fade(xf);
-			float v = fade(yf);
-			float n00 = gradient(hash(xi, yi), xf, yf);
-			float n10 = gradient(hash(xi + 1, yi), xf - 1f, yf);
-			float n01 = gradient(hash(xi, yi + 1), xf, yf - 1f);
-			float n11 = gradient(hash(xi + 1, yi + 1), xf - 1f, yf - 1f);
-			float value = LerpUnclamped(LerpUnclamped(n00, n10, u), LerpUnclamped(n01, n11, u), v);
-			return Clamp01(value * 0.5f + 0.5f);
-		}
-
-		private static float fade(float t)
-		{
-			return t * t * t * (t * (t * 6f - 15f) + 10f);
-		}
-
-		private static int hash(int x, int y)
-		{
-			unchecked
-			{
-				int h = x * 374761393 + y * 668265263;
-				h = (h ^ (h >> 13)) * 1274126177;
-				return h ^ (h >> 16);
-			}
-		}
-
-		private static float gradient(int h, float x, float y)
-		{
-			switch (h & 3)
-			{
-				case 0: return x + y;
-				case 1: return -x + y;
-				case 2: return x - y;
-				default: return -x - y;
-			}
 		}
 	}
 }

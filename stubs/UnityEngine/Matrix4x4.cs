@@ -24,14 +24,6 @@ namespace UnityEngine
 		public float m23;
 		public float m33;
 
-		public Matrix4x4(Vector4 column0, Vector4 column1, Vector4 column2, Vector4 column3)
-		{
-			m00 = column0.x; m01 = column1.x; m02 = column2.x; m03 = column3.x;
-			m10 = column0.y; m11 = column1.y; m12 = column2.y; m13 = column3.y;
-			m20 = column0.z; m21 = column1.z; m22 = column2.z; m23 = column3.z;
-			m30 = column0.w; m31 = column1.w; m32 = column2.w; m33 = column3.w;
-		}
-
 		public float this[int row, int column]
 		{
 			get { return this[row + column * 4]; }
@@ -103,58 +95,12 @@ namespace UnityEngine
 			}
 		}
 
-		public bool isIdentity { get { return this == identity; } }
-
 		public Matrix4x4 transpose { get { return Transpose(this); } }
 		public Matrix4x4 inverse { get { return Inverse(this); } }
-		public float determinant { get { return Determinant(this); } }
-
-		public Quaternion rotation
-		{
-			get
-			{
-				Vector3 f = new Vector3(m02, m12, m22).normalized;
-				Vector3 u = new Vector3(m01, m11, m21).normalized;
-				if (f.sqrMagnitude < Mathf.Epsilon)
-				{
-					return Quaternion.identity;
-				}
-				return Quaternion.LookRotation(f, u);
-			}
-		}
-
-		public Vector3 lossyScale
-		{
-			get
-			{
-				return new Vector3(new Vector3(m00, m10, m20).magnitude, new Vector3(m01, m11, m21).magnitude, new Vector3(m02, m12, m22).magnitude);
-			}
-		}
 
 		public Vector4 GetColumn(int index)
 		{
 			return new Vector4(this[0, index], this[1, index], this[2, index], this[3, index]);
-		}
-
-		public Vector4 GetRow(int index)
-		{
-			return new Vector4(this[index, 0], this[index, 1], this[index, 2], this[index, 3]);
-		}
-
-		public void SetColumn(int index, Vector4 column)
-		{
-			this[0, index] = column.x;
-			this[1, index] = column.y;
-			this[2, index] = column.z;
-			this[3, index] = column.w;
-		}
-
-		public void SetRow(int index, Vector4 row)
-		{
-			this[index, 0] = row.x;
-			this[index, 1] = row.y;
-			this[index, 2] = row.z;
-			this[index, 3] = row.w;
 		}
 
 		public Vector3 MultiplyPoint(Vector3 point)
@@ -167,25 +113,12 @@ namespace UnityEngine
 			return new Vector3(x * w, y * w, z * w);
 		}
 
-		public Vector3 MultiplyPoint3x4(Vector3 point)
-		{
-			return new Vector3(
-				m00 * point.x + m01 * point.y + m02 * point.z + m03,
-				m10 * point.x + m11 * point.y + m12 * point.z + m13,
-				m20 * point.x + m21 * point.y + m22 * point.z + m23);
-		}
-
 		public Vector3 MultiplyVector(Vector3 vector)
 		{
 			return new Vector3(
 				m00 * vector.x + m01 * vector.y + m02 * vector.z,
 				m10 * vector.x + m11 * vector.y + m12 * vector.z,
 				m20 * vector.x + m21 * vector.y + m22 * vector.z);
-		}
-
-		public void SetTRS(Vector3 pos, Quaternion q, Vector3 s)
-		{
-			this = TRS(pos, q, s);
 		}
 
 		public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
@@ -195,25 +128,6 @@ namespace UnityEngine
 			m.m00 = r.m00 * s.x; m.m01 = r.m01 * s.y; m.m02 = r.m02 * s.z; m.m03 = pos.x;
 			m.m10 = r.m10 * s.x; m.m11 = r.m11 * s.y; m.m12 = r.m12 * s.z; m.m13 = pos.y;
 			m.m20 = r.m20 * s.x; m.m21 = r.m21 * s.y; m.m22 = r.m22 * s.z; m.m23 = pos.z;
-			m.m33 = 1f;
-			return m;
-		}
-
-		public static Matrix4x4 Translate(Vector3 vector)
-		{
-			Matrix4x4 m = identity;
-			m.m03 = vector.x;
-			m.m13 = vector.y;
-			m.m23 = vector.z;
-			return m;
-		}
-
-		public static Matrix4x4 Scale(Vector3 vector)
-		{
-			Matrix4x4 m = new Matrix4x4();
-			m.m00 = vector.x;
-			m.m11 = vector.y;
-			m.m22 = vector.z;
 			m.m33 = 1f;
 			return m;
 		}
@@ -240,36 +154,6 @@ namespace UnityEngine
 			return m;
 		}
 
-		public static Matrix4x4 Ortho(float left, float right, float bottom, float top, float zNear, float zFar)
-		{
-			Matrix4x4 m = identity;
-			m.m00 = 2f / (right - left);
-			m.m11 = 2f / (top - bottom);
-			m.m22 = -2f / (zFar - zNear);
-			m.m03 = -(right + left) / (right - left);
-			m.m13 = -(top + bottom) / (top - bottom);
-			m.m23 = -(zFar + zNear) / (zFar - zNear);
-			return m;
-		}
-
-		public static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar)
-		{
-			float cot = 1f / (float)Math.Tan(fov * Mathf.Deg2Rad * 0.5f);
-			Matrix4x4 m = new Matrix4x4();
-			m.m00 = cot / aspect;
-			m.m11 = cot;
-			m.m22 = (zFar + zNear) / (zNear - zFar);
-			m.m23 = 2f * zFar * zNear / (zNear - zFar);
-			m.m32 = -1f;
-			return m;
-		}
-
-		public static Matrix4x4 LookAt(Vector3 from, Vector3 to, Vector3 up)
-		{
-			Quaternion q = Quaternion.LookRotation(to - from, up);
-			return TRS(from, q, Vector3.one);
-		}
-
 		public static Matrix4x4 Transpose(Matrix4x4 m)
 		{
 			Matrix4x4 t = new Matrix4x4();
@@ -281,12 +165,6 @@ namespace UnityEngine
 				}
 			}
 			return t;
-		}
-
-		public static float Determinant(Matrix4x4 m)
-		{
-			float[] inv = adjugate(m);
-			return m.m00 * inv[0] + m.m01 * inv[4] + m.m02 * inv[8] + m.m03 * inv[12];
 		}
 
 		public static Matrix4x4 Inverse(Matrix4x4 m)
@@ -349,25 +227,6 @@ namespace UnityEngine
 				}
 			}
 			return result;
-		}
-
-		public static Vector4 operator *(Matrix4x4 lhs, Vector4 vector)
-		{
-			return new Vector4(
-				lhs.m00 * vector.x + lhs.m01 * vector.y + lhs.m02 * vector.z + lhs.m03 * vector.w,
-				lhs.m10 * vector.x + lhs.m11 * vector.y + lhs.m12 * vector.z + lhs.m13 * vector.w,
-				lhs.m20 * vector.x + lhs.m21 * vector.y + lhs.m22 * vector.z + lhs.m23 * vector.w,
-				lhs.m30 * vector.x + lhs.m31 * vector.y + lhs.m32 * vector.z + lhs.m33 * vector.w);
-		}
-
-		public static bool operator ==(Matrix4x4 lhs, Matrix4x4 rhs)
-		{
-			return lhs.GetColumn(0) == rhs.GetColumn(0) && lhs.GetColumn(1) == rhs.GetColumn(1) && lhs.GetColumn(2) == rhs.GetColumn(2) && lhs.GetColumn(3) == rhs.GetColumn(3);
-		}
-
-		public static bool operator !=(Matrix4x4 lhs, Matrix4x4 rhs)
-		{
-			return !(lhs == rhs);
 		}
 
 		public override bool Equals(object other)

@@ -9,10 +9,6 @@ namespace UnityEngine
 	public enum MeshTopology
 	{
 		Triangles = 0,
-		Quads = 2,
-		Lines = 3,
-		LineStrip = 4,
-		Points = 5
 	}
 
 	public sealed class Mesh : Object
@@ -22,9 +18,6 @@ namespace UnityEngine
 		private Vector4[] m_tangents = new Vector4[0];
 		private Vector2[] m_uv = new Vector2[0];
 		private Vector2[] m_uv2 = new Vector2[0];
-		private Vector2[] m_uv3 = new Vector2[0];
-		private Vector2[] m_uv4 = new Vector2[0];
-		private Color[] m_colors = new Color[0];
 		private List<int[]> m_sub_meshes = new List<int[]> { new int[0] };
 		private List<MeshTopology> m_topologies = new List<MeshTopology> { MeshTopology.Triangles };
 		private Bounds m_bounds;
@@ -71,34 +64,8 @@ namespace UnityEngine
 		public Vector4[] tangents { get { return (Vector4[])m_tangents.Clone(); } set { m_tangents = copy(value); } }
 		public Vector2[] uv { get { return (Vector2[])m_uv.Clone(); } set { m_uv = copy(value); } }
 		public Vector2[] uv2 { get { return (Vector2[])m_uv2.Clone(); } set { m_uv2 = copy(value); } }
-		public Vector2[] uv3 { get { return (Vector2[])m_uv3.Clone(); } set { m_uv3 = copy(value); } }
-		public Vector2[] uv4 { get { return (Vector2[])m_uv4.Clone(); } set { m_uv4 = copy(value); } }
-		public Color[] colors { get { return (Color[])m_colors.Clone(); } set { m_colors = copy(value); } }
-
-		public Color32[] colors32
-		{
-			get
-			{
-				Color32[] result = new Color32[m_colors.Length];
-				for (int i = 0; i < result.Length; i++)
-				{
-					result[i] = m_colors[i];
-				}
-				return result;
-			}
-			set
-			{
-				Color[] converted = new Color[value != null ? value.Length : 0];
-				for (int i = 0; i < converted.Length; i++)
-				{
-					converted[i] = value[i];
-				}
-				m_colors = converted;
-			}
-		}
 
 		public int vertexCount { get { return m_vertices.Length; } }
-		public bool isReadable { get { return true; } }
 		public Bounds bounds { get { return m_bounds; } set { m_bounds = value; } }
 
 		public int subMeshCount
@@ -153,31 +120,9 @@ namespace UnityEngine
 			return m_topologies[submesh] == MeshTopology.Triangles ? (int[])m_sub_meshes[submesh].Clone() : new int[0];
 		}
 
-		public int[] GetIndices(int submesh)
-		{
-			check_submesh(submesh);
-			return (int[])m_sub_meshes[submesh].Clone();
-		}
-
-		public MeshTopology GetTopology(int submesh)
-		{
-			check_submesh(submesh);
-			return m_topologies[submesh];
-		}
-
 		public void SetTriangles(int[] triangles, int submesh)
 		{
 			SetIndices(triangles, MeshTopology.Triangles, submesh);
-		}
-
-		public void SetTriangles(int[] triangles, int submesh, bool calculateBounds)
-		{
-			SetTriangles(triangles, submesh);
-		}
-
-		public void SetTriangles(List<int> triangles, int submesh)
-		{
-			SetTriangles(triangles.ToArray(), submesh);
 		}
 
 		public void SetIndices(int[] indices, MeshTopology topology, int submesh)
@@ -194,52 +139,6 @@ namespace UnityEngine
 			check_indices(copy_of);
 			m_sub_meshes[submesh] = copy_of;
 			m_topologies[submesh] = topology;
-		}
-
-		public void SetVertices(List<Vector3> inVertices)
-		{
-			vertices = inVertices.ToArray();
-		}
-
-		public void SetNormals(List<Vector3> inNormals)
-		{
-			normals = inNormals.ToArray();
-		}
-
-		public void SetUVs(int channel, List<Vector2> uvs)
-		{
-			switch (channel)
-			{
-				case 0: uv = uvs.ToArray(); break;
-				case 1: uv2 = uvs.ToArray(); break;
-				case 2: uv3 = uvs.ToArray(); break;
-				default: uv4 = uvs.ToArray(); break;
-			}
-		}
-
-		public void SetColors(List<Color> inColors)
-		{
-			colors = inColors.ToArray();
-		}
-
-		public void Clear()
-		{
-			Clear(true);
-		}
-
-		public void Clear(bool keepVertexLayout)
-		{
-			m_vertices = new Vector3[0];
-			m_normals = new Vector3[0];
-			m_tangents = new Vector4[0];
-			m_uv = new Vector2[0];
-			m_uv2 = new Vector2[0];
-			m_uv3 = new Vector2[0];
-			m_uv4 = new Vector2[0];
-			m_colors = new Color[0];
-			m_sub_meshes = new List<int[]> { new int[0] };
-			m_topologies = new List<MeshTopology> { MeshTopology.Triangles };
-			m_bounds = new Bounds();
 		}
 
 		public void RecalculateBounds()
@@ -275,27 +174,6 @@ namespace UnityEngine
 				result[i] = result[i].normalized;
 			}
 			m_normals = result;
-		}
-
-		public void RecalculateTangents()
-		{
-			m_tangents = new Vector4[m_vertices.Length];
-			for (int i = 0; i < m_tangents.Length; i++)
-			{
-				m_tangents[i] = new Vector4(1f, 0f, 0f, 1f);
-			}
-		}
-
-		public void MarkDynamic()
-		{
-		}
-
-		public void UploadMeshData(bool markNoLongerReadable)
-		{
-		}
-
-		public void Optimize()
-		{
 		}
 
 		private void check_submesh(int submesh)

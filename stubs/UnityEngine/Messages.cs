@@ -24,8 +24,6 @@ namespace UnityEngine
 		internal MethodInfo OnApplicationPause;
 		internal MethodInfo OnApplicationFocus;
 		internal MethodInfo OnTriggerEnter;
-		internal MethodInfo OnTriggerExit;
-		internal MethodInfo OnCollisionEnter;
 		internal bool has_loop;
 	}
 
@@ -58,8 +56,6 @@ namespace UnityEngine
 			table.OnApplicationPause = find_method(type, "OnApplicationPause", 1);
 			table.OnApplicationFocus = find_method(type, "OnApplicationFocus", 1);
 			table.OnTriggerEnter = find_method(type, "OnTriggerEnter", 1);
-			table.OnTriggerExit = find_method(type, "OnTriggerExit", 1);
-			table.OnCollisionEnter = find_method(type, "OnCollisionEnter", 1);
 			table.has_loop = table.Start != null || table.Update != null || table.LateUpdate != null || table.FixedUpdate != null;
 			s_tables[type] = table;
 			return table;
@@ -330,23 +326,6 @@ namespace UnityEngine
 				receivers += broadcast_rec(children[i].m_game_object, name, value, with_arg);
 			}
 			return receivers;
-		}
-
-		internal static void send_upwards(GameObject go, string name, object value, bool with_arg, SendMessageOptions options)
-		{
-			int receivers = 0;
-			for (Transform t = go.m_transform; (object)t != null; t = t.m_parent)
-			{
-				GameObject current = t.m_game_object;
-				if (!current.m_destroyed && current.m_active_h && current.m_in_scene)
-				{
-					receivers += send_to_components(current, name, value, with_arg);
-				}
-			}
-			if (receivers == 0 && options == SendMessageOptions.RequireReceiver)
-			{
-				Debug.LogError("SendMessage " + name + " has no receiver!");
-			}
 		}
 
 		/// <summary>Sends a message found in the table (OnTriggerEnter...) with one argument to every component of an object,

@@ -9,13 +9,6 @@ namespace UnityEngine
 	{
 		internal List<Coroutine> m_coroutines;
 
-		public bool useGUILayout { get; set; } = true;
-
-		public static void print(object message)
-		{
-			Debug.Log(message);
-		}
-
 		public Coroutine StartCoroutine(IEnumerator routine)
 		{
 			if (routine == null)
@@ -23,7 +16,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine '" + "null" + "' couldn't be started!");
 				return null;
 			}
-			return Scheduler.start(this, routine, null);
+			return Scheduler.start(this, routine);
 		}
 
 		public Coroutine StartCoroutine(string methodName)
@@ -44,28 +37,7 @@ namespace UnityEngine
 			{
 				return null;
 			}
-			return Scheduler.start(this, routine, methodName);
-		}
-
-		[Obsolete("use StartCoroutine")]
-		public Coroutine StartCoroutine_Auto(IEnumerator routine)
-		{
-			return StartCoroutine(routine);
-		}
-
-		public void StopCoroutine(IEnumerator routine)
-		{
-			Scheduler.stop(this, routine, null, null);
-		}
-
-		public void StopCoroutine(Coroutine routine)
-		{
-			Scheduler.stop(this, null, routine, null);
-		}
-
-		public void StopCoroutine(string methodName)
-		{
-			Scheduler.stop(this, null, null, methodName);
+			return Scheduler.start(this, routine);
 		}
 
 		public void StopAllCoroutines()
@@ -76,31 +48,6 @@ namespace UnityEngine
 		public void Invoke(string methodName, float time)
 		{
 			Scheduler.invoke(this, methodName, time, -1f);
-		}
-
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			Scheduler.invoke(this, methodName, time, repeatRate);
-		}
-
-		public void CancelInvoke()
-		{
-			Scheduler.cancel_invoke(this, null);
-		}
-
-		public void CancelInvoke(string methodName)
-		{
-			Scheduler.cancel_invoke(this, methodName);
-		}
-
-		public bool IsInvoking()
-		{
-			return Scheduler.is_invoking(this, null);
-		}
-
-		public bool IsInvoking(string methodName)
-		{
-			return Scheduler.is_invoking(this, methodName);
 		}
 	}
 
@@ -128,32 +75,6 @@ namespace UnityEngine
 			instance.m_name = "";
 			Engine.start_scriptable_object(instance);
 			return instance;
-		}
-
-		public static ScriptableObject CreateInstance(string className)
-		{
-			foreach (System.Reflection.Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
-			{
-				Type type;
-				try
-				{
-					type = assembly.GetType(className, false);
-				}
-				catch (Exception)
-				{
-					type = null;
-				}
-				if (type != null)
-				{
-					return CreateInstance(type);
-				}
-			}
-			Debug.LogError("Instance of " + className + " couldn't be created because there is no script with that name.");
-			return null;
-		}
-
-		public void SetDirty()
-		{
 		}
 	}
 }

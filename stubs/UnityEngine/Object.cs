@@ -183,16 +183,6 @@ namespace UnityEngine
 			Engine.destroy_now(obj);
 		}
 
-		public static void DestroyObject(Object obj)
-		{
-			Destroy(obj, 0f);
-		}
-
-		public static void DestroyObject(Object obj, float t)
-		{
-			Destroy(obj, t);
-		}
-
 		public static void DontDestroyOnLoad(Object target)
 		{
 			if (!alive(target))
@@ -228,21 +218,6 @@ namespace UnityEngine
 			return Cloner.instantiate(original, null, true, true, position, rotation);
 		}
 
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-		{
-			return Cloner.instantiate(original, parent, true, true, position, rotation);
-		}
-
-		public static Object Instantiate(Object original, Transform parent)
-		{
-			return Cloner.instantiate(original, parent, false, false, Vector3.zero, Quaternion.identity);
-		}
-
-		public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-		{
-			return Cloner.instantiate(original, parent, instantiateInWorldSpace, false, Vector3.zero, Quaternion.identity);
-		}
-
 		public static T Instantiate<T>(T original) where T : Object
 		{
 			return (T)Cloner.instantiate(original, null, false, false, Vector3.zero, Quaternion.identity);
@@ -251,21 +226,6 @@ namespace UnityEngine
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
 		{
 			return (T)Cloner.instantiate(original, null, true, true, position, rotation);
-		}
-
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-		{
-			return (T)Cloner.instantiate(original, parent, true, true, position, rotation);
-		}
-
-		public static T Instantiate<T>(T original, Transform parent) where T : Object
-		{
-			return (T)Cloner.instantiate(original, parent, false, false, Vector3.zero, Quaternion.identity);
-		}
-
-		public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-		{
-			return (T)Cloner.instantiate(original, parent, worldPositionStays, false, Vector3.zero, Quaternion.identity);
 		}
 
 		/// <summary>Overridable copy used by Instantiate for objects that are neither GameObjects, components nor ScriptableObjects
@@ -298,13 +258,6 @@ namespace UnityEngine
 			return result.ToArray();
 		}
 
-		public static T[] FindObjectsOfType<T>() where T : Object
-		{
-			List<T> result = new List<T>();
-			Engine.find_objects(typeof(T), false, (o) => { result.Add((T)o); return true; });
-			return result.ToArray();
-		}
-
 		/// <summary>Host-facing: every live scene component (or GameObject, or ScriptableObject) assignable to T, in creation
 		/// order; with include_inactive, also those on inactive objects. Assets are never included.</summary>
 		public static List<T> find_all<T>(bool include_inactive) where T : class
@@ -318,14 +271,5 @@ namespace UnityEngine
 	[Flags]
 	public enum HideFlags
 	{
-		None = 0,
-		HideInHierarchy = 1,
-		HideInInspector = 2,
-		DontSaveInEditor = 4,
-		NotEditable = 8,
-		DontSaveInBuild = 16,
-		DontUnloadUnusedAsset = 32,
-		DontSave = 52,
-		HideAndDontSave = 61,
 	}
 }

@@ -11,7 +11,6 @@ namespace UnityEngine
 	{
 		Constant = 0,
 		Curve = 1,
-		TwoCurves = 2,
 		TwoConstants = 3
 	}
 
@@ -19,13 +18,6 @@ namespace UnityEngine
 	{
 		StopEmittingAndClear = 0,
 		StopEmitting = 1
-	}
-
-	public enum ParticleSystemSimulationSpace
-	{
-		Local = 0,
-		World = 1,
-		Custom = 2
 	}
 
 	[Serializable]
@@ -46,40 +38,6 @@ namespace UnityEngine
 			m_curve_multiplier = 1f;
 			m_curve_min = null;
 			m_curve_max = null;
-		}
-
-		public MinMaxCurve(float min, float max)
-		{
-			m_mode = ParticleSystemCurveMode.TwoConstants;
-			m_constant_min = min;
-			m_constant_max = max;
-			m_curve_multiplier = 1f;
-			m_curve_min = null;
-			m_curve_max = null;
-		}
-
-		public MinMaxCurve(float multiplier, AnimationCurve curve)
-		{
-			m_mode = ParticleSystemCurveMode.Curve;
-			m_constant_min = 0f;
-			m_constant_max = 0f;
-			m_curve_multiplier = multiplier;
-			m_curve_min = null;
-			m_curve_max = curve;
-		}
-
-		public ParticleSystemCurveMode mode { get { return m_mode; } set { m_mode = value; } }
-		public float constant { get { return m_constant_max; } set { m_constant_max = value; } }
-		public float constantMin { get { return m_constant_min; } set { m_constant_min = value; } }
-		public float constantMax { get { return m_constant_max; } set { m_constant_max = value; } }
-		public float curveMultiplier { get { return m_curve_multiplier; } set { m_curve_multiplier = value; } }
-		public AnimationCurve curve { get { return m_curve_max; } set { m_curve_max = value; } }
-		public AnimationCurve curveMin { get { return m_curve_min; } set { m_curve_min = value; } }
-		public AnimationCurve curveMax { get { return m_curve_max; } set { m_curve_max = value; } }
-
-		public float Evaluate(float time)
-		{
-			return Evaluate(time, 1f);
 		}
 
 		public float Evaluate(float time, float lerpFactor)
@@ -111,11 +69,6 @@ namespace UnityEngine
 				return Math.Max(Evaluate(0f, 1f), Evaluate(1f, 1f));
 			}
 		}
-
-		public static implicit operator MinMaxCurve(float constant)
-		{
-			return new MinMaxCurve(constant);
-		}
 	}
 
 	public sealed class ParticleSystem : Component
@@ -131,49 +84,15 @@ namespace UnityEngine
 			}
 
 			public bool enabled { get { return m_system.m_emission_enabled; } set { m_system.m_emission_enabled = value; } }
-			public MinMaxCurve rateOverTime { get { return m_system.m_rate_over_time; } set { m_system.m_rate_over_time = value; } }
-			public float rateOverTimeMultiplier { get { return m_system.m_rate_over_time.constant; } set { m_system.m_rate_over_time.constant = value; } }
-			public MinMaxCurve rate { get { return m_system.m_rate_over_time; } set { m_system.m_rate_over_time = value; } }
-			public MinMaxCurve rateOverDistance { get { return m_system.m_rate_over_distance; } set { m_system.m_rate_over_distance = value; } }
-		}
-
-		public struct MainModule
-		{
-			internal ParticleSystem m_system;
-
-			internal MainModule(ParticleSystem system)
-			{
-				m_system = system;
-			}
-
-			public float duration { get { return m_system.m_duration; } set { m_system.m_duration = value; } }
-			public bool loop { get { return m_system.m_loop; } set { m_system.m_loop = value; } }
-			public bool playOnAwake { get { return m_system.m_play_on_awake; } set { m_system.m_play_on_awake = value; } }
-			public MinMaxCurve startDelay { get { return m_system.m_start_delay; } set { m_system.m_start_delay = value; } }
-			public MinMaxCurve startLifetime { get { return m_system.m_start_lifetime; } set { m_system.m_start_lifetime = value; } }
-			public MinMaxCurve startSpeed { get { return m_system.m_start_speed; } set { m_system.m_start_speed = value; } }
-			public MinMaxCurve startSize { get { return m_system.m_start_size; } set { m_system.m_start_size = value; } }
-			public Color startColor { get { return m_system.m_start_color; } set { m_system.m_start_color = value; } }
-			public float simulationSpeed { get { return m_system.m_simulation_speed; } set { m_system.m_simulation_speed = value; } }
-			public ParticleSystemSimulationSpace simulationSpace { get { return m_system.m_simulation_space; } set { m_system.m_simulation_space = value; } }
-			public int maxParticles { get { return m_system.m_max_particles; } set { m_system.m_max_particles = value; } }
-			public bool useUnscaledTime { get { return m_system.m_use_unscaled_time; } set { m_system.m_use_unscaled_time = value; } }
 		}
 
 		internal bool m_emission_enabled = true;
-		internal MinMaxCurve m_rate_over_time = new MinMaxCurve(10f);
-		internal MinMaxCurve m_rate_over_distance = new MinMaxCurve(0f);
 		internal float m_duration = 5f;
 		internal bool m_loop = true;
 		internal bool m_play_on_awake = true;
 		internal MinMaxCurve m_start_delay = new MinMaxCurve(0f);
 		internal MinMaxCurve m_start_lifetime = new MinMaxCurve(5f);
-		internal MinMaxCurve m_start_speed = new MinMaxCurve(5f);
-		internal MinMaxCurve m_start_size = new MinMaxCurve(1f);
-		internal Color m_start_color = Color.white;
 		internal float m_simulation_speed = 1f;
-		internal ParticleSystemSimulationSpace m_simulation_space = ParticleSystemSimulationSpace.Local;
-		internal int m_max_particles = 1000;
 		internal bool m_use_unscaled_time;
 
 		// play state: m_elapsed_base seconds of system time at clock m_clock_base (running while playing and not paused)
@@ -182,23 +101,8 @@ namespace UnityEngine
 		private float m_elapsed_base;
 		private float m_clock_base;
 		private float m_alive_until = float.NegativeInfinity;
-		private int m_emitted;
 
 		public EmissionModule emission { get { return new EmissionModule(this); } }
-		public MainModule main { get { return new MainModule(this); } }
-
-		public float duration { get { return m_duration; } }
-		public bool loop { get { return m_loop; } set { m_loop = value; } }
-		public bool playOnAwake { get { return m_play_on_awake; } set { m_play_on_awake = value; } }
-		public float startDelay { get { return m_start_delay.constant; } set { m_start_delay = value; } }
-		public float startLifetime { get { return m_start_lifetime.constant; } set { m_start_lifetime = value; } }
-		public float startSpeed { get { return m_start_speed.constant; } set { m_start_speed = value; } }
-		public float startSize { get { return m_start_size.constant; } set { m_start_size = value; } }
-		public Color startColor { get { return m_start_color; } set { m_start_color = value; } }
-		public float playbackSpeed { get { return m_simulation_speed; } set { m_simulation_speed = value; } }
-		public int maxParticles { get { return m_max_particles; } set { m_max_particles = value; } }
-		public bool enableEmission { get { return m_emission_enabled; } set { m_emission_enabled = value; } }
-		public float emissionRate { get { return m_rate_over_time.constant; } set { m_rate_over_time = value; } }
 
 		public bool isPlaying
 		{
@@ -206,36 +110,6 @@ namespace UnityEngine
 			{
 				update();
 				return m_playing && !m_paused;
-			}
-		}
-
-		public bool isPaused { get { return m_paused; } }
-		public bool isStopped { get { update(); return !m_playing && !m_paused && !alive_particles(); } }
-		public bool isEmitting { get { update(); return m_playing && !m_paused && m_emission_enabled && elapsed() < emit_end(); } }
-
-		// particles "alive": while emitting, and for their lifetime after
-		public int particleCount { get { return IsAlive(false) && m_emission_enabled ? Math.Max(1, m_emitted) : 0; } }
-
-		// seconds since the system started (wraps by duration when looping)
-		public float time
-		{
-			get
-			{
-				float t = elapsed() - m_start_delay.max_value;
-				if (t < 0f)
-				{
-					return 0f;
-				}
-				if (m_loop && m_duration > 0f)
-				{
-					return Mathf.Repeat(t, m_duration);
-				}
-				return Math.Min(t, m_duration);
-			}
-			set
-			{
-				m_elapsed_base = value + m_start_delay.max_value;
-				m_clock_base = now();
 			}
 		}
 
@@ -284,38 +158,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void Pause()
-		{
-			Pause(true);
-		}
-
-		public void Pause(bool withChildren)
-		{
-			foreach (ParticleSystem system in systems(withChildren))
-			{
-				system.pause_self();
-			}
-		}
-
-		public void Clear()
-		{
-			Clear(true);
-		}
-
-		public void Clear(bool withChildren)
-		{
-			foreach (ParticleSystem system in systems(withChildren))
-			{
-				system.m_alive_until = float.NegativeInfinity;
-				system.m_emitted = 0;
-			}
-		}
-
-		public bool IsAlive()
-		{
-			return IsAlive(true);
-		}
-
 		public bool IsAlive(bool withChildren)
 		{
 			foreach (ParticleSystem system in systems(withChildren))
@@ -327,42 +169,6 @@ namespace UnityEngine
 				}
 			}
 			return false;
-		}
-
-		public void Simulate(float t)
-		{
-			Simulate(t, true, true);
-		}
-
-		public void Simulate(float t, bool withChildren)
-		{
-			Simulate(t, withChildren, true);
-		}
-
-		// advances the system by t seconds and leaves it paused, as Unity's
-		public void Simulate(float t, bool withChildren, bool restart)
-		{
-			foreach (ParticleSystem system in systems(withChildren))
-			{
-				if (restart)
-				{
-					system.m_elapsed_base = 0f;
-				}
-				else
-				{
-					system.m_elapsed_base = system.elapsed();
-				}
-				system.m_elapsed_base += t;
-				system.m_clock_base = now();
-				system.m_playing = true;
-				system.m_paused = true;
-			}
-		}
-
-		public void Emit(int count)
-		{
-			m_emitted += Math.Max(0, count);
-			m_alive_until = Math.Max(m_alive_until, now() + m_start_lifetime.max_value);
 		}
 
 		private void play_self()
@@ -400,19 +206,7 @@ namespace UnityEngine
 			if (clear)
 			{
 				m_alive_until = float.NegativeInfinity;
-				m_emitted = 0;
 			}
-		}
-
-		private void pause_self()
-		{
-			if (!m_playing || m_paused)
-			{
-				return;
-			}
-			m_elapsed_base = elapsed();
-			m_clock_base = now();
-			m_paused = true;
 		}
 
 		// a system that is not looping finishes after its delay, duration and the last particles' lifetime

@@ -10,13 +10,6 @@ using System.Text;
 
 namespace UnityEngine
 {
-	public class PlayerPrefsException : Exception
-	{
-		public PlayerPrefsException(string error) : base(error)
-		{
-		}
-	}
-
 	public sealed class PlayerPrefs
 	{
 		internal const string k_file_name = "PlayerPrefs.txt";

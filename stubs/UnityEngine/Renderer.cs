@@ -5,37 +5,13 @@ using System;
 
 namespace UnityEngine
 {
-	public enum ShadowCastingMode
-	{
-		Off = 0,
-		On = 1,
-		TwoSided = 2,
-		ShadowsOnly = 3
-	}
-
 	public class Renderer : Component
 	{
 		private bool m_enabled = true;
 		private Material[] m_shared_materials = new Material[0];
 		private bool[] m_instanced = new bool[0];
-		private int m_sorting_order;
-		private int m_sorting_layer_id;
-		private string m_sorting_layer_name = "Default";
-		private bool m_receive_shadows = true;
-		private ShadowCastingMode m_shadow_casting_mode = ShadowCastingMode.On;
-		private int m_lightmap_index = -1;
 
 		public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
-		public bool isVisible { get { return m_enabled && this != null && gameObject.activeInHierarchy; } }
-		public int sortingOrder { get { return m_sorting_order; } set { m_sorting_order = value; } }
-		public int sortingLayerID { get { return m_sorting_layer_id; } set { m_sorting_layer_id = value; } }
-		public string sortingLayerName { get { return m_sorting_layer_name; } set { m_sorting_layer_name = value; } }
-		public bool receiveShadows { get { return m_receive_shadows; } set { m_receive_shadows = value; } }
-		public ShadowCastingMode shadowCastingMode { get { return m_shadow_casting_mode; } set { m_shadow_casting_mode = value; } }
-		public bool castShadows { get { return m_shadow_casting_mode != ShadowCastingMode.Off; } set { m_shadow_casting_mode = value ? ShadowCastingMode.On : ShadowCastingMode.Off; } }
-		public int lightmapIndex { get { return m_lightmap_index; } set { m_lightmap_index = value; } }
-		public Matrix4x4 localToWorldMatrix { get { return transform.localToWorldMatrix; } }
-		public Matrix4x4 worldToLocalMatrix { get { return transform.worldToLocalMatrix; } }
 
 		public Material sharedMaterial
 		{
@@ -82,27 +58,6 @@ namespace UnityEngine
 			{
 				sharedMaterial = value;
 				m_instanced[0] = value != null;
-			}
-		}
-
-		public Material[] materials
-		{
-			get
-			{
-				Material[] result = new Material[m_shared_materials.Length];
-				for (int i = 0; i < result.Length; i++)
-				{
-					result[i] = instance_at(i);
-				}
-				return result;
-			}
-			set
-			{
-				sharedMaterials = value;
-				for (int i = 0; i < m_instanced.Length; i++)
-				{
-					m_instanced[i] = m_shared_materials[i] != null;
-				}
 			}
 		}
 
@@ -161,22 +116,13 @@ namespace UnityEngine
 
 	public class MeshRenderer : Renderer
 	{
-		private Mesh m_additional_vertex_streams;
-
-		public Mesh additionalVertexStreams { get { return m_additional_vertex_streams; } set { m_additional_vertex_streams = value; } }
 	}
 
 	public sealed class SpriteRenderer : Renderer
 	{
 		private Sprite m_sprite;
-		private Color m_color = Color.white;
-		private bool m_flip_x;
-		private bool m_flip_y;
 
 		public Sprite sprite { get { return m_sprite; } set { m_sprite = value; } }
-		public Color color { get { return m_color; } set { m_color = value; } }
-		public bool flipX { get { return m_flip_x; } set { m_flip_x = value; } }
-		public bool flipY { get { return m_flip_y; } set { m_flip_y = value; } }
 
 		internal override bool try_local_bounds(out Bounds local)
 		{

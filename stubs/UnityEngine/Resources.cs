@@ -42,11 +42,6 @@ namespace UnityEngine
 			return Load(path, typeof(Object));
 		}
 
-		public static T Load<T>(string path) where T : Object
-		{
-			return (T)Load(path, typeof(T));
-		}
-
 		public static Object Load(string path, Type systemTypeInstance)
 		{
 			Object asset;
@@ -69,22 +64,6 @@ namespace UnityEngine
 				return go.GetComponent(type);
 			}
 			return null;
-		}
-
-		public static Object[] LoadAll(string path)
-		{
-			return LoadAll(path, typeof(Object));
-		}
-
-		public static T[] LoadAll<T>(string path) where T : Object
-		{
-			Object[] all = LoadAll(path, typeof(T));
-			T[] result = new T[all.Length];
-			for (int i = 0; i < all.Length; i++)
-			{
-				result[i] = (T)all[i];
-			}
-			return result;
 		}
 
 		public static Object[] LoadAll(string path, Type systemTypeInstance)
@@ -114,31 +93,6 @@ namespace UnityEngine
 				}
 			}
 			return result.ToArray();
-		}
-
-		public static Object[] FindObjectsOfTypeAll(Type type)
-		{
-			List<Object> result = new List<Object>();
-			Engine.find_objects(type, true, (o) => { result.Add(o); return true; });
-			foreach (Object asset in s_assets.Values)
-			{
-				if (Object.alive(asset) && type.IsInstanceOfType(asset) && !result.Contains(asset))
-				{
-					result.Add(asset);
-				}
-			}
-			return result.ToArray();
-		}
-
-		public static T[] FindObjectsOfTypeAll<T>() where T : Object
-		{
-			Object[] all = FindObjectsOfTypeAll(typeof(T));
-			T[] result = new T[all.Length];
-			for (int i = 0; i < all.Length; i++)
-			{
-				result[i] = (T)all[i];
-			}
-			return result;
 		}
 
 		public static AsyncOperation UnloadUnusedAssets()

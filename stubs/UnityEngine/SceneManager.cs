@@ -25,8 +25,6 @@ namespace UnityEngine
 
 		public bool allowSceneActivation { get; set; } = true;
 
-		public int priority { get; set; }
-
 		public event Action<AsyncOperation> completed;
 
 		internal void complete()
@@ -54,60 +52,16 @@ namespace UnityEngine.SceneManagement
 	public enum LoadSceneMode
 	{
 		Single = 0,
-		Additive = 1,
 	}
 
 	public struct Scene
 	{
 		internal string m_name;
-		internal int m_build_index;
 		internal int m_handle;
 
 		public string name
 		{
 			get { return m_name; }
-		}
-
-		public string path
-		{
-			get { return m_name == null ? null : "Assets/Scenes/" + m_name + ".unity"; }
-		}
-
-		public int buildIndex
-		{
-			get { return m_name == null ? -1 : m_build_index; }
-		}
-
-		public bool isLoaded
-		{
-			get { return m_name != null && m_handle == SceneManager.s_active.m_handle; }
-		}
-
-		public bool IsValid()
-		{
-			return m_name != null;
-		}
-
-		public int rootCount
-		{
-			get { return GetRootGameObjects().Length; }
-		}
-
-		public GameObject[] GetRootGameObjects()
-		{
-			List<GameObject> roots = new List<GameObject>();
-			if (!isLoaded)
-			{
-				return roots.ToArray();
-			}
-			foreach (GameObject go in GameObject.all_scene_objects(true))
-			{
-				if ((object)go.transform.parent == null)
-				{
-					roots.Add(go);
-				}
-			}
-			return roots.ToArray();
 		}
 
 		public override int GetHashCode()
@@ -119,32 +73,17 @@ namespace UnityEngine.SceneManagement
 		{
 			return other is Scene && ((Scene)other).m_handle == m_handle;
 		}
-
-		public static bool operator ==(Scene lhs, Scene rhs)
-		{
-			return lhs.m_handle == rhs.m_handle;
-		}
-
-		public static bool operator !=(Scene lhs, Scene rhs)
-		{
-			return lhs.m_handle != rhs.m_handle;
-		}
 	}
 
 	public class SceneManager
 	{
 		internal static readonly Dictionary<string, Action> s_builders = new Dictionary<string, Action>();
-		internal static readonly List<string> s_order = new List<string>();
 		internal static Scene s_active;
 		static int s_next_handle = 1;
 
 		/// <summary>Host-facing: registers the builder of a scene (its objects made in code), loaded by LoadScene(name).</summary>
 		public static void register_scene(string name, Action builder)
 		{
-			if (!s_builders.ContainsKey(name))
-			{
-				s_order.Add(name);
-			}
 			s_builders[name] = builder;
 		}
 
@@ -153,7 +92,6 @@ namespace UnityEngine.SceneManagement
 			if (clear_registrations)
 			{
 				s_builders.Clear();
-				s_order.Clear();
 			}
 			s_active = default(Scene);
 		}
@@ -162,24 +100,8 @@ namespace UnityEngine.SceneManagement
 		{
 			Scene scene = new Scene();
 			scene.m_name = name;
-			scene.m_build_index = s_order.IndexOf(name);
 			scene.m_handle = s_next_handle++;
 			s_active = scene;
-		}
-
-		static string name_of(int sceneBuildIndex)
-		{
-			return sceneBuildIndex >= 0 && sceneBuildIndex < s_order.Count ? s_order[sceneBuildIndex] : "#" + sceneBuildIndex;
-		}
-
-		public static int sceneCount
-		{
-			get { return s_active.m_name == null ? 0 : 1; }
-		}
-
-		public static int sceneCountInBuildSettings
-		{
-			get { return s_order.Count; }
 		}
 
 		public static Scene GetActiveScene()
@@ -187,34 +109,9 @@ namespace UnityEngine.SceneManagement
 			return s_active;
 		}
 
-		public static Scene GetSceneByName(string name)
-		{
-			return s_active.m_name == name ? s_active : default(Scene);
-		}
-
-		public static Scene GetSceneAt(int index)
-		{
-			return index == 0 ? s_active : default(Scene);
-		}
-
 		public static void LoadScene(string sceneName)
 		{
 			Engine.request_scene_load(sceneName, LoadSceneMode.Single, null);
-		}
-
-		public static void LoadScene(string sceneName, LoadSceneMode mode)
-		{
-			Engine.request_scene_load(sceneName, mode, null);
-		}
-
-		public static void LoadScene(int sceneBuildIndex)
-		{
-			LoadScene(name_of(sceneBuildIndex));
-		}
-
-		public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
-		{
-			LoadScene(name_of(sceneBuildIndex), mode);
 		}
 
 		public static AsyncOperation LoadSceneAsync(string sceneName)
@@ -230,11 +127,6 @@ namespace UnityEngine.SceneManagement
 				return null;
 			}
 			return operation;
-		}
-
-		public static AsyncOperation LoadSceneAsync(int sceneBuildIndex)
-		{
-			return LoadSceneAsync(name_of(sceneBuildIndex), LoadSceneMode.Single);
 		}
 	}
 }

@@ -8,12 +8,10 @@ namespace UnityEngine
 		internal static double s_time;
 		internal static double s_unscaled_time;
 		internal static double s_fixed_time;
-		internal static double s_level_load_time;
 		internal static float s_delta;
 		internal static float s_unscaled_delta;
 		internal static float s_time_scale = 1f;
 		internal static float s_fixed_delta = 0.02f;
-		internal static float s_maximum_delta = 1f / 3f;
 		internal static int s_frame;
 		internal static bool s_in_fixed;
 
@@ -22,12 +20,10 @@ namespace UnityEngine
 			s_time = 0;
 			s_unscaled_time = 0;
 			s_fixed_time = 0;
-			s_level_load_time = 0;
 			s_delta = 0f;
 			s_unscaled_delta = 0f;
 			s_time_scale = 1f;
 			s_fixed_delta = 0.02f;
-			s_maximum_delta = 1f / 3f;
 			s_frame = 0;
 			s_in_fixed = false;
 		}
@@ -42,20 +38,10 @@ namespace UnityEngine
 			get { return s_in_fixed ? s_fixed_delta : s_delta; }
 		}
 
-		public static float fixedTime
-		{
-			get { return (float)s_fixed_time; }
-		}
-
 		public static float fixedDeltaTime
 		{
 			get { return s_fixed_delta; }
 			set { s_fixed_delta = value < 0.0001f ? 0.0001f : value; }
-		}
-
-		public static float fixedUnscaledDeltaTime
-		{
-			get { return s_fixed_delta; }
 		}
 
 		public static float unscaledTime
@@ -79,37 +65,9 @@ namespace UnityEngine
 			set { s_time_scale = value < 0f ? 0f : value; }
 		}
 
-		public static float timeSinceLevelLoad
-		{
-			get { return (float)(s_time - s_level_load_time); }
-		}
-
-		public static float smoothDeltaTime
-		{
-			get { return s_delta; }
-		}
-
-		public static float maximumDeltaTime
-		{
-			get { return s_maximum_delta; }
-			set { s_maximum_delta = value; }
-		}
-
 		public static int frameCount
 		{
 			get { return s_frame; }
-		}
-
-		public static int renderedFrameCount
-		{
-			get { return s_frame; }
-		}
-
-		public static int captureFramerate { get; set; }
-
-		public static bool inFixedTimeStep
-		{
-			get { return s_in_fixed; }
 		}
 	}
 }

@@ -28,11 +28,6 @@ namespace UnityEngine
 			set { SetParent(value, true); }
 		}
 
-		public void SetParent(Transform parent)
-		{
-			SetParent(parent, true);
-		}
-
 		public void SetParent(Transform parent, bool worldPositionStays)
 		{
 			if (m_destroyed)
@@ -168,85 +163,6 @@ namespace UnityEngine
 			return current;
 		}
 
-		[Obsolete("use Transform.Find")]
-		public Transform FindChild(string n)
-		{
-			return Find(n);
-		}
-
-		public void DetachChildren()
-		{
-			Transform[] children = m_children.ToArray();
-			foreach (Transform child in children)
-			{
-				child.SetParent(null, true);
-			}
-		}
-
-		public bool IsChildOf(Transform parent)
-		{
-			for (Transform t = this; (object)t != null; t = t.m_parent)
-			{
-				if (ReferenceEquals(t, parent))
-				{
-					return true;
-				}
-			}
-			return false;
-		}
-
-		public int GetSiblingIndex()
-		{
-			if ((object)m_parent != null)
-			{
-				return m_parent.m_children.IndexOf(this);
-			}
-			int index = 0;
-			List<GameObject> all = Engine.s_scene_objects;
-			for (int i = 0; i < all.Count; i++)
-			{
-				GameObject go = all[i];
-				if (ReferenceEquals(go, m_game_object))
-				{
-					return index;
-				}
-				if (!go.m_destroyed && (object)go.m_transform.m_parent == null)
-				{
-					index++;
-				}
-			}
-			return 0;
-		}
-
-		public void SetSiblingIndex(int index)
-		{
-			if ((object)m_parent == null)
-			{
-				return;
-			}
-			List<Transform> siblings = m_parent.m_children;
-			siblings.Remove(this);
-			if (index < 0)
-			{
-				index = 0;
-			}
-			if (index > siblings.Count)
-			{
-				index = siblings.Count;
-			}
-			siblings.Insert(index, this);
-		}
-
-		public void SetAsFirstSibling()
-		{
-			SetSiblingIndex(0);
-		}
-
-		public void SetAsLastSibling()
-		{
-			SetSiblingIndex(int.MaxValue);
-		}
-
 		public IEnumerator GetEnumerator()
 		{
 			return new Enumerator(this);
@@ -363,24 +279,6 @@ namespace UnityEngine
 			set { localRotation = Quaternion.Euler(value); }
 		}
 
-		public Vector3 forward
-		{
-			get { return rotation * Vector3.forward; }
-			set { rotation = Quaternion.LookRotation(value); }
-		}
-
-		public Vector3 up
-		{
-			get { return rotation * Vector3.up; }
-			set { rotation = Quaternion.FromToRotation(Vector3.up, value); }
-		}
-
-		public Vector3 right
-		{
-			get { return rotation * Vector3.right; }
-			set { rotation = Quaternion.FromToRotation(Vector3.right, value); }
-		}
-
 		public Matrix4x4 localToWorldMatrix
 		{
 			get
@@ -395,12 +293,6 @@ namespace UnityEngine
 			get { return localToWorldMatrix.inverse; }
 		}
 
-		public void SetPositionAndRotation(Vector3 position, Quaternion rotation)
-		{
-			this.position = position;
-			this.rotation = rotation;
-		}
-
 		// ---- point/direction/vector conversions ----
 
 		public Vector3 TransformPoint(Vector3 position)
@@ -409,63 +301,11 @@ namespace UnityEngine
 			return (object)m_parent == null ? p : m_parent.TransformPoint(p);
 		}
 
-		public Vector3 TransformPoint(float x, float y, float z)
-		{
-			return TransformPoint(new Vector3(x, y, z));
-		}
-
 		public Vector3 InverseTransformPoint(Vector3 position)
 		{
 			Vector3 p = (object)m_parent == null ? position : m_parent.InverseTransformPoint(position);
 			p = Quaternion.Inverse(m_local_rotation) * (p - m_local_position);
 			return divide(p, m_local_scale);
-		}
-
-		public Vector3 InverseTransformPoint(float x, float y, float z)
-		{
-			return InverseTransformPoint(new Vector3(x, y, z));
-		}
-
-		public Vector3 TransformDirection(Vector3 direction)
-		{
-			return rotation * direction;
-		}
-
-		public Vector3 TransformDirection(float x, float y, float z)
-		{
-			return TransformDirection(new Vector3(x, y, z));
-		}
-
-		public Vector3 InverseTransformDirection(Vector3 direction)
-		{
-			return Quaternion.Inverse(rotation) * direction;
-		}
-
-		public Vector3 InverseTransformDirection(float x, float y, float z)
-		{
-			return InverseTransformDirection(new Vector3(x, y, z));
-		}
-
-		public Vector3 TransformVector(Vector3 vector)
-		{
-			Vector3 v = m_local_rotation * Vector3.Scale(m_local_scale, vector);
-			return (object)m_parent == null ? v : m_parent.TransformVector(v);
-		}
-
-		public Vector3 TransformVector(float x, float y, float z)
-		{
-			return TransformVector(new Vector3(x, y, z));
-		}
-
-		public Vector3 InverseTransformVector(Vector3 vector)
-		{
-			Vector3 v = (object)m_parent == null ? vector : m_parent.InverseTransformVector(vector);
-			return divide(Quaternion.Inverse(m_local_rotation) * v, m_local_scale);
-		}
-
-		public Vector3 InverseTransformVector(float x, float y, float z)
-		{
-			return InverseTransformVector(new Vector3(x, y, z));
 		}
 
 		static float safe_divide(float a, float b)
@@ -479,50 +319,6 @@ namespace UnityEngine
 		}
 
 		// ---- movement ----
-
-		public void Translate(Vector3 translation)
-		{
-			Translate(translation, Space.Self);
-		}
-
-		public void Translate(Vector3 translation, Space relativeTo)
-		{
-			if (relativeTo == Space.World)
-			{
-				position += translation;
-			}
-			else
-			{
-				position += TransformDirection(translation);
-			}
-		}
-
-		public void Translate(float x, float y, float z)
-		{
-			Translate(new Vector3(x, y, z), Space.Self);
-		}
-
-		public void Translate(float x, float y, float z, Space relativeTo)
-		{
-			Translate(new Vector3(x, y, z), relativeTo);
-		}
-
-		public void Translate(Vector3 translation, Transform relativeTo)
-		{
-			if ((object)relativeTo != null)
-			{
-				position += relativeTo.TransformDirection(translation);
-			}
-			else
-			{
-				position += translation;
-			}
-		}
-
-		public void Translate(float x, float y, float z, Transform relativeTo)
-		{
-			Translate(new Vector3(x, y, z), relativeTo);
-		}
 
 		public void Rotate(Vector3 eulers)
 		{
@@ -553,59 +349,12 @@ namespace UnityEngine
 			Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
 		}
 
-		public void Rotate(Vector3 axis, float angle)
-		{
-			Rotate(axis, angle, Space.Self);
-		}
-
-		public void Rotate(Vector3 axis, float angle, Space relativeTo)
-		{
-			Vector3 world_axis = relativeTo == Space.Self ? TransformDirection(axis) : axis;
-			rotation = Quaternion.AngleAxis(angle, world_axis) * rotation;
-		}
-
 		public void RotateAround(Vector3 point, Vector3 axis, float angle)
 		{
 			Quaternion q = Quaternion.AngleAxis(angle, axis);
 			Vector3 world_position = position;
 			position = point + q * (world_position - point);
 			rotation = q * rotation;
-		}
-
-		[Obsolete("use RotateAround(point, axis, angle)")]
-		public void RotateAround(Vector3 axis, float angle)
-		{
-			rotation = Quaternion.AngleAxis(angle, axis) * rotation;
-		}
-
-		public void LookAt(Transform target)
-		{
-			if ((object)target != null)
-			{
-				LookAt(target.position, Vector3.up);
-			}
-		}
-
-		public void LookAt(Transform target, Vector3 worldUp)
-		{
-			if ((object)target != null)
-			{
-				LookAt(target.position, worldUp);
-			}
-		}
-
-		public void LookAt(Vector3 worldPosition)
-		{
-			LookAt(worldPosition, Vector3.up);
-		}
-
-		public void LookAt(Vector3 worldPosition, Vector3 worldUp)
-		{
-			Vector3 direction = worldPosition - position;
-			if (direction.sqrMagnitude > 1e-12f)
-			{
-				rotation = Quaternion.LookRotation(direction, worldUp);
-			}
 		}
 	}
 
@@ -622,10 +371,6 @@ namespace UnityEngine
 		}
 
 		public UnityException(string message) : base(message)
-		{
-		}
-
-		public UnityException(string message, Exception innerException) : base(message, innerException)
 		{
 		}
 	}

@@ -8,7 +8,6 @@ namespace UnityEngine
 	public struct Vector2 : IEquatable<Vector2>
 	{
 		public const float kEpsilon = 1E-05f;
-		public const float kEpsilonNormalSqrt = 1E-15f;
 
 		public float x;
 		public float y;
@@ -19,39 +18,12 @@ namespace UnityEngine
 			this.y = y;
 		}
 
-		public float this[int index]
-		{
-			get
-			{
-				switch (index)
-				{
-					case 0: return x;
-					case 1: return y;
-					default: throw new IndexOutOfRangeException("Invalid Vector2 index!");
-				}
-			}
-			set
-			{
-				switch (index)
-				{
-					case 0: x = value; break;
-					case 1: y = value; break;
-					default: throw new IndexOutOfRangeException("Invalid Vector2 index!");
-				}
-			}
-		}
-
 		public static Vector2 zero { get { return new Vector2(0f, 0f); } }
 		public static Vector2 one { get { return new Vector2(1f, 1f); } }
 		public static Vector2 up { get { return new Vector2(0f, 1f); } }
-		public static Vector2 down { get { return new Vector2(0f, -1f); } }
-		public static Vector2 left { get { return new Vector2(-1f, 0f); } }
 		public static Vector2 right { get { return new Vector2(1f, 0f); } }
-		public static Vector2 positiveInfinity { get { return new Vector2(float.PositiveInfinity, float.PositiveInfinity); } }
-		public static Vector2 negativeInfinity { get { return new Vector2(float.NegativeInfinity, float.NegativeInfinity); } }
 
 		public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
-		public float sqrMagnitude { get { return x * x + y * y; } }
 
 		public Vector2 normalized
 		{
@@ -82,115 +54,15 @@ namespace UnityEngine
 			}
 		}
 
-		public void Scale(Vector2 scale)
-		{
-			x *= scale.x;
-			y *= scale.y;
-		}
-
-		public static Vector2 Scale(Vector2 a, Vector2 b)
-		{
-			return new Vector2(a.x * b.x, a.y * b.y);
-		}
-
 		public static float Dot(Vector2 lhs, Vector2 rhs)
 		{
 			return lhs.x * rhs.x + lhs.y * rhs.y;
-		}
-
-		public static float Distance(Vector2 a, Vector2 b)
-		{
-			return (a - b).magnitude;
-		}
-
-		public static float SqrMagnitude(Vector2 a)
-		{
-			return a.sqrMagnitude;
 		}
 
 		public static Vector2 Lerp(Vector2 a, Vector2 b, float t)
 		{
 			t = Mathf.Clamp01(t);
 			return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
-		}
-
-		public static Vector2 LerpUnclamped(Vector2 a, Vector2 b, float t)
-		{
-			return new Vector2(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t);
-		}
-
-		public static Vector2 MoveTowards(Vector2 current, Vector2 target, float maxDistanceDelta)
-		{
-			Vector2 delta = target - current;
-			float dist = delta.magnitude;
-			if (dist <= maxDistanceDelta || dist == 0f)
-			{
-				return target;
-			}
-			return current + delta / dist * maxDistanceDelta;
-		}
-
-		public static float Angle(Vector2 from, Vector2 to)
-		{
-			float denominator = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-			if (denominator < kEpsilonNormalSqrt)
-			{
-				return 0f;
-			}
-			float dot = Mathf.Clamp(Dot(from, to) / denominator, -1f, 1f);
-			return (float)Math.Acos(dot) * Mathf.Rad2Deg;
-		}
-
-		public static float SignedAngle(Vector2 from, Vector2 to)
-		{
-			float unsigned_angle = Angle(from, to);
-			float sign = Math.Sign(from.x * to.y - from.y * to.x);
-			return unsigned_angle * (sign == 0f ? 1f : sign);
-		}
-
-		public static Vector2 ClampMagnitude(Vector2 vector, float maxLength)
-		{
-			if (vector.sqrMagnitude > maxLength * maxLength)
-			{
-				return vector.normalized * maxLength;
-			}
-			return vector;
-		}
-
-		public static Vector2 Reflect(Vector2 inDirection, Vector2 inNormal)
-		{
-			return -2f * Dot(inNormal, inDirection) * inNormal + inDirection;
-		}
-
-		public static Vector2 Perpendicular(Vector2 inDirection)
-		{
-			return new Vector2(-inDirection.y, inDirection.x);
-		}
-
-		public static Vector2 Min(Vector2 lhs, Vector2 rhs)
-		{
-			return new Vector2(Math.Min(lhs.x, rhs.x), Math.Min(lhs.y, rhs.y));
-		}
-
-		public static Vector2 Max(Vector2 lhs, Vector2 rhs)
-		{
-			return new Vector2(Math.Max(lhs.x, rhs.x), Math.Max(lhs.y, rhs.y));
-		}
-
-		public static Vector2 SmoothDamp(Vector2 current, Vector2 target, ref Vector2 currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
-		{
-			float vx = currentVelocity.x;
-			float vy = currentVelocity.y;
-			Vector2 result = new Vector2(
-				Mathf.SmoothDamp(current.x, target.x, ref vx, smoothTime, maxSpeed, deltaTime),
-				Mathf.SmoothDamp(current.y, target.y, ref vy, smoothTime, maxSpeed, deltaTime));
-			currentVelocity = new Vector2(vx, vy);
-			return result;
-		}
-
-		public static Vector2 SmoothDamp(Vector2 current, Vector2 target, ref Vector2 currentVelocity, float smoothTime)
-		{
-			return SmoothDamp(current, target, ref currentVelocity, smoothTime, float.PositiveInfinity, Time.deltaTime);
 		}
 
 		public static Vector2 operator +(Vector2 a, Vector2 b)
@@ -201,16 +73,6 @@ namespace UnityEngine
 		public static Vector2 operator -(Vector2 a, Vector2 b)
 		{
 			return new Vector2(a.x - b.x, a.y - b.y);
-		}
-
-		public static Vector2 operator *(Vector2 a, Vector2 b)
-		{
-			return new Vector2(a.x * b.x, a.y * b.y);
-		}
-
-		public static Vector2 operator /(Vector2 a, Vector2 b)
-		{
-			return new Vector2(a.x / b.x, a.y / b.y);
 		}
 
 		public static Vector2 operator -(Vector2 a)
@@ -273,11 +135,6 @@ namespace UnityEngine
 		public override string ToString()
 		{
 			return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1})", x, y);
-		}
-
-		public string ToString(string format)
-		{
-			return string.Format(CultureInfo.InvariantCulture, "({0}, {1})", x.ToString(format, CultureInfo.InvariantCulture), y.ToString(format, CultureInfo.InvariantCulture));
 		}
 	}
 }

@@ -31,7 +31,6 @@ namespace com.dalratec
 
 		public void enable_test_mode()
 		{
-			test_mode_set(true);
 		}
 
 		public void init_interstitial(string unit_id)

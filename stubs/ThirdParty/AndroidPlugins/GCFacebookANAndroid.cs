@@ -28,7 +28,6 @@ namespace com.dalratec
 
 		public void enable_test_mode()
 		{
-			test_mode_set(true);
 		}
 
 		public void init_facebook_audience_network()

@@ -40,7 +40,6 @@ namespace com.dalratec
 
 		public void enable_test_mode()
 		{
-			test_mode_set(true);
 		}
 
 		public void init_interstitial(string account_id)

@@ -33,15 +33,6 @@ namespace ThirdParty
 			AndroidJavaRegistry.send_message(RECEIVER_OBJECT_NAME, RECEIVER_METHOD_NAME, string.Empty);
 		}
 
-		/// <summary>Number of answers posted and not yet run.</summary>
-		public static int pending_count()
-		{
-			lock (s_posted)
-			{
-				return s_posted.Count;
-			}
-		}
-
 		// Runs the answers queued when the message arrives (answers they post in turn wait for the next frame). A message
 		// that finds the queue empty (its answer ran with an earlier one) does nothing.
 		internal static void run_posted()

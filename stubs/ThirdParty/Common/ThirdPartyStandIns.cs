@@ -27,7 +27,6 @@ public static class ThirdPartyStandIns
 		com.dalratec.GCPlayHavenAndroid.instance().reset_plugin();
 		com.dalratec.GCVungleAndroid.instance().reset_plugin();
 		com.dalratec.AndroidBroadcastHandler.reset();
-		com.dalratec.AutomationUtilities.reset();
 		com.dalratec.Logger.reset();
 	}
 }

@@ -12,17 +12,10 @@ namespace UnityEngine.Networking
 
 		public bool isDone { get { return m_is_done; } }
 		public byte[] data { get { return GetData(); } }
-		public string text { get { return GetText(); } }
 
 		protected virtual byte[] GetData()
 		{
 			return null;
-		}
-
-		protected virtual string GetText()
-		{
-			byte[] bytes = GetData();
-			return bytes != null ? Encoding.UTF8.GetString(bytes) : null;
 		}
 
 		protected virtual bool ReceiveData(byte[] data, int dataLength)
@@ -36,11 +29,6 @@ namespace UnityEngine.Networking
 
 		protected virtual void CompleteContent()
 		{
-		}
-
-		protected virtual float GetProgress()
-		{
-			return m_is_done ? 1f : 0f;
 		}
 
 		public virtual void Dispose()
@@ -67,11 +55,6 @@ namespace UnityEngine.Networking
 
 		public DownloadHandlerBuffer()
 		{
-		}
-
-		public static string GetContent(UnityWebRequest www)
-		{
-			return www.downloadHandler != null ? www.downloadHandler.text : null;
 		}
 
 		protected override byte[] GetData()

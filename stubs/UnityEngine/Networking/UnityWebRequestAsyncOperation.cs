@@ -7,14 +7,9 @@ namespace UnityEngine.Networking
 {
 	public class UnityWebRequestAsyncOperation : AsyncOperation
 	{
-		private readonly UnityWebRequest m_request;
-
-		internal UnityWebRequestAsyncOperation(UnityWebRequest request)
+		internal UnityWebRequestAsyncOperation()
 		{
-			m_request = request;
 		}
-
-		public UnityWebRequest webRequest { get { return m_request; } }
 
 		// called off the main thread once the request's results are in place
 		internal void mark_done()

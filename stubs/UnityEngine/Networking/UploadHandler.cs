@@ -7,14 +7,11 @@ namespace UnityEngine.Networking
 	{
 		internal byte[] m_data;
 		private string m_content_type;
-		internal volatile bool m_sent;
 
 		public byte[] data { get { return m_data; } }
 
 		// sent as the Content-Type header; null means application/octet-stream
 		public string contentType { get { return m_content_type; } set { m_content_type = value; } }
-
-		public float progress { get { return m_sent ? 1f : 0f; } }
 
 		public virtual void Dispose()
 		{

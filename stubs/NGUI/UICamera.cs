@@ -25,7 +25,6 @@ public class UICamera : MonoBehaviour
 	{
 		public GameObject pressed;
 		public GameObject current;
-		public Vector2 pos;
 	}
 
 	/// <summary>All enabled UICameras, highest camera depth first.</summary>
@@ -231,7 +230,6 @@ public class UICamera : MonoBehaviour
 				}
 				state = new TouchState();
 				s_touches[id] = state;
-				state.pos = touch.position;
 				Raycast(new Vector3(touch.position.x, touch.position.y, 0f));
 				state.current = hoveredObject;
 				state.pressed = hoveredObject;
@@ -252,7 +250,6 @@ public class UICamera : MonoBehaviour
 
 			if (!began)
 			{
-				state.pos = touch.position;
 				Raycast(new Vector3(touch.position.x, touch.position.y, 0f));
 				state.current = hoveredObject;
 			}

@@ -1,6 +1,6 @@
 // SDK stand-ins (stubs/ThirdParty): own code written from the game's calls, not AppsFlyer's.
 // Stands in for the snake_case AppsFlyer attribution wrapper the game calls (AppsFlyer.initialize, track_event,
-// track_player_level, track_purchase): it initialises with the developer key and prints each event it is given
+// track_player_level, track_purchase): it initialises (the developer key goes nowhere) and prints each event it is given
 // (Debug.Log, "[AppsFlyer] ..."); nothing is sent anywhere. Events given before initialize are printed as queued
 // and printed again as sent once it is called, as the SDK sends them after its start.
 using System.Collections.Generic;
@@ -10,9 +10,7 @@ using UnityEngine;
 public static class AppsFlyer
 {
 	private static bool s_initialized = false;
-	private static string s_dev_key = null;
 	private static readonly List<string> s_queued = new List<string>();
-	private static readonly List<string> s_sent = new List<string>();
 
 	public static void initialize(string dev_key)
 	{
@@ -21,7 +19,6 @@ public static class AppsFlyer
 			return;
 		}
 		s_initialized = true;
-		s_dev_key = dev_key;
 		Debug.Log("[AppsFlyer] initialized" + (string.IsNullOrEmpty(dev_key) ? " (no dev key)" : string.Empty));
 		List<string> queued = new List<string>(s_queued);
 		s_queued.Clear();
@@ -54,9 +51,7 @@ public static class AppsFlyer
 	internal static void reset()
 	{
 		s_initialized = false;
-		s_dev_key = null;
 		s_queued.Clear();
-		s_sent.Clear();
 	}
 
 	private static void track(string entry)
@@ -72,7 +67,6 @@ public static class AppsFlyer
 
 	private static void send(string entry)
 	{
-		s_sent.Add(entry);
 		Debug.Log("[AppsFlyer] " + entry);
 	}
 }

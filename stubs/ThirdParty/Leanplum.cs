@@ -192,12 +192,9 @@ namespace LeanplumSDK
 
 		private VariableCallback m_value_changed;
 
-		protected Var(string name)
+		protected Var()
 		{
-			Name = name;
 		}
-
-		public string Name { get; private set; }
 
 		/// <summary>Runs when the variable's value is known or changes; added after the start, it runs at once.</summary>
 		public event VariableCallback ValueChanged
@@ -228,7 +225,7 @@ namespace LeanplumSDK
 					}
 					return typed;
 				}
-				Var<T> variable = new Var<T>(name, default_value);
+				Var<T> variable = new Var<T>(default_value);
 				s_defined[name] = variable;
 				return variable;
 			}
@@ -261,7 +258,7 @@ namespace LeanplumSDK
 
 	public class Var<T> : Var
 	{
-		internal Var(string name, T default_value) : base(name)
+		internal Var(T default_value)
 		{
 			DefaultValue = default_value;
 		}

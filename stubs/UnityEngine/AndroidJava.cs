@@ -1,10 +1,10 @@
 // Engine stand-in (not Unity): the Android Java bridge. There is no Java here: a Java class name reaches a C# stand-in
 // type registered with AndroidJavaRegistry.register(java_class_name, type). new AndroidJavaObject(name, args) constructs
 // an instance (a constructor with as many parameters); CallStatic[<T>](method, args) calls a public static method with
-// the Java method's exact name and as many parameters; Call[<T>] a public instance method; Get/GetStatic/Set/SetStatic
-// a public field or property. A result that is not primitive/string/void comes back wrapped in an AndroidJavaObject
-// when T is AndroidJavaObject; AndroidJavaObject arguments are unwrapped to their instance. An unregistered class or
-// a missing member gives default(T), no exception (an exception thrown by the stand-in itself goes to the caller).
+// the Java method's exact name and as many parameters; Call[<T>] a public instance method. A result that is not
+// primitive/string/void comes back wrapped in an AndroidJavaObject when T is AndroidJavaObject; AndroidJavaObject
+// arguments are unwrapped to their instance. An unregistered class or a missing method gives default(T), no exception
+// (an exception thrown by the stand-in itself goes to the caller).
 // AndroidJavaRegistry.send_message(object, method, message) is Java's UnitySendMessage: queued and delivered at the
 // start of the next frame through GameObject.Find(object)?.SendMessage(method, message).
 using System;
@@ -54,21 +54,6 @@ namespace UnityEngine
 			}
 		}
 
-		internal static string name_of(Type type)
-		{
-			lock (s_lock)
-			{
-				foreach (KeyValuePair<string, Type> pair in s_types)
-				{
-					if (pair.Value == type)
-					{
-						return pair.Key;
-					}
-				}
-			}
-			return type.FullName;
-		}
-
 		internal static void deliver_messages()
 		{
 			string[][] messages;
@@ -110,13 +95,11 @@ namespace UnityEngine
 
 	public class AndroidJavaObject : IDisposable
 	{
-		internal readonly string m_class_name;
 		internal readonly Type m_type;
 		internal object m_instance;
 
 		public AndroidJavaObject(string className, params object[] args)
 		{
-			m_class_name = className;
 			m_type = AndroidJavaRegistry.type_of(className);
 			if (m_type != null && !(this is AndroidJavaClass))
 			{
@@ -124,9 +107,8 @@ namespace UnityEngine
 			}
 		}
 
-		internal AndroidJavaObject(string class_name, Type type, object instance)
+		internal AndroidJavaObject(Type type, object instance)
 		{
-			m_class_name = class_name;
 			m_type = type;
 			m_instance = instance;
 		}
@@ -306,8 +288,7 @@ namespace UnityEngine
 			{
 				return java;
 			}
-			Type type = value.GetType();
-			return new AndroidJavaObject(AndroidJavaRegistry.name_of(type), type, value);
+			return new AndroidJavaObject(value.GetType(), value);
 		}
 
 		static T convert<T>(object value)

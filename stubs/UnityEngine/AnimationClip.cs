@@ -1,6 +1,6 @@
 // Engine stand-in (not Unity): AnimationClip (a named length and wrap mode; nothing is sampled), its AnimationEvents
 // (a function called at a time of the clip: the Animation playing it sends them, see Animation.cs) and WrapMode.
-// A start builder makes a placeholder with AnimationClip.create_blank("open", 0.5f) (or new AnimationClip + change_length).
+// A start builder makes a placeholder with AnimationClip.create_blank("open", 0.5f).
 using System;
 using System.Collections.Generic;
 

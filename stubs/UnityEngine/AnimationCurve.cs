@@ -1,5 +1,6 @@
 // Engine stand-in (not Unity): AnimationCurve and Keyframe; Evaluate is Hermite interpolation between keys using their
-// tangents (an infinite tangent steps), with clamped ends unless preWrapMode/postWrapMode say Loop or PingPong.
+// tangents (an infinite tangent steps), with clamped ends (the pre/post wrap modes stay ClampForever; nothing sets them
+// here).
 using System;
 using System.Collections.Generic;
 

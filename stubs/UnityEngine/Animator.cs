@@ -1,6 +1,5 @@
-// Engine stand-in (not Unity): Animator keeping its parameters (bool, trigger, int, float by name hash) and the last
-// state played; no state machine runs. StringToHash is a CRC-32 of the name, so equal names give equal ids.
-using System.Collections.Generic;
+// Engine stand-in (not Unity): Animator. No state machine runs and nothing reads parameters back, so SetBool/SetTrigger
+// keep nothing. StringToHash is a CRC-32 of the name, so equal names give equal ids.
 using System.Text;
 
 namespace UnityEngine
@@ -8,9 +7,6 @@ namespace UnityEngine
 	public class Animator : Behaviour
 	{
 		private static uint[] s_crc_table;
-
-		private readonly Dictionary<int, bool> m_bools = new Dictionary<int, bool>();
-		private readonly Dictionary<int, bool> m_triggers = new Dictionary<int, bool>();
 
 		public static int StringToHash(string name)
 		{
@@ -38,12 +34,10 @@ namespace UnityEngine
 
 		public void SetBool(int id, bool value)
 		{
-			m_bools[id] = value;
 		}
 
 		public void SetTrigger(int id)
 		{
-			m_triggers[id] = true;
 		}
 	}
 }

@@ -20,8 +20,6 @@ namespace UnityEngine
 	public sealed class RequireComponent : Attribute
 	{
 		public Type m_Type0;
-		public Type m_Type1;
-		public Type m_Type2;
 
 		public RequireComponent(Type requiredComponent)
 		{
@@ -37,13 +35,8 @@ namespace UnityEngine
 	[AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
 	public sealed class RangeAttribute : PropertyAttribute
 	{
-		public readonly float min;
-		public readonly float max;
-
 		public RangeAttribute(float min, float max)
 		{
-			this.min = min;
-			this.max = max;
 		}
 	}
 
@@ -57,10 +50,7 @@ namespace UnityEngine
 	{
 		public AddComponentMenu(string menuName)
 		{
-			componentMenu = menuName;
 		}
-
-		public string componentMenu { get; private set; }
 	}
 }
 

@@ -1,7 +1,8 @@
-// Engine stand-in (not Unity): AudioSource and AudioListener; no sound is made. A source keeps its settings and "plays"
-// its clip in unscaled game time (audio ignores Time.timeScale, as Unity's): isPlaying stays true for the clip's length
-// divided by |pitch| (for ever with loop) until Stop/Pause. PlayOneShot counts as playing for that clip's length.
-// playOnAwake (default true) starts the clip when the source is enabled (e.g. an instantiated prefab); disabling stops it.
+// Engine stand-in (not Unity): AudioSource; no sound is made. A source keeps its settings and "plays" its clip in
+// unscaled game time (audio ignores Time.timeScale, as Unity's): isPlaying stays true for the clip's length (for ever
+// with loop) until Stop/Pause. PlayOneShot counts as playing for that clip's length. As with Unity's playOnAwake (on by
+// default; nothing turns it off here), the clip starts when the source is enabled (e.g. an instantiated prefab);
+// disabling stops it.
 using System;
 
 namespace UnityEngine
@@ -10,11 +11,9 @@ namespace UnityEngine
 	{
 		private AudioClip m_clip;
 		private float m_volume = 1f;
-		private float m_pitch = 1f;
 		private bool m_loop;
-		private bool m_play_on_awake = true;
 
-		// playback: while m_playing and not paused, position = m_position_base + (now - m_clock_base) * |pitch|
+		// playback: while m_playing and not paused, position = m_position_base + (now - m_clock_base)
 		private bool m_playing;
 		private bool m_paused;
 		private float m_position_base;
@@ -56,13 +55,13 @@ namespace UnityEngine
 
 		public void Play()
 		{
-			start(0f);
+			start();
 		}
 
-		// Unity's playOnAwake: a source with a clip starts when its object becomes active; deactivating stops it
+		// Unity's playOnAwake (always on here): a source with a clip starts when its object becomes active; deactivating stops it
 		private void OnEnable()
 		{
-			if (m_play_on_awake && m_clip != null && !isPlaying)
+			if (m_clip != null && !isPlaying)
 			{
 				Play();
 			}
@@ -79,8 +78,7 @@ namespace UnityEngine
 			{
 				return;
 			}
-			float duration = clip.length / Math.Max(0.01f, Math.Abs(m_pitch));
-			m_one_shot_end = Math.Max(m_one_shot_end, now() + duration);
+			m_one_shot_end = Math.Max(m_one_shot_end, now() + clip.length);
 		}
 
 		public void Stop()
@@ -103,7 +101,7 @@ namespace UnityEngine
 			m_paused = true;
 		}
 
-		private void start(float delay)
+		private void start()
 		{
 			if (m_clip == null)
 			{
@@ -116,8 +114,6 @@ namespace UnityEngine
 			}
 			m_playing = true;
 			m_paused = false;
-			// a delay is a start position before the clip's beginning
-			m_position_base -= Math.Max(0f, delay) * Math.Abs(m_pitch);
 			m_clock_base = now();
 		}
 
@@ -126,7 +122,7 @@ namespace UnityEngine
 			float p = m_position_base;
 			if (m_playing && !m_paused)
 			{
-				p += (now() - m_clock_base) * Math.Abs(m_pitch);
+				p += now() - m_clock_base;
 			}
 			if (m_loop && m_clip != null && m_clip.length > 0f && p > m_clip.length)
 			{
@@ -139,7 +135,7 @@ namespace UnityEngine
 		{
 			if (m_playing && !m_paused)
 			{
-				m_position_base += (now() - m_clock_base) * Math.Abs(m_pitch);
+				m_position_base += now() - m_clock_base;
 			}
 			m_clock_base = now();
 		}
@@ -157,7 +153,7 @@ namespace UnityEngine
 				return;
 			}
 			float length = m_clip != null ? m_clip.length : 0f;
-			float p = m_position_base + (current - m_clock_base) * Math.Abs(m_pitch);
+			float p = m_position_base + (current - m_clock_base);
 			if (p >= length || m_clip == null)
 			{
 				m_playing = false;

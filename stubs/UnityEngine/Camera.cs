@@ -2,14 +2,15 @@
 //
 // Projection (position and rotation of the camera's transform; its scale is ignored, as Unity's view is):
 //   local = Inverse(rotation) * (world - position)     (the camera looks along its local +z, y is up)
-//   perspective:  half_height = local.z * tan(fieldOfView / 2)      orthographic: half_height = orthographicSize
+//   perspective:  half_height = local.z * tan(60 / 2 degrees)       orthographic: half_height = orthographicSize
+//   (the field of view stays Unity's default 60 degrees: nothing here changes it)
 //   half_width = half_height * aspect
 //   screen.x = pixelRect.x + (local.x / half_width + 1) / 2 * pixelRect.width
 //   screen.y = pixelRect.y + (local.y / half_height + 1) / 2 * pixelRect.height   (origin bottom-left, as Unity)
 //   screen.z = local.z (distance in front of the camera)
 // ScreenToWorldPoint inverts this with z = distance; ScreenPointToRay starts on the near plane and goes away from the
 // camera (perspective: from the camera's position through the point; orthographic: along the camera's forward), so
-// ScreenPointToRay(WorldToScreenPoint(p)) passes through p. pixelRect = rect (viewport, default 0,0,1,1) * Screen size.
+// ScreenPointToRay(WorldToScreenPoint(p)) passes through p. pixelRect = the viewport (default 0,0,1,1) * Screen size.
 // Camera.main = the first enabled camera on an active GameObject tagged "MainCamera" (highest depth first).
 // Host-facing: Camera.screen_point_of(target, out screen_point, out camera) finds where a touch reaches an object.
 using System;

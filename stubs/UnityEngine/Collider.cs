@@ -1,6 +1,6 @@
-// Engine stand-in (not Unity): Collider and its shapes (BoxCollider, SphereCollider, CapsuleCollider, MeshCollider).
-// No solver: a collider has world bounds from its shape and transform, used by Physics.Raycast/OverlapSphere and
-// Collider.Raycast. Trigger and collision messages are sent by the host, not computed here.
+// Engine stand-in (not Unity): Collider and its shapes (BoxCollider, MeshCollider).
+// No solver: a collider has world bounds from its shape and transform, used by Physics.Raycast/OverlapSphere.
+// Trigger messages are sent by the host, not computed here.
 using System;
 
 namespace UnityEngine

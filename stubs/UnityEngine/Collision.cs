@@ -1,25 +1,8 @@
-// Engine stand-in (not Unity): Collision and ContactPoint, the argument of OnCollisionEnter/Stay/Exit.
-// There is no solver: the host makes one with Collision.create(...) when it decides two objects collide.
-using System.Collections;
-using System.Collections.Generic;
-
+// Engine stand-in (not Unity): Collision, the argument of OnCollisionEnter. There is no solver and nothing here sends
+// collision messages, so no Collision is ever made: the type is there for the scripts' message signatures.
 namespace UnityEngine
 {
-	public struct ContactPoint
+	public class Collision
 	{
-	}
-
-	public class Collision : IEnumerable
-	{
-		private ContactPoint[] m_contacts = new ContactPoint[0];
-
-		public Collision()
-		{
-		}
-
-		public IEnumerator GetEnumerator()
-		{
-			return m_contacts.GetEnumerator();
-		}
 	}
 }

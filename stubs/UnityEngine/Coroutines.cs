@@ -1,5 +1,5 @@
 // Engine stand-in (not Unity): coroutines and Invoke. YieldInstruction and its kinds (WaitForSeconds on scaled time,
-// WaitForSecondsRealtime, WaitForEndOfFrame, WaitForFixedUpdate, WaitUntil/WaitWhile, CustomYieldInstruction),
+// WaitForEndOfFrame, WaitForFixedUpdate, WaitUntil, CustomYieldInstruction),
 // Coroutine handles, nested IEnumerators and Coroutines (the outer waits for the inner to finish), and the scheduler
 // that the player loop drives. A coroutine stops when its MonoBehaviour is destroyed or its GameObject deactivated.
 using System;

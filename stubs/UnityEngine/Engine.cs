@@ -5,8 +5,7 @@
 // Driver (UnityEngine.Engine):
 //   static void init(string data_folder, bool development_build, int random_seed = 1)
 //       creates the folder if needed; Application.persistentDataPath = its full path; Debug.isDebugBuild =
-//       development_build; PlayerPrefs loaded from data_folder/PlayerPrefs.txt; Random.InitState(random_seed);
-//       SystemInfo.deviceUniqueIdentifier derived from the folder's path.
+//       development_build; PlayerPrefs loaded from data_folder/PlayerPrefs.txt; Random.InitState(random_seed).
 //   static void run_frame()                   one frame of 1/60 s unscaled time (scaled by Time.timeScale):
 //       input of the frame, queued UnitySendMessage calls, Start, FixedUpdate x N (+WaitForFixedUpdate),
 //       Update, coroutines (null/WaitForSeconds/WaitUntil/...) and Invoke, LateUpdate, WaitForEndOfFrame,
@@ -24,22 +23,18 @@
 //   static void set_output(TextWriter stdout, TextWriter stderr)   where Debug/OpenURL/Vibrate print (default Console).
 //   static void send_trigger_enter(GameObject trigger, GameObject other)   OnTriggerEnter(Collider) on both sides,
 //       each with the other's collider (also on the object of an attached Rigidbody, if different).
-//   static void send_trigger_exit(GameObject trigger, GameObject other)    the same with OnTriggerExit.
-//   static void send_collision_enter(GameObject a, GameObject b)          OnCollisionEnter(Collision) on both.
 //   static void make_asset(Object asset)       turns an object (a GameObject tree) into an asset, out of the scene.
 // Input (UnityEngine.Input), each for the NEXT frame only (then back to rest):
-//   add_touch(Touch t), add_touch(int finger_id, Vector2 position, TouchPhase phase), tap(Vector2 position)
-//   (Began next frame, Ended the frame after), set_key_down(KeyCode), set_key_up(KeyCode), press_key(KeyCode)
-//   (down next frame, up the frame after), set_frame_acceleration(Vector3), set_axis(string, float), clear().
-//   Screen.set_size(int width, int height) (default 720x1280).
+//   add_touch(Touch t), add_touch(int finger_id, Vector2 position, TouchPhase phase), press_key(KeyCode)
+//   (down next frame, up the frame after), set_frame_acceleration(Vector3), clear(). The screen is 720x1280.
 // Assets and templates:
 //   GameObject.new_asset(string name[, Transform parent]) creates a prefab template (an asset: outside the scene,
 //   no messages, not found by Find/FindObjectsOfType, survives LoadScene); `new GameObject(n)` parented under an asset
 //   object (SetParent) becomes part of it. Instantiate(asset) gives a live scene clone (active if the asset's
 //   activeSelf). To build a scene object with fields set before Awake: go.SetActive(false), AddComponent, set fields,
 //   go.SetActive(true) (Awake/OnEnable run then, as Unity does).
-//   Object.is_asset; Object.find_all<T>(bool include_inactive) and GameObject.all_scene_objects(bool include_inactive)
-//   enumerate live scene objects for other stand-ins (Physics, NGUI).
+//   Object.is_asset; Object.find_all<T>(bool include_inactive) enumerates live scene objects for other stand-ins
+//   (Physics, NGUI).
 // Scenes: SceneManager.register_scene(string name, Action builder). LoadScene(name) happens at the end of the current
 //   frame (at once if no frame is running): all scene objects but DontDestroyOnLoad ones are destroyed, then the
 //   builder runs.

@@ -1,4 +1,4 @@
-// Engine stand-in (not Unity): the immediate-mode GUI (GUI, GUIStyle, GUIStyleState, GUIContent, GUISkin, TextAnchor).
+// Engine stand-in (not Unity): the immediate-mode GUI (GUI, GUIStyle, GUIStyleState, GUIContent, TextAnchor).
 // There is no IMGUI event loop here: controls draw nothing and report no clicks; styles keep their settings and
 // measure text roughly (a line is fontSize * 1.2 high, a character fontSize * 0.5 wide; fontSize 0 means 13).
 using System;
@@ -39,25 +39,9 @@ namespace UnityEngine
 	}
 
 	[Serializable]
-	public sealed class RectOffset
-	{
-		public RectOffset()
-		{
-		}
-
-		public int left { get; set; }
-		public int right { get; set; }
-		public int top { get; set; }
-		public int bottom { get; set; }
-		public int horizontal { get { return left + right; } }
-		public int vertical { get { return top + bottom; } }
-	}
-
-	[Serializable]
 	public sealed class GUIStyle
 	{
 		private GUIStyleState m_normal = new GUIStyleState();
-		private RectOffset m_padding = new RectOffset();
 
 		public GUIStyle()
 		{
@@ -77,7 +61,7 @@ namespace UnityEngine
 				return fixedHeight;
 			}
 			string text = content != null && content.text != null ? content.text : string.Empty;
-			float inner_width = Math.Max(1f, width - m_padding.horizontal);
+			float inner_width = Math.Max(1f, width);
 			float char_width = effective_font_size() * 0.5f;
 			int lines = 0;
 			foreach (string line in text.Split('\n'))
@@ -91,7 +75,7 @@ namespace UnityEngine
 					lines++;
 				}
 			}
-			return lines * lineHeight + m_padding.vertical;
+			return lines * lineHeight;
 		}
 
 		private float effective_font_size()

@@ -1,7 +1,6 @@
 // Engine stand-in (not Unity): GameObject, a named node with a Transform, components, tag, layer and active state.
-// Host-facing extras (snake_case): GameObject.new_asset(name[, parent]) creates a prefab template (an asset: outside the
-// scene, no messages, not found by Find/FindObjectsOfType, survives LoadScene; Instantiate gives a live scene clone),
-// GameObject.all_scene_objects(include_inactive).
+// Host-facing extra (snake_case): GameObject.new_asset(name[, parent]) creates a prefab template (an asset: outside the
+// scene, no messages, not found by Find/FindObjectsOfType, survives LoadScene; Instantiate gives a live scene clone).
 using System;
 using System.Collections.Generic;
 
@@ -168,8 +167,6 @@ namespace UnityEngine
 			{
 				RequireComponent requirement = (RequireComponent)requirements[i];
 				add_required(requirement.m_Type0);
-				add_required(requirement.m_Type1);
-				add_required(requirement.m_Type2);
 			}
 		}
 

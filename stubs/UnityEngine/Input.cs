@@ -19,13 +19,7 @@ namespace UnityEngine
 	{
 		public int fingerId { get; set; }
 		public Vector2 position { get; set; }
-		public Vector2 rawPosition { get; set; }
-		public Vector2 deltaPosition { get; set; }
-		public float deltaTime { get; set; }
-		public int tapCount { get; set; }
 		public TouchPhase phase { get; set; }
-		public float pressure { get; set; }
-		public float maximumPossiblePressure { get; set; }
 	}
 
 	public sealed class Input
@@ -65,7 +59,7 @@ namespace UnityEngine
 		/// <summary>Host-facing: adds a touch to the next frame.</summary>
 		public static void add_touch(int finger_id, Vector2 position, TouchPhase phase)
 		{
-			add_touch(make_touch(finger_id, position, Vector2.zero, phase));
+			add_touch(make_touch(finger_id, position, phase));
 		}
 
 		/// <summary>Host-facing: a key press: down in the next frame, up in the frame after.</summary>
@@ -91,18 +85,12 @@ namespace UnityEngine
 			s_touches = new Touch[0];
 		}
 
-		static Touch make_touch(int finger_id, Vector2 position, Vector2 delta, TouchPhase phase)
+		static Touch make_touch(int finger_id, Vector2 position, TouchPhase phase)
 		{
 			Touch touch = new Touch();
 			touch.fingerId = finger_id;
 			touch.position = position;
-			touch.rawPosition = position;
-			touch.deltaPosition = delta;
-			touch.deltaTime = phase == TouchPhase.Began ? 0f : Time.unscaledDeltaTime;
-			touch.tapCount = 1;
 			touch.phase = phase;
-			touch.pressure = 1f;
-			touch.maximumPossiblePressure = 1f;
 			return touch;
 		}
 

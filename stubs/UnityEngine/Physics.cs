@@ -1,6 +1,6 @@
 // Engine stand-in (not Unity): Physics, scene queries without a solver. Raycast/RaycastAll/OverlapSphere test every
 // enabled Collider on an active GameObject whose layer is in the mask (triggers included unless told otherwise) against
-// its world bounds (spheres exactly), nearest hit first. A ray that starts inside a collider does not hit it (as PhysX).
+// its world bounds, nearest hit first. A ray that starts inside a collider does not hit it (as PhysX).
 using System;
 using System.Collections.Generic;
 

@@ -1,5 +1,5 @@
 // Engine stand-in (not Unity): Renderer, MeshRenderer and SpriteRenderer; nothing is drawn, state is kept.
-// `material`/`materials` give this renderer's own copies of the shared materials (made on first use, as Unity does).
+// `material` gives this renderer's own copy of the shared material (made on first use, as Unity does).
 // bounds = the MeshFilter's mesh bounds (or the sprite's) in world space; a zero box at the position without either.
 using System;
 

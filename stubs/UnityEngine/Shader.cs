@@ -1,6 +1,5 @@
 // Engine stand-in (not Unity): Shader, a named shader (no code). Shader.Find(name) gives one shader object per name.
-// Every shader declares _Color and _MainTex; a start builder declares more with declare_property(name) (e.g. the haunted
-// machine's effect parameters), which makes Material.HasProperty true for them.
+// Every shader declares _Color and _MainTex, which makes Material.HasProperty true for them.
 using System.Collections.Generic;
 
 namespace UnityEngine

@@ -6,10 +6,6 @@ namespace UnityEngine
 	{
 		private string m_text;
 
-		public TextAsset() : this(string.Empty)
-		{
-		}
-
 		public TextAsset(string text)
 		{
 			m_text = text ?? string.Empty;

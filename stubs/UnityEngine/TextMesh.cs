@@ -1,4 +1,4 @@
-// Engine stand-in (not Unity): TextMesh (3D text; its text and look are kept, nothing is drawn), TextAlignment, Font.
+// Engine stand-in (not Unity): TextMesh (3D text; its text is kept, nothing is drawn).
 namespace UnityEngine
 {
 	public sealed class TextMesh : Component

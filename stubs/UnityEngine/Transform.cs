@@ -1,5 +1,5 @@
 // Engine stand-in (not Unity): Transform, the position/rotation/scale hierarchy with real TRS math (left-handed,
-// Unity's conventions), children enumeration, Find by path, Translate/Rotate/RotateAround/LookAt.
+// Unity's conventions), children enumeration, Find by path, Rotate/RotateAround.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -17,8 +17,6 @@ namespace UnityEngine
 		internal Transform()
 		{
 		}
-
-		public bool hasChanged { get; set; }
 
 		// ---- hierarchy ----
 
@@ -89,7 +87,6 @@ namespace UnityEngine
 					m_local_scale = new Vector3(safe_divide(world_scale.x, parent_scale.x), safe_divide(world_scale.y, parent_scale.y), safe_divide(world_scale.z, parent_scale.z));
 				}
 			}
-			hasChanged = true;
 			if (to_asset && !go.m_is_asset)
 			{
 				Engine.convert_to_asset(go);
@@ -202,7 +199,6 @@ namespace UnityEngine
 			set
 			{
 				m_local_position = value;
-				hasChanged = true;
 			}
 		}
 
@@ -212,7 +208,6 @@ namespace UnityEngine
 			set
 			{
 				m_local_rotation = value;
-				hasChanged = true;
 			}
 		}
 
@@ -222,7 +217,6 @@ namespace UnityEngine
 			set
 			{
 				m_local_scale = value;
-				hasChanged = true;
 			}
 		}
 
@@ -232,7 +226,6 @@ namespace UnityEngine
 			set
 			{
 				m_local_position = (object)m_parent == null ? value : m_parent.InverseTransformPoint(value);
-				hasChanged = true;
 			}
 		}
 
@@ -250,7 +243,6 @@ namespace UnityEngine
 			set
 			{
 				m_local_rotation = (object)m_parent == null ? value : Quaternion.Inverse(m_parent.rotation) * value;
-				hasChanged = true;
 			}
 		}
 
@@ -366,10 +358,6 @@ namespace UnityEngine
 
 	public class UnityException : Exception
 	{
-		public UnityException()
-		{
-		}
-
 		public UnityException(string message) : base(message)
 		{
 		}

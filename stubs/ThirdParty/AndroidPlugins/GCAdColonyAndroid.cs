@@ -10,10 +10,6 @@ namespace com.dalratec
 
 		private static readonly GCAdColonyAndroid s_instance = new GCAdColonyAndroid();
 
-		private string m_app_id = null;
-		private string[] m_zone_ids = new string[0];
-		private string m_store = null;
-
 		private GCAdColonyAndroid() : base("AdColony")
 		{
 		}
@@ -30,9 +26,6 @@ namespace com.dalratec
 
 		public static void init_adcolony(string app_id, string[] zone_ids, string store)
 		{
-			s_instance.m_app_id = app_id;
-			s_instance.m_zone_ids = zone_ids ?? new string[0];
-			s_instance.m_store = store;
 		}
 
 		public static void enable_sdk_logging()

@@ -11,10 +11,6 @@ namespace com.dalratec
 
 		private static readonly GCAdMobAndroid s_instance = new GCAdMobAndroid();
 
-		private string m_interstitial_unit_id = null;
-		private string m_banner_unit_id = null;
-		private bool m_smart_banners = false;
-
 		private GCAdMobAndroid() : base("AdMob")
 		{
 		}
@@ -35,7 +31,6 @@ namespace com.dalratec
 
 		public void init_interstitial(string unit_id)
 		{
-			m_interstitial_unit_id = unit_id;
 		}
 
 		public void request_interstitial(string json, bool cache)
@@ -59,12 +54,10 @@ namespace com.dalratec
 
 		public void init_banner(string unit_id)
 		{
-			m_banner_unit_id = unit_id;
 		}
 
 		public void use_smart_banners(bool enable)
 		{
-			m_smart_banners = enable;
 		}
 
 		public void banner_enable(int refresh_seconds, int position)

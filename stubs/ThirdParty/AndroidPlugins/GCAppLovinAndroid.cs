@@ -10,8 +10,6 @@ namespace com.dalratec
 
 		private static readonly GCAppLovinAndroid s_instance = new GCAppLovinAndroid();
 
-		private bool m_initialized = false;
-
 		private GCAppLovinAndroid() : base("AppLovin")
 		{
 		}
@@ -28,7 +26,6 @@ namespace com.dalratec
 
 		public static void init_applovin()
 		{
-			s_instance.m_initialized = true;
 		}
 
 		public static void enable_sdk_logging()

@@ -10,8 +10,6 @@ namespace com.dalratec
 
 		private static readonly GCFacebookANAndroid s_instance = new GCFacebookANAndroid();
 
-		private bool m_initialized = false;
-
 		private GCFacebookANAndroid() : base("FacebookAN")
 		{
 		}
@@ -32,7 +30,6 @@ namespace com.dalratec
 
 		public void init_facebook_audience_network()
 		{
-			m_initialized = true;
 		}
 
 		public void request_interstitial(string json, bool cache)

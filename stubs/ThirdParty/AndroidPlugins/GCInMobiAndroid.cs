@@ -11,9 +11,6 @@ namespace com.dalratec
 
 		private static readonly GCInMobiAndroid s_instance = new GCInMobiAndroid();
 
-		private string m_account_id = null;
-		private string m_banner_placement_id = null;
-
 		private GCInMobiAndroid() : base("InMobi")
 		{
 		}
@@ -44,7 +41,6 @@ namespace com.dalratec
 
 		public void init_interstitial(string account_id)
 		{
-			m_account_id = account_id;
 		}
 
 		public void request_interstitial(string json, bool cache)
@@ -68,7 +64,6 @@ namespace com.dalratec
 
 		public void init_incentivized(string account_id)
 		{
-			m_account_id = account_id;
 		}
 
 		public void request_incentivized(string json, bool cache)
@@ -88,8 +83,6 @@ namespace com.dalratec
 
 		public void init_banner(string account_id, string placement_id)
 		{
-			m_account_id = account_id;
-			m_banner_placement_id = placement_id;
 		}
 
 		public void banner_enable(int refresh_seconds, int position)

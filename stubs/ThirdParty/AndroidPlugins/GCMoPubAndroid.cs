@@ -3,8 +3,8 @@
 // and banners), reached through GCMoPubInterstitialAndroid.cs, GCMoPubIncentivized.cs and GCMoPubBanner.cs. Ads fill
 // when requested and report back as AdNetworkPlugin describes. MoPub is given the placement alias and its ad unit id
 // (no JSON): has_cached_* is asked with the ad unit id, and events are reported as "MoPub_" + the placement alias.
-// The debug calls (forced provider name, forced disabling of MoPub's own ads) are kept and change nothing here, as
-// no other network serves through MoPub.
+// The debug calls (forced provider name, forced disabling of MoPub's own ads) are accepted and change nothing here,
+// as no other network serves through MoPub.
 namespace com.dalratec
 {
 	public class GCMoPubAndroid : AdNetworkPlugin
@@ -12,14 +12,6 @@ namespace com.dalratec
 		public const string JAVA_CLASS_NAME = "com.dalratec.GCMoPubAndroid";
 
 		private static readonly GCMoPubAndroid s_instance = new GCMoPubAndroid();
-
-		private string m_interstitial_unit_id = null;
-		private string m_banner_unit_id = null;
-		private bool m_incentivized_initialized = false;
-		private string m_forced_interstitial_provider = null;
-		private string m_forced_incentivized_provider = null;
-		private string m_forced_banner_provider = null;
-		private bool m_forced_disable_internal_ads = false;
 
 		private GCMoPubAndroid() : base("MoPub")
 		{
@@ -37,7 +29,6 @@ namespace com.dalratec
 
 		public void init_interstitial(string unit_id)
 		{
-			m_interstitial_unit_id = unit_id;
 		}
 
 		public void request_interstitial(string placement_alias, string unit_id, bool cache)
@@ -56,7 +47,6 @@ namespace com.dalratec
 
 		public void init_incentivized()
 		{
-			m_incentivized_initialized = true;
 		}
 
 		public void request_incentivized(string placement_alias, string unit_id, bool cache)
@@ -75,7 +65,6 @@ namespace com.dalratec
 
 		public void init_banner(string unit_id)
 		{
-			m_banner_unit_id = unit_id;
 		}
 
 		public void banner_enable(int refresh_seconds, int position)
@@ -114,37 +103,30 @@ namespace com.dalratec
 
 		public void debug_set_forced_provider_name_interstitial(string provider)
 		{
-			m_forced_interstitial_provider = provider;
 		}
 
 		public void debug_clear_forced_provider_name_interstitial()
 		{
-			m_forced_interstitial_provider = null;
 		}
 
 		public void debug_set_forced_provider_name_incentivized(string provider)
 		{
-			m_forced_incentivized_provider = provider;
 		}
 
 		public void debug_clear_forced_provider_name_incentivized()
 		{
-			m_forced_incentivized_provider = null;
 		}
 
 		public void debug_set_forced_provider_name_banner(string provider)
 		{
-			m_forced_banner_provider = provider;
 		}
 
 		public void debug_clear_forced_provider_name_banner()
 		{
-			m_forced_banner_provider = null;
 		}
 
 		public void debug_set_forced_disable_mopub_internal_ads(bool disable)
 		{
-			m_forced_disable_internal_ads = disable;
 		}
 	}
 }

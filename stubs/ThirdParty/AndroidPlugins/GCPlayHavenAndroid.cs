@@ -11,9 +11,6 @@ namespace com.dalratec
 
 		private static readonly GCPlayHavenAndroid s_instance = new GCPlayHavenAndroid();
 
-		private string m_secret = null;
-		private string m_token = null;
-
 		private GCPlayHavenAndroid() : base("PlayHaven")
 		{
 		}
@@ -30,8 +27,6 @@ namespace com.dalratec
 
 		public void init(string secret, string token)
 		{
-			m_secret = secret;
-			m_token = token;
 		}
 
 		public void cache_interstitial(string placement_alias, string placement_id)

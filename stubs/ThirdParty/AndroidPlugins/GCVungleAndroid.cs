@@ -10,8 +10,6 @@ namespace com.dalratec
 
 		private static readonly GCVungleAndroid s_instance = new GCVungleAndroid();
 
-		private string m_app_id = null;
-
 		private GCVungleAndroid() : base("Vungle")
 		{
 		}
@@ -28,7 +26,6 @@ namespace com.dalratec
 
 		public static void init(string app_id)
 		{
-			s_instance.m_app_id = app_id;
 		}
 
 		public void enable_sdk_logging()

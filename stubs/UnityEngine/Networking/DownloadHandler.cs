@@ -1,8 +1,7 @@
 // Engine stand-in (not Unity): UnityEngine.Networking download handlers; they receive a UnityWebRequest's response body.
-// DownloadHandlerBuffer keeps the bytes (data) and reads them as UTF-8 (text).
+// DownloadHandlerBuffer keeps the bytes (data).
 using System;
 using System.IO;
-using System.Text;
 
 namespace UnityEngine.Networking
 {

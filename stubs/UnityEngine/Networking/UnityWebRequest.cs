@@ -32,10 +32,6 @@ namespace UnityEngine.Networking
 		private CancellationTokenSource m_cancel;
 		private UnityWebRequestAsyncOperation m_operation;
 
-		public UnityWebRequest()
-		{
-		}
-
 		public UnityWebRequest(string url, string method)
 		{
 			m_url = url;

@@ -1,7 +1,5 @@
 // Engine stand-in (not Unity): UnityEngine.SocialPlatforms interfaces that social SDK stand-ins implement
-// (IUserProfile, ILocalUser, UserState).
-using System;
-
+// (IUserProfile, ILocalUser).
 namespace UnityEngine.SocialPlatforms
 {
 	public interface IUserProfile

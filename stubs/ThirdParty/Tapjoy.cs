@@ -283,7 +283,7 @@ namespace TapjoyUnity
 
 namespace TapjoyUnity.Internal
 {
-	/// <summary>The SDK's Android binding; Install() puts it in place before the first call (nothing to install here).</summary>
+	/// <summary>The SDK's Android binding; Install() puts it in place before the first call (here: nothing).</summary>
 	public static class ApiBindingAndroid
 	{
 		public static void Install()

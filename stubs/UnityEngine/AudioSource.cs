@@ -58,7 +58,8 @@ namespace UnityEngine
 			start();
 		}
 
-		// Unity's playOnAwake (always on here): a source with a clip starts when its object becomes active; deactivating stops it
+		// Unity's playOnAwake (always on here): a source with a clip starts when its object becomes active; deactivating
+		// stops it
 		private void OnEnable()
 		{
 			if (m_clip != null && !isPlaying)

@@ -1,4 +1,5 @@
-// Engine stand-in (not Unity): Bounds, an axis-aligned box (center and extents) with Unity's members and ray test.
+// Engine stand-in (not Unity): Bounds, an axis-aligned box (center and extents) with Unity's members and a ray test
+// (for Physics.Raycast).
 using System;
 using System.Globalization;
 

@@ -29,7 +29,6 @@ namespace UnityEngine
 			internal readonly List<Touch> touches = new List<Touch>();
 			internal readonly List<KeyCode> down = new List<KeyCode>();
 			internal readonly List<KeyCode> up = new List<KeyCode>();
-			internal readonly Dictionary<string, float> axes = new Dictionary<string, float>();
 			internal bool has_acceleration;
 			internal Vector3 acceleration;
 		}
@@ -102,7 +101,7 @@ namespace UnityEngine
 				s_current = s_pending[0];
 				s_pending.RemoveAt(0);
 			}
-			else if (s_current.touches.Count != 0 || s_current.down.Count != 0 || s_current.up.Count != 0 || s_current.axes.Count != 0 || s_current.has_acceleration)
+			else if (s_current.touches.Count != 0 || s_current.down.Count != 0 || s_current.up.Count != 0 || s_current.has_acceleration)
 			{
 				s_current = new FrameInput();
 			}
@@ -140,10 +139,10 @@ namespace UnityEngine
 			return s_current.up.Contains(key);
 		}
 
+		// no axis is ever set here
 		public static float GetAxis(string axisName)
 		{
-			float value;
-			return axisName != null && s_current.axes.TryGetValue(axisName, out value) ? value : 0f;
+			return 0f;
 		}
 	}
 }

@@ -1,6 +1,6 @@
-// Engine stand-in (not Unity): Material, a shader plus named property values (floats, colors, vectors, textures,
-// texture offsets/scales, keywords) kept by name. HasProperty is true for a property the shader declares (see Shader)
-// or that was set on the material.
+// Engine stand-in (not Unity): Material, a shader plus named property values (floats, colors, textures, texture
+// offsets) kept by name. HasProperty is true for a property the shader declares (see Shader) or that was set on the
+// material.
 using System;
 using System.Collections.Generic;
 
@@ -12,11 +12,8 @@ namespace UnityEngine
 		private int m_render_queue = -1;
 		private Dictionary<string, float> m_floats = new Dictionary<string, float>();
 		private Dictionary<string, Color> m_colors = new Dictionary<string, Color>();
-		private Dictionary<string, Vector4> m_vectors = new Dictionary<string, Vector4>();
 		private Dictionary<string, Texture> m_textures = new Dictionary<string, Texture>();
 		private Dictionary<string, Vector2> m_texture_offsets = new Dictionary<string, Vector2>();
-		private Dictionary<string, Vector2> m_texture_scales = new Dictionary<string, Vector2>();
-		private HashSet<string> m_keywords = new HashSet<string>();
 
 		public Material(Shader shader)
 		{
@@ -62,7 +59,7 @@ namespace UnityEngine
 			{
 				return true;
 			}
-			return m_floats.ContainsKey(propertyName) || m_colors.ContainsKey(propertyName) || m_vectors.ContainsKey(propertyName) || m_textures.ContainsKey(propertyName);
+			return m_floats.ContainsKey(propertyName) || m_colors.ContainsKey(propertyName) || m_textures.ContainsKey(propertyName);
 		}
 
 		public void SetFloat(string name, float value)
@@ -87,11 +84,6 @@ namespace UnityEngine
 			if (m_colors.TryGetValue(name, out value))
 			{
 				return value;
-			}
-			Vector4 vector;
-			if (m_vectors.TryGetValue(name, out vector))
-			{
-				return vector;
 			}
 			return name == "_Color" ? Color.white : new Color(0f, 0f, 0f, 0f);
 		}
@@ -122,11 +114,8 @@ namespace UnityEngine
 		{
 			m_floats = new Dictionary<string, float>(mat.m_floats);
 			m_colors = new Dictionary<string, Color>(mat.m_colors);
-			m_vectors = new Dictionary<string, Vector4>(mat.m_vectors);
 			m_textures = new Dictionary<string, Texture>(mat.m_textures);
 			m_texture_offsets = new Dictionary<string, Vector2>(mat.m_texture_offsets);
-			m_texture_scales = new Dictionary<string, Vector2>(mat.m_texture_scales);
-			m_keywords = new HashSet<string>(mat.m_keywords);
 		}
 	}
 }

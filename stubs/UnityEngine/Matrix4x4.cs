@@ -82,19 +82,6 @@ namespace UnityEngine
 
 		public static Matrix4x4 zero { get { return new Matrix4x4(); } }
 
-		public static Matrix4x4 identity
-		{
-			get
-			{
-				Matrix4x4 m = new Matrix4x4();
-				m.m00 = 1f;
-				m.m11 = 1f;
-				m.m22 = 1f;
-				m.m33 = 1f;
-				return m;
-			}
-		}
-
 		public Matrix4x4 transpose { get { return Transpose(this); } }
 		public Matrix4x4 inverse { get { return Inverse(this); } }
 

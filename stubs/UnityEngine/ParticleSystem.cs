@@ -1,8 +1,8 @@
-// Engine stand-in (not Unity): ParticleSystem with no particles drawn; it keeps its play state in game time. With Unity's
-// default settings (looping, no start delay, a start lifetime of 5 s; nothing here changes them) a played system is
-// playing until stopped; after Stop it is no longer playing but IsAlive stays true for the start lifetime (its last
-// particles). Children are played/stopped too. As with playOnAwake (on), it starts when its object becomes active (e.g.
-// an instantiated prefab); deactivating stops it.
+// Engine stand-in (not Unity): ParticleSystem with no particles drawn; it keeps its play state in game time. With
+// Unity's default settings (looping, no start delay, a start lifetime of 5 s; nothing here changes them) a played
+// system is playing until stopped; after Stop it is no longer playing but IsAlive stays true for the start lifetime (its
+// last particles). Children are played/stopped too. As with playOnAwake (on), it starts when its object becomes active
+// (e.g. an instantiated prefab); deactivating stops it.
 using System;
 using System.Collections.Generic;
 

@@ -1,6 +1,6 @@
 // Engine stand-in (not Unity): Rigidbody without a solver. It keeps every value set on it; forces change the velocity
 // at once (impulse / mass, or force * fixedDeltaTime / mass) so the effect is observable; nothing integrates position.
-// position/rotation are the transform's; MovePosition/MoveRotation set the transform.
+// rotation is the transform's; MovePosition/MoveRotation set the transform.
 using System;
 
 namespace UnityEngine

@@ -1,5 +1,6 @@
 // Engine stand-in (not Unity): Texture and Texture2D. A Texture2D keeps its size; its pixels are not kept (nothing
-// reads them back), nothing is uploaded or drawn. A start builder makes a placeholder with new Texture2D(width, height) (name it).
+// reads them back), nothing is uploaded or drawn. A start builder makes a placeholder with new Texture2D(width, height)
+// (name it).
 using System;
 
 namespace UnityEngine

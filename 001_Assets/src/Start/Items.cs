@@ -2,7 +2,10 @@
 // each a flat box with a Rigidbody, a mesh collider and a box collider (the "box" variant), the Coin component with its
 // ids and shake points, and an ActivatorReward on collection with the rewards it gives (its coins, XP, dozer dollars,
 // a mini-game's consumable, an effect); the prize lines of each machine (a Collection with its four prize prefabs and
-// the bonus its tier levels up, under CollectionsManager) and the new-prize sparkle.
+// the bonus its tier levels up, under CollectionsManager) and the new-prize sparkle; the prize that carries the bomb
+// (ItemBomb) and the target its blast sends the prizes and puzzle pieces to (the collector); a machine's coins and prizes
+// that call back as they appear (TimedCallbackRegistry with the item as its object: the Haunted machine's full moon
+// checks each new one).
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -61,6 +64,14 @@ public static class Items
 		new object[] { "FullMoonGhost", typeof(HauntedFullMoonCoin) },
 	};
 
+	// a machine's coins that call back (default registry, the coin as its object) a moment after they appear: machine,
+	// coin, callback
+	private static readonly string[][] MACHINE_COINS =
+	{
+		new[] { "Haunted", "Gold", "FullMoonMode.on_new_coin_full_moon_check_receiver" },
+	};
+	private const float APPEARANCE_CALLBACK_SECONDS = 0.1f;
+
 	private static object[] coins(int amount, RewardCoin.CoinBonusType bonus = RewardCoin.CoinBonusType.BonusNone)
 	{
 		return new object[] { typeof(RewardCoin), amount, "m_additional_bonus_coins", bonus };
@@ -101,13 +112,17 @@ public static class Items
 	private const int PRIZE_LINE_BONUS_TEXT = 7;
 	private const int PRIZE_SELL_VALUE = 10;
 	// a machine's own prize class, its rare prizes (item ids) and the effects its prizes play before they change (the
-	// full moon's spawn, transform and reversion): machine, class, rare items
+	// full moon's spawn, transform and reversion), the callback its prizes call a moment after they appear (default
+	// registry, the prize as its object): machine, class, rare items, callback
 	private static readonly object[][] MACHINE_PRIZES =
 	{
-		new object[] { "Haunted", typeof(HauntedItemTypePrize), new[] { "Black" } },
+		new object[] { "Haunted", typeof(HauntedItemTypePrize), new[] { "Black" }, "FullMoonMode.on_new_prize_full_moon_check_receiver" },
 	};
 	private const float PRIZE_EFFECT_SECONDS = 0.5f;
 	private static readonly Vector3 PRIZE_SIZE = new Vector3(0.2f, 0.2f, 0.2f);
+	// the prizes (line + item) that carry the bomb: ItemBomb, its instance data saved under GameSaveKeys' "Item.Bomb"; a
+	// spawned one explodes when it first meets the board or an item, a saved one as its saved state says
+	private static readonly string[] BOMB_PRIZES = { "WatchBlack" };
 
 	private static readonly Dictionary<string, Coin> s_coins = new Dictionary<string, Coin>();
 
@@ -125,6 +140,20 @@ public static class Items
 			System.Array.Copy(row, 5, rewards, 0, rewards.Length);
 			s_coins[(string)row[0]] = coin((string)row[0], (string)row[1], (string)row[2], (string)row[3], (int)row[4], rewards);
 		}
+		foreach (string[] row in MACHINE_COINS)
+		{
+			if (System.Array.IndexOf(Machines.identifiers(), row[0]) >= 0)
+			{
+				call_back_on_appearance(s_coins[row[1]].gameObject, row[2]);
+			}
+		}
+	}
+
+	// the item calls the callback (default registry, the item as its object) a moment after it appears
+	private static void call_back_on_appearance(GameObject item, string callback)
+	{
+		StartBuilder.set_fields(item.AddComponent<TimedCallbackRegistry>(), "m_callback_name", callback, "m_callback_object", item,
+			"m_use_default_registry", true, "m_seconds_until_call", APPEARANCE_CALLBACK_SECONDS);
 	}
 
 	// the prize lines of the given machines, as Collections under CollectionsManager, and its new-prize sparkle
@@ -172,8 +201,21 @@ public static class Items
 				new[] { PrizeEventEffectType.Spawn, PrizeEventEffectType.Transform, PrizeEventEffectType.Reversion },
 				type => StartBuilder.value(effect_type, "m_effect_type", type, "m_particle_effect_data", new ParticleSystem[0],
 					"m_sound_effect_data", new Sound.SerializableSoundData[0], "m_activation_delay", PRIZE_EFFECT_SECONDS)));
+			call_back_on_appearance(go, (string)machine_prizes[3]);
+		}
+		if (System.Array.IndexOf(BOMB_PRIZES, line + item_id) >= 0)
+		{
+			StartBuilder.set_field(go.AddComponent<ItemBomb>(), "m_instance_data_save_key", GameSaveKeys.Ids.ItemBombInstanceData);
 		}
 		return prize;
+	}
+
+	// the target of the bombs' blasts (Main's m_item_bomb_explosion_target): the collector
+	public static Transform bomb_explosion_target(GameObject scene_root)
+	{
+		Transform target = StartBuilder.child(scene_root, "ItemBombExplosionTarget").transform;
+		target.localPosition = Machines.COLLECTOR_POSITION;
+		return target;
 	}
 
 	// the prize lines of the given machines: per line its name and its four prizes

@@ -23,6 +23,8 @@
 //   static void set_output(TextWriter stdout, TextWriter stderr)   where Debug/OpenURL/Vibrate print (default Console).
 //   static void send_trigger_enter(GameObject trigger, GameObject other)   OnTriggerEnter(Collider) on both sides,
 //       each with the other's collider (also on the object of an attached Rigidbody, if different).
+//   static void send_collision_enter(GameObject a, GameObject b)          OnCollisionEnter(Collision) on both (the
+//       Collision carries no contact data: nothing reads it).
 //   static void make_asset(Object asset)       turns an object (a GameObject tree) into an asset, out of the scene.
 // Input (UnityEngine.Input), each for the NEXT frame only (then back to rest):
 //   add_touch(Touch t), add_touch(int finger_id, Vector2 position, TouchPhase phase), press_key(KeyCode)
@@ -280,6 +282,16 @@ namespace UnityEngine
 		public static void send_trigger_enter(GameObject trigger, GameObject other)
 		{
 			send_trigger(trigger, other, (t) => t.OnTriggerEnter);
+		}
+
+		public static void send_collision_enter(GameObject a, GameObject b)
+		{
+			if (!Object.alive(a) || !Object.alive(b))
+			{
+				return;
+			}
+			send_to_body(a, a.GetComponent<Collider>(), (t) => t.OnCollisionEnter, new Collision());
+			send_to_body(b, b.GetComponent<Collider>(), (t) => t.OnCollisionEnter, new Collision());
 		}
 
 		static void send_trigger(GameObject trigger, GameObject other, Func<MessageTable, System.Reflection.MethodInfo> pick)

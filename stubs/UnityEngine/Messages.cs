@@ -24,6 +24,7 @@ namespace UnityEngine
 		internal MethodInfo OnApplicationPause;
 		internal MethodInfo OnApplicationFocus;
 		internal MethodInfo OnTriggerEnter;
+		internal MethodInfo OnCollisionEnter;
 		internal bool has_loop;
 	}
 
@@ -56,6 +57,7 @@ namespace UnityEngine
 			table.OnApplicationPause = find_method(type, "OnApplicationPause", 1);
 			table.OnApplicationFocus = find_method(type, "OnApplicationFocus", 1);
 			table.OnTriggerEnter = find_method(type, "OnTriggerEnter", 1);
+			table.OnCollisionEnter = find_method(type, "OnCollisionEnter", 1);
 			table.has_loop = table.Start != null || table.Update != null || table.LateUpdate != null || table.FixedUpdate != null;
 			s_tables[type] = table;
 			return table;

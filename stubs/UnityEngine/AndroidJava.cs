@@ -1,10 +1,10 @@
 // Engine stand-in (not Unity): the Android Java bridge. There is no Java here: a Java class name reaches a C# stand-in
 // type registered with AndroidJavaRegistry.register(java_class_name, type). new AndroidJavaObject(name, args) constructs
 // an instance (a constructor with as many parameters); CallStatic[<T>](method, args) calls a public static method with
-// the Java method's exact name and as many parameters; Call[<T>] a public instance method; Get/GetStatic/Set/SetStatic
-// a public field or property. A result that is not primitive/string/void comes back wrapped in an AndroidJavaObject
-// when T is AndroidJavaObject; AndroidJavaObject arguments are unwrapped to their instance. An unregistered class or
-// a missing member gives default(T), no exception (an exception thrown by the stand-in itself goes to the caller).
+// the Java method's exact name and as many parameters; Call[<T>] a public instance method. A result that is not
+// primitive/string/void comes back wrapped in an AndroidJavaObject when T is AndroidJavaObject; AndroidJavaObject
+// arguments are unwrapped to their instance. An unregistered class or a missing method gives default(T), no exception
+// (an exception thrown by the stand-in itself goes to the caller).
 // AndroidJavaRegistry.send_message(object, method, message) is Java's UnitySendMessage: queued and delivered at the
 // start of the next frame through GameObject.Find(object)?.SendMessage(method, message).
 using System;
@@ -54,21 +54,6 @@ namespace UnityEngine
 			}
 		}
 
-		internal static string name_of(Type type)
-		{
-			lock (s_lock)
-			{
-				foreach (KeyValuePair<string, Type> pair in s_types)
-				{
-					if (pair.Value == type)
-					{
-						return pair.Key;
-					}
-				}
-			}
-			return type.FullName;
-		}
-
 		internal static void deliver_messages()
 		{
 			string[][] messages;
@@ -108,22 +93,13 @@ namespace UnityEngine
 		}
 	}
 
-	public class AndroidJavaException : Exception
-	{
-		public AndroidJavaException(string message) : base(message)
-		{
-		}
-	}
-
 	public class AndroidJavaObject : IDisposable
 	{
-		internal readonly string m_class_name;
 		internal readonly Type m_type;
 		internal object m_instance;
 
 		public AndroidJavaObject(string className, params object[] args)
 		{
-			m_class_name = className;
 			m_type = AndroidJavaRegistry.type_of(className);
 			if (m_type != null && !(this is AndroidJavaClass))
 			{
@@ -131,31 +107,14 @@ namespace UnityEngine
 			}
 		}
 
-		internal AndroidJavaObject(string class_name, Type type, object instance)
+		internal AndroidJavaObject(Type type, object instance)
 		{
-			m_class_name = class_name;
 			m_type = type;
 			m_instance = instance;
 		}
 
-		/// <summary>Host-facing: the C# stand-in instance behind this Java object (null if none).</summary>
-		public object stand_in_instance
-		{
-			get { return m_instance; }
-		}
-
 		public void Dispose()
 		{
-		}
-
-		public IntPtr GetRawObject()
-		{
-			return IntPtr.Zero;
-		}
-
-		public IntPtr GetRawClass()
-		{
-			return IntPtr.Zero;
 		}
 
 		public void Call(string methodName, params object[] args)
@@ -190,40 +149,6 @@ namespace UnityEngine
 				return default(ReturnType);
 			}
 			return convert<ReturnType>(call(m_type, null, methodName, args, typeof(ReturnType)));
-		}
-
-		public FieldType Get<FieldType>(string fieldName)
-		{
-			if (m_instance == null)
-			{
-				return default(FieldType);
-			}
-			return convert<FieldType>(get(m_type, m_instance, fieldName));
-		}
-
-		public void Set<FieldType>(string fieldName, FieldType val)
-		{
-			if (m_instance != null)
-			{
-				set(m_type, m_instance, fieldName, val);
-			}
-		}
-
-		public FieldType GetStatic<FieldType>(string fieldName)
-		{
-			if (m_type == null)
-			{
-				return default(FieldType);
-			}
-			return convert<FieldType>(get(m_type, null, fieldName));
-		}
-
-		public void SetStatic<FieldType>(string fieldName, FieldType val)
-		{
-			if (m_type != null)
-			{
-				set(m_type, null, fieldName, val);
-			}
 		}
 
 		// ---- reflection ----
@@ -339,42 +264,6 @@ namespace UnityEngine
 			return null;
 		}
 
-		static object get(Type type, object instance, string name)
-		{
-			BindingFlags flags = BindingFlags.Public | (instance == null ? BindingFlags.Static : BindingFlags.Instance);
-			FieldInfo field = type.GetField(name, flags);
-			if (field != null)
-			{
-				return field.GetValue(instance);
-			}
-			PropertyInfo property = type.GetProperty(name, flags);
-			if (property != null && property.CanRead && property.GetIndexParameters().Length == 0)
-			{
-				return invoke(() => property.GetValue(instance, null));
-			}
-			return null;
-		}
-
-		static void set(Type type, object instance, string name, object value)
-		{
-			BindingFlags flags = BindingFlags.Public | (instance == null ? BindingFlags.Static : BindingFlags.Instance);
-			FieldInfo field = type.GetField(name, flags);
-			object converted;
-			if (field != null)
-			{
-				if (try_convert(unwrap(value), field.FieldType, out converted))
-				{
-					field.SetValue(instance, converted);
-				}
-				return;
-			}
-			PropertyInfo property = type.GetProperty(name, flags);
-			if (property != null && property.CanWrite && try_convert(unwrap(value), property.PropertyType, out converted))
-			{
-				invoke(() => { property.SetValue(instance, converted, null); return null; });
-			}
-		}
-
 		static object invoke(Func<object> action)
 		{
 			try
@@ -399,8 +288,7 @@ namespace UnityEngine
 			{
 				return java;
 			}
-			Type type = value.GetType();
-			return new AndroidJavaObject(AndroidJavaRegistry.name_of(type), type, value);
+			return new AndroidJavaObject(value.GetType(), value);
 		}
 
 		static T convert<T>(object value)

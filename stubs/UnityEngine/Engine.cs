@@ -5,8 +5,7 @@
 // Driver (UnityEngine.Engine):
 //   static void init(string data_folder, bool development_build, int random_seed = 1)
 //       creates the folder if needed; Application.persistentDataPath = its full path; Debug.isDebugBuild =
-//       development_build; PlayerPrefs loaded from data_folder/PlayerPrefs.txt; Random.InitState(random_seed);
-//       SystemInfo.deviceUniqueIdentifier derived from the folder's path.
+//       development_build; PlayerPrefs loaded from data_folder/PlayerPrefs.txt; Random.InitState(random_seed).
 //   static void run_frame()                   one frame of 1/60 s unscaled time (scaled by Time.timeScale):
 //       input of the frame, queued UnitySendMessage calls, Start, FixedUpdate x N (+WaitForFixedUpdate),
 //       Update, coroutines (null/WaitForSeconds/WaitUntil/...) and Invoke, LateUpdate, WaitForEndOfFrame,
@@ -24,22 +23,20 @@
 //   static void set_output(TextWriter stdout, TextWriter stderr)   where Debug/OpenURL/Vibrate print (default Console).
 //   static void send_trigger_enter(GameObject trigger, GameObject other)   OnTriggerEnter(Collider) on both sides,
 //       each with the other's collider (also on the object of an attached Rigidbody, if different).
-//   static void send_trigger_exit(GameObject trigger, GameObject other)    the same with OnTriggerExit.
-//   static void send_collision_enter(GameObject a, GameObject b)          OnCollisionEnter(Collision) on both.
+//   static void send_collision_enter(GameObject a, GameObject b)          OnCollisionEnter(Collision) on both (the
+//       Collision carries no contact data: nothing reads it).
 //   static void make_asset(Object asset)       turns an object (a GameObject tree) into an asset, out of the scene.
 // Input (UnityEngine.Input), each for the NEXT frame only (then back to rest):
-//   add_touch(Touch t), add_touch(int finger_id, Vector2 position, TouchPhase phase), tap(Vector2 position)
-//   (Began next frame, Ended the frame after), set_key_down(KeyCode), set_key_up(KeyCode), press_key(KeyCode)
-//   (down next frame, up the frame after), set_frame_acceleration(Vector3), set_axis(string, float), clear().
-//   Screen.set_size(int width, int height) (default 720x1280).
+//   add_touch(Touch t), add_touch(int finger_id, Vector2 position, TouchPhase phase), press_key(KeyCode)
+//   (down next frame, up the frame after), set_frame_acceleration(Vector3), clear(). The screen is 720x1280.
 // Assets and templates:
 //   GameObject.new_asset(string name[, Transform parent]) creates a prefab template (an asset: outside the scene,
 //   no messages, not found by Find/FindObjectsOfType, survives LoadScene); `new GameObject(n)` parented under an asset
 //   object (SetParent) becomes part of it. Instantiate(asset) gives a live scene clone (active if the asset's
 //   activeSelf). To build a scene object with fields set before Awake: go.SetActive(false), AddComponent, set fields,
 //   go.SetActive(true) (Awake/OnEnable run then, as Unity does).
-//   Object.is_asset; Object.find_all<T>(bool include_inactive) and GameObject.all_scene_objects(bool include_inactive)
-//   enumerate live scene objects for other stand-ins (Physics, NGUI).
+//   Object.is_asset; Object.find_all<T>(bool include_inactive) enumerates live scene objects for other stand-ins
+//   (Physics, NGUI).
 // Scenes: SceneManager.register_scene(string name, Action builder). LoadScene(name) happens at the end of the current
 //   frame (at once if no frame is running): all scene objects but DontDestroyOnLoad ones are destroyed, then the
 //   builder runs.
@@ -85,7 +82,6 @@ namespace UnityEngine
 		internal static bool s_in_frame;
 		internal static bool s_quit_requested;
 		static bool s_quit_done;
-		static bool s_paused;
 		static bool s_in_log_callback;
 		static bool s_in_scene_load;
 		static TextWriter s_out = Console.Out;
@@ -99,18 +95,12 @@ namespace UnityEngine
 			get { return s_quit_requested; }
 		}
 
-		public static bool is_paused
-		{
-			get { return s_paused; }
-		}
-
 		public static void init(string data_folder, bool development_build, int random_seed = 1)
 		{
 			string full = Path.GetFullPath(data_folder);
 			Directory.CreateDirectory(full);
 			Application.s_persistent_data_path = full;
 			Debug.s_debug_build = development_build;
-			SystemInfo.set_identity(full);
 			Random.InitState(random_seed);
 			PlayerPrefs.load(full);
 		}
@@ -192,7 +182,6 @@ namespace UnityEngine
 
 		public static void pause(bool paused)
 		{
-			s_paused = paused;
 			List<Component> targets = awake_components(true);
 			if (paused)
 			{
@@ -277,7 +266,6 @@ namespace UnityEngine
 			s_scene_dirty = false;
 			s_quit_requested = false;
 			s_quit_done = false;
-			s_paused = false;
 			Scheduler.reset();
 			Time.reset();
 			Input.clear();
@@ -289,19 +277,11 @@ namespace UnityEngine
 			Application.s_persistent_data_path = "";
 			Application.s_target_frame_rate = -1;
 			Debug.s_debug_build = false;
-			Screen.s_width = 720;
-			Screen.s_height = 1280;
-			QualitySettings.s_level = 3;
 		}
 
 		public static void send_trigger_enter(GameObject trigger, GameObject other)
 		{
 			send_trigger(trigger, other, (t) => t.OnTriggerEnter);
-		}
-
-		public static void send_trigger_exit(GameObject trigger, GameObject other)
-		{
-			send_trigger(trigger, other, (t) => t.OnTriggerExit);
 		}
 
 		public static void send_collision_enter(GameObject a, GameObject b)
@@ -310,16 +290,8 @@ namespace UnityEngine
 			{
 				return;
 			}
-			Collider collider_a = a.GetComponent<Collider>();
-			Collider collider_b = b.GetComponent<Collider>();
-			Vector3 position_a = a.transform.position;
-			Vector3 position_b = b.transform.position;
-			Vector3 contact = (position_a + position_b) * 0.5f;
-			Vector3 normal_a = (position_a - position_b).normalized;
-			Collision for_a = Collision.create(collider_b, Vector3.zero, contact, normal_a, collider_a);
-			Collision for_b = Collision.create(collider_a, Vector3.zero, contact, -normal_a, collider_b);
-			send_to_body(a, collider_a, (t) => t.OnCollisionEnter, for_a);
-			send_to_body(b, collider_b, (t) => t.OnCollisionEnter, for_b);
+			send_to_body(a, a.GetComponent<Collider>(), (t) => t.OnCollisionEnter, new Collision());
+			send_to_body(b, b.GetComponent<Collider>(), (t) => t.OnCollisionEnter, new Collision());
 		}
 
 		static void send_trigger(GameObject trigger, GameObject other, Func<MessageTable, System.Reflection.MethodInfo> pick)
@@ -691,7 +663,7 @@ namespace UnityEngine
 						MonoBehaviour behaviour = c as MonoBehaviour;
 						if (routine != null && (object)behaviour != null && !behaviour.m_destroyed)
 						{
-							Scheduler.start(behaviour, routine, "Start");
+							Scheduler.start(behaviour, routine);
 						}
 					}
 				}
@@ -1016,7 +988,6 @@ namespace UnityEngine
 				{
 					destroy_now(roots[i]);
 				}
-				Time.s_level_load_time = Time.s_time;
 				SceneManager.set_active(name);
 			}
 			Action builder;

@@ -1,8 +1,7 @@
 // Engine stand-in (not Unity): UnityEngine.Networking download handlers; they receive a UnityWebRequest's response body.
-// DownloadHandlerBuffer keeps the bytes (data) and reads them as UTF-8 (text).
+// DownloadHandlerBuffer keeps the bytes (data).
 using System;
 using System.IO;
-using System.Text;
 
 namespace UnityEngine.Networking
 {
@@ -12,17 +11,10 @@ namespace UnityEngine.Networking
 
 		public bool isDone { get { return m_is_done; } }
 		public byte[] data { get { return GetData(); } }
-		public string text { get { return GetText(); } }
 
 		protected virtual byte[] GetData()
 		{
 			return null;
-		}
-
-		protected virtual string GetText()
-		{
-			byte[] bytes = GetData();
-			return bytes != null ? Encoding.UTF8.GetString(bytes) : null;
 		}
 
 		protected virtual bool ReceiveData(byte[] data, int dataLength)
@@ -36,11 +28,6 @@ namespace UnityEngine.Networking
 
 		protected virtual void CompleteContent()
 		{
-		}
-
-		protected virtual float GetProgress()
-		{
-			return m_is_done ? 1f : 0f;
 		}
 
 		public virtual void Dispose()
@@ -67,11 +54,6 @@ namespace UnityEngine.Networking
 
 		public DownloadHandlerBuffer()
 		{
-		}
-
-		public static string GetContent(UnityWebRequest www)
-		{
-			return www.downloadHandler != null ? www.downloadHandler.text : null;
 		}
 
 		protected override byte[] GetData()

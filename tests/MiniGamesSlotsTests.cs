@@ -47,10 +47,10 @@ public class MiniGamesSlotsTests
 		Assert.Equal(HostRun.number_after(shows[1], "\ndozer dollars: ") - 3, HostRun.number_after(shows[2], "\ndozer dollars: "));
 		Assert.Contains("label SpinsCounter: Spins: 5\n", shows[3]);
 
-		// not enough dozer dollars: the dialog stays, no spins
+		// not enough dozer dollars: the cannot-afford dialog over it, no spins
 		string poor = Saves.player_with_a_prize_on_the_board(Saves.with(Saves.CASINO_PLAYER, "i:total_dozer_dollars:2"));
 		string[] poor_shows = Regex.Split(HostRun.run(poor, Steps.TO_THE_BOARD + "tap SpinButton\nwait 1\ntap BuySpins\nwait 1\nshow\nquit\n"), "> show\n");
-		Assert.Contains("dialogs: BuySpinsDialog\n", poor_shows[1]);
+		Assert.Contains("dialogs: BuySpinsDialog, CannotAffordDialog\n", poor_shows[1]);
 		Assert.Contains("dozer dollars: 2\n", poor_shows[1]);
 		Assert.DoesNotContain("i\tMiniGame.SlotMachine.Consumable\t5", Saves.saved_text(poor));
 		Directory.Delete(data, true);

@@ -17,7 +17,7 @@ public static class BonusItems
 	private const string DIALOG = "BonusItems/BonusItemsDialog";
 	private const string CONFIRMATION_DIALOG = "BonusItems/BonusItemConfirmationDialog";
 	private const string CONFIRMATION_BUTTONS = "BonusItems/DialogButtons/";
-	private const string CANNOT_AFFORD_DIALOG = "BonusItems/CannotAffordDialog";
+	public const string CANNOT_AFFORD_DIALOG = "BonusItems/CannotAffordDialog";
 	private const string DIALOG_SOURCE = "BonusItemsDialog";
 	private const string TOAST_SOURCE = "Toast";
 	// the offers slide in from the right to the top of the screen: above the dialogs' buttons and the board's touch

@@ -323,7 +323,7 @@ public static class MiniGamesSlots
 		Dialogs.text(dialog, "Text", "You're out of spins! Get " + SLOT_SPINS_BOUGHT + " spins:", 250f);
 		BonusItemButton item_button = StartBuilder.child<BonusItemButton>(dialog, "SlotSpinsItem");
 		StartBuilder.set_fields(item_button, "m_premium_item_identifier", SLOT_SPINS_ITEM, "m_identifier", SLOT_SPINS_ITEM,
-			"m_purchase_source", "BuySpinsDialog", "m_cannot_afford_dialog_resource_id", new ResourceID());
+			"m_purchase_source", "BuySpinsDialog", "m_cannot_afford_dialog_resource_id", StartBuilder.resource_id(BonusItems.CANNOT_AFFORD_DIALOG));
 		GameObject buy = Dialogs.button(item_button.gameObject, "BuySpins", "ButtonClicked", 0f, false);
 		UILabel cost = Ui.label(buy, "Cost", "", 5);
 		cost.transform.localPosition = new Vector3(0f, -30f, 0f);

@@ -3,8 +3,9 @@ using System.IO;
 using Xunit;
 
 // The app variants through the host (--app haunted|jackpot|pirates): Haunted's ghost hunt (ghost coins up to its cost
-// start it, windows tapped score points, the chest claimed drops its coins; replays and double points cost dozer
-// dollars) and full moon (a moon coin turns coins rare for a while, and the new coins and prizes as they appear, more
+// start it, windows tapped score points, the chest opened shows what it holds and claimed drops its coins; replays and
+// double points (from a level) cost dozer dollars, back from the chest below the top one) and full moon (a moon coin
+// turns coins rare for a while, and the new coins and prizes as they appear, more
 // time costs dozer dollars, the coins turn back when it ends), with their tips; Jackpot's slot machine (spins bought or won open it; its payout table, back
 // to the board and its tip; its lever pulled: a win, double or nothing, the payout dropped, the coin wall offer), the
 // JACKPOT letters and the dice; Pirates' slot machine (its lever spends a spin on a reward). Each player is a returning player past the first-time tutorial
@@ -18,7 +19,7 @@ public class VariantsTests
 	{
 		string data = Saves.returning_player_with_board("Haunted", new[] { "Ghost", "Basic", "Basic", "Basic" }, "i:GhostHunt::CurrentConsumables:49");
 		string output = HostRun.run(data, Steps.TO_THE_BOARD + "enter Collector CoinGhost(Clone)\nwait 3\nshow\n" + HUNT + "show\n"
-			+ "tap OK\nwait 1\ntap ClaimButton\nwait 1\nshow\ntap OpenBoxButton\nwait 1\ntap ClaimRewardsButton\nwait 5\nshow\ntap SettingsButton\nwait 1\nshow\nquit\n",
+			+ "tap OK\nwait 1\ntap ClaimButton\nwait 1\nshow\ntap OpenBoxButton\nwait 1\nshow\ntap ClaimRewardsButton\nwait 5\nshow\ntap SettingsButton\nwait 1\nshow\nquit\n",
 			"--app haunted");
 		List<string> shows = HostRun.show_blocks(output);
 
@@ -26,22 +27,31 @@ public class VariantsTests
 		Assert.Contains("dialogs: GhostHuntStartDialog\n", shows[0]);
 		Assert.Contains("label GhostCoinCounter: Ghost coins: 50\n", shows[0]);
 		Assert.Contains("board: CoinGold x3\n", shows[0]);
+		// below GHOST_HUNT_DOUBLE_POINTS_MIN_LEVEL: no double points
+		Assert.DoesNotContain("DoublePointsButton", shows[0]);
 		// three windows opened: their points, the replay options and the keep-playing tip of the first hunt
 		Assert.True(HostRun.number_after(shows[1], "label Points: Points: ") > 0, shows[1]);
 		Assert.Contains("label Label: ReplayButton\n", shows[1]);
 		Assert.Contains("label Text: Keep playing to open the next chest!\n", shows[1]);
 		Assert.Contains("label GhostCoinCounter: Ghost coins: 0\n", shows[1]);
-		// claimed: the chest's dialog with its coins, which fall onto the board
+		// every window shows its ghost's points
+		Assert.Equal(6, shows[1].Split("label GhostValue: ").Length - 1);
+		// claimed: the chest's dialog with its coins, which fall onto the board; what else it holds and the claim
+		// button show once it is opened
 		Assert.Contains("dialogs: GhostHuntRewardDialog\n", shows[2]);
 		int coins = HostRun.number_after(shows[2], "label Coins: Coins: ");
 		Assert.True(coins > 0, shows[2]);
-		Assert.Contains("dialogs: \n", shows[3]);
-		Assert.Equal(3 + coins, HostRun.number_after(shows[3], "CoinGold x"));
+		Assert.DoesNotContain("ClaimRewardsButton", shows[2]);
+		Assert.DoesNotContain("RewardText_", shows[2]);
+		Assert.Contains("label Label: ClaimRewardsButton\n", shows[3]);
+		Assert.Contains("label RewardText_1: ", shows[3]);
+		Assert.Contains("dialogs: \n", shows[4]);
+		Assert.Equal(3 + coins, HostRun.number_after(shows[4], "CoinGold x"));
 		string prefs = Saves.saved_text(data);
 		Assert.Contains("i\tGhostHunt::TotalTimesCompleted\t1\n", prefs);
 		Assert.Contains("i\tTutorial::GhostHuntKeepPlaying\t1\n", prefs);
 		// the Haunted HUD, loaded through its own loader: its settings button opens the settings screen
-		Assert.Contains("screen: Settings\n", shows[4]);
+		Assert.Contains("screen: Settings\n", shows[5]);
 		Assert.DoesNotContain("Exception:", output.Replace("SocketException", ""));
 		Directory.Delete(data, true);
 	}
@@ -49,7 +59,9 @@ public class VariantsTests
 	[Fact]
 	public void double_points_replays_and_full_moon_time_cost_dozer_dollars_and_without_them_the_cant_afford_dialogs_open()
 	{
-		string data = Saves.returning_player_with_board("Haunted", new[] { "Ghost", "Basic" }, "i:GhostHunt::CurrentConsumables:49", "i:total_dozer_dollars:5");
+		// a player at GHOST_HUNT_DOUBLE_POINTS_MIN_LEVEL
+		string data = Saves.returning_player_with_board("Haunted", new[] { "Ghost", "Basic" }, "i:GhostHunt::CurrentConsumables:49", "i:total_dozer_dollars:5",
+			"i:Player.Level:5", "i:current_xp:400", "i:Player.PrevLevelXp:380", "i:Player.NextLevelXp:500");
 		string output = HostRun.run(data, Steps.TO_THE_BOARD + "enter Collector CoinGhost(Clone)\nwait 3\n" + HUNT.Replace("PlayButton", "DoublePointsButton")
 			+ "show\ntap OK\nwait 1\ntap ReplayButton\nwait 1\nshow\ntap CloseButton\nwait 1\ntap ClaimButton\nwait 1\ntap BackButton\nwait 1\nshow\n"
 			+ "tap ClaimButton\nwait 1\ntap OpenBoxButton\nwait 1\ntap ClaimRewardsButton\nwait 5\ntap FullMoonButton\nwait 1\ntap MoreTimeButton\nwait 1\nshow\nquit\n",
@@ -68,6 +80,13 @@ public class VariantsTests
 		// the full moon's more time: not enough dozer dollars
 		Assert.Contains("dialogs: FullMoonDialog, FullMoonCantAffordDialog\n", shows[3]);
 		Assert.Contains("i\tStatistics::FullMoonTimesBought\t0\n", Saves.saved_text(data));
+
+		// the same player come back to a hunt of the top chest's points: its reward dialog has no back button
+		Saves.set_saved_values(data, "i:GhostHunt::CurrentPointsEarned:260");
+		string top = HostRun.show_blocks(HostRun.run(data, Steps.TO_THE_BOARD + "show\nquit\n", "--app haunted"))[0];
+		Assert.Contains("dialogs: GhostHuntRewardDialog\n", top);
+		Assert.Contains("label Label: OpenBoxButton\n", top);
+		Assert.DoesNotContain("BackButton", top);
 		Directory.Delete(data, true);
 	}
 

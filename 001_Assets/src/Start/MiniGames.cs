@@ -69,6 +69,9 @@ public static class MiniGames
 			windows[i].transform.localPosition = new Vector3(-0.5f + 0.5f * (i % 3), 1.2f + 0.25f * (i / 3), 1.7f);
 			windows[i].gameObject.AddComponent<BoxCollider>().size = new Vector3(0.3f, 0.2f, 0.05f);
 			StartBuilder.set_fields(windows[i], "m_window_identifier", "Window" + i, "m_window_animation", windows[i].gameObject.AddComponent<Animation>());
+			// the ghost's points shown in the window (none while it is 0)
+			StartBuilder.set_fields(Ui.label(windows[i].gameObject, "GhostValue", "", 5).gameObject.AddComponent<ValueTextFieldNumberBinding>(),
+				"m_named_value", "MiniGameGhostHunt.Window_Window" + i + ".GhostValue", "m_number_formatting_options", "{0:#}", "m_enable_count_up", false, "m_enable_count_down", false);
 		}
 		GameObject machine = StartBuilder.child(root, "GhostHuntMachine");
 		machine.SetActive(false);
@@ -136,6 +139,23 @@ public static class MiniGames
 		return label;
 	}
 
+	// a label showing a text the game keeps as a named value
+	public static UILabel text_label(GameObject parent, string name, string named_value, string prefix, float y)
+	{
+		UILabel label = Dialogs.text(parent, name, "", y);
+		label.height = 60;
+		StartBuilder.set_fields(label.gameObject.AddComponent<ValueTextFieldBinding>(), "m_named_value", named_value, "m_prefix", prefix);
+		return label;
+	}
+
+	// the objects are active while the named value is true
+	private static void shown_while(GameObject binding_object, string named_value, params GameObject[] objects)
+	{
+		ValueEnableBinding binding = binding_object.AddComponent<ValueEnableBinding>();
+		StartBuilder.set_field(binding, "m_named_value", named_value);
+		StartBuilder.set_list(binding, "m_game_objects_to_activate", objects);
+	}
+
 	// the dialog that opens before a ghost hunt: play, or pay dozer dollars for double points
 	private static GameObject ghost_hunt_start_dialog()
 	{
@@ -143,8 +163,9 @@ public static class MiniGames
 		Dialogs.text(dialog, "Text", "Find the ghosts! Tap three windows.", 250f);
 		bound_label(dialog, "Points", "MiniGameGhostHunt.CurrentPointsEarned", "Points: ", 120f);
 		closing_button(dialog, "PlayButton", "MiniGameGhostHunt.OnPlayButtonClicked", 0f);
-		Dialogs.button(dialog, "DoublePointsButton", "MiniGameGhostHunt.OnBuyDoublePointsButtonClicked", -150f, true);
-		bound_label(dialog, "DoublePointsCost", "MiniGameGhostHunt.DoublePointsPremiumCurrencyCost", "Double points: ", -230f);
+		shown_while(dialog, "MiniGameGhostHunt.DoublePointsAvailable",
+			Dialogs.button(dialog, "DoublePointsButton", "MiniGameGhostHunt.OnBuyDoublePointsButtonClicked", -150f, true),
+			bound_label(dialog, "DoublePointsCost", "MiniGameGhostHunt.DoublePointsPremiumCurrencyCost", "Double points: ", -230f).gameObject);
 		return dialog;
 	}
 
@@ -182,7 +203,8 @@ public static class MiniGames
 		return bar;
 	}
 
-	// the chest reached: open it, then claim what it holds, or go back to play on (below the top tier)
+	// the chest reached: open it, then see and claim what it holds, or go back to play on (below the top tier, before
+	// it is opened)
 	private static GameObject ghost_hunt_reward_dialog()
 	{
 		GameObject dialog = Dialogs.dialog("GhostHuntRewardDialog");
@@ -196,8 +218,15 @@ public static class MiniGames
 		StartBuilder.set_fields(dialog.AddComponent<MiniGameGhostHuntRewardUI>(), "m_open_animation", open_animation, "m_open_animation_clips", clips);
 		bound_label(dialog, "Coins", "MiniGameGhostHuntRewardUI.CoinRewardAmount", "Coins: ", 300f);
 		Dialogs.button(dialog, "OpenBoxButton", "MiniGameGhostHuntRewardUI.OnOpenBoxButtonClicked", -50f, true);
-		closing_button(dialog, "ClaimRewardsButton", "MiniGameGhostHuntRewardUI.OnClaimRewardsButtonClicked", -180f);
-		closing_button(dialog, "BackButton", "MiniGameGhostHuntRewardUI.OnBackButtonClicked", -310f);
+		GameObject[] opened = new GameObject[MiniGameGhostHunt.MAX_NUM_REWARDS + 1];
+		opened[0] = closing_button(dialog, "ClaimRewardsButton", "MiniGameGhostHuntRewardUI.OnClaimRewardsButtonClicked", -180f);
+		for (int i = 1; i < opened.Length; i++)
+		{
+			opened[i] = text_label(dialog, "RewardText_" + i, "MiniGameGhostHuntRewardUI.RewardText_" + i, "", 290f - 50f * i).gameObject;
+		}
+		shown_while(dialog, "MiniGameGhostHuntRewardUI.BoxOpened", opened);
+		shown_while(dialog, "MiniGameGhostHuntRewardUI.BackButtonEnabled",
+			closing_button(dialog, "BackButton", "MiniGameGhostHuntRewardUI.OnBackButtonClicked", -310f));
 		return dialog;
 	}
 

@@ -5,7 +5,7 @@ using Xunit;
 // The app variants through the host (--app haunted|jackpot|pirates): Haunted's ghost hunt (ghost coins up to its cost
 // start it, windows tapped score points, the chest opened shows what it holds and claimed drops its coins; replays and
 // double points (from a level) cost dozer dollars, back from the chest below the top one) and full moon (a moon coin
-// turns coins rare for a while, and the new coins and prizes as they appear, more
+// turns coins rare for a while, and the new coins and prizes as they appear, its time counting down on the HUD, more
 // time costs dozer dollars, the coins turn back when it ends), with their tips; Jackpot's slot machine (spins bought or won open it; its payout table, back
 // to the board and its tip; its lever pulled: a win, double or nothing, the payout dropped, the coin wall offer), the
 // JACKPOT letters and the dice; Pirates' slot machine (its lever spends a spin on a reward). Each player is a returning player past the first-time tutorial
@@ -100,12 +100,16 @@ public class VariantsTests
 
 		// the first moon coin: its tip, the game paused until it is tapped; some coins of the board turned full moon silver
 		Assert.Contains("label Text: A moon coin! The full moon turns coins and prizes rare.\n", shows[0]);
+		Assert.Contains("label FullMoonTime: Full moon: 0:2", shows[0]);
 		int rare = HostRun.number_after(shows[1], "CoinFullMoonSilver x");
 		Assert.True(rare > 0, shows[1]);
 		Assert.Equal(30, rare + HostRun.number_after(shows[1], "CoinGold x"));
 		// more time bought from the full moon's dialog
 		Assert.Contains("dialogs: FullMoonDialog\n", shows[2]);
+		Assert.Contains("label PurchasedTime: More time: 2 Minutes\n", shows[2]);
+		Assert.Contains("label Price: Price: 5 Dozer Dollars\n", shows[2]);
 		Assert.Contains("dozer dollars: 5\n", shows[2]);
+		Assert.Contains("label FullMoonTime: Full moon: 2:2", shows[2]);
 		Dictionary<string, string> prefs = Saves.saved_values(data);
 		Assert.InRange(float.Parse(prefs["FullMoonMode::FullMoonModeTimeRemaining"], System.Globalization.CultureInfo.InvariantCulture), 140f, 150f);
 		Assert.Equal("1", prefs["Tutorial::MoonCoinCollectIndexKey"]);
@@ -116,7 +120,9 @@ public class VariantsTests
 		List<string> second_shows = HostRun.show_blocks(second);
 		// (the coins laid back on the board are checked as new coins are: some more may turn)
 		Assert.True(HostRun.number_after(second_shows[0], "CoinFullMoonSilver x") >= rare, second_shows[0]);
+		Assert.Contains("label FullMoonTimeLow: The full moon is ending!\n", second_shows[0]);
 		Assert.DoesNotContain("CoinFullMoonSilver", second_shows[1]);
+		Assert.DoesNotContain("FullMoonTime", second_shows[1]);
 		Assert.Equal(30, HostRun.number_after(second_shows[1], "CoinGold x"));
 		Assert.DoesNotContain("A moon coin!", second);
 		Assert.Equal("0", Saves.saved_values(data)["FullMoonMode::FullMoonModeTimeRemaining"]);

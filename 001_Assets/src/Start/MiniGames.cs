@@ -230,14 +230,23 @@ public static class MiniGames
 		return dialog;
 	}
 
-	// the full moon's offer: more full moon time for dozer dollars
+	// the full moon's offer: more full moon time (the time bought and its price shown) for dozer dollars
 	private static GameObject full_moon_dialog()
 	{
 		GameObject dialog = Dialogs.dialog("FullMoonDialog");
 		Dialogs.text(dialog, "Text", "Full Moon! Coins and prizes turn rare while it lasts. Buy more time with Dozer Dollars!", 250f);
 		Dialogs.button(dialog, "MoreTimeButton", "FullMoonMode.on_click_full_moon_more_time_receiver", 0f, true);
+		text_label(dialog, "PurchasedTime", "Haunted.FullMoon.PurchasedFullMoonModeTimeText", "More time: ", -80f);
+		StartBuilder.set_field(text_label(dialog, "Price", "FullMoonMode.PurchasePrice", "Price: ", -130f).GetComponent<ValueTextFieldBinding>(), "m_postfix", " Dozer Dollars");
 		Dialogs.button(dialog, "CloseButton", "CloseDialog", -250f, false);
 		return dialog;
+	}
+
+	// the full moon's time left, shown while it is on, and the warning of its last seconds (on the Haunted HUD)
+	public static void full_moon_countdown(GameObject parent, float y)
+	{
+		shown_while(parent, "FullMoonMode.IsModeActive", text_label(parent, "FullMoonTime", "FullMoonMode.TimeRemaining", "Full moon: ", y).gameObject);
+		shown_while(parent, "FullMoonMode.IsTimeLowActive", Dialogs.text(parent, "FullMoonTimeLow", "The full moon is ending!", y - 50f).gameObject);
 	}
 
 	// not enough dozer dollars: the dozer dollar shop (opened for the given source) or close

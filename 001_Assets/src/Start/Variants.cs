@@ -1,8 +1,8 @@
 // The app variants' own views (Haunted, Jackpot; their machines and mini-game parts are in Machines.cs, MiniGames.cs,
 // Jackpot.cs and MiniGamesSlots.cs): the variant's tutorial manager in the UI (HauntedTutorialManager,
 // JackpotTutorialManager: their tips open under it) with its tip prefabs (a text and the button that dismisses it, the
-// game paused until then), the variant's HUD counters (Haunted's ghost coins, Jackpot's spins) and the Jackpot app's
-// views (Jackpot.cs: its dialogs, the slot machine's HUD loader, the HUD's buy-spins dialog and letters).
+// game paused until then), the variant's HUD counters (Haunted's ghost coins and full moon time, Jackpot's spins) and
+// the Jackpot app's views (Jackpot.cs: its dialogs, the slot machine's HUD loader, the HUD's buy-spins dialog and letters).
 using UnityEngine;
 
 public static class Variants
@@ -46,6 +46,10 @@ public static class Variants
 			{
 				MiniGames.bound_label(hud, (string)counter[1], (string)counter[2], (string)counter[3], HUD_COUNTER_Y).width = 400;
 			}
+		}
+		if (hud.GetComponent<HUDHaunted>() != null)
+		{
+			MiniGames.full_moon_countdown(hud, HUD_COUNTER_Y - 50f);
 		}
 		if (hud.GetComponent<HUDJackpot>() != null)
 		{

@@ -8,8 +8,8 @@ using System.Text.RegularExpressions;
 using Xunit;
 
 // A/B-test values and multivariate tests, metrics (queued, saved, pushed to the metrics server stand-in), the debug
-// menu of a development build (its cheats, rewarded video tests and slot spins) and the automation data request menu
-// (its requests), each run through the host as a player (or the automation harness) would drive it.
+// menu (hidden in every build) and the automation data request menu (its requests), each run through the host as a
+// player (or the automation harness) would drive it.
 public class ToolsTests
 {
 	[Fact]
@@ -87,47 +87,14 @@ public class ToolsTests
 	}
 
 	[Fact]
-	public void the_debug_menu_of_a_development_build_adds_resources_and_turns_the_fps_samples_on()
+	public void the_debug_menu_is_hidden_in_every_build()
 	{
-		string data = HostRun.new_data_folder();
-		string output = HostRun.run(data, "wait 2\ntap DebugButton\ntap [Resources]\ntap +100_Coin\ntap +50_Dozer_$\n" +
-			"tap [Go_Back]\ntap [Settings]\ntap Toggle_FPS_Counter\nwait 16\nshow\nquit\n", "--development");
-		Assert.DoesNotContain("no active object", output);
-		Assert.Contains("coins: 130", output);
-		Assert.Contains("dozer dollars: 60", output);
-		string samples = File.ReadAllText(Path.Combine(data, "FpsSamples.csv"));
-		Assert.StartsWith("Timestamp,FPS,MinFPS,AvgFPS,MaxFPS", samples);
-		Assert.Contains("Total Session,", samples);
-		Directory.Delete(data, true);
-
-		// a release build keeps the debug menu hidden
-		data = HostRun.new_data_folder();
-		Assert.Contains("no active object to touch: DebugButton", HostRun.run(data, "wait 2\ntap DebugButton\nquit\n"));
-		Directory.Delete(data, true);
-	}
-
-	[Fact]
-	public void the_debug_menus_video_ad_tests_show_through_the_ad_network_and_grant_and_its_slots_item_awards_spins()
-	{
-		// a Casino (Chip Dozer) player of a development build: the Plugins menu's rewarded videos, then the Minigames
-		// menu's slot machine spins
-		string data = Saves.returning_player(Saves.CASINO_PLAYER);
-		string output = HostRun.run(data, Steps.TO_THE_BOARD + "show\ntap DebugButton\ntap [Plugins]\ntap Show_Video_(coins)\nwait 2\nshow\n"
-			+ "tap Show_Video_(DD)\nwait 2\nshow\ntap [Go_Back]\ntap [Minigames]\ntap [Slots]\ntap Award_5_Spins\nwait 1\ntap SpinButton\nwait 2\nshow\nquit\n",
-			"--development");
-		List<string> shows = HostRun.show_blocks(output);
-
-		Assert.DoesNotContain("no active object", output);
-		// each video shown by the ad network's stand-in, its reward granted when it completes
-		Assert.Contains("[AdColony] showing incentivized AdColony_FreeCoins", output);
-		Assert.Contains("label StatusText: +6 Free Coins!\n", shows[1]);
-		Assert.Equal(HostRun.number_after(shows[0], "\ncoins: ") + 6, HostRun.number_after(shows[1], "\ncoins: "));
-		Assert.Contains("[AdColony] showing incentivized AdColony_FreeDozerDollars", output);
-		Assert.Equal(HostRun.number_after(shows[1], "\ndozer dollars: ") + 1, HostRun.number_after(shows[2], "\ndozer dollars: "));
-		// the spins awarded: the slot machine opens with them, and they are saved
-		Assert.Contains("label SpinsCounter: Spins: 5\n", shows[3]);
-		Assert.Contains("i\tMiniGame.SlotMachine.Consumable\t5\n", Saves.saved_text(data));
-		Directory.Delete(data, true);
+		foreach (string options in new[] { "", "--development" })
+		{
+			string data = HostRun.new_data_folder();
+			Assert.Contains("no active object to touch: DebugButton", HostRun.run(data, "wait 2\ntap DebugButton\nquit\n", options));
+			Directory.Delete(data, true);
+		}
 	}
 
 	[Fact]

@@ -89,7 +89,7 @@ public static class MainScene
 			"m_coin_drop_system", part<CoinDropSystem>(parts),
 			"m_display_value_manager", part<DisplayValueManager>(parts));
 		Puzzles.build(managers, parts.transform.Find("PuzzleManagerUI").GetComponent<PuzzleManagerUI>());
-		Ui.wire_debug_widget(StartBuilder.load(root));
+		StartBuilder.load(root);
 	}
 
 	// Sound: its channel prefab (an AudioSource) and its music source; its clips get blank placeholders

@@ -1,6 +1,6 @@
 // The NGUI root of the Main scene: UIRoot (1280 virtual pixels tall) with its UI camera (orthographic, layer 9, above
 // the game camera, UICamera turning touches into OnPress/OnClick), the parents that the UI managers put their views
-// under (DialogManager's dialogs, PopupManager's popup places, the HUD, the debug widget and the FPS counter), and the
+// under (DialogManager's dialogs, PopupManager's popup places, the HUD, the debug widget), and the
 // widget helpers that the other builders use for panels, sprites, labels and buttons.
 using UnityEngine;
 
@@ -37,51 +37,9 @@ public static class Ui
 
 		// dialogs are loaded under DialogManager's object
 		panel(camera_object, "Dialogs", 20).AddComponent<DialogManager>();
-		build_debug_widget(camera_object);
+		// the debug menu (WidgetDebug, that Main.init reaches through Instance; its init hides it in every build)
+		StartBuilder.child(camera_object, "WidgetDebug", typeof(WidgetDebugCoinDozer));
 		return camera_object;
-	}
-
-	// the debug menu (WidgetDebug: shown by its init in development builds): the debug button (left, above the HUD's
-	// rows), the drop-down list of cheats (it opens above the button), the up/down paging buttons, an info label; and the
-	// FPS counter (FpsTrackerUI, that the debug menu's FPS item turns on)
-	private static void build_debug_widget(GameObject parent)
-	{
-		GameObject debug = panel(parent, "WidgetDebug", 100);
-		UIAnchor primary = StartBuilder.child<UIAnchor>(debug, "AnchorPrimary");
-		primary.side = UIAnchor.Side.BottomLeft;
-		UIAnchor secondary = StartBuilder.child<UIAnchor>(debug, "AnchorSecondary");
-		secondary.side = UIAnchor.Side.BottomRight;
-		GameObject debug_button = button(primary.gameObject, "DebugButton", 80, 80, 1);
-		debug_button.transform.localPosition = new Vector3(40f, 250f, 0f);
-		debug_button.AddComponent<UIButtonAction>();
-		GCPopupList popup_list = StartBuilder.child<GCPopupList>(primary.gameObject, "DebugPopupList");
-		popup_list.transform.localPosition = new Vector3(90f, 800f, 0f);
-		UILabel info = label(secondary.gameObject, "InfoLabel", "", 1);
-		info.gameObject.SetActive(false);
-		WidgetDebugCoinDozer widget = debug.AddComponent<WidgetDebugCoinDozer>();
-		popup_list.onChange.Add(new EventDelegate(widget.on_menu_item_selected));
-		StartBuilder.set_fields(widget, "m_popup_list", popup_list, "m_panel", debug.GetComponent<UIPanel>(),
-			"m_button_down", paging_button(primary.gameObject, "ButtonDown"), "m_button_up", paging_button(primary.gameObject, "ButtonUp"),
-			"m_anchor_primary", primary, "m_anchor_secondary", secondary, "m_label_info", info,
-			"m_repeater_click_rate", 0.1f, "m_repeater_delay", 0.5f);
-		StartBuilder.child(parent, "FpsCounter", typeof(FpsTrackerUI));
-	}
-
-	private static UISprite paging_button(GameObject parent, string name)
-	{
-		GameObject go = button(parent, name, 40, 40, 2);
-		go.AddComponent<UIButtonAction>();
-		return go.GetComponent<UISprite>();
-	}
-
-	// the debug widget's buttons call its handlers (the prefab's NGUI button events), wired on the loaded scene
-	public static void wire_debug_widget(GameObject scene)
-	{
-		WidgetDebug widget = scene.GetComponentInChildren<WidgetDebug>(true);
-		Transform anchor = widget.transform.Find("AnchorPrimary");
-		anchor.Find("DebugButton").GetComponent<UIButtonAction>().m_button_action += widget.on_debug_click;
-		anchor.Find("ButtonUp").GetComponent<UIButtonAction>().m_button_action += widget.on_up_click;
-		anchor.Find("ButtonDown").GetComponent<UIButtonAction>().m_button_action += widget.on_down_click;
 	}
 
 	private static object popup_location(System.Type type, GameObject parent, PopupManager.PopupLocations location, float x, float y)

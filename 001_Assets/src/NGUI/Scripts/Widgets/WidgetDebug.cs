@@ -31,7 +31,7 @@ public abstract class WidgetDebug : MonoBehaviourSingleton<WidgetDebug> {
 	private int m_function_index;
 
 	public virtual void init () {
-		NGUITools.SetActive (this, Debug.isDebugBuild);
+		NGUITools.SetActive (this, false);
 	}
 
 	public void toggle_visibility () {

@@ -4,7 +4,7 @@
 // ThirdParty.StoreCatalog) and the purchases still owned. Every purchase answers unpaid: purchaseFailedEvent with the
 // user-cancelled message. Only a test's own call to GoogleIAB.test_answer_next_purchase_paid() makes the next
 // purchase answer paid (nothing in the game or the start calls it). A paid purchase stays owned until consumed, as
-// Google Play keeps it, and is remembered in the data folder (google_play_purchases.json).
+// Google Play keeps it, in this process's memory only: nothing is read from the data folder, so a run owns nothing.
 // Answers come on the main thread at the start of the next frame (ThirdParty.SdkCallbacks), as the plugin's do.
 using System;
 using System.Collections.Generic;
@@ -18,10 +18,10 @@ public static class GoogleIAB
 	public const string ITEM_ALREADY_OWNED_MESSAGE = "Unable to buy item (response: 7:Item Already Owned)";
 	public const string ITEM_NOT_OWNED_MESSAGE = "Error consuming purchase (response: 8:Item not owned)";
 	public const string NOT_INITIALIZED_MESSAGE = "Billing service is not set up: call init first";
-	private const string PURCHASES_FILE_NAME = "google_play_purchases.json";
 
 	private static bool s_billing_set_up = false;
 	private static bool s_answer_next_purchase_paid = false;
+	private static readonly List<GooglePurchase> s_owned = new List<GooglePurchase>();
 	private static readonly System.Random s_random = new System.Random();
 
 	public static void init(string public_key)
@@ -51,7 +51,7 @@ public static class GoogleIAB
 					sku_infos.Add(new GoogleSkuInfo(sku));
 				}
 			}
-			GoogleIABManager.raise_query_inventory_succeeded(load_owned(), sku_infos);
+			GoogleIABManager.raise_query_inventory_succeeded(new List<GooglePurchase>(s_owned), sku_infos);
 		});
 	}
 
@@ -64,8 +64,7 @@ public static class GoogleIAB
 				GoogleIABManager.raise_purchase_failed(NOT_INITIALIZED_MESSAGE);
 				return;
 			}
-			List<GooglePurchase> owned = load_owned();
-			if (owned.Exists(p => p.productId == sku))
+			if (s_owned.Exists(p => p.productId == sku))
 			{
 				GoogleIABManager.raise_purchase_failed(ITEM_ALREADY_OWNED_MESSAGE);
 				return;
@@ -77,8 +76,7 @@ public static class GoogleIAB
 			}
 			s_answer_next_purchase_paid = false;
 			GooglePurchase purchase = make_purchase(sku);
-			owned.Add(purchase);
-			save_owned(owned);
+			s_owned.Add(purchase);
 			GoogleIABManager.raise_purchase_succeeded(purchase);
 		});
 	}
@@ -87,15 +85,13 @@ public static class GoogleIAB
 	{
 		SdkCallbacks.post(() =>
 		{
-			List<GooglePurchase> owned = load_owned();
-			GooglePurchase purchase = owned.Find(p => p.productId == sku);
+			GooglePurchase purchase = s_owned.Find(p => p.productId == sku);
 			if (!s_billing_set_up || purchase == null)
 			{
 				GoogleIABManager.raise_consume_purchase_failed(s_billing_set_up ? ITEM_NOT_OWNED_MESSAGE : NOT_INITIALIZED_MESSAGE);
 				return;
 			}
-			owned.Remove(purchase);
-			save_owned(owned);
+			s_owned.Remove(purchase);
 			GoogleIABManager.raise_consume_purchase_succeeded(purchase);
 		});
 	}
@@ -112,13 +108,14 @@ public static class GoogleIAB
 	/// <summary>The SKUs Google Play holds as bought and not consumed.</summary>
 	public static List<string> get_owned_skus()
 	{
-		return load_owned().ConvertAll(p => p.productId);
+		return s_owned.ConvertAll(p => p.productId);
 	}
 
 	internal static void reset()
 	{
 		s_billing_set_up = false;
 		s_answer_next_purchase_paid = false;
+		s_owned.Clear();
 		GoogleIABManager.reset();
 	}
 
@@ -141,47 +138,6 @@ public static class GoogleIAB
 		json["purchaseState"] = 0;
 		json["purchaseToken"] = token;
 		return new GooglePurchase(json, string.Empty);
-	}
-
-	private static List<GooglePurchase> load_owned()
-	{
-		List<GooglePurchase> owned = new List<GooglePurchase>();
-		JArray list = DataFolder.read_json(PURCHASES_FILE_NAME)["owned"] as JArray;
-		if (list == null)
-		{
-			return owned;
-		}
-		foreach (JToken entry in list)
-		{
-			JObject item = entry as JObject;
-			if (item == null)
-			{
-				continue;
-			}
-			try
-			{
-				owned.Add(new GooglePurchase(JObject.Parse((string)item["originalJson"]), (string)item["signature"] ?? string.Empty));
-			}
-			catch (Exception)
-			{
-			}
-		}
-		return owned;
-	}
-
-	private static void save_owned(List<GooglePurchase> owned)
-	{
-		JArray list = new JArray();
-		foreach (GooglePurchase purchase in owned)
-		{
-			JObject item = new JObject();
-			item["originalJson"] = purchase.originalJson;
-			item["signature"] = purchase.signature;
-			list.Add(item);
-		}
-		JObject file = new JObject();
-		file["owned"] = list;
-		DataFolder.write_json(PURCHASES_FILE_NAME, file);
 	}
 }
 

@@ -1,6 +1,6 @@
 // SDK stand-ins (stubs/ThirdParty): own code, not any SDK's.
-// Shared helper, stands in for no SDK itself: what the device and the stores keep between runs (the device's ids,
-// purchases a store remembers), as JSON files in the data folder (UnityEngine.Application.persistentDataPath).
+// Shared helper, stands in for no SDK itself: what the device keeps between runs (the device's ids), as JSON files in
+// the data folder (UnityEngine.Application.persistentDataPath).
 // Without a data folder the values live in memory for the run only.
 using System;
 using System.Collections.Generic;

@@ -33,7 +33,12 @@ public class ToolsTests
 	{
 		string data = HostRun.new_data_folder();
 		string record = Path.Combine(data, "..", Path.GetFileName(data) + "-metrics.txt");
-		Dictionary<string, string> settings = new Dictionary<string, string> { { "COIN_DOZER_METRICS_URL", "http://127.0.0.1:" + free_port() + "/" } };
+		// the time server at an address of this machine's own (its port, 123, is fixed), apart from other runs'
+		Dictionary<string, string> settings = new Dictionary<string, string>
+		{
+			{ "COIN_DOZER_METRICS_URL", "http://127.0.0.1:" + free_port() + "/" },
+			{ "COIN_DOZER_TIME_SERVER", "127.0." + Random.Shared.Next(2, 255) + "." + Random.Shared.Next(1, 255) },
+		};
 
 		// no server: the events of the session (its end, when the app goes to the background, counting the coin dropped)
 		// are queued and written to disk at quit
@@ -47,8 +52,10 @@ public class ToolsTests
 		}
 		Assert.NotEmpty(saved);
 		Assert.Contains("i\tStatistics::CoinsDroppedLifetime\t1\n", Saves.saved_text(data));
+		Assert.DoesNotContain("NetworkStateManager::LastNetworkDate", Saves.saved_text(data));
 
-		// with the server up, the saved packets are pushed (then deleted) and the heartbeat is sent
+		// with the server up, the saved packets are pushed (then deleted) and the heartbeat is sent; the time server's
+		// date is saved when the app goes to the background (the app is ended there)
 		Process server = start_metrics_server(record, settings);
 		try
 		{
@@ -59,8 +66,10 @@ public class ToolsTests
 			{
 				commands += HostRun.PAUSE + "1000\nwait 2\n";
 			}
-			string second = HostRun.run(data, commands + "quit\n", "", settings);
+			string second = HostRun.run(data, commands + "pause\n", "", settings, "> pause");
 			Assert.Contains("----- Main init finished -----", second);
+			Assert.Contains("NetworkStateManager: Server date is ", second);
+			Assert.Contains("s\tNetworkStateManager::LastNetworkDate\t", Saves.saved_text(data));
 			server.StandardInput.Close();
 			server.WaitForExit(10000);
 		}

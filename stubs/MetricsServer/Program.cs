@@ -10,13 +10,17 @@
 //   form {"err":{"code":16|49,"msg":...}};
 // - the metrics heartbeat (MetricsHeartbeat, POST / with a JSON body holding hb_count): recorded as "heartbeat BODY",
 //   answered "1".
-// Anything else gets 404. It stops when its standard input ends (or it is killed).
+// Anything else gets 404. It also stands in for the time (NTP) servers that NetworkStateManager asks: at the address of
+// the COIN_DOZER_TIME_SERVER setting (default 127.0.0.1, this machine), UDP port 123 (binding it takes root), each
+// 48-byte request is answered with this machine's clock as the server's transmit time. It stops when its standard
+// input ends (or it is killed).
 //
 //   dotnet run --project stubs/MetricsServer -- RECORD_FILE
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net;
+using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
@@ -29,6 +33,11 @@ namespace CoinDozerMetricsServer
 		private const string METRICS_URL_SETTING = "COIN_DOZER_METRICS_URL";
 		private const string DEFAULT_METRICS_URL = "http://127.0.0.1:8737/";
 		private const string METRICS_PATH = "/collect.php";
+		private const string TIME_SERVER_SETTING = "COIN_DOZER_TIME_SERVER";
+		private const string DEFAULT_TIME_SERVER = "127.0.0.1";
+		private const int NTP_PORT = 123;
+		private const int NTP_MESSAGE_SIZE = 48;
+		private const int NTP_TRANSMIT_OFFSET = 40;
 		private const string CRYPT_CHARACTERS = "./0123456789ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyz";
 		private const string SALT_CHARACTERS = "F0E1D2C3B4A59687";
 
@@ -57,6 +66,7 @@ namespace CoinDozerMetricsServer
 			listener.Prefixes.Add(url);
 			listener.Start();
 			Console.WriteLine("metrics server: listening on " + url + ", recording to " + record_file);
+			start_time_server();
 
 			Thread input_watch = new Thread(() =>
 			{
@@ -94,6 +104,67 @@ namespace CoinDozerMetricsServer
 			}
 			Console.WriteLine("metrics server: stopped");
 			return 0;
+		}
+
+		// the time server: a thread a bound address, answering each request until the program ends
+		private static void start_time_server()
+		{
+			string server = Environment.GetEnvironmentVariable(TIME_SERVER_SETTING);
+			if (string.IsNullOrEmpty(server))
+			{
+				server = DEFAULT_TIME_SERVER;
+			}
+			foreach (IPAddress address in Dns.GetHostAddresses(server))
+			{
+				UdpClient socket;
+				try
+				{
+					socket = new UdpClient(new IPEndPoint(address, NTP_PORT));
+				}
+				catch (SocketException e)
+				{
+					Console.WriteLine("metrics server: no time server at " + address + ":" + NTP_PORT + ": " + e.Message);
+					continue;
+				}
+				Thread answers = new Thread(() =>
+				{
+					while (true)
+					{
+						IPEndPoint client = new IPEndPoint(IPAddress.Any, 0);
+						try
+						{
+							if (socket.Receive(ref client).Length >= NTP_MESSAGE_SIZE)
+							{
+								socket.Send(ntp_answer(DateTime.UtcNow), NTP_MESSAGE_SIZE, client);
+							}
+						}
+						catch (SocketException)
+						{
+						}
+					}
+				});
+				answers.IsBackground = true;
+				answers.Start();
+				Console.WriteLine("metrics server: time server at " + address + ":" + NTP_PORT);
+			}
+		}
+
+		// an NTP server's answer (version 3, mode 4 server, stratum 1) with the time as its transmit timestamp: seconds
+		// since 1900 and their fraction, big-endian
+		private static byte[] ntp_answer(DateTime now)
+		{
+			byte[] answer = new byte[NTP_MESSAGE_SIZE];
+			answer[0] = 0x1C;
+			answer[1] = 1;
+			TimeSpan since = now - new DateTime(1900, 1, 1, 0, 0, 0, DateTimeKind.Utc);
+			ulong seconds = (ulong)since.TotalSeconds;
+			ulong fraction = (ulong)(since.Ticks % TimeSpan.TicksPerSecond) * 0x100000000UL / TimeSpan.TicksPerSecond;
+			for (int i = 0; i < 4; i++)
+			{
+				answer[NTP_TRANSMIT_OFFSET + i] = (byte)(seconds >> (24 - 8 * i));
+				answer[NTP_TRANSMIT_OFFSET + 4 + i] = (byte)(fraction >> (24 - 8 * i));
+			}
+			return answer;
 		}
 
 		private static void answer(HttpListenerContext context, string record_file)

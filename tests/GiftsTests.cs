@@ -6,9 +6,9 @@ using Xunit;
 // The gifts through the host: the daily gift (its dialog, the video, the reward claimed, one a period), the mystery box
 // (coins spent fill its cooldown, the box spawns, collected it opens its dialog: the base reward or double after a
 // video), the spin wheel (spins from a video, a spin turns the wheel to a reward, the spins' purchase answered unpaid)
-// and the seasonal daily prize (on during a season the A/B override file sets). The player has played past the
-// tutorial; a longer play's state (level, coins spent) is written to the saved values before the run, the A/B values
-// of the player's bucket to ABVariableOverrides.json.
+// and the seasonal prize of the daily gift (on during a season the A/B override file sets) opening its reward hunt. The
+// player has played past the tutorial; a longer play's state (level, coins spent) is written to the saved values before
+// the run, the A/B values of the player's bucket to ABVariableOverrides.json.
 public class GiftsTests
 {
 	private static readonly string[] LEVEL_5 = { "i:Player.Level:5", "i:current_xp:300", "i:Player.PrevLevelXp:250", "i:Player.NextLevelXp:400" };
@@ -119,23 +119,25 @@ public class GiftsTests
 	}
 
 	[Fact]
-	public void during_a_season_the_daily_prize_spawns_the_seasonal_prize_which_collected_opens_its_reward_hunt()
+	public void during_a_season_the_daily_gift_gives_the_seasonal_prize_which_collected_opens_its_reward_hunt()
 	{
-		string data = Saves.player_with_a_prize_on_the_board(LEVEL_5);
-		string commands = Steps.TO_THE_BOARD + "wait 1\ntap SeasonalPrizeButton\nwait 1\nshow\nenter Collector SeasonalPrizeTheme01(Clone)\nwait 1\nshow\n" +
-			"tap CloseButton\nwait 1\nshow\nquit\n";
-		// no season running: no daily prize
-		Assert.DoesNotContain("SeasonalPrizeTheme01 x1", HostRun.run(data, commands));
-		Saves.set_ab_overrides(data, "\"SEASONAL_CONTENT_DETAILS_THEME\": 1, \"SEASONAL_CONTENT_DETAILS_START_DATE\": \"2020-01-01\", \"SEASONAL_CONTENT_DETAILS_END_DATE\": \"2099-12-31\"");
-		string output = HostRun.run(data, commands);
+		string data = Saves.player_with_a_prize_on_the_board(Saves.with(LEVEL_5, "i:total_dozer_dollars:5"));
+		string gift = Steps.TO_THE_BOARD + "wait 1\ntap DailyGiftButton\nwait 1\ntap WatchVideo\nwait 3\ntap ClaimButton\nwait 1\nshow\n";
+		string weights = "\"DailyGift.Weights.DozerDollars\": 0, \"DailyGift.Weights.SilverBurst\": 0, \"DailyGift.Weights.GiftCoins\": 0";
+		// no season running: the daily gift gives no seasonal prize
+		string out_of_season = Saves.player_with_a_prize_on_the_board(LEVEL_5);
+		Saves.set_ab_overrides(out_of_season, weights);
+		Assert.DoesNotContain("SeasonalPrizeTheme01", HostRun.run(out_of_season, gift + "quit\n"));
+		Saves.set_ab_overrides(data, weights + ", \"DailyGift.Weights.Coins\": 0, \"DailyGift.Weights.SeasonalPrize\": 1, \"SEASONAL_CONTENT_DETAILS_THEME\": 1, " +
+			"\"SEASONAL_CONTENT_DETAILS_START_DATE\": \"2020-01-01\", \"SEASONAL_CONTENT_DETAILS_END_DATE\": \"2099-12-31\"");
+		string output = HostRun.run(data, gift + "enter Collector SeasonalPrizeTheme01(Clone)\nwait 1\nshow\nquit\n");
 		string[] shows = Regex.Split(output, "> show\n");
 		Assert.Matches(new Regex(@"board: .*SeasonalPrizeTheme01 x1"), shows[1]);
 		Assert.Contains("dialogs: SeasonalRewardHuntDialog\n", shows[2]);
 		Assert.Contains("label Title: Holiday Hunt\n", shows[2]);
 		Assert.DoesNotContain("SeasonalPrizeTheme01 x1", shows[2]);
-		Assert.Contains("dialogs: \n", shows[3]);
-		Assert.Contains("SeasonalContent.DailySpawnResetDate", Saves.saved_text(data));
 		Assert.DoesNotContain("Exception:", output.Replace("SocketException", ""));
+		Directory.Delete(out_of_season, true);
 		Directory.Delete(data, true);
 	}
 }

@@ -1,8 +1,8 @@
-// The gifts: the daily gift (DailyGiftSystem's rewards, its dialog with the video button, the reward dialog whose
-// parts DailyGiftGameObjectEnable shows for the won reward, the video-failed dialog), the mystery box (the box item
-// prefab, MysteryBoxManager's rewards, its dialog of the base reward or the video for double, the video's dialogs, parts
-// shown by MysteryBoxGameObjectEnable) and the HUD daily gift button's availability. (Their rewarded videos' placements
-// and IncentiveManager's rewards are the ads' (Ads.cs).)
+// The gifts: the daily gift (DailyGiftSystem's rewards, a seasonal prize among them, its dialog with the video button,
+// the reward dialog whose parts DailyGiftGameObjectEnable shows for the won reward, the video-failed dialog), the
+// mystery box (the box item prefab, MysteryBoxManager's rewards, its dialog of the base reward or the video for double,
+// the video's dialogs, parts shown by MysteryBoxGameObjectEnable) and the HUD daily gift button's availability. (Their
+// rewarded videos' placements and IncentiveManager's rewards are the ads' (Ads.cs).)
 using UnityEngine;
 
 public static class Gifts
@@ -14,6 +14,8 @@ public static class Gifts
 	private const string MYSTERY_BOX_DIALOG = "Dialogs/MysteryBoxDialog";
 	private const string MYSTERY_BOX_VIDEO_DIALOG = "Dialogs/MysteryBoxVideoDialog";
 	private const string MYSTERY_BOX_VIDEO_FAILED_DIALOG = "Dialogs/MysteryBoxVideoFailedDialog";
+	// the daily gift's seasonal prize: the first theme's prize on the board (its weight an A/B value, 0 unless a season's give one)
+	private const string SEASONAL_PRIZE = "SeasonalPrize";
 	private static readonly Vector3 MYSTERY_BOX_SIZE = new Vector3(0.25f, 0.25f, 0.25f);
 
 	// the rewards of the daily gift and of the mystery box (weights and amounts come from ABVariables): identifier,
@@ -35,6 +37,8 @@ public static class Gifts
 		StartBuilder.register(DAILY_GIFT_DIALOG, gift);
 
 		GameObject reward = reward_dialog("DailyGiftRewardDialog", "Your daily gift:", typeof(DailyGiftGameObjectEnable));
+		StartBuilder.set_field(Dialogs.text(reward, "Reward" + SEASONAL_PRIZE, "A Seasonal Prize!", 100f).gameObject.AddComponent<DailyGiftGameObjectEnable>(),
+			"m_reward_id", SEASONAL_PRIZE);
 		close_after(Dialogs.button(reward, "ClaimButton", "DailyGiftSystem.ClaimReward", -300f, true));
 		StartBuilder.register(DAILY_GIFT_REWARD_DIALOG, reward);
 		StartBuilder.register(DAILY_GIFT_VIDEO_FAILED_DIALOG, failed_dialog("DailyGiftVideoFailedDialog"));
@@ -56,6 +60,8 @@ public static class Gifts
 	{
 		DailyGiftSystem daily_gift = managers.transform.Find("DailyGiftSystem").GetComponent<DailyGiftSystem>();
 		rewards(daily_gift.gameObject, PlayerResourceChangeSource.DailyGift, DozerDollarEarnType.DailyGift);
+		StartBuilder.set_fields(StartBuilder.child<RewardSeasonalPrize>(daily_gift.gameObject, SEASONAL_PRIZE), "m_identifier", SEASONAL_PRIZE,
+			"m_theme_id", SeasonalContentThemeType.Theme01.ToString());
 		StartBuilder.set_fields(daily_gift, "m_daily_gift_dialog", StartBuilder.resource_id(DAILY_GIFT_DIALOG),
 			"m_reward_dialog", StartBuilder.resource_id(DAILY_GIFT_REWARD_DIALOG), "m_video_failed_dialog", StartBuilder.resource_id(DAILY_GIFT_VIDEO_FAILED_DIALOG));
 

@@ -28,7 +28,6 @@ public static class Hud
 		new object[] { "DailyGiftButton", "DailyGiftSystem.OpenDailyGiftDialog", 100, -490 },
 		new object[] { "ShakeButton", "OnShakeButtonClicked", 200, -490 },
 		new object[] { "SpinWheelButton", "SpinWheel.on_show_spin_wheel_screen_receiver", -300, -390 },
-		new object[] { "SeasonalPrizeButton", "SeasonalContent.SpawnDailyPrize", -200, -390 },
 	};
 	private const int OWN_BUTTON_X = 300;
 	private const int OWN_BUTTON_Y = -490;

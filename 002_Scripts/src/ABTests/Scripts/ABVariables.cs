@@ -269,6 +269,10 @@ public static class ABVariables
 		"Jackpot.Letters.P.Cooldown", 3, "Jackpot.Letters.O.Cooldown", 3, "Jackpot.Letters.T.Cooldown", 3,
 	});
 
+	/// <summary> The daily gift's seasonal prize ("DailyGift.Weights.SeasonalPrize"): weight 0, never given, unless the A/B
+	/// values of a season give it one (the other rewards' weights are the pattern's). </summary>
+	private static readonly ABVariableFloat s_daily_gift_seasonal_prize_weight = new ABVariableFloat("DailyGift.Weights.SeasonalPrize", 0.0f);
+
 	private static readonly ABVariableBool s_impulse_save_enabled = new ABVariableBool("IMPULSE_SAVE_ENABLED", true);
 	private static readonly ABVariableBool s_impulse_spawn_enabled = new ABVariableBool("IMPULSE_SPAWN_ENABLED", true);
 

@@ -6,7 +6,7 @@ using Xunit;
 // The gifts through the host: the daily gift (its dialog, the video, the reward claimed, one a period), the mystery box
 // (coins spent fill its cooldown, the box spawns, collected it opens its dialog: the base reward or double after a
 // video), the spin wheel (spins from a video, a spin turns the wheel to a reward, the spins' purchase answered unpaid)
-// and the seasonal prize of the daily gift (on during a season the A/B override file sets) opening its reward hunt. The
+// and the seasonal prize of the daily gift (on during a season the A/B override file sets) with its reward hunt. The
 // player has played past the tutorial; a longer play's state (level, coins spent) is written to the saved values before
 // the run, the A/B values of the player's bucket to ABVariableOverrides.json.
 public class GiftsTests
@@ -130,12 +130,22 @@ public class GiftsTests
 		Assert.DoesNotContain("SeasonalPrizeTheme01", HostRun.run(out_of_season, gift + "quit\n"));
 		Saves.set_ab_overrides(data, weights + ", \"DailyGift.Weights.Coins\": 0, \"DailyGift.Weights.SeasonalPrize\": 1, \"SEASONAL_CONTENT_DETAILS_THEME\": 1, " +
 			"\"SEASONAL_CONTENT_DETAILS_START_DATE\": \"2020-01-01\", \"SEASONAL_CONTENT_DETAILS_END_DATE\": \"2099-12-31\"");
-		string output = HostRun.run(data, gift + "enter Collector SeasonalPrizeTheme01(Clone)\nwait 1\nshow\nquit\n");
+		string output = HostRun.run(data, gift + "enter Collector SeasonalPrizeTheme01(Clone)\nwait 1\nshow\ntap HiddenItem0\nwait 1\ntap ReplayButton\nwait 1\n" +
+			"tap HiddenItem1\nwait 1\nshow\ntap ReplayButton\nwait 1\nshow\ntap CloseButton\nwait 1\ntap ClaimButton\nwait 2\nshow\nquit\n");
 		string[] shows = Regex.Split(output, "> show\n");
 		Assert.Matches(new Regex(@"board: .*SeasonalPrizeTheme01 x1"), shows[1]);
 		Assert.Contains("dialogs: SeasonalRewardHuntDialog\n", shows[2]);
 		Assert.Contains("label Title: Holiday Hunt\n", shows[2]);
 		Assert.DoesNotContain("SeasonalPrizeTheme01 x1", shows[2]);
+		// two items revealed, the second bought with the 5 dozer dollars: coins and dozer dollars given at once, gift
+		// coins when the hunt is claimed
+		Assert.Equal(2, Regex.Matches(shows[3], @"label Item\dReward: ").Count);
+		Assert.DoesNotContain("GiftCoinCounter", shows[3]);
+		int at_once = HostRun.number_after(shows[3], "\ncoins: ") - HostRun.number_after(shows[1], "\ncoins: ") + HostRun.number_after(shows[3], "\ndozer dollars: ");
+		Assert.Equal(2, at_once + HostRun.number_after(shows[5], "label GiftCoinCounter: Gift Coins: "));
+		// too few dozer dollars for another replay
+		Assert.Contains("dialogs: SeasonalRewardHuntDialog, NotEnoughCurrencyDialog\n", shows[4]);
+		Assert.Contains("dialogs: \n", shows[5]);
 		Assert.DoesNotContain("Exception:", output.Replace("SocketException", ""));
 		Directory.Delete(out_of_season, true);
 		Directory.Delete(data, true);

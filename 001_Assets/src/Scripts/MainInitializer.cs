@@ -320,8 +320,9 @@ public class Main : MonoBehaviourSingleton<Main>
 		PlayerResourceManager.Instance.init();
 		SpinWheelManager.Instance.init();
 
-		// seasonal content
+		// seasonal content (its reward hunt's replay opens the not enough currency dialog)
 		SeasonalContentManager.Instance.init();
+		NotEnoughCurrencyDialogManager.Instance.init();
 
 		HUDManager.Instance.init();
 

@@ -3,7 +3,8 @@
 // the spins sold in the store (an IAPOffer of IAPManager), the spin wheel screen (SpinWheel: the wheel, its spin
 // animation and tweens, the player resources' widgets, the spin, video, buy and close buttons), the loaders of its
 // tutorial prompts, the flyoffs of the won resources (FlyoffManager's panels and the flyoff prefabs); the seasonal
-// content (SeasonalPrizeManager with a reward hunt per theme: its seasonal prize item and the reward hunt dialog).
+// content (SeasonalPrizeManager with a reward hunt per theme: its seasonal prize item and the reward hunt dialog, whose
+// replay, short of dozer dollars, opens NotEnoughCurrencyDialogManager's dialog).
 using UnityEngine;
 
 public static class SpinWheels
@@ -51,12 +52,14 @@ public static class SpinWheels
 		new object[] { "WheelCloseButton", "SpinWheel.on_hide_screen_receiver", 0f, -380f },
 	};
 
-	// the seasonal themes: theme, holiday name, the reward hunt's rewards (classes)
+	// the seasonal themes: theme, holiday name, the reward hunt's rewards (classes) and their names
 	private static readonly object[][] SEASONS =
 	{
-		new object[] { SeasonalContentThemeType.Theme01, "Holiday Hunt", new[] { typeof(RewardCoin), typeof(RewardDozerDollar), typeof(RewardGiftCoin) } },
+		new object[] { SeasonalContentThemeType.Theme01, "Holiday Hunt", new[] { typeof(RewardCoin), typeof(RewardDozerDollar), typeof(RewardGiftCoin) },
+			new[] { "Coins", "Dozer Dollars", "Gift Coins" } },
 	};
 	private const string REWARD_HUNT_DIALOG = "Dialogs/SeasonalRewardHuntDialog";
+	private const string NOT_ENOUGH_CURRENCY_DIALOG = "Dialogs/NotEnoughCurrencyDialog";
 	private static readonly Vector3 SEASONAL_PRIZE_SIZE = new Vector3(0.2f, 0.2f, 0.2f);
 
 	public static void register()
@@ -79,6 +82,10 @@ public static class SpinWheels
 		Shop.offer((GameObject)Resources.Load(IAPManager.IAP_ASSET_NAME), SPINS_OFFER, "wheel_tokens_5", "0.99", typeof(IAPOfferActionSpinWheelSpins), SPINS_BOUGHT);
 
 		StartBuilder.register(REWARD_HUNT_DIALOG, reward_hunt_dialog());
+		GameObject not_enough = Dialogs.dialog("NotEnoughCurrencyDialog");
+		Dialogs.text(not_enough, "Text", "Not enough Dozer Dollars!", 150f);
+		Dialogs.button(not_enough, "CloseButton", "CloseDialog", -300f, false);
+		StartBuilder.register(NOT_ENOUGH_CURRENCY_DIALOG, not_enough);
 	}
 
 	// the player resources, the spin wheel's manager and rewards, the seasonal content (under the scene's managers)
@@ -119,6 +126,8 @@ public static class SpinWheels
 			StartBuilder.set_fields(content.GetComponent<SeasonalContentRewardHunt>(), "m_holiday_name", season[1], "m_theme_type", season[0],
 				"m_resource_id", StartBuilder.resource_id(prize_path), "m_screen_seasonal_content_reward_hunt", StartBuilder.resource_id(REWARD_HUNT_DIALOG));
 		}
+		StartBuilder.set_field(managers.transform.Find("NotEnoughCurrencyDialogManager").GetComponent<NotEnoughCurrencyDialogManager>(),
+			"m_not_enough_currency_dialog_id", StartBuilder.resource_id(NOT_ENOUGH_CURRENCY_DIALOG));
 	}
 
 	// in the UI: the flyoffs' panels (FlyoffManager) and the loaders of the spin wheel's tutorial prompts
@@ -216,7 +225,8 @@ public static class SpinWheels
 		return go;
 	}
 
-	// the reward hunt of a collected seasonal prize: its title (the holiday), the theme's objects, the claim button
+	// the reward hunt of a collected seasonal prize: its title (the holiday), the theme's objects, the hidden items, the
+	// claim and replay buttons (the dialog's own callbacks)
 	private static GameObject reward_hunt_dialog()
 	{
 		GameObject dialog = Dialogs.dialog("SeasonalRewardHuntDialog");
@@ -230,8 +240,40 @@ public static class SpinWheels
 			themes[i] = StartBuilder.value(theme_type, "ThemeType", SEASONS[i][0], "Objects", new[] { theme_object });
 		}
 		StartBuilder.set_list(hunt, "m_theme_objects", themes);
-		StartBuilder.set_field(hunt, "m_claim_button", Dialogs.button(dialog, "ClaimButton", "CloseDialog", -150f, false));
-		Dialogs.button(dialog, "CloseButton", "CloseDialog", -300f, false);
+		string[] names = (string[])SEASONS[0][3];
+		for (int i = 0; i < names.Length; i++)
+		{
+			hunt_item(dialog, i, names);
+		}
+		StartBuilder.set_fields(hunt, "m_claim_button", Dialogs.button(dialog, "ClaimButton", "claim", -150f, false),
+			"m_replay_button", Dialogs.button(dialog, "ReplayButton", "replay", -300f, false));
 		return dialog;
+	}
+
+	// a hidden item of the hunt, a button that reveals it; revealed, the name and amount of the reward its index picks
+	private static void hunt_item(GameObject dialog, int index, string[] names)
+	{
+		string item_value = "SeasonalContentRewardHunt.Item" + index;
+		GameObject item = StartBuilder.child(dialog, "Item" + index);
+		item.transform.localPosition = new Vector3(-180f + 180f * index, 0f, 0f);
+		GameObject hidden = Ui.button(item, "HiddenItem" + index, 150, 150, 3);
+		StartBuilder.set_fields(hidden.AddComponent<OnClickUseCallbackRegistry>(), "m_callback_name", "reveal_item", "m_callback_parameter", index);
+		GameObject revealed = StartBuilder.child(item, "RevealedItem" + index);
+		shown_while(item, item_value + ".RewardDisplayed", 0, revealed, hidden);
+		for (int reward = 0; reward < names.Length; reward++)
+		{
+			UILabel label = Ui.label(revealed, "Item" + index + "Reward", "", 4);
+			StartBuilder.set_fields(label.gameObject.AddComponent<ValueTextFieldNumberBinding>(), "m_named_value", "SeasonalContentRewardHunt.Reward" + reward + ".Amount",
+				"m_prefix", names[reward] + ": ", "m_enable_count_up", false, "m_enable_count_down", false);
+			shown_while(item, item_value + ".RewardIndex", reward, label.gameObject, null);
+		}
+	}
+
+	// the object is active (the other not) while the named value is true, or equal to the reference
+	private static void shown_while(GameObject binding_object, string named_value, float reference, GameObject shown, GameObject hidden)
+	{
+		StartBuilder.set_fields(binding_object.AddComponent<ValueEnableBinding>(), "m_named_value", named_value, "m_reference_value", reference,
+			"m_behaviors_to_enable", new Behaviour[0], "m_game_objects_to_show", new GameObject[0], "m_game_objects_to_activate", new[] { shown },
+			"m_game_objects_to_deactivate", hidden != null ? new[] { hidden } : new GameObject[0]);
 	}
 }

@@ -119,7 +119,13 @@ public static class SpinWheels
 			GameObject content = StartBuilder.child(prizes, season[0].ToString(), typeof(SeasonalContentRewardHunt));
 			foreach (System.Type reward in (System.Type[])season[2])
 			{
-				((RewardBase)content.AddComponent(reward)).AmountPerLevel = new int[] { 1 };
+				RewardBase given = (RewardBase)content.AddComponent(reward);
+				given.AmountPerLevel = new int[] { 1 };
+				if (given is RewardDozerDollar)
+				{
+					// earned as from a collected item, as the coins (the default, Debug, is given in debug builds only)
+					((RewardDozerDollar)given).DozerDollarEarnType = DozerDollarEarnType.SpecialCoin;
+				}
 			}
 			string prize_path = "SeasonalPrizes/" + season[0];
 			StartBuilder.register(prize_path, seasonal_prize((SeasonalContentThemeType)season[0]));

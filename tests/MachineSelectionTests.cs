@@ -45,7 +45,7 @@ public class MachineSelectionTests
 	}
 
 	[Fact]
-	public void without_the_hud_menu_the_level_up_that_unlocks_the_chip_dozer_opens_its_dialog()
+	public void without_the_hud_menu_the_level_ups_to_the_chip_dozer_open_their_dialogs()
 	{
 		// the A/B buckets of this player: the layout without the HUD menu, the Chip Dozer enabled; the dozers-added
 		// dialog of level 8 already seen
@@ -58,6 +58,15 @@ public class MachineSelectionTests
 		Assert.Contains("label Text: You unlocked the Chip Dozer!\n", shows[1]);
 		Assert.Contains("screen: MachineSelect\n", shows[2]);
 		Assert.Contains("i\tMachineUnlock.Casino.DialogShown\t1", Saves.saved_text(data));
+		Directory.Delete(data, true);
+
+		// the level-up to 8 opens the dozers-added dialog (of the dialog manager's CloseDialog), which its OK closes
+		data = Saves.player_with_a_prize_on_the_board("i:Player.Level:7", "i:current_xp:499", "i:Player.PrevLevelXp:400",
+			"i:Player.NextLevelXp:500", "i:AB.CasinoEnabled:1", "i:RateUsSystem::Rated:1");
+		Saves.set_ab_overrides(data, "\"HUD_MENU_ENABLED\": false");
+		shows = Regex.Split(HostRun.run(data, Steps.TO_THE_BOARD + "enter Collector BearBlue(Clone)\nwait 1\nshow\ntap OK\nwait 1\nshow\nquit\n"), "> show\n");
+		Assert.Contains("dialogs: NewMachinesAddedDialog(Clone)\n", shows[1]);
+		Assert.Contains("dialogs: \n", shows[2]);
 		Directory.Delete(data, true);
 	}
 

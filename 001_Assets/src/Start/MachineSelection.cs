@@ -15,7 +15,7 @@ public static class MachineSelection
 		new object[] { "Casino", 25, "OnCasinoButtonClicked" },
 	};
 
-	// unlock dialog, its text, its button (label, callback of the default registry)
+	// unlock dialog, its text, its button (label, callback: of the default registry, but the dialog manager's CloseDialog)
 	private static readonly string[][] DIALOGS =
 	{
 		new[] { "NewMachinesAddedDialog", "New dozers are coming! Keep leveling up to unlock the Chip Dozer.", "OK", "CloseDialog" },
@@ -34,7 +34,7 @@ public static class MachineSelection
 		{
 			GameObject dialog = Dialogs.dialog(row[0]);
 			Dialogs.text(dialog, "Text", row[1], 100f);
-			Dialogs.button(dialog, row[2], row[3], -250f, true);
+			Dialogs.button(dialog, row[2], row[3], -250f, row[3] != "CloseDialog");
 			StartBuilder.register(Legacy.ResourceManager.resource_id_to_path(resource_id(row[0])), dialog);
 		}
 		// the pick-a-dozer dialog, opened under the screen: its button calls MachineSelectionUI's PickADozerClose

@@ -79,13 +79,19 @@ public class CoinLoopTests
 	[Fact]
 	public void coins_collected_together_show_the_multi_coin_popups_and_feed_the_coin_bonus_that_turns_coins_special()
 	{
-		string data = HostRun.new_data_folder();
+		// a new player without the first-time tutorial, who gets the older tutorial prompts instead
+		string data = Saves.new_player_with_ab_overrides("\"FTUE_TUTORIAL_ENABLED\": false");
 		string output = HostRun.run(data, "wait 3\nenter Collector CoinGold(Clone)\nshow\n" + Steps.repeat("enter Collector CoinGold(Clone)\n", 3) + "show\n"
-			+ "wait 1.5\nshow\nquit\n");
+			+ "wait 1.5\nwait 1\ntap CoinAttackPrompt\nwait 1.5\nshow\nquit\n");
 		List<string> shows = HostRun.show_blocks(output);
 		Assert.Contains("label PopupText: Single Coin!", shows[0]);
 		Assert.Contains("label PopupText: Coin Attack!", shows[1]);
 		Assert.Contains("CoinGold x41, CoinRed x1, CoinSilver x1\n", shows[1]);
+		// the coin attack popup, animated in, opens the coin attack prompt, the game paused until it is tapped
+		MatchCollection times = Regex.Matches(output, @"> wait \S+: \d+ frames, game time ([\d.]+)");
+		Assert.Equal(times[1].Groups[1].Value, times[2].Groups[1].Value);
+		Assert.Contains("> tap CoinAttackPrompt at", output);
+		Assert.NotEqual(times[2].Groups[1].Value, times[3].Groups[1].Value);
 		// four coins at once: a coin of the board turned silver
 		Assert.Contains("CoinGold x40, CoinRed x1, CoinSilver x2\n", shows[2]);
 		Directory.Delete(data, true);

@@ -12,6 +12,7 @@ public static class CoinLoop
 {
 	private const string MULTI_COIN_POPUP_STYLE = "OriginalMachine";
 	private const float POPUP_DISPLAY_SECONDS = 2f;
+	private const float POPUP_ANIMATION_SECONDS = 0.5f;
 	private const string DOZER_DOLLAR_POPUP = "DozerDollarEarned";
 	private const string DOZER_DOLLAR_POPUP_STYLE = "Generic";
 	private const float GIFT_COIN_SCALE = 1.5f;
@@ -93,7 +94,14 @@ public static class CoinLoop
 		popup.layer = Ui.LAYER;
 		StartBuilder.set_fields(popup.AddComponent<Popup>(), "m_popup_id", popup_id, "m_popup_display_time", POPUP_DISPLAY_SECONDS);
 		Ui.label(popup, "PopupText", text, 1);
+		animate_popup(popup);
 		return popup;
+	}
+
+	// a popup's show animation (a blank clip), at whose end Popup tells PopupManager that the popup has animated in
+	public static void animate_popup(GameObject popup)
+	{
+		popup.AddComponent<Animation>().clip = AnimationClip.create_blank("PopupShow", POPUP_ANIMATION_SECONDS);
 	}
 
 	// free coins (the offer wall), the coin shop or close; coins added close it too

@@ -77,6 +77,7 @@ public static class Levels
 		popup.layer = Ui.LAYER;
 		StartBuilder.set_fields(popup.AddComponent<Popup>(), "m_popup_id", id, "m_popup_display_time", POPUP_SECONDS);
 		Ui.label(popup, "PopupText", text, 10).width = POPUP_WIDTH;
+		CoinLoop.animate_popup(popup);
 		if (with_level)
 		{
 			number_label(popup, "PopupLevelLabel", "Progression.CurrentLevel", "Level {0}").transform.localPosition = new Vector3(0f, -60f, 0f);

@@ -49,6 +49,7 @@ public static class Prizes
 		popup.layer = Ui.LAYER;
 		StartBuilder.set_fields(popup.AddComponent<Popup>(), "m_popup_id", "PrizeLineTierGained", "m_popup_display_time", POPUP_SECONDS);
 		Ui.label(popup, "PopupText", "Prize line tier unlocked!", 10).width = Dialogs.DIALOG_WIDTH;
+		CoinLoop.animate_popup(popup);
 		StartBuilder.register(TIER_GAINED_POPUP, popup);
 	}
 

@@ -76,6 +76,7 @@ public static class Puzzles
 			prefab.layer = Ui.LAYER;
 			StartBuilder.set_fields(prefab.AddComponent<Popup>(), "m_popup_id", popup[0], "m_popup_display_time", POPUP_SECONDS);
 			Ui.label(prefab, "PopupText", popup[1], 10).width = Dialogs.DIALOG_WIDTH;
+			CoinLoop.animate_popup(prefab);
 			StartBuilder.register("Popups/Generic/" + popup[0], prefab);
 		}
 		foreach (string machine in Machines.identifiers())

@@ -19,24 +19,30 @@ public class GiftsTests
 	[Fact]
 	public void the_daily_gift_is_a_video_then_the_reward_claimed_once_a_period()
 	{
+		// the layout without the HUD menu, where the daily gift's tutorial points the player at the gift
 		string data = Saves.player_with_a_prize_on_the_board(LEVEL_5);
-		Saves.set_ab_overrides(data, "\"DailyGift.Weights.DozerDollars\": 0, \"DailyGift.Weights.SilverBurst\": 0, \"DailyGift.Weights.GiftCoins\": 0, \"DailyGift.Amounts.Coins\": 25");
-		string output = HostRun.run(data, Steps.TO_THE_BOARD + "wait 1\ntap DailyGiftButton\nwait 1\nshow\ntap WatchVideo\nwait 3\nshow\n" +
+		Saves.set_ab_overrides(data, "\"HUD_MENU_ENABLED\": false, \"DailyGift.Weights.DozerDollars\": 0, \"DailyGift.Weights.SilverBurst\": 0, " +
+			"\"DailyGift.Weights.GiftCoins\": 0, \"DailyGift.Amounts.Coins\": 25");
+		string output = HostRun.run(data, Steps.TO_THE_BOARD + "wait 1\nshow\ntap DailyGiftButton\nwait 1\nshow\ntap WatchVideo\nwait 3\nshow\n" +
 			"tap ClaimButton\nwait 1\nshow\ntap DailyGiftButton\nwait 1\nshow\nquit\n");
 		string[] shows = Regex.Split(output, "> show\n");
-		Assert.Contains("dialogs: DailyGiftDialog\n", shows[1]);
-		Assert.Contains("label Text: Watch a video to get your daily gift!\n", shows[1]);
+		Assert.Contains("label Text: A free daily gift! Tap the gift to open it.\n", shows[1]);
+		Assert.DoesNotContain("A free daily gift!", shows[2]);
+		Assert.Contains("dialogs: DailyGiftDialog\n", shows[2]);
+		Assert.Contains("label Text: Watch a video to get your daily gift!\n", shows[2]);
 		// the video was watched: the reward dialog shows the gift won
-		Assert.Contains("[AdColony] showing incentivized AdColony_DailyGift", shows[1]);
-		Assert.Contains("dialogs: DailyGiftRewardDialog\n", shows[2]);
-		Assert.Contains("label RewardCoins: Coins!\n", shows[2]);
-		Assert.DoesNotContain("label RewardDozerDollars", shows[2]);
+		Assert.Contains("[AdColony] showing incentivized AdColony_DailyGift", shows[2]);
+		Assert.Contains("dialogs: DailyGiftRewardDialog\n", shows[3]);
+		Assert.Contains("label RewardCoins: Coins!\n", shows[3]);
+		Assert.DoesNotContain("label RewardDozerDollars", shows[3]);
 		// claimed; the button gives no second gift in the period, in this session or the next
-		Assert.Equal(HostRun.number_after(shows[2], "\ncoins: ") + 25, HostRun.number_after(shows[3], "\ncoins: "));
-		Assert.Contains("dialogs: \n", shows[4]);
+		Assert.Equal(HostRun.number_after(shows[3], "\ncoins: ") + 25, HostRun.number_after(shows[4], "\ncoins: "));
+		Assert.Contains("dialogs: \n", shows[5]);
 		Assert.Contains("i\tDailyGiftSystem::RewardsCollectedCount\t1", Saves.saved_text(data));
-		string next = HostRun.run(data, Steps.TO_THE_BOARD + "wait 1\ntap DailyGiftButton\nwait 1\nshow\nquit\n");
-		Assert.Contains("dialogs: \n", Regex.Split(next, "> show\n")[1]);
+		// the tutorial was shown once, and saved
+		string next = HostRun.run(data, Steps.TO_THE_BOARD + "wait 1\nshow\ntap DailyGiftButton\nwait 1\nshow\nquit\n");
+		Assert.DoesNotContain("A free daily gift!", next);
+		Assert.Contains("dialogs: \n", Regex.Split(next, "> show\n")[2]);
 		Assert.DoesNotContain("Exception:", output.Replace("SocketException", ""));
 		Directory.Delete(data, true);
 	}

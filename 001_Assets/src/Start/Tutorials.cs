@@ -4,7 +4,8 @@
 // it is tapped; the first screen closes when a coin is dropped; the prize screen's: its button opens the Prize screen,
 // the next section shows over it and goes back to the board); FTUESpawnManager's scripted drops; the tutorial prompts
 // of TutorialPromptManager (the "you have coins" prompt that the back button also answers, the paused-game prompts,
-// the coin limit and shake prompts), with the "FTUE/PromptYouHaveCoins" prefab.
+// the coin limit and shake prompts, the daily gift's tutorial), with the "FTUE/PromptYouHaveCoins" and
+// "FTUE/DailyGiftTutorial" prefabs.
 using UnityEngine;
 
 public static class Tutorials
@@ -41,6 +42,7 @@ public static class Tutorials
 	};
 
 	private static readonly Legacy.ResourceManager.ResourceId YOU_HAVE_COINS = Legacy.ResourceManager.ResourceId.PromptYouHaveCoins;
+	private const string DAILY_GIFT_TUTORIAL = "FTUE/DailyGiftTutorial";
 
 	// FTUESpawnManager's scripted drops per machine: machine, highest player level, the special coins in order, the prize
 	// line and its prizes in order (the first machine's complete the prize line whose first prize is laid out at the start)
@@ -57,6 +59,9 @@ public static class Tutorials
 		Dialogs.text(you_have_coins, "Text", "You have coins! Tap the board to drop them.", 100f);
 		Dialogs.button(you_have_coins, "OK", "ButtonClicked", -250f, false);
 		StartBuilder.register(Legacy.ResourceManager.resource_id_to_path(YOU_HAVE_COINS), you_have_coins);
+		GameObject daily_gift = StartBuilder.template("DailyGiftTutorial");
+		Dialogs.text(daily_gift, "Text", "A free daily gift! Tap the gift to open it.", 0f);
+		StartBuilder.register(DAILY_GIFT_TUTORIAL, daily_gift);
 
 		for (int i = 0; i < FTUE_SECTIONS.Length; i++)
 		{
@@ -79,12 +84,17 @@ public static class Tutorials
 		ResourceLoader you_have_coins = StartBuilder.child<ResourceLoader>(coin_count, YOU_HAVE_COINS + "Loader");
 		StartBuilder.set_field(you_have_coins, "m_resource_id", YOU_HAVE_COINS);
 		StartBuilder.set_field(coin_count.GetComponent<CoinCountPromptBinding>(), "m_you_have_coins_resource_selector", selector(coin_count, you_have_coins));
+		// the daily gift's tutorial: its text, until the gift is tapped (not itself tappable: it covers no button)
+		GameObject daily_gift = StartBuilder.child(prompts, "DailyGiftTutorial", typeof(GamePausedPromptBinding));
+		daily_gift.SetActive(false);
+		ResourceLoader daily_gift_text = StartBuilder.child<ResourceLoader>(daily_gift, "DailyGiftTutorialLoader");
+		StartBuilder.set_field(daily_gift_text, "m_or_resource_path", DAILY_GIFT_TUTORIAL);
 		StartBuilder.set_fields(prompts.AddComponent<TutorialPromptManager>(), "m_coin_count_prompt_new", coin_count.GetComponent<CoinCountPromptBinding>(),
 			"m_shake_parent", StartBuilder.child<ShakePromptParent>(prompts, "ShakePrompt"),
 			"m_coin_attack_prompt_new", inactive_prompt<GamePausedPromptBinding>(prompts, "CoinAttackPrompt"),
 			"m_try_tapping_prompt_new", inactive_prompt<GamePausedPromptBinding>(prompts, "TryTappingPrompt"),
 			"m_why_coin_limit_prompt_new", inactive_prompt<WhyCoinLimitPromptBinding>(prompts, "WhyCoinLimitPrompt"),
-			"m_daily_gift_tutorial", StartBuilder.child<LeanplumResourceSelector>(prompts, "DailyGiftTutorial"));
+			"m_daily_gift_tutorial", selector(daily_gift, daily_gift_text));
 		StartBuilder.set_field(managers.transform.Find("HardwareButtonInputManager").GetComponent<HardwareButtonInputManager>(),
 			"m_coin_count_popup", coin_count.GetComponent<CoinCountPromptBinding>());
 

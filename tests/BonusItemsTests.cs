@@ -104,15 +104,20 @@ public class BonusItemsTests
 	[Fact]
 	public void the_cross_promotion_offer_turned_on_slides_in_and_its_tap_opens_the_apps_store_page_then_waits_its_cooldown()
 	{
-		// the Haunted app's offer, turned on (A/B override) and put first
-		string data = Saves.returning_player();
+		// the Haunted app's offer, turned on (A/B override) and put before the item offers; a player low on coins, who gets
+		// the free coins offer (the offer wall) first. An offer that is no item waits for no purchase: the next ones follow
+		string data = Saves.returning_player("i:total_coins:5");
 		Saves.set_ab_overrides(data, "\"Toast.CoinDozerHaunted.Enabled\": true, \"Toast.CoinDozerHaunted.PriorityValue\": 100");
-		string output = HostRun.run(data, Steps.TO_THE_BOARD + "wait 5\nshow\ntap CoinDozerHauntedOffer\nwait 0.5\nshow\nquit\n");
+		string output = HostRun.run(data, Steps.TO_THE_BOARD + "wait 5\nshow\ntap FreeCoinsOffer\nwait 6\nshow\n" +
+			"tap CoinDozerHauntedOffer\nwait 0.5\nshow\nwait 5.5\nshow\nquit\n");
 		List<string> shows = HostRun.show_blocks(output);
-		Assert.Contains("label CoinDozerHauntedOfferText: Play Coin Dozer: Haunted! Free in the store!\n", shows[0]);
+		Assert.Contains("label FreeCoinsOfferText: Low on coins? Get free coins!\n", shows[0]);
+		Assert.Contains("label CoinDozerHauntedOfferText: Play Coin Dozer: Haunted! Free in the store!\n", shows[1]);
 		Assert.Contains("OpenURL: market://details?id=com.dalratec.coindozer.haunted\n> tap CoinDozerHauntedOffer", output);
-		Assert.DoesNotContain("CoinDozerHauntedOffer", shows[1]);
+		Assert.DoesNotContain("CoinDozerHauntedOffer", shows[2]);
+		Assert.Contains("label GiantCoinOfferText: ", shows[3]);
 		// shown within the hour (the A/B cooldown): the next offer instead
+		Saves.set_saved_values(data, "i:total_coins:50");
 		output = HostRun.run(data, Steps.TO_THE_BOARD + "wait 5\nshow\nquit\n");
 		Assert.DoesNotContain("CoinDozerHauntedOffer", output);
 		Assert.Contains("label GiantCoinOfferText: ", output);

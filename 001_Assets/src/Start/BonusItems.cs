@@ -158,7 +158,7 @@ public static class BonusItems
 	}
 
 	// a machine's premium items (children of the machine, after any it has) and its offers (a BonusTest per offer under
-	// the machine's BonusTestTimer, the one it has or a new one)
+	// the machine's BonusTestTimer, the one it has or a new one; only an item's offer waits for its purchase)
 	public static void build_machine(GameObject machine_root)
 	{
 		Machine machine = machine_root.GetComponent<Machine>();
@@ -190,7 +190,7 @@ public static class BonusItems
 			}
 			BonusTest test = StartBuilder.child(timer, offer[0] + "Test", (System.Type)offer[1]).GetComponent<BonusTest>();
 			StartBuilder.set_fields(test, "m_identifier", offer[0], "m_default_weight", offer[3],
-				"m_premiumItem", premium.Length > 0 ? premium_items[premium] : null);
+				"m_premiumItem", premium.Length > 0 ? premium_items[premium] : null, "m_waitForPurchased", premium.Length > 0);
 			if ((bool)offer[4])
 			{
 				StartBuilder.set_field(test, "m_item_colliders", new ItemCollisionTracker[] { edge.GetComponent<ItemCollisionTracker>() });
@@ -200,7 +200,7 @@ public static class BonusItems
 		{
 			string package = URLData.Instance.get_package_by_app_type((AppType)promo[1]);
 			StartBuilder.set_fields(StartBuilder.child(timer, promo[0] + "Test", typeof(BonusTestCrossPromo)).GetComponent<BonusTestCrossPromo>(),
-				"m_identifier", promo[0], "m_variable_identifier", promo[0], "m_save_identifier", promo[0],
+				"m_identifier", promo[0], "m_variable_identifier", promo[0], "m_save_identifier", promo[0], "m_waitForPurchased", false,
 				"m_bundle_identifier_google", package, "m_bundle_identifier_amazon", package);
 		}
 	}

@@ -25,6 +25,7 @@ public class BonusItemsTests
 			string[] parts = item.Split(':');
 			Assert.Contains("label " + parts[0] + "Cost: " + parts[1] + " Dozer Dollars\n", shows[0]);
 		}
+		Assert.DoesNotContain("ChanceChip", shows[0]);
 		// an item's button opens its confirmation; nothing is spent yet
 		Assert.Contains("dialogs: BonusItemsDialog, BonusItemConfirmationDialog\n", shows[1]);
 		Assert.Contains("label HeaderText: Make it rain coins!\n", shows[1]);
@@ -50,6 +51,14 @@ public class BonusItemsTests
 		Assert.Contains("i\tRedBrick.CoinWall0.CoinWallState\t2", prefs);
 		Assert.Contains("i\tRedBrick.CoinWall1.CoinWallState\t2", prefs);
 		Assert.DoesNotContain("Exception:", output.Replace("SocketException", ""));
+		Directory.Delete(data, true);
+
+		// the Casino's own item, the chance chip: bought, it opens the gamblers box (its reel of rewards)
+		data = Saves.returning_player(Saves.with(Saves.CASINO_PLAYER, "i:total_dozer_dollars:40"));
+		shows = HostRun.show_blocks(HostRun.run(data, Steps.TO_THE_BOARD + "tap BonusItemsButton\nwait 0.5\nshow\n" + buy("ChanceChip") + "wait 1\nshow\nquit\n"));
+		Assert.Contains("label ChanceChipCost: 3 Dozer Dollars\n", shows[0]);
+		Assert.Contains("dozer dollars: 37\n", shows[1]);
+		Assert.Contains("label Amount: 10\n", shows[1]);
 		Directory.Delete(data, true);
 	}
 

@@ -26,7 +26,8 @@ public static class BonusItems
 	private const float TOAST_HIDDEN_X = 600f;
 	private static readonly Vector3 TOAST_POSITION = new Vector3(0f, 490f, 0f);
 
-	// identifier, premium item class, its name, the confirmation's header
+	// identifier, premium item class, its name, the confirmation's header[, the one machine type that has it (the chance
+	// chips feed the Casino's gamblers box): the other machine's dialog removes its button (RemoveMeBehavior)]
 	private static readonly object[][] ITEMS =
 	{
 		new object[] { "CoinShower", typeof(CoinShowerPremiumItem), "Coin Shower", "Make it rain coins!" },
@@ -36,13 +37,14 @@ public static class BonusItems
 		new object[] { "SpeedCoin", typeof(SpeedCoinPremiumItem), "Speed Coin", "Speed up the plow!" },
 		new object[] { "PrizeBox", typeof(PrizeBoxPremiumItem), "Prize Box", "Drop a box of prizes!" },
 		new object[] { "GhostCoinBox", typeof(GhostCoinBoxPremiumItem), "Ghost Coin Box", "Drop a box of ghost coins!" },
-		new object[] { "ChanceChip", typeof(ChanceChipPremiumItem), "Chance Chip", "Get a chance chip!" },
+		new object[] { "ChanceChip", typeof(ChanceChipPremiumItem), "Chance Chip", "Get a chance chip!", MachineType.Second },
 		new object[] { "SlotSpin", typeof(SlotSpinPremiumItem), "Slot Spin", "Get a slot spin!" },
 		new object[] { "MoonCoin", typeof(MoonCoinPremiumItem), "Moon Coin", "Get a moon coin!" },
 	};
 
-	// the items of each app's machines (the standard app's two machines share the one dialog, so the same items)
-	private static readonly string[] STANDARD_ITEMS = { "CoinShower", "CoinWalls", "GiantCoin", "GiftCoins", "SpeedCoin", "PrizeBox" };
+	// the items of each app's machines (the standard app's two machines share the one dialog, so the same items, but the
+	// Casino's own chance chip)
+	private static readonly string[] STANDARD_ITEMS = { "CoinShower", "CoinWalls", "GiantCoin", "GiftCoins", "SpeedCoin", "PrizeBox", "ChanceChip" };
 	private static readonly string[] HAUNTED_ITEMS = { "CoinShower", "CoinWalls", "GiantCoin", "GiftCoins", "PrizeBox", "GhostCoinBox", "MoonCoin" };
 	private static readonly string[] JACKPOT_ITEMS = { "CoinShower", "CoinWalls", "GiantCoin", "GiftCoins", "PrizeBox" };
 	private static readonly string[] PIRATES_ITEMS = { "CoinShower", "CoinWalls", "GiantCoin", "GiftCoins", "PrizeBox", "SlotSpin" };
@@ -167,6 +169,10 @@ public static class BonusItems
 		List<PremiumItem> available = new List<PremiumItem>((PremiumItem[])StartBuilder.get_field(machine, "m_available_premium_powers") ?? new PremiumItem[0]);
 		foreach (string item in items_of_app())
 		{
+			if (item_row(item).Length > 4 && (MachineType)item_row(item)[4] != machine.MachineType)
+			{
+				continue;
+			}
 			PremiumItem premium_item = StartBuilder.child(items, item + "Item", (System.Type)item_row(item)[1]).GetComponent<PremiumItem>();
 			StartBuilder.set_fields(premium_item, "m_identifier", item, "m_confirmation_dialog_resource_id", resource_id(CONFIRMATION_DIALOG));
 			premium_items[item] = premium_item;
@@ -306,6 +312,11 @@ public static class BonusItems
 			button.transform.Find("Label").GetComponent<UILabel>().text = (string)item_row(items[i])[2];
 			cost_label(button, items[i] + "Cost", items[i], -30f);
 			item_button(button.AddComponent<BonusItemButton>(), items[i], items[i], DIALOG_SOURCE, true);
+			if (item_row(items[i]).Length > 4)
+			{
+				StartBuilder.set_fields(button.AddComponent<RemoveMeBehavior>(), "m_machine_type_first", (MachineType)item_row(items[i])[4] != MachineType.First,
+					"m_machine_type_second", (MachineType)item_row(items[i])[4] != MachineType.Second);
+			}
 		}
 		Dialogs.button(dialog, "CloseButton", "CloseDialog", -350f, false);
 		return dialog;

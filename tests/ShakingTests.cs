@@ -15,7 +15,8 @@ public class ShakingTests
 	[Fact]
 	public void guttered_items_give_shake_points_a_shake_spends_them_and_a_giant_coin_landing_starts_an_earthquake_that_adds_coins()
 	{
-		string data = Saves.returning_player("i:shake_points:320", "i:ExtraCoinsAfterGiantBonus.level:2");
+		// the Car prize line at tier 2: its bonus, two coins after a giant coin's earthquake
+		string data = Saves.returning_player("i:shake_points:320", "i:collectable.Car.0:2", "i:collectable.Car.1:2", "i:collectable.Car.2:2", "i:collectable.Car.3:2");
 		string output = HostRun.run(data, Steps.TO_THE_BOARD + "show\nenter Gutter CoinRed(Clone)\nenter Gutter CoinBlue(Clone)\n"
 			+ "enter Gutter CoinSilver(Clone)\nshow\nshake\nwait 1\nshow\nwait 5\nshow\ntap ShakePromptStep\nwait 0.5\nshow\n"
 			+ "tap BonusItemsButton\nwait 0.5\ntap GiantCoinButton\nwait 0.5\ntap GiantCoinConfirmationButton\nwait 0.5\ntap CloseButton\nwait 1.5\nshow\n"

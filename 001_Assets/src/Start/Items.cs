@@ -103,6 +103,7 @@ public static class Items
 	{
 		new[] { "RedBrick", "Bear", "Pink", "Blue", "Green", "Yellow", "ChanceToChangeBasicToSilverOnLanding", "Landing coins may turn silver." },
 		new[] { "RedBrick", "Watch", "Gold", "Silver", "Black", "White", "SpecialDropFrequencyModifier", "Special coins drop more often." },
+		new[] { "RedBrick", "Car", "Red", "Blue", "Green", "Yellow", "ExtraCoinsAfterGiantBonus", "A giant coin's earthquake adds coins." },
 		new[] { "Casino", "FancyBear", "Pink", "Blue", "Green", "Yellow", "SlotsWinRate", "The slots win more often." },
 		new[] { "Haunted", "Pumpkin", "Orange", "Green", "White", "Black", "FullMoonRareChance", "More rare prizes in the full moon." },
 		new[] { "Jackpot", "Bear", "Pink", "Blue", "Green", "Yellow", "JackpotLetterSpawnRates", "JACKPOT letters drop more often." },

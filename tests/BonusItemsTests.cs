@@ -25,6 +25,7 @@ public class BonusItemsTests
 			string[] parts = item.Split(':');
 			Assert.Contains("label " + parts[0] + "Cost: " + parts[1] + " Dozer Dollars\n", shows[0]);
 		}
+		Assert.DoesNotContain("ChanceChip", shows[0]);
 		// an item's button opens its confirmation; nothing is spent yet
 		Assert.Contains("dialogs: BonusItemsDialog, BonusItemConfirmationDialog\n", shows[1]);
 		Assert.Contains("label HeaderText: Make it rain coins!\n", shows[1]);
@@ -50,6 +51,14 @@ public class BonusItemsTests
 		Assert.Contains("i\tRedBrick.CoinWall0.CoinWallState\t2", prefs);
 		Assert.Contains("i\tRedBrick.CoinWall1.CoinWallState\t2", prefs);
 		Assert.DoesNotContain("Exception:", output.Replace("SocketException", ""));
+		Directory.Delete(data, true);
+
+		// the Casino's own item, the chance chip: bought, it opens the gamblers box (its reel of rewards)
+		data = Saves.returning_player(Saves.with(Saves.CASINO_PLAYER, "i:total_dozer_dollars:40"));
+		shows = HostRun.show_blocks(HostRun.run(data, Steps.TO_THE_BOARD + "tap BonusItemsButton\nwait 0.5\nshow\n" + buy("ChanceChip") + "wait 1\nshow\nquit\n"));
+		Assert.Contains("label ChanceChipCost: 3 Dozer Dollars\n", shows[0]);
+		Assert.Contains("dozer dollars: 37\n", shows[1]);
+		Assert.Contains("label Amount: 10\n", shows[1]);
 		Directory.Delete(data, true);
 	}
 
@@ -104,15 +113,20 @@ public class BonusItemsTests
 	[Fact]
 	public void the_cross_promotion_offer_turned_on_slides_in_and_its_tap_opens_the_apps_store_page_then_waits_its_cooldown()
 	{
-		// the Haunted app's offer, turned on (A/B override) and put first
-		string data = Saves.returning_player();
+		// the Haunted app's offer, turned on (A/B override) and put before the item offers; a player low on coins, who gets
+		// the free coins offer (the offer wall) first. An offer that is no item waits for no purchase: the next ones follow
+		string data = Saves.returning_player("i:total_coins:5");
 		Saves.set_ab_overrides(data, "\"Toast.CoinDozerHaunted.Enabled\": true, \"Toast.CoinDozerHaunted.PriorityValue\": 100");
-		string output = HostRun.run(data, Steps.TO_THE_BOARD + "wait 5\nshow\ntap CoinDozerHauntedOffer\nwait 0.5\nshow\nquit\n");
+		string output = HostRun.run(data, Steps.TO_THE_BOARD + "wait 5\nshow\ntap FreeCoinsOffer\nwait 6\nshow\n" +
+			"tap CoinDozerHauntedOffer\nwait 0.5\nshow\nwait 5.5\nshow\nquit\n");
 		List<string> shows = HostRun.show_blocks(output);
-		Assert.Contains("label CoinDozerHauntedOfferText: Play Coin Dozer: Haunted! Free in the store!\n", shows[0]);
+		Assert.Contains("label FreeCoinsOfferText: Low on coins? Get free coins!\n", shows[0]);
+		Assert.Contains("label CoinDozerHauntedOfferText: Play Coin Dozer: Haunted! Free in the store!\n", shows[1]);
 		Assert.Contains("OpenURL: market://details?id=com.dalratec.coindozer.haunted\n> tap CoinDozerHauntedOffer", output);
-		Assert.DoesNotContain("CoinDozerHauntedOffer", shows[1]);
+		Assert.DoesNotContain("CoinDozerHauntedOffer", shows[2]);
+		Assert.Contains("label GiantCoinOfferText: ", shows[3]);
 		// shown within the hour (the A/B cooldown): the next offer instead
+		Saves.set_saved_values(data, "i:total_coins:50");
 		output = HostRun.run(data, Steps.TO_THE_BOARD + "wait 5\nshow\nquit\n");
 		Assert.DoesNotContain("CoinDozerHauntedOffer", output);
 		Assert.Contains("label GiantCoinOfferText: ", output);
@@ -125,11 +139,11 @@ public class BonusItemsTests
 		return "tap " + item + "Button\nwait 0.5\ntap " + item + "ConfirmationButton\nwait 0.5\n";
 	}
 
-	// the number of prizes (of the machine's prize lines, Bear and Watch) in a show's board list
+	// the number of prizes (of the machine's prize lines, Bear, Watch and Car) in a show's board list
 	private static int prizes_on_the_board(string show)
 	{
 		int prizes = 0;
-		foreach (Match match in Regex.Matches(Regex.Match(show, "board: (.*)\n").Groups[1].Value, @"(Bear|Watch)\w+ x(\d+)"))
+		foreach (Match match in Regex.Matches(Regex.Match(show, "board: (.*)\n").Groups[1].Value, @"(Bear|Watch|Car)\w+ x(\d+)"))
 		{
 			prizes += int.Parse(match.Groups[2].Value);
 		}

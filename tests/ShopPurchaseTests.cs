@@ -126,6 +126,18 @@ public class ShopPurchaseTests : IClassFixture<ShopPurchaseTests.Game>
 		m_game.run_until_logged("af_purchase revenue=0.99", 1);
 		Assert.Equal(dollars + 10, DozerDollarManager.Instance.PlayerDozerDollars);
 		Assert.Equal(coins + 200, CoinManager.Instance.PlayerCoins);
+
+		// - coins in the coin sale (its start a day past, as a later day's save has it; the player back in the game):
+		//   the tier's sale offer, its 72
+		PlayerPrefs.SetString("IAP::PrimaryCoinSale::StartDate", DateTime.UtcNow.AddDays(-1).ToBinary().ToString());
+		Engine.pause(true);
+		Engine.pause(false);
+		m_game.tap("OpenCoinShop");
+		Engine.run_seconds(0.5f);
+		GoogleIAB.test_answer_next_purchase_paid();
+		m_game.tap("PrimaryCurrencyTier1");
+		m_game.run_until_logged("af_purchase revenue=0.99", 2);
+		Assert.Equal(coins + 200 + 72, CoinManager.Instance.PlayerCoins);
 		Assert.DoesNotContain("Exception:", m_game.Log.ToString());
 
 		// back on the board the banner no longer shows: the ads are removed

@@ -14,10 +14,12 @@ public class ShopTests
 		string output = HostRun.run(data, "wait 3\ntap CoinShopButton\nwait 1\nshow\ntap OpenDozerDollarShop\nwait 1\nshow\nquit\n");
 		string[] shows = output.Split("> show");
 		Assert.Contains("dialogs: ShopDialog", shows[1]);
-		Assert.Matches(new Regex("label Label: 60 Coins\nlabel Label: 200 Coins\nlabel Label: 450 Coins\nlabel Label: 1000 Coins\n"), shows[1]);
+		Assert.Matches(new Regex("label Label: 60 Coins\nlabel Price: \\$0.99\nlabel Label: 200 Coins\nlabel Price: \\$2.99\n" +
+			"label Label: 450 Coins\nlabel Price: \\$4.99\nlabel Label: 1000 Coins\nlabel Price: \\$9.99\n"), shows[1]);
 		Assert.DoesNotContain("Sale:", shows[1]);
 		Assert.DoesNotContain("SpecialOffer", shows[1]);
-		Assert.Matches(new Regex("label Label: 10 Dozer Dollars\nlabel Label: 35 Dozer Dollars\nlabel Label: 80 Dozer Dollars\n"), shows[2]);
+		Assert.Matches(new Regex("label Label: 10 Dozer Dollars\nlabel Price: \\$0.99\nlabel Label: 35 Dozer Dollars\nlabel Price: \\$2.99\n" +
+			"label Label: 80 Dozer Dollars\nlabel Price: \\$4.99\n"), shows[2]);
 		Assert.DoesNotContain("label Label: 60 Coins", shows[2]);
 		Directory.Delete(data, true);
 	}
@@ -36,6 +38,7 @@ public class ShopTests
 		Assert.Contains("dialogs: OfferPackDialog", shows[1]);
 		Assert.Contains("label Coins: 500 Coins", shows[1]);
 		Assert.Contains("label DozerDollars: 20 Dozer Dollars", shows[1]);
+		Assert.Contains("label Label: $1.99", shows[1]);
 		Assert.Contains("label StatusText: Purchase Cancelled", shows[2]);
 		Assert.Contains("coins: 30\ndozer dollars: 10", shows[2]);
 		Directory.Delete(data, true);
@@ -53,7 +56,7 @@ public class ShopTests
 		string output = HostRun.run(data, "wait 3\ntap ContinueButton\nwait 1\nshow\ntap SpecialOffer\nwait 1\nshow\nquit\n");
 		string[] shows = output.Split("> show");
 		Assert.Contains("dialogs: ShopDialog\n", shows[1]);
-		Assert.Contains("label Label: 60 Coins\nlabel SaleValue: Sale: 72 Coins", shows[1]);
+		Assert.Contains("label Label: 60 Coins\nlabel Price: $0.99\nlabel SaleValue: Sale: 72 Coins", shows[1]);
 		Assert.Contains("dialogs: ShopDialog, OfferPackDialog", shows[2]);
 		Assert.Contains("label Coins: 300 Coins", shows[2]);
 		Directory.Delete(data, true);

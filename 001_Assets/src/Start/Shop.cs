@@ -1,10 +1,11 @@
 // The shop's parts: the IAPManager prefab loaded from Resources (its IAPOffer components are the store's products,
 // each with its IAPOfferAction asset: coins or dozer dollars for the shop's tiers, the remove-ads entitlement, the
-// offer packs; its IAPNewSaleValues is the coin sale) and the store's listed price of each SKU; under ShopManager the
-// shop's products (ShopProduct* naming their A/B variables and named values); under OfferPackManager the offer packs
-// (the starter pack, the timed weekend and value packs, the default sale pack that the shop shows) and their dialog;
-// the themed sales' ShopSaleManager with its month themes; in the UI the shop dialog (DialogShop with its coin and
-// dozer dollar pages, ShopUI's buttons, the themed sale's theme while one is on) that Menus opens through its shop
+// offer packs; its IAPNewSaleValues is the coin sale, enabling the coin tiers' sale offers in place of theirs) and the
+// store's listed price of each SKU; under ShopManager the shop's products (ShopProduct* naming their A/B variables and
+// named values); under OfferPackManager the offer packs (the starter pack, the timed weekend and value packs, the
+// default sale pack that the shop shows) and their dialog (its price on the buy button); the themed sales'
+// ShopSaleManager with its month themes; in the UI the shop dialog (DialogShop with its coin and dozer dollar pages,
+// ShopUI's buttons with their prices, the themed sale's theme while one is on) that Menus opens through its shop
 // screen loader, and the status message line that tells the player how a purchase went.
 using System;
 using System.Collections.Generic;
@@ -43,12 +44,22 @@ public static class Shop
 	public static void register()
 	{
 		GameObject iap = StartBuilder.template(IAPManager.IAP_ASSET_NAME, typeof(IAPManager), typeof(IAPNewSaleValues));
+		List<string> regular_offers = new List<string>();
+		List<string> sale_offers = new List<string>();
 		foreach (object[] tier in TIERS)
 		{
 			string prefix = (string)tier[1];
 			Type action = prefix.StartsWith("Shop.PrimaryCurrency") ? typeof(IAPOfferActionPrimaryCurrency) : typeof(IAPOfferActionPremiumCurrency);
 			offer(iap, ABVariables.get_string(prefix + ".OfferName"), (string)tier[2], (string)tier[3], action, ABVariables.get_int(prefix + ".Value"));
+			// a coin tier's sale offer (its own SKU at the tier's price): the coin sale enables it in place of the tier's
+			if (action == typeof(IAPOfferActionPrimaryCurrency))
+			{
+				regular_offers.Add(ABVariables.get_string(prefix + ".OfferName"));
+				sale_offers.Add(ABVariables.get_string(prefix + ".SaleOfferName"));
+				offer(iap, sale_offers[sale_offers.Count - 1], tier[2] + "_sale", (string)tier[3], action, ABVariables.get_int(prefix + ".SaleValue")).OfferEnabled = false;
+			}
 		}
+		StartBuilder.set_fields(iap.GetComponent<IAPNewSaleValues>(), "m_sales_to_disable", regular_offers, "m_sales_to_enable", sale_offers);
 		offer(iap, REMOVE_ADS_OFFER, "remove_ads", "2.99", typeof(IAPOfferActionRemoveAds), 0);
 		foreach (object[] pack in PACKS)
 		{
@@ -61,7 +72,7 @@ public static class Shop
 	}
 
 	// an IAPOffer of the IAPManager prefab with its action, and the store's price of its SKU
-	public static void offer(GameObject iap, string name, string sku, string usd_price, Type action_type, int amount)
+	public static IAPOffer offer(GameObject iap, string name, string sku, string usd_price, Type action_type, int amount)
 	{
 		IAPOfferAction action = (IAPOfferAction)ScriptableObject.CreateInstance(action_type);
 		if (StartBuilder.has_field(action, "m_amount"))
@@ -72,6 +83,7 @@ public static class Shop
 		StartBuilder.set_fields(offer, "m_name", name, "m_offer_id", sku, "m_usd_price", usd_price, "m_enabled", true);
 		offer.OfferActions.Add(action);
 		ThirdParty.StoreCatalog.set_usd_price(sku, usd_price);
+		return offer;
 	}
 
 	// the Main scene's parts under the managers: the shop's products and the offer packs
@@ -144,6 +156,7 @@ public static class Shop
 
 	// the shop dialog: the coin page (four tiers, remove ads, to the dozer dollar page) and the dozer dollar page (three
 	// tiers, to the coin page), each tier a button calling ShopUI's callback with a label of its coins or dozer dollars
+	// and one of its price
 	private static GameObject shop_dialog()
 	{
 		GameObject dialog = Dialogs.dialog("ShopDialog");
@@ -163,6 +176,9 @@ public static class Shop
 			UILabel value = button.transform.Find("Label").GetComponent<UILabel>();
 			StartBuilder.set_fields(value.gameObject.AddComponent<ValueTextFieldNumberBinding>(), "m_named_value", prefix + ".Value",
 				"m_postfix", coins ? " Coins" : " Dozer Dollars");
+			UILabel price = Ui.label(button, "Price", "", 4);
+			price.transform.localPosition = new Vector3(-200f, 0f, 0f);
+			StartBuilder.set_field(price.gameObject.AddComponent<ValueTextFieldStringBinding>(), "m_named_value", prefix + ".Price");
 			if (coins)
 			{
 				// in a coin sale the tier's sale amount shows beside it
@@ -197,7 +213,7 @@ public static class Shop
 		return dialog;
 	}
 
-	// the offer pack dialog: the current pack's coins and dozer dollars, the buy button, close
+	// the offer pack dialog: the current pack's coins and dozer dollars, the buy button showing its price, close
 	private static GameObject offer_pack_dialog()
 	{
 		GameObject dialog = Dialogs.dialog("OfferPackDialog");
@@ -206,7 +222,8 @@ public static class Shop
 		StartBuilder.set_fields(coins.gameObject.AddComponent<ValueTextFieldNumberBinding>(), "m_named_value", "OfferPackManager.PrimaryCurrencyAmount", "m_postfix", " Coins");
 		UILabel dollars = Dialogs.text(dialog, "DozerDollars", "", 50f);
 		StartBuilder.set_fields(dollars.gameObject.AddComponent<ValueTextFieldNumberBinding>(), "m_named_value", "OfferPackManager.PremiumCurrencyAmount", "m_postfix", " Dozer Dollars");
-		Dialogs.button(dialog, "BuyOfferPack", "OfferPackManager.on_purchase_starter_pack", -150f, true);
+		GameObject buy = Dialogs.button(dialog, "BuyOfferPack", "OfferPackManager.on_purchase_starter_pack", -150f, true);
+		StartBuilder.set_field(buy.transform.Find("Label").gameObject.AddComponent<ValueTextFieldStringBinding>(), "m_named_value", "OfferPackManager.Price");
 		Dialogs.button(dialog, "Close", "CloseDialog", -300f, false);
 		return dialog;
 	}

@@ -220,18 +220,19 @@ public static class ABVariables
 	private static readonly Dictionary<string, ABVariableFloat> COIN_WEIGHTS = create_coin_weights();
 
 	/// <summary> The shop's products and the offer packs, by the names their Leanplum ids give (plain): each shop tier's
-	/// IAP offer, its coins or dozer dollars, no sale offer (empty) and 20% more in a sale; each pack's offer, coins,
-	/// dozer dollars, texts and hours on offer, and the starter pack's coin drops and idle seconds before it shows. </summary>
+	/// IAP offer, its coins or dozer dollars, its offer in the coin sale (none for dozer dollars: empty) and 20% more in
+	/// a sale; each pack's offer, coins, dozer dollars, texts and hours on offer, and the starter pack's coin drops and
+	/// idle seconds before it shows. </summary>
 	private static readonly List<ABVariableBase> SHOP_AND_OFFER_PACKS = define_variables(new object[]
 	{
 		"Shop.PrimaryCurrency.Tier1.OfferName", "offer.coins.one", "Shop.PrimaryCurrency.Tier1.Value", 60,
-		"Shop.PrimaryCurrency.Tier1.SaleOfferName", "", "Shop.PrimaryCurrency.Tier1.SaleValue", 72,
+		"Shop.PrimaryCurrency.Tier1.SaleOfferName", "offer.coins.one.sale", "Shop.PrimaryCurrency.Tier1.SaleValue", 72,
 		"Shop.PrimaryCurrency.Tier2.OfferName", "offer.coins.two", "Shop.PrimaryCurrency.Tier2.Value", 200,
-		"Shop.PrimaryCurrency.Tier2.SaleOfferName", "", "Shop.PrimaryCurrency.Tier2.SaleValue", 240,
+		"Shop.PrimaryCurrency.Tier2.SaleOfferName", "offer.coins.two.sale", "Shop.PrimaryCurrency.Tier2.SaleValue", 240,
 		"Shop.PrimaryCurrency.Tier3.OfferName", "offer.coins.three", "Shop.PrimaryCurrency.Tier3.Value", 450,
-		"Shop.PrimaryCurrency.Tier3.SaleOfferName", "", "Shop.PrimaryCurrency.Tier3.SaleValue", 540,
+		"Shop.PrimaryCurrency.Tier3.SaleOfferName", "offer.coins.three.sale", "Shop.PrimaryCurrency.Tier3.SaleValue", 540,
 		"Shop.PrimaryCurrency.Tier4.OfferName", "offer.coins.four", "Shop.PrimaryCurrency.Tier4.Value", 1000,
-		"Shop.PrimaryCurrency.Tier4.SaleOfferName", "", "Shop.PrimaryCurrency.Tier4.SaleValue", 1200,
+		"Shop.PrimaryCurrency.Tier4.SaleOfferName", "offer.coins.four.sale", "Shop.PrimaryCurrency.Tier4.SaleValue", 1200,
 		"Shop.PremiumCurrency.Tier1.OfferName", "offer.dollars.one", "Shop.PremiumCurrency.Tier1.Value", 10,
 		"Shop.PremiumCurrency.Tier1.SaleOfferName", "", "Shop.PremiumCurrency.Tier1.SaleValue", 12,
 		"Shop.PremiumCurrency.Tier2.OfferName", "offer.dollars.two", "Shop.PremiumCurrency.Tier2.Value", 35,

@@ -6,12 +6,11 @@ using Xunit;
 // data folder; a development build, so that Chartboost and Tapjoy print what they show).
 public class AdsTests
 {
-	// the interstitial limits of a new player (10 minutes and 100 coins after the install, 5 minutes and 50 coins after
-	// an update, 3 minutes after any interstitial) lifted for a placement, and its idle time made 3 s
+	// the interstitial limits of a new player (100 coins dropped after the install, 50 after an update, 3 minutes after
+	// any interstitial) lifted for a placement, and its idle time made 3 s
 	private static string no_new_player_limits(string placement)
 	{
-		return string.Format("\"InterstitialValues.{0}.NewUserCooldown\": 0, \"InterstitialValues.{0}.NewUserCooldownCoins\": -1, " +
-			"\"InterstitialValues.{0}.UpdatingUserCooldown\": 0, \"InterstitialValues.{0}.UpdatingUserCooldownCoins\": -1, " +
+		return string.Format("\"InterstitialValues.{0}.NewUserCooldownCoins\": -1, \"InterstitialValues.{0}.UpdatingUserCooldownCoins\": -1, " +
 			"\"InterstitialValues.{0}.GlobalCoolDownEnabled\": 0, \"InterstitialValues.{0}.IdleDisplayTime\": 0.05", placement);
 	}
 
@@ -28,14 +27,27 @@ public class AdsTests
 	[Fact]
 	public void an_idle_player_gets_an_interstitial_and_quitting_shows_the_quit_ad_first()
 	{
-		string data = Saves.new_player_with_ab_overrides(Saves.NO_TUTORIAL_OVERRIDES + ", " + no_new_player_limits("Idle") + ", " + no_new_player_limits("Exit"));
-		string output = HostRun.run(data, "wait 2\nshow\nwait 3\nkey escape\nwait 0.5\nkey escape\nwait 0.5\ntap Quit\nwait 1\nshow\nquit\n", "--development");
+		// on the default settings (no A/B override file): a player past the first-time tutorial who has dropped more
+		// coins than a new player's limit; after the welcome screen the starter pack is offered, which the player closes
+		string[] player = { "i:ftue_tutorial_section:4", "i:Statistics::CoinsDroppedLifetime:101" };
+		string to_the_board = Steps.TO_THE_BOARD + "tap Close\nwait 1\n";
+
+		// idle for the idle time (5 minutes of play): the idle ad; quitting just after it shows no quit ad (the
+		// interstitials' global cooldown), the game quits
+		string data = Saves.new_save(player);
+		string output = HostRun.run(data, to_the_board + "wait 250\nshow\nwait 90\nshow\nkey escape\nwait 0.5\ntap Quit\nwait 1\nshow\nquit\n", "--development");
 		string[] parts = output.Split("> show");
 		Assert.DoesNotContain("[Chartboost] showing interstitial", parts[0]);
 		Assert.Contains("[Chartboost] showing interstitial Chartboost_idle", parts[1]);
-		Assert.Contains("[Chartboost] showing interstitial Chartboost_game_quit", parts[1]);
-		// the quit ad closed, the game quit
-		Assert.Equal(2, parts.Length);
+		Assert.Equal(3, parts.Length);
+		Assert.DoesNotContain("[Chartboost] showing interstitial Chartboost_game_quit", output);
+		Directory.Delete(data, true);
+
+		// quitting: the quit ad first, then the game quits
+		data = Saves.new_save(player);
+		output = HostRun.run(data, to_the_board + "key escape\nwait 0.5\ntap Quit\nwait 1\nshow\nquit\n", "--development");
+		Assert.Contains("[Chartboost] showing interstitial Chartboost_game_quit", output);
+		Assert.DoesNotContain("> show", output);
 		Directory.Delete(data, true);
 	}
 

@@ -275,8 +275,10 @@ public static class ABVariables
 
 	/// <summary> Defaults of the variables the callers name by pattern ("PREFIX*SUFFIX", * = an identifier from the
 	/// game's data) without giving one (plain): even weights, an amount of 1, coins as the wheel's reward type, the
-	/// interstitial limits in minutes and coins, -1 ("no override") for the ghost hunt tutorial coins, and the cross
-	/// promotion's toasts off (when on: no set priority, the other toasts' 5 seconds, no level or day limit). </summary>
+	/// interstitial limits in minutes and coins (no new-user or updating-user minutes: nothing writes the install or
+	/// update time they count from, so such a cooldown would never end), -1 ("no override") for the ghost hunt tutorial
+	/// coins, and the cross promotion's toasts off (when on: no set priority, the other toasts' 5 seconds, no level or
+	/// day limit). </summary>
 	private static readonly Dictionary<string, object> PATTERN_DEFAULTS = new Dictionary<string, object>()
 	{
 		{ "DailyGift.Weights.*", 1.0f },
@@ -288,8 +290,8 @@ public static class ABVariables
 		{ "FortuneWheel.Rewards.*.Type", "PrimaryCurrency" },
 		{ "Haunted.Tutorial.GhostHunt.CoinReward.*", -1 },
 		{ "InterstitialValues.*.Cooldown", 3.0f },
-		{ "InterstitialValues.*.NewUserCooldown", 10.0f },
-		{ "InterstitialValues.*.UpdatingUserCooldown", 5.0f },
+		{ "InterstitialValues.*.NewUserCooldown", 0.0f },
+		{ "InterstitialValues.*.UpdatingUserCooldown", 0.0f },
 		{ "InterstitialValues.*.NewUserCooldownCoins", 100.0f },
 		{ "InterstitialValues.*.UpdatingUserCooldownCoins", 50.0f },
 		{ "InterstitialValues.*.GlobalCoolDownEnabled", 1.0f },

@@ -5,10 +5,10 @@ using Xunit;
 
 // The gifts through the host: the daily gift (its dialog, the video, the reward claimed, one a period), the mystery box
 // (coins spent fill its cooldown, the box spawns, collected it opens its dialog: the base reward or double after a
-// video), the spin wheel (spins from a video, a spin turns the wheel to a reward, the spins' purchase answered unpaid)
-// and the seasonal daily prize (on during a season the A/B override file sets). The player has played past the
-// tutorial; a longer play's state (level, coins spent) is written to the saved values before the run, the A/B values
-// of the player's bucket to ABVariableOverrides.json.
+// video), the spin wheel (spins from a video, one a day, a spin turns the wheel to a reward, the spins' purchase
+// answered unpaid) and the seasonal daily prize (on during a season the A/B override file sets). The player has played
+// past the tutorial; a longer play's state (level, coins spent) is written to the saved values before the run, the A/B
+// values of the player's bucket to ABVariableOverrides.json.
 public class GiftsTests
 {
 	private static readonly string[] LEVEL_5 = { "i:Player.Level:5", "i:current_xp:300", "i:Player.PrevLevelXp:250", "i:Player.NextLevelXp:400" };
@@ -96,9 +96,11 @@ public class GiftsTests
 			rewards += (i > 1 ? ", " : "") + "\"FortuneWheel.Rewards.Reward" + i + ".Type\": \"PremiumCurrency\", \"FortuneWheel.Rewards.Reward" + i + ".Value\": 4";
 		}
 		Saves.set_ab_overrides(data, rewards);
-		string output = HostRun.run(data, Steps.TO_THE_BOARD + "wait 1\ntap SpinWheelButton\nwait 1\ntap WheelSpinButton\nwait 1\ntap WheelBuyButton\nwait 2\nshow\n" +
-			"tap WheelVideoButton\nwait 2\nshow\ntap WheelSpinButton\nwait 4\nshow\ntap WheelCloseButton\nwait 1\nshow\nquit\n");
+		// the HUD's wheel button shows with the wheel's offer and its tutorial (which pause the game until it is tapped)
+		string output = HostRun.run(data, Steps.TO_THE_BOARD + "tap SpinWheelButton\nwait 10\ntap SpinWheelButton\nwait 1\ntap WheelSpinButton\nwait 1\n" +
+			"tap WheelBuyButton\nwait 2\nshow\ntap WheelVideoButton\nwait 2\nshow\ntap WheelSpinButton\nwait 4\nshow\ntap WheelCloseButton\nwait 1\nshow\nquit\n");
 		string[] shows = Regex.Split(output, "> show\n");
+		Assert.Contains("> no active object to touch: SpinWheelButton\n", shows[0]);
 		// no spins: a spin turns nothing, the purchase answered unpaid gives none
 		Assert.Contains("dialogs: SpinWheelScreen\n", shows[1]);
 		Assert.Contains("label SpinWheelSpinsAmount: 0\n", shows[1]);
@@ -115,6 +117,17 @@ public class GiftsTests
 		// leaving, the free spin's return is notified
 		Assert.Contains("[notifications] scheduled \"Spin Wheel\" at ", output);
 		Assert.DoesNotContain("Exception:", output.Replace("SocketException", ""));
+
+		// one video a day (past the wheel's video tutorial, which the spin showed): later that day the video button
+		// gives none; the next day (the video's date a day back) one again
+		string again = Steps.TO_THE_BOARD + "tap SpinWheelButton\nwait 1\ntap WheelVideoButton\nwait 2\nshow\nquit\n";
+		output = HostRun.run(data, again, "--development");
+		Assert.DoesNotContain("showing incentivized", output);
+		Assert.Contains("label SpinWheelSpinsAmount: 0\n", output);
+		Saves.set_saved_values(data, "s:SpinWheelManager::VideoWatchedDate:" + DateTime.Now.AddDays(-1).ToBinary());
+		output = HostRun.run(data, again, "--development");
+		Assert.Contains("[AdColony] showing incentivized AdColony_SpinWheel", output);
+		Assert.Contains("label SpinWheelSpinsAmount: 1\n", output);
 		Directory.Delete(data, true);
 	}
 

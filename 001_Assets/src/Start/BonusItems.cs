@@ -63,6 +63,7 @@ public static class BonusItems
 		new object[] { "DailyGift", typeof(BonusTestDailyGift), "", 0, false, "Your daily gift is ready!", "DailyGiftSystem.OpenDailyGiftDialog" },
 		new object[] { "SpecialOffer", typeof(BonusTestSpecialOffer), "", 0, false, "Special offer!", "OfferPackManager.on_open_starter_pack_dialog" },
 		new object[] { "ChipDozerUnlock", typeof(BonusTestChipDozerUnlock), "", 0, false, "The Chip Dozer is unlocked!", "Menus.load_machine_select" },
+		new object[] { "SpinWheel", typeof(BonusTestSpinWheel), "", 0, false, "Spin the wheel for prizes!", "SpinWheel.on_show_spin_wheel_screen_receiver" },
 	};
 
 	// the cross promotion's offers, one per other Coin Dozer app: its key (the URL key, the A/B variables' and the save

@@ -111,6 +111,7 @@ public static class Hud
 			button(layout, (string)row[0], (string)row[1], (int)row[2], (int)row[3], true);
 		}
 		Gifts.build_hud(layout);
+		SpinWheels.build_hud(layout);
 		foreach (string[] badge in BADGES)
 		{
 			Transform badge_button = hud.transform.Find(badge[0]);

@@ -1,9 +1,10 @@
 // The spin wheel and the seasonal prizes: the player resources (PlayerResourceManager: coins, dozer dollars, the wheel's
 // spins and prizes), SpinWheelManager with the wheel's rewards (their kind, amount and weight come from ABVariables),
 // the spins sold in the store (an IAPOffer of IAPManager), the spin wheel screen (SpinWheel: the wheel, its spin
-// animation and tweens, the player resources' widgets, the spin, video, buy and close buttons), the loaders of its
-// tutorial prompts, the flyoffs of the won resources (FlyoffManager's panels and the flyoff prefabs); the seasonal
-// content (SeasonalPrizeManager with a reward hunt per theme: its seasonal prize item and the reward hunt dialog).
+// animation and tweens, the player resources' widgets, the spin, video (answering within the daily video limit), buy
+// and close buttons), the HUD button's visibility, the loaders of its tutorial prompts, the flyoffs of the won
+// resources (FlyoffManager's panels and the flyoff prefabs); the seasonal content (SeasonalPrizeManager with a reward
+// hunt per theme: its seasonal prize item and the reward hunt dialog).
 using UnityEngine;
 
 public static class SpinWheels
@@ -138,6 +139,17 @@ public static class SpinWheels
 		}
 	}
 
+	// the HUD's spin wheel button, shown while SpinWheelManager makes it visible
+	public static void build_hud(GameObject layout)
+	{
+		Transform button = layout.transform.Find("SpinWheelButton");
+		if (button != null)
+		{
+			StartBuilder.set_fields(layout.AddComponent<ValueEnableBinding>(), "m_named_value", "SpinWheel.SpinWheelScreenButtonVisible",
+				"m_game_objects_to_activate", new[] { button.gameObject });
+		}
+	}
+
 	// the spin wheel screen
 	private static GameObject screen()
 	{
@@ -186,6 +198,10 @@ public static class SpinWheels
 			GameObject button = Dialogs.button(dialog, (string)row[0], (string)row[1], (float)row[3], true);
 			button.transform.localPosition = new Vector3((float)row[2], (float)row[3], 0f);
 		}
+		// the video button answers while the player may watch a video for a spin (SpinWheelManager's daily limit)
+		GameObject video = dialog.transform.Find("WheelVideoButton").gameObject;
+		StartBuilder.set_fields(video.AddComponent<ValueEnableBinding>(), "m_named_value", "SpinWheel.CanWatchVideoForSpins",
+			"m_behaviors_to_enable", new Behaviour[] { video.GetComponent<OnClickUseCallbackRegistry>() });
 		return dialog;
 	}
 

@@ -1,7 +1,8 @@
 // SDK stand-ins (stubs/ThirdParty): own code written from the game's C# wrappers, not from Vungle or the plugin.
 // Stands in for the Java class com.dalratec.GCVungleAndroid, the game's Vungle plugin (rewarded videos), reached
 // through GCVungleIncentivizedAndroid.cs. Ads fill when requested and report back as AdNetworkPlugin describes;
-// has_cached_incentivized() asks whether any video is cached.
+// has_cached_incentivized() asks whether any video is cached. As the SDK caches a video on its own once started (and
+// the next after each one played), init caches one, which the shows (filling their own) leave cached.
 namespace com.dalratec
 {
 	public class GCVungleAndroid : AdNetworkPlugin
@@ -26,6 +27,7 @@ namespace com.dalratec
 
 		public static void init(string app_id)
 		{
+			s_instance.ad_fill(AdKind.Incentivized, s_instance.request_from_ids("", "", "Vungle"));
 		}
 
 		public void enable_sdk_logging()

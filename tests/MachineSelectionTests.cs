@@ -11,8 +11,17 @@ public class MachineSelectionTests
 	[Fact]
 	public void a_machine_unlocked_by_level_is_chosen_and_loaded_with_its_hud_the_old_one_saved()
 	{
-		string data = level_24_player();
-		string output = HostRun.run(data,
+		// a player drawn into the Casino's disabled A/B case: at level 25 still no machine selection
+		string data = level_24_player("i:AB.CasinoEnabled:0");
+		string output = HostRun.run(data, Steps.TO_THE_BOARD + "enter Collector BearBlue(Clone)\nwait 4\ntap MachinesButton\nwait 2\nshow\nquit\n");
+		Assert.Contains("> no active object to touch: MachinesButton\n", output);
+		Assert.Contains("screen: Main\n", output);
+		Assert.Contains("level: 25\n", output);
+		Directory.Delete(data, true);
+
+		// in the Casino's enabled case
+		data = level_24_player("i:AB.CasinoEnabled:1");
+		output = HostRun.run(data,
 			Steps.TO_THE_BOARD + "tap MachinesButton\nwait 2\nshow\ntap Close\nwait 1\ntap CasinoColumn/Machine\nwait 1\nshow\n" +
 			"tap RedBrickColumn/Machine\nwait 2\nshow\nenter Collector BearBlue(Clone)\nwait 4\nshow\n" +
 			"tap MachinesButton\nwait 2\ntap CasinoColumn/Machine\nwait 2\nshow\ntap OK\nwait 1\ntap MachinesButton\nwait 2\n" +

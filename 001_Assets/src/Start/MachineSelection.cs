@@ -3,7 +3,9 @@
 // next machine's, and its machine button: MachineSelectButton with its unlock level), not scrolled (ScrollingPanel),
 // the first pip ending the pips' "unlock" run (MachineSelectionUI.animation_end_callback), the pick-a-dozer dialog's
 // loader; the HUD button that opens the screen (an app of more than one machine); MachineUnlockEvents' unlock list
-// (a machine unlocked above level 1, its dialog) and the unlock dialogs (new dozers coming, chip dozer unlocked).
+// (a machine unlocked above level 1, its dialog) and the unlock dialogs (new dozers coming, chip dozer unlocked). The
+// HUD button and the machine unlocked by level show and answer as MachineUnlockEvents' named values say (the Casino's
+// A/B case, the player's level).
 using UnityEngine;
 
 public static class MachineSelection
@@ -51,7 +53,10 @@ public static class MachineSelection
 		{
 			return;
 		}
-		Dialogs.button(hud, "MachinesButton", "Menus.load_machine_select", 0f, true).transform.localPosition = new Vector3(220f, 600f, 0f);
+		GameObject button = Dialogs.button(hud, "MachinesButton", "Menus.load_machine_select", 0f, true);
+		button.transform.localPosition = new Vector3(220f, 600f, 0f);
+		StartBuilder.set_fields(hud.AddComponent<ValueEnableBinding>(), "m_named_value", "MachineUnlockEvents.MachineSelectionButtonActive",
+			"m_game_objects_to_activate", new[] { button });
 	}
 
 	// MachineUnlockEvents' machines unlocked by level (its object among the managers)
@@ -121,6 +126,15 @@ public static class MachineSelection
 				StartBuilder.set_field(button.AddComponent<OnClickUseCallbackRegistry>(), "m_callback_name", machines[i][2]);
 			}
 			Ui.label(button, identifier + "Label", identifier + (unlock_level > 1 ? " (level " + unlock_level + ")" : ""), 4);
+			if (unlock_level > 1)
+			{
+				// a machine unlocked by level (the Casino) shows in the Casino's A/B case only, its button answering once
+				// the player can change machines
+				StartBuilder.set_fields(content.AddComponent<ValueEnableBinding>(), "m_named_value", "MachineUnlockEvents.CasinoEnabled",
+					"m_game_objects_to_activate", new[] { column });
+				StartBuilder.set_fields(button.AddComponent<ValueEnableBinding>(), "m_named_value", "MachineUnlockEvents.CanChangeMachines",
+					"m_behaviors_to_enable", button.GetComponents<OnClickUseCallbackRegistry>());
+			}
 		}
 		StartBuilder.set_fields(screen.AddComponent<ScrollingPanel>(), "m_object_to_scroll", content, "m_x_scrolling_enabled", false,
 			"m_y_scrolling_enabled", false);

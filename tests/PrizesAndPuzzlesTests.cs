@@ -127,10 +127,12 @@ public class PrizesAndPuzzlesTests
 	[Fact]
 	public void without_the_dozer_dollars_a_tier_upgrade_a_board_unlock_an_impulse_spawn_and_an_impulse_save_open_the_not_enough_dialog()
 	{
-		// the Watch line one prize short of its first tier (its bonus, a drop more before the next piece: one more count)
+		// the Watch line one prize short of its first tier (its bonus, a drop more before the next piece: one more count);
+		// the spin wheel's tutorial seen (else its offer pauses the game for it)
 		string data = Saves.returning_player_with_board("RedBrick", Saves.with(Saves.coins(14), "Prize:Watch:White", "Prize:Bear:Blue"),
 			Saves.with(PUZZLES_UNLOCKED, "i:Puzzle.carnivala_spawn_counter:3", "i:total_dozer_dollars:2", "i:dozer_dollars_unlocked:1",
-			"i:collectable.Watch.0:1", "i:collectable.Watch.1:1", "i:collectable.Watch.2:1"));
+			"i:collectable.Watch.0:1", "i:collectable.Watch.1:1", "i:collectable.Watch.2:1",
+			"i:SpinWheelManager::SpinWheelScreenButtonTutorialShown:1"));
 		string not_enough = "wait 1\nshow\ntap CloseButton\nwait 1\n";
 		string output = HostRun.run(data, Steps.TO_THE_BOARD + "enter Collector WatchWhite(Clone)\nwait 3\ntap WatchPrizes/UpgradeButton\nwait 1\ntap UnlockTierButton\n"
 			+ not_enough + "tap PrizesPuzzlesButton\nwait 1\ntap CarnivalButton\nwait 1\ntap HorseFrenzyButton\nwait 1\ntap UnlockPuzzleButton\n" + not_enough

@@ -3,7 +3,7 @@ using Xunit;
 
 // Rewarded videos, interstitials, the remove-ads offer, the offer wall and the more games page, run through the host
 // as a player would, with the ad stand-ins (the players here skip the first-time tutorial: an A/B override in their
-// data folder; a development build, so that Chartboost and Tapjoy print what they show).
+// data folder, or a save past it; a development build, so that Chartboost and Tapjoy print what they show).
 public class AdsTests
 {
 	// the interstitial limits of a new player (100 coins dropped after the install, 50 after an update, 3 minutes after

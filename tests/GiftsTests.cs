@@ -5,10 +5,10 @@ using Xunit;
 
 // The gifts through the host: the daily gift (its dialog, the video, the reward claimed, one a period), the mystery box
 // (coins spent fill its cooldown, the box spawns, collected it opens its dialog: the base reward or double after a
-// video), the spin wheel (spins from a video, one a day, a spin turns the wheel to a reward, the spins' purchase
-// answered unpaid) and the seasonal daily prize (on during a season the A/B override file sets). The player has played
-// past the tutorial; a longer play's state (level, coins spent) is written to the saved values before the run, the A/B
-// values of the player's bucket to ABVariableOverrides.json.
+// video), the spin wheel (spins from a video, a spin turns the wheel to a reward, the spins' purchase answered unpaid)
+// and the seasonal daily prize (on during a season the A/B override file sets). The player has played past the
+// tutorial; a longer play's state (level, coins spent) is written to the saved values before the run, the A/B values
+// of the player's bucket to ABVariableOverrides.json.
 public class GiftsTests
 {
 	private static readonly string[] LEVEL_5 = { "i:Player.Level:5", "i:current_xp:300", "i:Player.PrevLevelXp:250", "i:Player.NextLevelXp:400" };

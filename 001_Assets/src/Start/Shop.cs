@@ -178,7 +178,7 @@ public static class Shop
 				"m_postfix", coins ? " Coins" : " Dozer Dollars");
 			UILabel price = Ui.label(button, "Price", "", 4);
 			price.transform.localPosition = new Vector3(-200f, 0f, 0f);
-			StartBuilder.set_field(price.gameObject.AddComponent<ValueTextFieldStringBinding>(), "m_named_value", prefix + ".Price");
+			StartBuilder.set_field(price.gameObject.AddComponent<ValueTextFieldBinding>(), "m_named_value", prefix + ".Price");
 			if (coins)
 			{
 				// in a coin sale the tier's sale amount shows beside it
@@ -223,7 +223,7 @@ public static class Shop
 		UILabel dollars = Dialogs.text(dialog, "DozerDollars", "", 50f);
 		StartBuilder.set_fields(dollars.gameObject.AddComponent<ValueTextFieldNumberBinding>(), "m_named_value", "OfferPackManager.PremiumCurrencyAmount", "m_postfix", " Dozer Dollars");
 		GameObject buy = Dialogs.button(dialog, "BuyOfferPack", "OfferPackManager.on_purchase_starter_pack", -150f, true);
-		StartBuilder.set_field(buy.transform.Find("Label").gameObject.AddComponent<ValueTextFieldStringBinding>(), "m_named_value", "OfferPackManager.Price");
+		StartBuilder.set_field(buy.transform.Find("Label").gameObject.AddComponent<ValueTextFieldBinding>(), "m_named_value", "OfferPackManager.Price");
 		Dialogs.button(dialog, "Close", "CloseDialog", -300f, false);
 		return dialog;
 	}

@@ -1,10 +1,9 @@
 // The spin wheel and the seasonal prizes: the player resources (PlayerResourceManager: coins, dozer dollars, the wheel's
 // spins and prizes), SpinWheelManager with the wheel's rewards (their kind, amount and weight come from ABVariables),
 // the spins sold in the store (an IAPOffer of IAPManager), the spin wheel screen (SpinWheel: the wheel, its spin
-// animation and tweens, the player resources' widgets, the spin, video (answering within the daily video limit), buy
-// and close buttons), the HUD button's visibility, the loaders of its tutorial prompts, the flyoffs of the won
-// resources (FlyoffManager's panels and the flyoff prefabs); the seasonal content (SeasonalPrizeManager with a reward
-// hunt per theme: its seasonal prize item and the reward hunt dialog).
+// animation and tweens, the player resources' widgets, the spin, video, buy and close buttons), the loaders of its
+// tutorial prompts, the flyoffs of the won resources (FlyoffManager's panels and the flyoff prefabs); the seasonal
+// content (SeasonalPrizeManager with a reward hunt per theme: its seasonal prize item and the reward hunt dialog).
 using UnityEngine;
 
 public static class SpinWheels

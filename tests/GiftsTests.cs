@@ -102,9 +102,11 @@ public class GiftsTests
 			rewards += (i > 1 ? ", " : "") + "\"FortuneWheel.Rewards.Reward" + i + ".Type\": \"PremiumCurrency\", \"FortuneWheel.Rewards.Reward" + i + ".Value\": 4";
 		}
 		Saves.set_ab_overrides(data, rewards);
-		string output = HostRun.run(data, Steps.TO_THE_BOARD + "wait 1\ntap SpinWheelButton\nwait 1\ntap WheelSpinButton\nwait 1\ntap WheelBuyButton\nwait 2\nshow\n" +
-			"tap WheelVideoButton\nwait 2\nshow\ntap WheelSpinButton\nwait 4\nshow\ntap WheelCloseButton\nwait 1\nshow\nquit\n");
+		// the HUD's wheel button shows with the wheel's offer and its tutorial (which pause the game until it is tapped)
+		string output = HostRun.run(data, Steps.TO_THE_BOARD + "tap SpinWheelButton\nwait 10\ntap SpinWheelButton\nwait 1\ntap WheelSpinButton\nwait 1\n" +
+			"tap WheelBuyButton\nwait 2\nshow\ntap WheelVideoButton\nwait 2\nshow\ntap WheelSpinButton\nwait 4\nshow\ntap WheelCloseButton\nwait 1\nshow\nquit\n");
 		string[] shows = Regex.Split(output, "> show\n");
+		Assert.Contains("> no active object to touch: SpinWheelButton\n", shows[0]);
 		// no spins: a spin turns nothing, the purchase answered unpaid gives none
 		Assert.Contains("dialogs: SpinWheelScreen\n", shows[1]);
 		Assert.Contains("label SpinWheelSpinsAmount: 0\n", shows[1]);
@@ -121,6 +123,17 @@ public class GiftsTests
 		// leaving, the free spin's return is notified
 		Assert.Contains("[notifications] scheduled \"Spin Wheel\" at ", output);
 		Assert.DoesNotContain("Exception:", output.Replace("SocketException", ""));
+
+		// one video a day (past the wheel's video tutorial, which the spin showed): later that day the video button
+		// gives none; the next day (the video's date a day back) one again
+		string again = Steps.TO_THE_BOARD + "tap SpinWheelButton\nwait 1\ntap WheelVideoButton\nwait 2\nshow\nquit\n";
+		output = HostRun.run(data, again, "--development");
+		Assert.DoesNotContain("showing incentivized", output);
+		Assert.Contains("label SpinWheelSpinsAmount: 0\n", output);
+		Saves.set_saved_values(data, "s:SpinWheelManager::VideoWatchedDate:" + DateTime.Now.AddDays(-1).ToBinary());
+		output = HostRun.run(data, again, "--development");
+		Assert.Contains("[AdColony] showing incentivized AdColony_SpinWheel", output);
+		Assert.Contains("label SpinWheelSpinsAmount: 1\n", output);
 		Directory.Delete(data, true);
 	}
 

@@ -153,6 +153,17 @@ public static class SpinWheels
 		}
 	}
 
+	// the HUD's spin wheel button, shown while SpinWheelManager makes it visible
+	public static void build_hud(GameObject layout)
+	{
+		Transform button = layout.transform.Find("SpinWheelButton");
+		if (button != null)
+		{
+			StartBuilder.set_fields(layout.AddComponent<ValueEnableBinding>(), "m_named_value", "SpinWheel.SpinWheelScreenButtonVisible",
+				"m_game_objects_to_activate", new[] { button.gameObject });
+		}
+	}
+
 	// the spin wheel screen
 	private static GameObject screen()
 	{
@@ -201,6 +212,10 @@ public static class SpinWheels
 			GameObject button = Dialogs.button(dialog, (string)row[0], (string)row[1], (float)row[3], true);
 			button.transform.localPosition = new Vector3((float)row[2], (float)row[3], 0f);
 		}
+		// the video button answers while the player may watch a video for a spin (SpinWheelManager's daily limit)
+		GameObject video = dialog.transform.Find("WheelVideoButton").gameObject;
+		StartBuilder.set_fields(video.AddComponent<ValueEnableBinding>(), "m_named_value", "SpinWheel.CanWatchVideoForSpins",
+			"m_behaviors_to_enable", new Behaviour[] { video.GetComponent<OnClickUseCallbackRegistry>() });
 		return dialog;
 	}
 

@@ -139,11 +139,11 @@ public class BonusItemsTests
 		return "tap " + item + "Button\nwait 0.5\ntap " + item + "ConfirmationButton\nwait 0.5\n";
 	}
 
-	// the number of prizes (of the machine's prize lines, Bear, Watch and Car) in a show's board list
+	// the number of prizes (the items of the machine's prize lines: neither coins nor puzzle pieces) in a show's board list
 	private static int prizes_on_the_board(string show)
 	{
 		int prizes = 0;
-		foreach (Match match in Regex.Matches(Regex.Match(show, "board: (.*)\n").Groups[1].Value, @"(Bear|Watch|Car)\w+ x(\d+)"))
+		foreach (Match match in Regex.Matches(Regex.Match(show, "board: (.*)\n").Groups[1].Value, @"\b(?!Coin|Puzzle)(\w+) x(\d+)"))
 		{
 			prizes += int.Parse(match.Groups[2].Value);
 		}

@@ -52,6 +52,14 @@ public class PrizesAndPuzzlesTests
 		Assert.Equal("6", prefs["ChanceToChangeBasicToSilverOnLanding.level"]);
 		Assert.Equal("1", prefs["PrizesSold"]);
 		Directory.Delete(data, true);
+
+		// the Sunglasses line's first tier levels the XP bonus: the next prize gives 5 + 2 XP (at level 25, past the early levels' XP cap)
+		data = Saves.returning_player_with_board("RedBrick", new[] { "Prize:Sunglasses:Yellow", "Prize:Sunglasses:Red" }, "i:collectable.Sunglasses.0:1",
+			"i:collectable.Sunglasses.1:1", "i:collectable.Sunglasses.2:1", "i:Player.Level:25", "i:current_xp:2100", "i:Player.PrevLevelXp:2020", "i:Player.NextLevelXp:2200");
+		output = HostRun.run(data, Steps.TO_THE_BOARD + "enter Collector SunglassesYellow(Clone)\nwait 3\nenter Collector SunglassesRed(Clone)\nwait 1\nshow\nquit\n");
+		Assert.EndsWith("xp: 2112", HostRun.show_blocks(output)[0]);
+		Assert.Equal("1", Saves.saved_values(data)["XpBonusOne.level"]);
+		Directory.Delete(data, true);
 	}
 
 	[Fact]

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.IO;
+using System.Text.RegularExpressions;
 using Xunit;
 
 // The app variants through the host (--app haunted|jackpot|pirates): Haunted's ghost hunt (ghost coins up to its cost
@@ -143,8 +144,9 @@ public class VariantsTests
 		List<string> shows = HostRun.show_blocks(HostRun.run(data, commands, "--app haunted"));
 		Assert.Equal(HostRun.number_after(shows[0], "CoinFullMoonSilver x") + 1, HostRun.number_after(shows[1], "CoinFullMoonSilver x"));
 		Assert.Equal(HostRun.number_after(shows[0], "CoinGold x"), HostRun.number_after(shows[1], "CoinGold x"));
-		Assert.Contains("PumpkinBlack x3", shows[2]);
-		Assert.DoesNotContain("PumpkinOrange", shows[2]);
+		// (the box's three prizes, of the Pumpkin and Bat lines, each turned into its line's rare Black)
+		Assert.Equal(3, HostRun.number_after(shows[2], "PumpkinBlack x") + HostRun.number_after(shows[2], "BatBlack x"));
+		Assert.DoesNotMatch(new Regex(@"(Pumpkin|Bat)(Orange|Purple|Green|White)"), shows[2]);
 		Directory.Delete(data, true);
 
 		// no full moon: the dropped coin stays gold

@@ -98,15 +98,31 @@ public static class Items
 	}
 
 	// machine, prize line, its four prizes (the first lines are the ones the machines lay out at the start), the
-	// BonusSystem bonus its tier levels up and the bonus's text on the prize screen
+	// BonusSystem bonus its tier levels up and the bonus's text on the prize screen: a line for each bonus that the game
+	// reads and that follows no other, on the machine that applies it (RedBrick's lines named as Collection's legacy
+	// indexes name them, Fish the giant coin's as CollectionsManager's reroll has it)
 	private static readonly string[][] PRIZE_LINES =
 	{
 		new[] { "RedBrick", "Bear", "Pink", "Blue", "Green", "Yellow", "ChanceToChangeBasicToSilverOnLanding", "Landing coins may turn silver." },
 		new[] { "RedBrick", "Watch", "Gold", "Silver", "Black", "White", "SpecialDropFrequencyModifier", "Special coins drop more often." },
 		new[] { "RedBrick", "Car", "Red", "Blue", "Green", "Yellow", "ExtraCoinsAfterGiantBonus", "A giant coin's earthquake adds coins." },
+		new[] { "RedBrick", "Fish", "Red", "Blue", "Green", "Yellow", "GiantCoinReward", "Giant coins may add special coins and prizes." },
+		new[] { "RedBrick", "Yoyo", "Red", "Blue", "Green", "Yellow", "CoinRegenRateOne", "Coins regenerate faster." },
+		new[] { "RedBrick", "Heart", "Red", "Blue", "Green", "Yellow", "CoinRegenLimitOne", "More coins regenerate." },
+		new[] { "RedBrick", "Umbrella", "Red", "Blue", "Green", "Yellow", "BarrierDuration", "Coin walls stay up longer." },
+		new[] { "RedBrick", "Dice", "Red", "Blue", "Green", "Yellow", "SpecialCoinReward", "Special coins pay more." },
+		new[] { "RedBrick", "Sunglasses", "Red", "Blue", "Green", "Yellow", "XpBonusOne", "XP rewards give more XP." },
+		new[] { "RedBrick", "Puppy", "Red", "Blue", "Green", "Yellow", "CoinShower", "Coin showers drop more coins." },
+		new[] { "RedBrick", "Gem", "Red", "Blue", "Green", "Yellow", "SilverBurst", "Silver bursts turn more coins silver." },
 		new[] { "Casino", "FancyBear", "Pink", "Blue", "Green", "Yellow", "SlotsWinRate", "The slots win more often." },
+		new[] { "Casino", "Crown", "Red", "Blue", "Green", "Yellow", "SlotsRewardAmounts", "The slots pay bigger rewards." },
+		new[] { "Casino", "Cards", "Red", "Blue", "Green", "Yellow", "ChanceToChangeBasicToChipStackOnLanding", "Landing coins may turn into chip stacks." },
+		new[] { "Casino", "PokerChip", "Red", "Blue", "Green", "Yellow", "ChipStackSize", "Chip stacks grow taller." },
+		new[] { "Casino", "Roulette", "Red", "Blue", "Green", "Yellow", "ChanceChipReward", "Chance chips pay bigger coin showers." },
 		new[] { "Haunted", "Pumpkin", "Orange", "Green", "White", "Black", "FullMoonRareChance", "More rare prizes in the full moon." },
+		new[] { "Haunted", "Bat", "Purple", "Green", "White", "Black", "GhostHuntRareChance", "Ghost hunt chests hold more rare prizes." },
 		new[] { "Jackpot", "Bear", "Pink", "Blue", "Green", "Yellow", "JackpotLetterSpawnRates", "JACKPOT letters drop more often." },
+		new[] { "Jackpot", "Clover", "Green", "Gold", "White", "Red", "JackpotSlotsWinChance", "The jackpot slot machine wins more often." },
 		new[] { "Pirates", "Bunny", "Red", "Blue", "Green", "Yellow", "SaveFromGutter", "Coins may be saved from the gutter." },
 	};
 	private const int PRIZE_LINE_BONUS = 6;

@@ -1,11 +1,13 @@
 // The prize collections' views: the Prize screen (the "Screens/CollectionsManagerDialogBaked" dialog that
-// ScreenResourceLoader opens: CollectionsManagerDialog, not scrolled (ScrollingPanel), a row per prize line of the app
-// with CollectionUI: its name, tier and tier limit, a button per prize showing how many the player has ("select_prize"
-// with the prize's number), the tier button ("select_prize" 0) and, while a tier unlock is available, the upgrade
-// button; the info widget of the selected prize or tier: its sell text and sell button, the tier's bonus text and
-// upgrade button, its back button; the screen's back button and its button to the Puzzle screen), CollectionsManagerUI's
-// tier-gained popup, the unlock-tier dialog (CollectionsManagerUI's: its cost, OnClickUpgradePrizeTier's button, close)
-// and the dialog of not enough dozer dollars that the dozer dollar purchases open.
+// ScreenResourceLoader opens: CollectionsManagerDialog, scrolled up and down (ScrollingPanel, between its top and bottom
+// stops) through a row per prize line of the app with CollectionUI: its name, tier and tier limit, a button per prize
+// showing how many the player has ("select_prize" with the prize's number), the tier button ("select_prize" 0) and,
+// while a tier unlock is available, the upgrade button; beside each row its "<line>_Marker" (CollectionMarkerSetter),
+// that CollectionsManagerDialog seeks for a line that gained a tier; over the rows, the info widget of the selected
+// prize or tier: its sell text and sell button, the tier's bonus text and upgrade button, its back button; the screen's
+// back button and its button to the Puzzle screen), CollectionsManagerUI's tier-gained popup, the unlock-tier dialog
+// (CollectionsManagerUI's: its cost, OnClickUpgradePrizeTier's button, close) and the dialog of not enough dozer
+// dollars that the dozer dollar purchases open.
 using UnityEngine;
 
 public static class Prizes
@@ -20,6 +22,9 @@ public static class Prizes
 	private const float FIRST_ROW_Y = 380f;
 	private const float ROW_SPACING = 230f;
 	private const float INFO_WIDGET_Y = -250f;
+	// the screen's design: the UI's height on a 9:16 phone; scrolled to its end, the last row comes this high
+	private const float DESIGN_ASPECT_RATIO = 16f / 9f;
+	private const float LAST_ROW_Y_ON_SCREEN = -250f;
 	// the screen's buttons, above the HUD's rows of buttons
 	public const float BOTTOM_BUTTONS_Y = -400f;
 
@@ -77,10 +82,15 @@ public static class Prizes
 		for (int i = 0; i < lines.Length; i++)
 		{
 			prize_line_row(content, lines[i], FIRST_ROW_Y - ROW_SPACING * i);
+			StartBuilder.child(content, lines[i][0] + "_Marker", typeof(CollectionMarkerSetter)).transform.localPosition = new Vector3(0f, FIRST_ROW_Y - ROW_SPACING * i, 0f);
 		}
+		float half_height = Ui.MANUAL_HEIGHT / 2f;
+		ScrollingPanelMarker top = scroll_stop(content, "TopStop", ScrollingPanelMarker.MarkerType.FullStopTop, half_height);
+		ScrollingPanelMarker bottom = scroll_stop(content, "BottomStop", ScrollingPanelMarker.MarkerType.FullStopBottom,
+			Mathf.Min(FIRST_ROW_Y - ROW_SPACING * (lines.Length - 1) - half_height - LAST_ROW_Y_ON_SCREEN, -half_height));
 
 		// the selected prize's or tier's info (CollectionsManagerDialog's values)
-		GameObject info = StartBuilder.child(content, "InfoWidget");
+		GameObject info = StartBuilder.child(screen, "InfoWidget");
 		info.transform.localPosition = new Vector3(0f, INFO_WIDGET_Y, 0f);
 		GameObject sell_text = value_label(info, "SellText", "SellText", "", 40f).gameObject;
 		GameObject reward_text = value_label(info, "TierRewardText", "TierRewardText", "", 40f).gameObject;
@@ -94,10 +104,22 @@ public static class Prizes
 
 		Dialogs.button(screen, "PrizesBackButton", "Menus.puzzle_and_prizes_back_button", 0f, true).transform.localPosition = new Vector3(-200f, BOTTOM_BUTTONS_Y, 0f);
 		Dialogs.button(screen, "PrizesPuzzlesButton", "Menus.open_puzzles_screen", 0f, true).transform.localPosition = new Vector3(200f, BOTTOM_BUTTONS_Y, 0f);
-		StartBuilder.set_fields(screen.AddComponent<ScrollingPanel>(), "m_object_to_scroll", content, "m_x_scrolling_enabled", false,
-			"m_y_scrolling_enabled", false, "m_banner_height", 0f, "m_menu_height", 0f);
+		ScrollingPanel panel = screen.AddComponent<ScrollingPanel>();
+		StartBuilder.set_fields(panel, "m_object_to_scroll", content, "m_x_scrolling_enabled", false, "m_y_scrolling_enabled", true,
+			"m_banner_height", 0f, "m_menu_height", 0f, "m_base_height", Ui.MANUAL_HEIGHT, "m_base_aspect_ratio", DESIGN_ASPECT_RATIO,
+			"m_cached_position_registry_name", SCREEN);
+		StartBuilder.set_list(panel, "m_markers", top, bottom);
 		screen.AddComponent<CollectionsManagerDialog>();
 		return screen;
+	}
+
+	// a stop of the scrolled rows at that height
+	private static ScrollingPanelMarker scroll_stop(GameObject content, string name, ScrollingPanelMarker.MarkerType type, float y)
+	{
+		ScrollingPanelMarker stop = StartBuilder.child<ScrollingPanelMarker>(content, name);
+		stop.transform.localPosition = new Vector3(0f, y, 0f);
+		stop.Type = type;
+		return stop;
 	}
 
 	// a prize line's row: line, its four prizes

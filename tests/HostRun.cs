@@ -14,10 +14,12 @@ public static class HostRun
 {
 	private const int TIMEOUT_MS = 180000;
 
-	// a command line "#pause MILLISECONDS" (a comment to the host) holds the next commands back for that long in real time:
-	// the host runs its frames much faster than a device, so an answer from outside the program (a server on this
-	// machine) arrives while the game waits between commands
-	public const string PAUSE = "#pause ";
+	// a command line "#until" (a comment to the host) holds the next commands back until the run's condition holds on
+	// what the host has printed so far, for an answer from outside the program (a server on this machine, a socket): the
+	// game runs a game second at a time meanwhile, each once the one before has ended, up to a deadline in real time
+	public const string UNTIL = "#until";
+	private const int UNTIL_DEADLINE_MS = 30000;
+	private const int UNTIL_POLL_MS = 100;
 
 	// a fresh, empty data folder (a new player)
 	public static string new_data_folder()
@@ -30,9 +32,9 @@ public static class HostRun
 	// runs the host with the given options and commands (one a line), and the given settings (environment variables)
 	// added to the test's own; returns standard output and error. With kill_at_line, the host is ended without quitting
 	// (as when the app is killed) once it has printed a line starting with that text kill_at_count times; what it
-	// printed until then is returned.
+	// printed until then is returned. With until, the condition of the "#until" lines.
 	public static string run(string data_folder, string commands, string options = "", IDictionary<string, string> settings = null,
-		string kill_at_line = null, int kill_at_count = 1)
+		string kill_at_line = null, int kill_at_count = 1, Func<string, bool> until = null)
 	{
 		string host = Path.Combine(AppContext.BaseDirectory, "host.dll");
 		ProcessStartInfo start = new ProcessStartInfo("dotnet", "\"" + host + "\" --data \"" + data_folder + "\" " + options)
@@ -52,55 +54,93 @@ public static class HostRun
 		}
 		using (Process process = Process.Start(start))
 		{
-			Task<string> output = kill_at_line == null ? process.StandardOutput.ReadToEndAsync()
-				: Task.Run(() => output_until_line(process.StandardOutput, kill_at_line, kill_at_count));
+			StringBuilder printed = new StringBuilder();
+			Task output = Task.Run(() => read_lines(process.StandardOutput, printed, kill_at_line, kill_at_count));
 			Task<string> error = process.StandardError.ReadToEndAsync();
+			int waits = 0;
 			foreach (string line in commands.TrimEnd('\n').Split('\n'))
 			{
+				if (line == UNTIL)
+				{
+					waits = wait_until(process, printed, waits, until);
+					continue;
+				}
 				process.StandardInput.Write(line + "\n");
 				process.StandardInput.Flush();
-				int pause;
-				if (line.StartsWith(PAUSE) && int.TryParse(line.Substring(PAUSE.Length), out pause))
-				{
-					Thread.Sleep(pause);
-				}
+				waits += line.StartsWith("wait ") ? 1 : 0;
 			}
 			if (kill_at_line != null)
 			{
 				// the input is left open: at its end the host would quit
-				bool printed = output.Wait(TIMEOUT_MS);
+				bool reached = output.Wait(TIMEOUT_MS);
 				process.Kill(true);
 				process.WaitForExit();
-				if (!printed)
+				if (!reached)
 				{
 					throw new TimeoutException("the host did not print \"" + kill_at_line + "\" in time:\n" + error.Result);
 				}
-				return output.Result + error.Result;
+				return text(printed) + error.Result;
 			}
 			process.StandardInput.Close();
 			if (!process.WaitForExit(TIMEOUT_MS))
 			{
 				process.Kill(true);
-				throw new TimeoutException("the host did not quit in time:\n" + output.Result + error.Result);
+				throw new TimeoutException("the host did not quit in time:\n" + text(printed) + error.Result);
 			}
-			return output.Result + error.Result;
+			output.Wait();
+			return text(printed) + error.Result;
 		}
 	}
 
-	// the lines read up to the count-th one starting with the text
-	private static string output_until_line(StreamReader reader, string line_start, int count)
+	// reads the lines into printed, up to the count-th one starting with the text (with a text) or to the end
+	private static void read_lines(StreamReader reader, StringBuilder printed, string line_start, int count)
 	{
-		StringBuilder output = new StringBuilder();
 		string line;
 		while ((line = reader.ReadLine()) != null)
 		{
-			output.Append(line).Append('\n');
-			if (line.StartsWith(line_start) && --count == 0)
+			lock (printed)
+			{
+				printed.Append(line).Append('\n');
+			}
+			if (line_start != null && line.StartsWith(line_start) && --count == 0)
 			{
 				break;
 			}
 		}
-		return output.ToString();
+	}
+
+	private static string text(StringBuilder printed)
+	{
+		lock (printed)
+		{
+			return printed.ToString();
+		}
+	}
+
+	// a game second at a time (once the host has run the waits sent before) until the condition holds; returns the
+	// waits sent
+	private static int wait_until(Process process, StringBuilder printed, int waits, Func<string, bool> until)
+	{
+		Stopwatch deadline = Stopwatch.StartNew();
+		while (true)
+		{
+			string so_far = text(printed);
+			if (Regex.Matches(so_far, "^> wait ", RegexOptions.Multiline).Count >= waits)
+			{
+				if (until(so_far))
+				{
+					return waits;
+				}
+				process.StandardInput.Write("wait 1\n");
+				process.StandardInput.Flush();
+				waits++;
+			}
+			if (deadline.ElapsedMilliseconds > UNTIL_DEADLINE_MS || process.HasExited)
+			{
+				throw new TimeoutException("no answer in time:\n" + so_far);
+			}
+			Thread.Sleep(UNTIL_POLL_MS);
+		}
 	}
 
 	// the text each "show" printed, from its screen to its XP

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -165,6 +166,7 @@ public class ShopPurchaseTests : IClassFixture<ShopPurchaseTests.Game>
 	// the board once the store is set up
 	public sealed class Game : IDisposable
 	{
+		private const int DEADLINE_MS = 30000;
 		public readonly StringWriter Log = new StringWriter();
 		private readonly string m_data_folder;
 
@@ -180,12 +182,17 @@ public class ShopPurchaseTests : IClassFixture<ShopPurchaseTests.Game>
 			SceneManager.LoadScene(Startup.FIRST_SCENE);
 
 			// the store is set up once the game has seen a connection (it looks 10 s after the start, and every 10 s);
-			// the connection test runs on the network's own time, which the frames give room to
-			for (int i = 0; i < 60 && !IAPManager.Instance.ReadyForPurchases; i++)
+			// the connection test's answer comes in real time (a socket), which the frames wait for, up to a deadline
+			Stopwatch waited = Stopwatch.StartNew();
+			while (!IAPManager.Instance.ReadyForPurchases && waited.ElapsedMilliseconds < DEADLINE_MS)
 			{
-				Engine.run_seconds(1f);
-				if (!NetworkStateManager.isConnected)
+				if (NetworkStateManager.isConnected)
 				{
+					Engine.run_seconds(1f);
+				}
+				else
+				{
+					Engine.run_seconds(0.1f);
 					System.Threading.Thread.Sleep(50);
 				}
 			}
@@ -200,13 +207,14 @@ public class ShopPurchaseTests : IClassFixture<ShopPurchaseTests.Game>
 			Directory.Delete(m_data_folder, true);
 		}
 
-		// runs the game until its output has the text the given number of times (answers from outside the program, such
-		// as a server's, come in real time), at most 10 game seconds
+		// runs the game a frame at a time until its output has the text the given number of times (answers from outside
+		// the program, such as a server's, come in real time), up to a deadline in real time
 		public void run_until_logged(string text, int times)
 		{
-			for (int i = 0; i < 100 && count(text) < times; i++)
+			Stopwatch waited = Stopwatch.StartNew();
+			while (count(text) < times && waited.ElapsedMilliseconds < DEADLINE_MS)
 			{
-				Engine.run_seconds(0.1f);
+				Engine.run_frame();
 				System.Threading.Thread.Sleep(10);
 			}
 			Assert.Equal(times, count(text));

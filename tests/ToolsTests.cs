@@ -59,14 +59,11 @@ public class ToolsTests
 		Process server = start_metrics_server(record, settings);
 		try
 		{
-			// a push a game second, each once the answer to the one before has come (real time between the commands for the
-			// answers, with room for a busy machine)
-			string commands = "wait 12\n";
-			for (int i = 0; i < saved.Count + 4; i++)
-			{
-				commands += HostRun.PAUSE + "1000\nwait 2\n";
-			}
-			string second = HostRun.run(data, commands + "pause\n", "", settings, "> pause");
+			// a push a game second, each once the answer to the one before has come: the game runs until every saved packet
+			// has left the disk, the heartbeat is recorded and the time server's date has come (answers in real time)
+			Func<string, bool> answered = printed => printed.Contains("NetworkStateManager: Server date is ") && File.Exists(record)
+				&& File.ReadAllText(record).Contains("heartbeat {") && saved.TrueForAll(packet => !File.Exists(Path.Combine(packets, packet)));
+			string second = HostRun.run(data, "wait 12\n" + HostRun.UNTIL + "\npause\n", "", settings, "> pause", until: answered);
 			Assert.Contains("----- Main init finished -----", second);
 			Assert.Contains("NetworkStateManager: Server date is ", second);
 			Assert.Contains("s\tNetworkStateManager::LastNetworkDate\t", Saves.saved_text(data));
@@ -100,8 +97,9 @@ public class ToolsTests
 	{
 		foreach (string options in new[] { "", "--development" })
 		{
+			// the menu's object, that the start builds and WidgetDebug.init hides
 			string data = HostRun.new_data_folder();
-			Assert.Contains("no active object to touch: DebugButton", HostRun.run(data, "wait 2\ntap DebugButton\nquit\n", options));
+			Assert.Contains("no active object to touch: WidgetDebug", HostRun.run(data, "wait 2\ntap WidgetDebug\nquit\n", options));
 			Directory.Delete(data, true);
 		}
 	}
@@ -175,7 +173,9 @@ public class ToolsTests
 			start.Environment[setting.Key] = setting.Value;
 		}
 		Process server = Process.Start(start);
-		Assert.StartsWith("metrics server: listening on", server.StandardOutput.ReadLine());
+		System.Threading.Tasks.Task<string> listening = server.StandardOutput.ReadLineAsync();
+		Assert.True(listening.Wait(30000), "the metrics server did not start in time");
+		Assert.StartsWith("metrics server: listening on", listening.Result);
 		server.StandardOutput.ReadToEndAsync();
 		return server;
 	}

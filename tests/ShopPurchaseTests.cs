@@ -182,7 +182,8 @@ public class ShopPurchaseTests : IClassFixture<ShopPurchaseTests.Game>
 			SceneManager.LoadScene(Startup.FIRST_SCENE);
 
 			// the store is set up once the game has seen a connection (it looks 10 s after the start, and every 10 s);
-			// the connection test's answer comes in real time (a socket), which the frames wait for, up to a deadline
+			// at the time server's default address the connection is made in the game's own frame, but a name given
+			// instead is looked up in real time, which the frames wait for, up to a deadline
 			Stopwatch waited = Stopwatch.StartNew();
 			while (!IAPManager.Instance.ReadyForPurchases && waited.ElapsedMilliseconds < DEADLINE_MS)
 			{

@@ -31,8 +31,9 @@ public class ShopTests
 		string data = Saves.new_player_with_ab_overrides(Saves.NO_TUTORIAL_OVERRIDES + ", \"OfferPack.StarterPack01.RequirementCoins\": 0");
 		HostRun.run(data, "wait 2\nquit\n");
 
-		// the store is set up once the game has seen a connection (a socket's answer, in real time): within 10 s of the
-		// connection test's seeing it (it then queries the date); the pack is offered only then
+		// the store is set up once the game has seen a connection: the connection test reports it 10 s after the start
+		// (it then queries the date); the pack is offered only then. At the time server's default address the lookup
+		// and the socket are done in the game's own frame; a name given instead is looked up in real time
 		string output = HostRun.run(data, "wait 2\n" + HostRun.UNTIL + "\nwait 11\ntap ContinueButton\nwait 1\nshow\ntap BuyOfferPack\nwait 0.5\nshow\nquit\n",
 			until: printed => printed.Contains("NetworkStateManager: Querying date from NTP server"));
 		string[] shows = output.Split("> show");

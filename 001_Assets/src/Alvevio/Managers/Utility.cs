@@ -136,7 +136,8 @@ public static class Utility
     public static List<int> get_random_unique_numbers_from_list(int return_count, List<int> list_of_values)
     {
         if (list_of_values == null || list_of_values.Count == 0) { return new List<int>(); }
-        if (return_count >= list_of_values.Count) { return list_of_values; }
+        if (return_count >= list_of_values.Count) { return_count = list_of_values.Count; }
+        list_of_values = new List<int>(list_of_values);
 
         List<int> output = new List<int>(return_count);
 

@@ -28,7 +28,7 @@ public class FeaturePrerequisiteUnlock : FeaturePrerequisite {
     //==================================================
     public override bool    IsMet {
         get { 
-            return m_feature_lock.IsLocked;
+            return !m_feature_lock.IsLocked;
         }
     }
     

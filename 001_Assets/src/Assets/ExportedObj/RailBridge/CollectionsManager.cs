@@ -579,6 +579,10 @@ public class CollectionsManager : MonoBehaviourSingleton<CollectionsManager>
         }
         
         int collection_index = get_random_collection_index(machine_name);
+        if (collection_index == -1)
+        {
+            return null;
+        }
         Collection collection = m_collections[collection_index];
 
         //Force Spawn a watch on the first prize.

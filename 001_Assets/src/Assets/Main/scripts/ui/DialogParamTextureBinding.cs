@@ -47,6 +47,11 @@ public class DialogParamTextureBinding : MonoBehaviour, IDialogCallbacks
   }
   void IDialogCallbacks.on_enable()
   {
+    if (m_cached_renderer != null && m_material == null)
+    {
+      m_material = new Material(Shader.Find("Unlit/Transparent"));
+      m_cached_renderer.material = m_material;
+    }
   }
   void IDialogCallbacks.on_destroy()
   {

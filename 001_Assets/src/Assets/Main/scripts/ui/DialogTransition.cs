@@ -275,6 +275,9 @@ public class DialogTransition : MonoBehaviour, IDialogCallbacks
           StartCoroutine(animate_dialog_coroutine());
         }
         break;
+      case TransitionType.None:
+        call_base_dialog_on_finished();
+        break;
     }
   }
 

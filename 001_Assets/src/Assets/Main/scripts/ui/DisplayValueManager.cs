@@ -108,6 +108,7 @@ public class DisplayValueManager : MonoBehaviour
 
   private IEnumerator property_increment_coroutine(IncrementCoroutineInfo increment_info)
   {
+    increment_info.m_coroutine_running = true;
     check_set_duration_fixed(increment_info);
     float t = 0;
     float periodic_t = increment_info.m_time_between_periodic_action;
@@ -150,6 +151,8 @@ public class DisplayValueManager : MonoBehaviour
 
       yield return new WaitForEndOfFrame();
     }
+
+    increment_info.m_coroutine_running = false;
   }
 
   private bool check_set_duration_fixed(IncrementCoroutineInfo increment_info)

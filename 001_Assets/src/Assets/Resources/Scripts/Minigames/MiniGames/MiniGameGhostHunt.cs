@@ -1404,6 +1404,7 @@ public class MiniGameGhostHunt : MiniGame
 		
 		// Update state & send player back to the machine.
 		TotalTimesCompleted++;
+		TimesPlayedCurrentGame = 0;
 		CurrentPointsEarned = 0;
 		CurrentPointsTowardsNextTier = 0;
 		DoublePointsActive = false;

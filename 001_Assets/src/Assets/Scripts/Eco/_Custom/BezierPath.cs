@@ -197,7 +197,7 @@ public class BezierPath : MonoBehaviour {
 		}
 		else if (m_options.FaceNextPoint) {
 			Vector3 temp = m_target.localScale;
-			m_target.localScale = new Vector3(Mathf.Abs(temp.x) * direction.x < position.x ? -1 : 1, temp.y, temp.z);
+			m_target.localScale = new Vector3(Mathf.Abs(temp.x) * (direction.x < 0.0f ? -1 : 1), temp.y, temp.z);
 		}
 	}
 

@@ -248,8 +248,8 @@ public class ScrollingPanel : MonoBehaviour, IDialogCallbacks {
 
             if (Mathf.Abs(delta.x) + Mathf.Abs(delta.y) > 0f) {
                 m_momentum = delta / Time.deltaTime * SCROLL_DELTA_TO_MOMENTUM_FACTOR;
-                m_momentum.x = Mathf.Min(m_momentum.x, MAX_MOMENTUM_SPEED);
-                m_momentum.y = Mathf.Min(m_momentum.y, MAX_MOMENTUM_SPEED);
+                m_momentum.x = Mathf.Clamp(m_momentum.x, -MAX_MOMENTUM_SPEED, MAX_MOMENTUM_SPEED);
+                m_momentum.y = Mathf.Clamp(m_momentum.y, -MAX_MOMENTUM_SPEED, MAX_MOMENTUM_SPEED);
             }
             m_panel_position.x = Mathf.Clamp(m_panel_position.x, -m_max_pos.x - m_overscroll_limit_x, -m_min_pos.x + m_overscroll_limit_x);
             m_panel_position.y = Mathf.Clamp(m_panel_position.y, -m_max_pos.y - m_overscroll_limit_y, -m_min_pos.y + m_overscroll_limit_y);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
@@ -147,8 +148,9 @@ public class GiftsTests
 		string out_of_season = Saves.player_with_a_prize_on_the_board(LEVEL_5);
 		Saves.set_ab_overrides(out_of_season, weights);
 		Assert.DoesNotContain("SeasonalPrizeTheme01", HostRun.run(out_of_season, gift + "quit\n"));
-		Saves.set_ab_overrides(data, weights + ", \"DailyGift.Weights.Coins\": 0, \"DailyGift.Weights.SeasonalPrize\": 1, \"SEASONAL_CONTENT_DETAILS_THEME\": 1, " +
-			"\"SEASONAL_CONTENT_DETAILS_START_DATE\": \"2020-01-01\", \"SEASONAL_CONTENT_DETAILS_END_DATE\": \"2099-12-31\"");
+		string season = weights + ", \"DailyGift.Weights.Coins\": 0, \"DailyGift.Weights.SeasonalPrize\": 1, \"SEASONAL_CONTENT_DETAILS_THEME\": 1, " +
+			"\"SEASONAL_CONTENT_DETAILS_START_DATE\": \"2020-01-01\", \"SEASONAL_CONTENT_DETAILS_END_DATE\": \"2099-12-31\"";
+		Saves.set_ab_overrides(data, season);
 		string output = HostRun.run(data, gift + "enter Collector SeasonalPrizeTheme01(Clone)\nwait 1\nshow\ntap HiddenItem0\nwait 1\ntap ReplayButton\nwait 1\n" +
 			"tap HiddenItem1\nwait 1\nshow\ntap ReplayButton\nwait 1\nshow\ntap CloseButton\nwait 1\ntap ClaimButton\nwait 2\nshow\nquit\n");
 		string[] shows = Regex.Split(output, "> show\n");
@@ -167,6 +169,17 @@ public class GiftsTests
 		Assert.Contains("dialogs: \n", shows[5]);
 		Assert.DoesNotContain("Exception:", output.Replace("SocketException", ""));
 		Directory.Delete(out_of_season, true);
+		Directory.Delete(data, true);
+
+		// the hunt left open with an item revealed: a later session keeps its order and what was revealed
+		data = Saves.player_with_a_prize_on_the_board(LEVEL_5);
+		Saves.set_ab_overrides(data, season);
+		HostRun.run(data, gift + "enter Collector SeasonalPrizeTheme01(Clone)\nwait 1\ntap HiddenItem0\nwait 1\nquit\n");
+		Dictionary<string, string> left_open = Saves.saved_values(data);
+		HostRun.run(data, Steps.TO_THE_BOARD + "quit\n");
+		Assert.Contains("1", left_open["SeasonalContentRewardHunt.RewardsRevealedList"]);
+		Assert.Equal(left_open["SeasonalContentRewardHunt.RewardsRevealedList"], Saves.saved_values(data)["SeasonalContentRewardHunt.RewardsRevealedList"]);
+		Assert.Equal(left_open["SeasonalContentRewardHunt.IndexList"], Saves.saved_values(data)["SeasonalContentRewardHunt.IndexList"]);
 		Directory.Delete(data, true);
 	}
 }

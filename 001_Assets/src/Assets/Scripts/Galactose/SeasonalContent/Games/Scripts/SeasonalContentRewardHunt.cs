@@ -15,6 +15,7 @@ public class SeasonalContentRewardHunt : SeasonalContentBase
 	private bool m_use_saved_values = false;
 	private string m_saved_index_list = string.Empty;
 	private string m_saved_reveal_state = string.Empty;
+	private bool m_saved_values_pending = false;
 
 	public bool ArePrizesRemaining
 	{
@@ -68,6 +69,7 @@ public class SeasonalContentRewardHunt : SeasonalContentBase
 		}
 
 		m_use_saved_values = true;
+		m_saved_values_pending = false;
 
 		return base.open_reward_game();
 	}
@@ -178,6 +180,7 @@ public class SeasonalContentRewardHunt : SeasonalContentBase
 		IsAwaitingClaim = SaveSystemHelper.load_bool(SEASONAL_CONTENT_AWAITING_CLAIM_STATE_SAVE_KEY);
 		m_saved_index_list = SaveSystemHelper.get_string(SEASONAL_CONTENT_INDEX_LIST_SAVE_KEY, string.Empty);
 		m_saved_reveal_state = SaveSystemHelper.get_string(SEASONAL_CONTENT_REWARDS_REVEALED_LIST_SAVE_KEY, string.Empty);
+		m_saved_values_pending = m_use_saved_values && m_saved_index_list != string.Empty;
 	}
 
 	public override void save_game_state()
@@ -185,11 +188,14 @@ public class SeasonalContentRewardHunt : SeasonalContentBase
 		SaveSystemHelper.save_bool(SEASONAL_CONTENT_USE_SAVED_VALUES_SAVE_KEY, m_use_saved_values);
 		SaveSystemHelper.save_bool(SEASONAL_CONTENT_AWAITING_CLAIM_STATE_SAVE_KEY, IsAwaitingClaim);
 
-		m_saved_index_list = string.Empty;
-		m_saved_reveal_state = string.Empty;
+		if (!m_saved_values_pending)
+		{
+			m_saved_index_list = string.Empty;
+			m_saved_reveal_state = string.Empty;
+		}
 
 		// Only save this state if the dialog is open.
-		if (m_use_saved_values)
+		if (m_use_saved_values && !m_saved_values_pending)
 		{
 			foreach (int index in m_randomized_indexes)
 			{

@@ -74,7 +74,7 @@ public static class SystemInfoHelper
 		
 		for (int i = 0; i < split.Length; ++i)
 		{
-			int_split[i] = SystemInfoHelper.get_os_version_subset(i);
+			int_split[i] = Mathf.Max(0, SystemInfoHelper.get_os_version_subset(i));
 		}
 		
 		for (int j = 0; j < split.Length; ++j)

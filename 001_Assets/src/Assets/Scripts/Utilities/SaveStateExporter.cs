@@ -253,7 +253,7 @@ public static class SaveStateExporter
 						                         ref Dictionary<string, double> double_dictionary,
 						                         ref Dictionary<string, string> string_dictionary)
 	{
-        if (!decrypt_data_in_place(data))
+        if (EncryptionEnabled && !decrypt_data_in_place(data))
         {
             return false;
         }
@@ -465,7 +465,7 @@ public static class SaveStateExporter
         {
 			values.Add(pair.Value);
 			keys.Add(pair.Key);
-			running_serialized_length += pair.Key.Length;
+			running_serialized_length += System.Text.Encoding.UTF8.GetByteCount(pair.Key);
         }
 		
 		int size_of_type = get_size_of_type<T>();
@@ -490,12 +490,12 @@ public static class SaveStateExporter
 		// ... followed by all the key data (strings are messier)
 		for (int i = 0; i < num_entries; ++i)
 		{
-			int string_length = keys[i].Length;
+			int string_length = System.Text.Encoding.UTF8.GetByteCount(keys[i]);
 			byte[] length_data = BitConverter.GetBytes(string_length);
 			Buffer.BlockCopy(length_data, 0, serialized_data, next_dest_offset, sizeof(int));
 			next_dest_offset += sizeof(int);
 			
-			byte[] string_bytes = System.Text.Encoding.ASCII.GetBytes(keys[i]);
+			byte[] string_bytes = System.Text.Encoding.UTF8.GetBytes(keys[i]);
 			Buffer.BlockCopy(string_bytes, 0, serialized_data, next_dest_offset, string_length);
 			next_dest_offset += string_bytes.Length;
 		}
@@ -506,7 +506,7 @@ public static class SaveStateExporter
 	private static void populate_dictionary<T>(byte[] raw_save_data, ref Dictionary<string, T> dictionary, ref int save_data_byte_index)
 	{
 		int field_count = BitConverter.ToInt32(raw_save_data, save_data_byte_index);
-        if (field_count < 0 || field_count > (raw_save_data.Length / FILE_HEADER_SIZE))
+        if (field_count < 0 || field_count > (raw_save_data.Length / (sizeof(int) + get_size_of_type<T>())))
         {
             return;
         }
@@ -530,7 +530,7 @@ public static class SaveStateExporter
 			Buffer.BlockCopy(raw_save_data, save_data_byte_index, string_data, 0, string_length);
 			save_data_byte_index += string_length;
 				
-			keys[i] = System.Text.Encoding.ASCII.GetString(string_data);
+			keys[i] = System.Text.Encoding.UTF8.GetString(string_data);
 		}
 		
 		dictionary = new Dictionary<string, T>(field_count);
@@ -568,8 +568,8 @@ public static class SaveStateExporter
             keys.Add(pair.Key);
             values.Add(pair.Value);
 
-            keys_data_size += (uint) pair.Key.Length;
-            values_data_size += (uint) pair.Value.Length;
+            keys_data_size += (uint) System.Text.Encoding.UTF8.GetByteCount(pair.Key);
+            values_data_size += (uint) System.Text.Encoding.UTF8.GetByteCount(pair.Value);
         }
 
         uint complete_buffer_length = sizeof(uint) +  keys_data_size + values_data_size;
@@ -585,12 +585,12 @@ public static class SaveStateExporter
         // Values first
         for (int i = 0; i < values.Count; ++i)
         {
-            uint string_length = (uint) values[i].Length;
+            uint string_length = (uint) System.Text.Encoding.UTF8.GetByteCount(values[i]);
             byte[] length_data = BitConverter.GetBytes(string_length);
             Buffer.BlockCopy(length_data, 0, serialized_data, next_dest_offset, sizeof(int));
             next_dest_offset += sizeof(int);
 
-            byte[] string_bytes = System.Text.Encoding.ASCII.GetBytes(values[i]);
+            byte[] string_bytes = System.Text.Encoding.UTF8.GetBytes(values[i]);
             Buffer.BlockCopy(string_bytes, 0, serialized_data, next_dest_offset, (int) string_length);
             next_dest_offset += string_bytes.Length;
         }
@@ -598,12 +598,12 @@ public static class SaveStateExporter
 		// ... followed by keys
 		for (int i = 0; i < num_entries; ++i)
 		{
-			int string_length = keys[i].Length;
+			int string_length = System.Text.Encoding.UTF8.GetByteCount(keys[i]);
 			byte[] length_data = BitConverter.GetBytes(string_length);
 			Buffer.BlockCopy(length_data, 0, serialized_data, next_dest_offset, sizeof(int));
 			next_dest_offset += sizeof(int);
 			
-			byte[] string_bytes = System.Text.Encoding.ASCII.GetBytes(keys[i]);
+			byte[] string_bytes = System.Text.Encoding.UTF8.GetBytes(keys[i]);
 			Buffer.BlockCopy(string_bytes, 0, serialized_data, next_dest_offset, string_length);
 			next_dest_offset += string_bytes.Length;
 		}
@@ -614,7 +614,7 @@ public static class SaveStateExporter
 	private static void populate_string_dictionary(byte[] raw_save_data, ref Dictionary<string, string> dictionary, ref int save_data_byte_index)
 	{
 		int field_count = BitConverter.ToInt32(raw_save_data, save_data_byte_index);
-        if (field_count < 0 || field_count > (raw_save_data.Length / FILE_HEADER_SIZE))
+        if (field_count < 0 || field_count > (raw_save_data.Length / (2 * sizeof(int))))
         {
             return;
         }
@@ -633,7 +633,7 @@ public static class SaveStateExporter
             Buffer.BlockCopy(raw_save_data, save_data_byte_index, string_data, 0, string_length);
             save_data_byte_index += string_length;
 
-            string value = System.Text.Encoding.ASCII.GetString(string_data);
+            string value = System.Text.Encoding.UTF8.GetString(string_data);
             values[i] = value;
         }
 		
@@ -649,7 +649,7 @@ public static class SaveStateExporter
 			Buffer.BlockCopy(raw_save_data, save_data_byte_index, string_data, 0, string_length);
 			save_data_byte_index += string_length;
 
-			string key = System.Text.Encoding.ASCII.GetString(string_data);
+			string key = System.Text.Encoding.UTF8.GetString(string_data);
 			keys[i] = key;
 		}
 	

@@ -67,7 +67,10 @@ public class BonusItemConfirmationDialog : MonoBehaviour, ICDNamedValueRegistry
     {
       m_button.on_purchase_made_event -= bonus_item_purchased_listener;
       m_button.on_watch_ad_event -= bonus_item_watch_ad_listener;
-      m_button_loader.unload();
+      if (m_button_loader != null)
+      {
+        m_button_loader.unload();
+      }
     }
     if (m_button_loader == null)
     {
@@ -111,7 +114,7 @@ public class BonusItemConfirmationDialog : MonoBehaviour, ICDNamedValueRegistry
   {
     if (!m_has_been_purchased && on_confirmation_cancelled_event != null)
     {
-      on_confirmation_cancelled_event(m_button.Identifier);
+      on_confirmation_cancelled_event(m_button != null ? m_button.Identifier : null);
     }
   }
 

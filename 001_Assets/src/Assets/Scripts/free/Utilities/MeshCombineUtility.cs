@@ -16,6 +16,9 @@ public static class MeshCombineUtility
 		int index_buffer_size = 0;
 		int triangle_strip_size = 0;
 
+		// Sub meshes are triangle lists and Unity has no strip topology, so always combine as lists
+		generate_strips = false;
+
 		for (int i = 0; i < meshes.Length; i++)
 		{
 			if (meshes[i].mesh != null)

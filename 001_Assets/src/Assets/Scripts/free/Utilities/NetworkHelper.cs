@@ -71,7 +71,8 @@ public static class NetworkHelper
 	{
 		public Socket Socket { get; set; }
 		public byte[] Data { get; set; }
-		public int Flag { get; set; }
+		internal int flag_value;
+		public int Flag { get { return flag_value; } set { flag_value = value; } }
 	}
 
 	public static void stop_timer()
@@ -157,12 +158,13 @@ public static class NetworkHelper
 		{
 			NetworkObject network_object = async_result.AsyncState as NetworkObject;
 			int value = network_object.Flag;
-			if (Interlocked.CompareExchange(ref value, FLAG_RECIEVED, 0) != 0) // new value, comparand
+			if (Interlocked.CompareExchange(ref network_object.flag_value, FLAG_RECIEVED, 0) != 0) // new value, comparand
 				return;
 			
 			int bytes_recieved = network_object.Socket.EndReceive(async_result);
 			if(bytes_recieved < NTP_MESSAGE_SIZE)
 			{
+				Interlocked.Exchange(ref network_object.flag_value, 0);
 				network_object.Socket.BeginReceive(network_object.Data, bytes_recieved, NTP_MESSAGE_SIZE - bytes_recieved, 0, new AsyncCallback(on_recieve_complete), network_object);
 			}
 			else
@@ -188,7 +190,7 @@ public static class NetworkHelper
 		NetworkObject network_object = obj as NetworkObject;
 
 		int value = network_object.Flag;
-		if (System.Threading.Interlocked.CompareExchange(ref value, FLAG_TIMEOUT, 0) != 0)
+		if (System.Threading.Interlocked.CompareExchange(ref network_object.flag_value, FLAG_TIMEOUT, 0) != 0)
 			return;
 		
 		s_timer.Dispose();
@@ -222,10 +224,11 @@ public static class NetworkHelper
 
 	private static IEnumerator poll_data_coroutine()
 	{
-		while (s_ntp_data == null)
+		while (s_ntp_data == null && s_in_progress)
 			yield return new UnityEngine.WaitForSeconds(POLL_RATE);
 
-		parse_ntp_data();
+		if (s_ntp_data != null)
+			parse_ntp_data();
 
 		if (on_date_set_event != null)
 			on_date_set_event(s_network_date, s_online);

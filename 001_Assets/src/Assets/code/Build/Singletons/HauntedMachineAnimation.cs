@@ -53,6 +53,7 @@ public class HauntedMachineAnimation : MonoBehaviourSingleton<HauntedMachineAnim
 		MonoBehaviourSingleton<HauntedMachineAnimation>.Instance = this;
 		foreach (var effects_data in m_machine_shader_effects_data)
 		{
+			effects_data.m_materials_cached_values = new Dictionary<Material, float>();
 			foreach (var render in effects_data.RendererForMaterial)
 			{
 				Material mat = render.sharedMaterial;
@@ -64,7 +65,7 @@ public class HauntedMachineAnimation : MonoBehaviourSingleton<HauntedMachineAnim
 					if (!mat.HasProperty(effects_data.ShaderParameterName))
 						continue;
 
-					effects_data.m_materials_cached_values.Add(mat, mat.GetFloat(effects_data.ShaderParameterName));
+					effects_data.m_materials_cached_values[mat] = mat.GetFloat(effects_data.ShaderParameterName);
 				}
 			}
 		}
@@ -173,13 +174,13 @@ public class HauntedMachineAnimation : MonoBehaviourSingleton<HauntedMachineAnim
 		{
 			if (going_down)
 			{
-				current_value += Mathf.Lerp(starting_value, target_value, Time.deltaTime / how_long);
+				current_value += Mathf.Abs(target_value - starting_value) * Time.deltaTime / how_long;
 				if (current_value > target_value)
 					current_value = target_value;
 			}
 			else
 			{
-				current_value -= Mathf.Lerp(target_value, starting_value, Time.deltaTime / how_long);
+				current_value -= Mathf.Abs(target_value - starting_value) * Time.deltaTime / how_long;
 				if (current_value < target_value)
 					current_value = target_value;
 			}

@@ -494,7 +494,7 @@ public class PuzzleManager : MonoBehaviourSingleton<PuzzleManager>
     {
         this.m_bonus_spawn_counter += 1;
 
-        if (this.m_bonus_spawn_counter >= BONUS_SPAWN_COUNTER_LIMIT_DEFAULT)
+        if (this.m_bonus_spawn_counter >= this.m_bonus_spawn_counter_limit)
         {
             this.m_bonus_spawn_counter = 0;
             return true;

@@ -56,7 +56,7 @@ public class CoinEffectShower : Singleton<CoinEffectShower>
         ++m_coroutine_counter;
         string coroutine_name = "coin_shower_coroutine" + m_coroutine_counter.ToString();
         m_coroutine_queue.Enqueue(coroutine_name);
-        CoroutineManager.Instance.start_coroutine(this, coroutine_name, coin_shower_coroutine(specific_num_coins, callback, coins_remaining_or_less_at_which_to_call_it));
+        CoroutineManager.Instance.start_coroutine(this, coroutine_name, run_coin_shower(coroutine_name, coin_shower_coroutine(specific_num_coins, callback, coins_remaining_or_less_at_which_to_call_it)));
     }
 
     #endregion
@@ -170,7 +170,23 @@ public class CoinEffectShower : Singleton<CoinEffectShower>
             }
         }
 
-        m_coroutine_queue.Dequeue();
+    }
+
+    private IEnumerator run_coin_shower(string coroutine_name, IEnumerator shower)
+    {
+        while (shower.MoveNext())
+        {
+            yield return shower.Current;
+        }
+
+        for (int i = m_coroutine_queue.Count; i > 0; --i)
+        {
+            string queued_name = m_coroutine_queue.Dequeue();
+            if (queued_name != coroutine_name)
+            {
+                m_coroutine_queue.Enqueue(queued_name);
+            }
+        }
     }
 
     private void on_machine_close_listener()

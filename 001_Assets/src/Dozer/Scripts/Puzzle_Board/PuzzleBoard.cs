@@ -420,6 +420,7 @@ public class PuzzleBoard : MonoBehaviour
             is_ride = true;
         }
         
+        bool was_complete = IsComplete;
         piece.collect_item(item);
 
         update_percent_complete();
@@ -429,7 +430,7 @@ public class PuzzleBoard : MonoBehaviour
             on_puzzle_piece_collected_event(Identifier, piece.Identifier, piece.NumCollected, is_ride, item.MetricsId);
         }
 
-        if (IsComplete)
+        if (!was_complete && IsComplete)
             board_has_been_completed();
     }
 

@@ -222,6 +222,7 @@ public abstract class CoinEffectBox : MonoBehaviour
     {
       if (item == null || item.transform == null)
       {
+        m_scaling_items.Remove(item_transform);
         yield break;
       }
       item_transform.localScale = initial_scale + (delta_scale * (timer * inverse_scale_duration));

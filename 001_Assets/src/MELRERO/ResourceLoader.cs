@@ -83,6 +83,7 @@ public class ResourceLoader : MonoBehaviour
     public void OnDestroy()
     {
         s_all_loaders.Remove(gameObject.name);
+        MachineProxy.on_machine_close_event -= on_machine_close_listener;
     }
 
     public static ResourceLoader get_loader_from_id(ResourceID resource_id)
@@ -161,6 +162,7 @@ public class ResourceLoader : MonoBehaviour
 
         if (m_unload_on_machine_switch)
         {
+            MachineProxy.on_machine_close_event -= on_machine_close_listener;
             MachineProxy.on_machine_close_event += on_machine_close_listener;
         }
 

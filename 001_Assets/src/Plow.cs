@@ -48,7 +48,7 @@ public class Plow : MonoBehaviour {
 	private void Awake() {
 		m_cached_rigidbody = this.GetComponent<Rigidbody>();
 		m_cached_transform = this.transform;
-		m_new_position = m_cached_transform.localPosition;
+		m_new_position = m_cached_transform.position;
 
 		m_current_speed = m_speed;
 

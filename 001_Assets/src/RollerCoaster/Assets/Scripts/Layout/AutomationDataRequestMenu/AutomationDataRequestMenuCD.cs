@@ -107,7 +107,7 @@ public class AutomationDataRequestMenuCD : AutomationDataRequestMenu
 		
 		Dictionary<string, object> gobletGoldData = new Dictionary<string, object>{
 			{
-				"CurrentGobletsGold", MonoBehaviourSingleton<KompuGacha>.Instance.UncommonCount.ToString()
+				"CurrentGobletsGold", MonoBehaviourSingleton<KompuGacha>.Instance.RareCount.ToString()
 			},
 			{
 				"TotalGobletsGold", Statistics.RareTreasureCollectedLifetime

@@ -106,7 +106,10 @@ public class Clock
 
         delta_seconds *= TimeScale;
 
-        Mathf.Clamp(delta_seconds, DeltaTimeMinClamp, DeltaTimeMaxClamp);
+        if (DeltaTimeMaxClamp > DeltaTimeMinClamp)
+        {
+            delta_seconds = Mathf.Clamp(delta_seconds, DeltaTimeMinClamp, DeltaTimeMaxClamp);
+        }
   
         TimeInSeconds += delta_seconds;
         DeltaTime = delta_seconds;

@@ -9,6 +9,7 @@ public class OnClickRepeater : MonoBehaviour
 	[SerializeField] private float m_delay; // Time to pause before starting the loop
 	[SerializeField] private float m_click_rate; // Amount of time between loop iterations
 	[SerializeField] private string m_message = ON_CLICK; // The message to call on the game object on a loop
+	private bool m_sending;
 
 	public string Message
 	{
@@ -30,6 +31,7 @@ public class OnClickRepeater : MonoBehaviour
 	
     private void OnPress(bool is_pressed)
     {
+		if (m_sending) return;
 		StopAllCoroutines();
 		if (is_pressed && gameObject.activeInHierarchy)
 		{
@@ -46,7 +48,9 @@ public class OnClickRepeater : MonoBehaviour
 			if (m_message == ON_PRESS)
 			{
 				// NGUI does not constantly send a SendMessage(ON_PRESS, false);
+				m_sending = true;
 				SendMessage(ON_PRESS, true);
+				m_sending = false;
 			}
 			else
 			{

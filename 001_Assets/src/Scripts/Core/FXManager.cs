@@ -7,6 +7,7 @@ public class FXPoolManager : MonoBehaviourSingleton<FXPoolManager>
 
     public static ParticleSystem get_fx(GameObject fx_prefab)
     {
+        m_fx_pool.RemoveAll(fx => fx == null);
         foreach (ParticleSystem fx_system in m_fx_pool)
         {
             if (fx_system.name != fx_prefab.name || fx_system.IsAlive(true))

@@ -182,6 +182,7 @@ public class FullMoonMode : MonoBehaviourSingleton<FullMoonMode>
 		m_sorted_list_of_prizes_converted.Clear();
 		if (m_current_state.get_state_name() == FullMoonStateIDs.Starting)
 		{
+			m_rare_prize_on_field = false;
 			// forward conversion - collect all coins on field
 			foreach (ItemCollectable item in MonoBehaviourSingleton<ItemStorage>.Instance.CollectablesOnField)
 			{

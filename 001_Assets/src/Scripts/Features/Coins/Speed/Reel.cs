@@ -145,7 +145,7 @@ public class Reel : MonoBehaviour
 
         while (t < 1.0f)
         {
-            float reel_rotation_speed = 360f / Time.deltaTime;
+            float reel_rotation_speed = 360f * Time.deltaTime;
             current_x -= reel_rotation_speed;
             if (current_x < 0)
             {
@@ -220,7 +220,7 @@ public class Reel : MonoBehaviour
         {
             if (!MathHelper.is_zero(Time.deltaTime))
             {
-                m_reel_transform.Rotate(-m_spin_speed_radians / Time.deltaTime, 0, 0);                
+                m_reel_transform.Rotate(-m_spin_speed_degrees * Time.deltaTime, 0, 0);                
             }
 
             yield return new WaitForEndOfFrame();

@@ -127,7 +127,7 @@ public class FlyoffManager : MonoBehaviourSingleton<FlyoffManager> {
 
         bool added_to_active = true;
 
-        if (m_num_active_flyoffs >= m_global_max && m_active_flyoffs.TryGetValue(resource_id, out resource_flyoffs)) {
+        if (m_num_active_flyoffs >= m_global_max && m_active_flyoffs.TryGetValue(resource_id, out resource_flyoffs) && resource_flyoffs.Count > 0) {
             added_to_active = false;
             flyoff = resource_flyoffs.first();
             NGUITools.SetActive(flyoff, false);

@@ -130,6 +130,14 @@ public class PrizesAndPuzzlesTests
 		Assert.Matches(new Regex(@"board: .*PuzzleBalloon x1"), shows[4]);
 		Assert.Contains("dozer dollars: 4\n", shows[4]);
 		Directory.Delete(data, true);
+
+		// the board left for another one while its offer is pending: the back key afterwards reaches the menus
+		data = Saves.returning_player_with_board("RedBrick", Saves.coins(14), Saves.with(PUZZLES_UNLOCKED, NEXT_DROP_A_PIECE, "i:Puzzle.HF.Lock:0"));
+		output = HostRun.run(data, Steps.TO_THE_BOARD + Steps.SPECIAL_DROP + "enter Collector PuzzleTicket\nwait 2\n"
+			+ "tap HorseFrenzyButton\nwait 1\ntap SpawnPieceButton\nwait 1\ntap PuzzlesBackButton\nwait 1\nkey escape\nwait 1\nshow\nquit\n");
+		Assert.DoesNotContain("Exception:", output.Replace("SocketException", ""));
+		Assert.Contains("dialogs: ExitDialog(Clone)\n", HostRun.show_blocks(output)[0]);
+		Directory.Delete(data, true);
 	}
 
 	[Fact]

@@ -419,7 +419,7 @@ public class PuzzleBoardUI : MonoBehaviour, IDialogCallbacks, ICDNamedValueRegis
             canSpawn = 1;
         }
         s_dialog_manager.open_from_prefab(unlocked_dialog, new Dictionary<DialogParamType, object>() {
-                { DialogParamType.PieceSpawnedWithDozerDollarCallback, new Action<int>(spawnTimerComponent.pay_to_override_spawn_timer) },
+                { DialogParamType.PieceSpawnedWithDozerDollarCallback, spawnTimerComponent != null ? new Action<int>(spawnTimerComponent.pay_to_override_spawn_timer) : null },
                 { DialogParamType.PuzzleBoardSpawnTimer, spawnTimer },
                 { DialogParamType.PuzzleBoardPercentComplete, board.PercentCompleteValue.Value },
                 { DialogParamType.PuzzleBoardUI, board.PuzzleBoardUIResource },
@@ -428,7 +428,7 @@ public class PuzzleBoardUI : MonoBehaviour, IDialogCallbacks, ICDNamedValueRegis
                 { DialogParamType.GameIconTextureRound, feature_unlock_with_dozer_dollars.GameIconRound },
                 { DialogParamType.PuzzleBoardPayToUnlockHeaderText, feature_unlock_with_dozer_dollars.IsLockedHeaderText },
                 { DialogParamType.PuzzleBoardIdentifier, board.Identifier },
-                { DialogParamType.DozerDollarCost, spawnTimerComponent.TimerOverrideDozerDollarCost },
+                { DialogParamType.DozerDollarCost, spawnTimerComponent != null ? spawnTimerComponent.TimerOverrideDozerDollarCost : 0 },
                 { DialogParamType.PuzzleBoardInternalAdType, board.InternalAdType }
             });
     }
@@ -563,6 +563,10 @@ public class PuzzleBoardUI : MonoBehaviour, IDialogCallbacks, ICDNamedValueRegis
         m_piece_uncollected_icon_texture = null;
 
         m_impulse_spawn_piece_index = -1;
+
+        m_should_show_prize_spawn_impulse_dialog = false;
+        MonoBehaviourSingleton<HardwareButtonInputManager>.Instance.on_hardware_back_button_up_event -=
+            open_puzzle_spawn_impulse_dialog;
 
         m_named_values.clear_values();
         MonoBehaviourSingleton<ResourceManager>.Instance.unload_unused_assets_next_frame();

@@ -80,7 +80,7 @@ public class MachineProxy : MonoBehaviourSingleton<MachineProxy>
         IsMachineLoaded = HasCurrentMachine;
         TapHereIndicator.Instance.set_tap_here_button_active(true);
 
-        CoinDozerMetricsHandler.track_machine_loaded_event(m_current_machine.Identifier, load_source);
+        CoinDozerMetricsHandler.track_machine_loaded_event(CurrentMachineIdentifier, load_source);
     }
 
     private void find_machine_and_deactivate_others(string machine_id)

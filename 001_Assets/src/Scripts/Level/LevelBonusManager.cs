@@ -132,6 +132,8 @@ public class LevelBonusManager : MonoBehaviour
 
     void cycle_level_bonus(int current_level)
     {
+        if (MachineProxy.CurrentMachine == null)
+            return;
         var ordered_level_up_bonuses = MachineProxy.CurrentMachine.OrderedLevelUpBonuses;
 
         m_level_bonus_counter = (current_level - 1) % ordered_level_up_bonuses.Count;
@@ -141,6 +143,8 @@ public class LevelBonusManager : MonoBehaviour
 
     void give_level_bonus(bool should_give_unconditionally)
     {
+        if (MachineProxy.CurrentMachine == null)
+            return;
         var ordered_level_up_bonuses = MachineProxy.CurrentMachine.OrderedLevelUpBonuses;
         if (!ordered_level_up_bonuses.is_index_valid(m_level_bonus_counter))
             return;

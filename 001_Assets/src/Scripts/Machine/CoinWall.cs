@@ -104,10 +104,11 @@ public class CoinWall : MonoBehaviour
 
     public void raise()
     {
+        WallState previous_state = m_state;
         start_raise();
 
-        if (m_state != WallState.FullyLowered &&
-            m_state != WallState.Lowering)
+        if (previous_state != WallState.FullyLowered &&
+            previous_state != WallState.Lowering)
         {
             if (coin_walls_time_boosted_event != null)
                 coin_walls_time_boosted_event();

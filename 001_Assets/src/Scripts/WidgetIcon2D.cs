@@ -53,7 +53,9 @@ public class WidgetIcon2D : MonoBehaviour {
             if (m_center == null) {
                 m_center = GameHelper.add_child<Transform>(this, "Center");
             }
-            m_center.transform.localPosition = Sprite.local_center();
+            if (Sprite != null) {
+                m_center.transform.localPosition = m_sprite.local_center();
+            }
             return m_center;
         }
     }

@@ -116,6 +116,7 @@ public class BlinkPulseOnEnable : MonoBehaviour
       {
         // we're done
         m_is_pulsing = false;
+        set_visible(true);
         return;
       }
 

@@ -208,6 +208,7 @@ public class UIPlayTweenGC : MonoBehaviour
 
 					// Count the number of tweeners to be played
 					++mActive;
+					EventDelegate.Add(tw.onFinished, OnFinished, true);
 
 					if (playDirection == AnimationOrTweenGC.Direction.Toggle)
 					{
@@ -245,6 +246,7 @@ public class UIPlayTweenGC : MonoBehaviour
 		{
             // Delegate callbacks are more straightforward than notifications
 			EventDelegate.Execute(onFinished);
+			EventDelegate.Execute(onAllTweensFinished);
 
             if (eventReceiver != null && !string.IsNullOrEmpty(callWhenFinished))
             {

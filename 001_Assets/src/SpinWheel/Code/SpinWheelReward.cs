@@ -81,6 +81,12 @@ public class SpinWheelReward : MonoBehaviour, IWeightedObject
 			m_reward = reward_player_resource;
 		}
 
+		if (m_reward == null)
+		{
+			m_weight = 0.0f;
+			return;
+		}
+
 		m_reward.AmountPerLevel = new int[] { ABVariables.get_int(string.Format("FortuneWheel.Rewards.{0}.Value", m_leanplum_id), null) };
 		m_weight = ABVariables.get_float(string.Format("FortuneWheel.Rewards.{0}.Weight", m_leanplum_id), null);
 

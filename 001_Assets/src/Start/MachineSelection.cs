@@ -101,6 +101,7 @@ public static class MachineSelection
 		Transform[] columns = new Transform[machines.Length];
 		MachineSelectButton[] buttons = new MachineSelectButton[machines.Length];
 		int pip = 0;
+		Transform first_pip = null;
 		for (int i = 0; i < machines.Length; i++)
 		{
 			string identifier = (string)machines[i][0];
@@ -114,7 +115,11 @@ public static class MachineSelection
 			int last_level = i + 1 < machines.Length ? (int)machines[i + 1][1] - 1 : unlock_level;
 			for (int level = unlock_level; level <= last_level; level++)
 			{
-				StartBuilder.child(pips, "Pip" + (++pip).ToString("00"));
+				GameObject pip_object = StartBuilder.child(pips, "Pip" + (++pip).ToString("00"));
+				if (pip == 1)
+				{
+					first_pip = pip_object.transform;
+				}
 			}
 
 			GameObject button = Ui.button(column, "Machine", 240, 240, 3);
@@ -145,7 +150,7 @@ public static class MachineSelection
 
 		// the "unlock" command broadcast to the first pip ends the pips' run
 		System.Type invoke_type = StartBuilder.element_type(typeof(CommandActivatorInvoke), "m_commands");
-		StartBuilder.set_list(columns[0].Find("ProgressPips").GetChild(0).gameObject.AddComponent<CommandActivatorInvoke>(), "m_commands",
+		StartBuilder.set_list(first_pip.gameObject.AddComponent<CommandActivatorInvoke>(), "m_commands",
 			StartBuilder.value(invoke_type, "m_invoke_script", selection, "m_command", "unlock", "m_invoke_method", "animation_end_callback"));
 		return screen;
 	}

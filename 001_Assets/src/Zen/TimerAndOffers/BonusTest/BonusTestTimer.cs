@@ -78,6 +78,10 @@ public class BonusTestTimer : MonoBehaviour
         BonusItemSlideInButtonsManager.on_purchase_made_event -= bonus_purchased_listener;
         BonusItemSlideInButtonsManager.on_confirmation_cancelled_event -= confirmation_cancelled_listener;
         BonusItemSlideInButtonsManager.on_ad_watch_event -= watch_ad_listener;
+        Singleton<ItemCollector>.Instance.on_item_guttered_event -= on_item_guttered_listener;
+        Singleton<ItemCollector>.Instance.on_item_collected_event -= on_item_collected_listener;
+        ImpulseSaveDialog.on_dialog_resolved_event -= on_impulse_save_dialog_resolved_listener;
+        OfferPackBase.on_offer_awarded_event -= on_offer_awarded_listener;
     }
 
     private void start_interval_timer()

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 [Serializable]
 public class RigidBodySetting 
@@ -57,13 +58,13 @@ public class RigidBodySetting
 		switch(type)
 		{
 			case SettingType.Mass:
-				ret.Value = rigid_body.mass.ToString();
+				ret.Value = rigid_body.mass.ToString(CultureInfo.InvariantCulture);
 				break;
 			case SettingType.Drag:
-				ret.Value = rigid_body.drag.ToString();
+				ret.Value = rigid_body.drag.ToString(CultureInfo.InvariantCulture);
 				break;
 			case SettingType.AngularDrag:
-				ret.Value = rigid_body.angularDrag.ToString();
+				ret.Value = rigid_body.angularDrag.ToString(CultureInfo.InvariantCulture);
 				break;
 			case SettingType.UseGravity:
 				ret.Value = rigid_body.useGravity.ToString();
@@ -104,7 +105,7 @@ public class RigidBodySetting
 				float temp_mass = 0.0f;
 				try
 				{
-					temp_mass = float.Parse(setting.Value);
+					temp_mass = float.Parse(setting.Value, CultureInfo.InvariantCulture);
 				}
 				catch(Exception)
 				{
@@ -118,7 +119,7 @@ public class RigidBodySetting
 				float temp_drag = 0.0f;
 				try
 				{
-					temp_drag = float.Parse(setting.Value);
+					temp_drag = float.Parse(setting.Value, CultureInfo.InvariantCulture);
 				}
 				catch(Exception)
 				{
@@ -132,7 +133,7 @@ public class RigidBodySetting
 				float temp_angular_drag = 0.0f;
 				try
 				{
-					temp_angular_drag = float.Parse(setting.Value);
+					temp_angular_drag = float.Parse(setting.Value, CultureInfo.InvariantCulture);
 				}
 				catch(Exception)
 				{

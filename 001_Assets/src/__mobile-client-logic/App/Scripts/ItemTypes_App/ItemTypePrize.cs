@@ -169,6 +169,7 @@ public class ItemTypePrize : ItemCollectable, IWeightedObject
 			)
 		{
 			// doesn't match a defined case
+			StartCoroutine(call_action_with_delay(activation_function, activation_parameters, 0.0f));
 			return;
 		}
 		
@@ -176,6 +177,7 @@ public class ItemTypePrize : ItemCollectable, IWeightedObject
 		if (this_effect == null)
 		{
 			// No content match
+			StartCoroutine(call_action_with_delay(activation_function, activation_parameters, 0.0f));
 			return;
 		}
 		

@@ -27,6 +27,15 @@ public class NGUIInputBlocker : MonoBehaviour
 		}
 	}
 	
+	void OnDestroy()
+	{
+		if (s_instance == this)
+		{
+			Menus.on_before_screen_change_event -= on_before_screen_change_listener;
+			s_instance = null;
+		}
+	}
+	
 	void Update()
 	{
 		if (m_collider != null)

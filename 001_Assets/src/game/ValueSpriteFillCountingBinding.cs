@@ -151,6 +151,7 @@ public class ValueSpriteFillCountingBinding : ValueFloatBinding
             {
                 m_current_value = m_target_value;
                 set_fill();
+                break;
             }
 
             yield return new WaitForSeconds(m_time_between_updates);

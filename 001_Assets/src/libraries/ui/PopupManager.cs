@@ -227,7 +227,9 @@ public class PopupManager : MonoBehaviourSingleton<PopupManager>
 
 				if (new_popup_gui != null)
 				{
+					new_popup_gui.on_popup_complete_event -= popup_complete_listener;
 					new_popup_gui.on_popup_complete_event += popup_complete_listener;
+					new_popup_gui.on_popup_default_animation_done_event -= popup_animation_done_listener;
 					new_popup_gui.on_popup_default_animation_done_event += popup_animation_done_listener;
 				}
 

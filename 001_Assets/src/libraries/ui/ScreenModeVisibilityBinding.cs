@@ -9,6 +9,11 @@ public class ScreenModeVisibilityBinding : MonoBehaviour
 		Menus.on_after_screen_change_event += on_screen_change_listener;
 	}
 
+	private void OnDestroy()
+	{
+		Menus.on_after_screen_change_event -= on_screen_change_listener;
+	}
+
 	void on_screen_change_listener(ScreenType old_screen, ScreenType new_screen, bool screen_was_forced_to_changed)
 	{
 		set_visible(new_screen == m_screen_mode);

@@ -807,6 +807,8 @@ public class Sound : MonoBehaviourSingleton<Sound>
 			source.volume = 0.0f;
 			source.Stop();
 			source.clip = null;
+			release_channel(source);
+			source.volume = volume_start;
 			yield break;
 		}
 
@@ -821,6 +823,19 @@ public class Sound : MonoBehaviourSingleton<Sound>
 		source.volume = 0.0f;
 		source.Stop();
 		source.clip = null;
+		release_channel(source);
+		source.volume = volume_start;
+	}
+
+	private void release_channel(AudioSource source)
+	{
+		foreach (Utility.Pair<AudioSource, SoundFX> channel_pair in s_audio_channels)
+		{
+			if (channel_pair.First == source)
+			{
+				channel_pair.Second = SoundFX.None;
+			}
+		}
 	}
 
 	public float get_audio_clip_length(SoundFX sound_to_play)
@@ -1020,6 +1035,14 @@ public class Sound : MonoBehaviourSingleton<Sound>
 		{
 			m_music_source.volume = volume_end;
 			m_music_state = state_end;
+			if (state_end == MusicState.Stopped)
+			{
+				m_music_source.Stop();
+			}
+			else if (state_end == MusicState.Paused)
+			{
+				m_music_source.Pause();
+			}
 			yield break;
 		}
 		

@@ -168,6 +168,10 @@ public class MiniGameRewardGhostHuntBox : RewardBase
 		foreach (KeyValuePair<string, int> reward_value_pair in reward_to_value_to_award)
 		{
 			GhostHuntBoxReward reward = possible_rewards.FirstOrDefault(x => x.VariableIdentifier == reward_value_pair.Key);
+			if (reward == null)
+			{
+				continue;
+			}
 			reward.generate_new_reward();
 			m_current_rewards.Add(new RewardInfo(reward.Reward, reward_value_pair.Value, reward.DisplayOrderPriority));
 		}

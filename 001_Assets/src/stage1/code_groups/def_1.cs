@@ -115,6 +115,7 @@ public class CollectionsManagerDialog : MonoBehaviour, IDialogCallbacks, ICDName
             {
                 m_collection_uis[i].on_selection_change(null, -1);
             }
+            m_selected_collection = null;
             update_smart_values();
             return;
         }

@@ -194,7 +194,7 @@ public class CollectionsManagerUI : MonoBehaviourSingleton<CollectionsManagerUI>
             return; // Don't show popup if purchasable.
         }
 
-        System.DateTime time_since_last_pop = TimeUtility.get_date_from_key("tier_popup_time", System.DateTime.Now);
+        System.DateTime time_since_last_pop = TimeUtility.get_date_from_key("tier_popup_time", System.DateTime.MinValue);
         System.TimeSpan span = System.DateTime.Now.Subtract(time_since_last_pop);        
         if (span.TotalDays < TIER_POPUP_COOLDOWN_DAYS)
         {

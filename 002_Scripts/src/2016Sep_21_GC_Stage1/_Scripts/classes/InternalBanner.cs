@@ -74,7 +74,7 @@ public sealed class InternalBanner : AdWrapperBase, IBanner, IInputLayer
         m_ads_enabled = true;
         System.Random rand = new System.Random();
         m_current_banner = rand.Next(0, m_banner_list.Count);
-        while (m_banner_list[m_current_banner].m_is_enabled == false)
+        while (m_banner_list.Find(x => x.m_is_enabled == true) != null && m_banner_list[m_current_banner].m_is_enabled == false)
         {
             m_current_banner = (m_current_banner + 1) % m_banner_list.Count;
         }

@@ -215,6 +215,7 @@ public abstract class ABVariableArray<T> : ABVariableBase
 			OverrideEnabled = true;
 			m_unparsed_value = overrided_result;
 			m_value_is_dirty = true;
+			m_parse_is_dirty = true;
 
 			if( ABVariableFileOverrides.VerboseLoggingEnabled )
 			{

@@ -34,6 +34,7 @@ public class TapjoyAdapter : AdWrapperBase, IIncentivized {
 	private int m_lifetime_tapjoy_points = 0;
 	private string m_lifetime_tapjoy_points_save_key = null;
 	private int m_lifetime_tapjoy_points_awarded;
+	private int m_pending_spend_points = 0;
 	private string m_lifetime_tapjoy_points_awarded_save_key = null;
 
 	private Dictionary<string, string> m_additional_data_dictionary = new Dictionary<string, string>();
@@ -400,7 +401,7 @@ public class TapjoyAdapter : AdWrapperBase, IIncentivized {
 	int get_spendable_points(int points) {
 		// no lifetime total stored yet, set lifetime points to be the balance
 		if(!PlayerPrefs.HasKey(m_lifetime_tapjoy_points_save_key)) {
-			LifeTimeTapjoyPoints = points;
+			LifeTimeTapjoyPoints = (s_reward_method == TapjoyAdapter.Method.MethodOne) ? 0 : points;
 		}
 		if(points == 0) {
 			return 0;
@@ -426,6 +427,7 @@ public class TapjoyAdapter : AdWrapperBase, IIncentivized {
 			// call point spend message. By sending this, you guarantee a call to 
 			// spend_tap_points_failed_listener or spend_tap_points_succeeded_listener
 			m_spending_points = true;
+			m_pending_spend_points = points_to_spend;
 			TapjoyUnity.Tapjoy.SpendCurrency (points_to_spend);
 		} else if (s_reward_method == TapjoyAdapter.Method.MethodTwo) {
 			// trust that the SDK number is correct, award these points
@@ -482,6 +484,8 @@ public class TapjoyAdapter : AdWrapperBase, IIncentivized {
 	}
 
 	public void spend_tap_points_failed_listener(string error) {
+		LifeTimeTapjoyPoints -= m_pending_spend_points;
+		m_pending_spend_points = 0;
 		Dictionary<string, string> data = new Dictionary<string,string>();
 		data.Add("GC_PROVIDER_NAME", get_identity());
 		data.Add("GC_PLACEMENT_ALIAS", m_placement_alias);

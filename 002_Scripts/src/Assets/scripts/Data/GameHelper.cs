@@ -145,7 +145,7 @@ public static class GameHelper
     public static T[] get_sorted_components_in_children<T>(this Transform transform, int depth = 0, bool include_inactive = false) where T : Component
     {
         if (depth == 0)
-            return get_sorted_components_in_direct_children<T>(transform);
+            return get_sorted_components_in_direct_children<T>(transform, include_inactive);
 
         List<T> list = new List<T>(transform.childCount);
         foreach (Transform child in transform)
@@ -228,7 +228,7 @@ public static class GameHelper
                 UnityEngine.Object.Destroy(comp);
         }
 
-        all_comps = obj.GetComponents<MonoBehaviour>();
+        all_comps = obj.GetComponents<Component>();
 
         // destry the object if there's no other components and no children
         if (all_comps.Length == 1 && obj.transform.childCount == 0)
@@ -564,6 +564,9 @@ public static class GameHelper
 
             yield return WAIT_FOR_END_OF_FRAME;
         }
+
+        if (target != null)
+            target.localPosition = end_position;
     }
 
     public static bool is_active(Behaviour mb)

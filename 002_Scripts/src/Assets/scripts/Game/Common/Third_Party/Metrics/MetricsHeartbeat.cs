@@ -101,6 +101,7 @@ public class MetricsHeartbeat : Singleton<MetricsHeartbeat> {
     PlayerPrefs.SetString(HEARTBEAT_COUNTER_SAVE_KEY, m_heartbeat_counter.ToString());
 
     if (string.IsNullOrEmpty(m_first_failure_timestamp)) {
+      PlayerPrefs.DeleteKey(HEARTBEAT_FAILURE_TIMESTAMPS_SAVE_KEY);
       return;
     }
 

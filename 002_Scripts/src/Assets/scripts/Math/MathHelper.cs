@@ -225,7 +225,7 @@ public static class MathHelper
         if (value_num % multiple == 0)
             return value_num;
 
-        return ((value_num / multiple) + 1) * multiple;
+        return ((value_num / multiple) + (value_num > 0 ? 1 : 0)) * multiple;
     }
         
     public static int floor_to_multiple(float value, int multiple)
@@ -243,7 +243,7 @@ public static class MathHelper
         if (value_num % multiple == 0)
             return value_num;
 
-        return (value_num / multiple) * multiple;
+        return ((value_num / multiple) - (value_num < 0 ? 1 : 0)) * multiple;
     }
     #endregion
     #region DateTime

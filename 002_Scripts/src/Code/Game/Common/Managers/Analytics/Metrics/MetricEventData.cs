@@ -157,14 +157,18 @@ public class MetricEventData : IComparable {
       return 1;
     }
 
-		if (EventName.CompareTo(event_data.EventName) == 0 
-        && PrimaryType.CompareTo(event_data.PrimaryType) == 0 
-        && SecondaryType.CompareTo(event_data.SecondaryType) == 0 
-        && TertiaryType.CompareTo(event_data.TertiaryType) == 0) {
-			return 0;
+		int result = EventName.CompareTo(event_data.EventName);
+		if (result == 0) {
+			result = PrimaryType.CompareTo(event_data.PrimaryType);
+		}
+		if (result == 0) {
+			result = SecondaryType.CompareTo(event_data.SecondaryType);
+		}
+		if (result == 0) {
+			result = TertiaryType.CompareTo(event_data.TertiaryType);
 		}
 
-		return -1;
+		return result;
 	}
   #endregion
 

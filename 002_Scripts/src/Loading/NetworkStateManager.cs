@@ -450,6 +450,7 @@ public class NetworkStateManager : MonoBehaviour
 			if (numRead < NTP_MESSAGE_SIZE)
 			{
 				// we didn't read everything we were looking for
+				Interlocked.Exchange(ref connect.Flag, 0);
 				connect.Socket.BeginReceive(connect.Data, numRead, (NTP_MESSAGE_SIZE - numRead), SocketFlags.None, on_receive_complete, connect);
 			}
 			else

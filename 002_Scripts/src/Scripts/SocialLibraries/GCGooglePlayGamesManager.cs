@@ -260,6 +260,7 @@ public class GCGooglePlayGamesManager : ScriptableObject
 		m_last_data_request = DateTime.Now;
 
 		load_current_user();
+		load_friends();
 	}
 
 	// Requests the current user's data from the Google Play servers.

@@ -32,6 +32,10 @@ public class AdSystemProfileParserJSON
 				{
 					profile_out.m_limiter_interstitial = parse_limiters(node.Value as ArrayList);
 				}
+				else if (key == "GlobalLimiter.Incentivized")
+				{
+					profile_out.m_limiter_incentivized = parse_limiters(node.Value as ArrayList);
+				}
 				else if (key == "GlobalLimiter.OfferWall")
 				{
 					profile_out.m_limiter_offerwall = parse_limiters(node.Value as ArrayList);

@@ -37,5 +37,12 @@ public class StartTests
 		Assert.Contains("coins: 29", second);
 		Assert.Contains("level: 1", second);
 		System.IO.Directory.Delete(data, true);
+
+		// a save whose last machine this app does not hold: no machine is loaded, and the start still finishes
+		data = Saves.returning_player("s:LastActiveMachine:Haunted");
+		string other = HostRun.run(data, "wait 3\nshow\nquit\n", "--app standard");
+		Assert.Contains("----- Main init finished -----", other);
+		Assert.DoesNotContain("Exception:", other.Replace("SocketException", ""));
+		System.IO.Directory.Delete(data, true);
 	}
 }

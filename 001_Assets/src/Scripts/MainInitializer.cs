@@ -434,6 +434,10 @@ public class Main : MonoBehaviourSingleton<Main>
 
 	private void on_post_machine_set_listener(Machine machine)
 	{
+		if (machine == null)
+		{
+			return;
+		}
 		MachineProxy.CurrentMachine.init(BonusSystem.Instance.BarrierDuration, BonusSystem.Instance.PlowSpeedUpDuration);
 
 		// load the FTUE spawn lists for the current machine and progression level

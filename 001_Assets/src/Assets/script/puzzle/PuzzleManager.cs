@@ -169,6 +169,10 @@ public class PuzzleManager : MonoBehaviourSingleton<PuzzleManager>
    
     void on_post_machine_set_listener(Machine machine)
     {
+        if (machine == null)
+        {
+            return;
+        }
         init_puzzle_board_set(machine);
     }
 

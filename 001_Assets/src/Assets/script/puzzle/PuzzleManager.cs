@@ -169,6 +169,10 @@ public class PuzzleManager : MonoBehaviourSingleton<PuzzleManager>
    
     void on_post_machine_set_listener(Machine machine)
     {
+        if (machine == null)
+        {
+            return;
+        }
         init_puzzle_board_set(machine);
     }
 
@@ -494,7 +498,7 @@ public class PuzzleManager : MonoBehaviourSingleton<PuzzleManager>
     {
         this.m_bonus_spawn_counter += 1;
 
-        if (this.m_bonus_spawn_counter >= BONUS_SPAWN_COUNTER_LIMIT_DEFAULT)
+        if (this.m_bonus_spawn_counter >= this.m_bonus_spawn_counter_limit)
         {
             this.m_bonus_spawn_counter = 0;
             return true;

@@ -5,7 +5,7 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using Xunit;
 
-// Issue 10, through the program's start: boot after the quit ad, the HUD's screens and dialogs with the back key and
+// Through the program's start: boot after the quit ad, the HUD's screens and dialogs with the back key and
 // quitting, saving and loading, sessions and play time. A new player's boot and first-time flow and a returning
 // player's restored save are in StartTests, the welcome screen with the coins regenerated while away in
 // ProgressionTests, the Haunted and Jackpot HUDs' buttons in VariantsTests.

@@ -245,16 +245,16 @@ public class MachineCasino : Machine, ICDNamedValueRegistry
     protected override void legacy_setup_board()
     {
         ItemCollectable item = null;
-        Transform coinMg09go;
+        Transform item_transform;
 
         item = create_item("Gambler");
 
         if (item != null)
         {
             MonoBehaviourSingleton<ItemStorage>.Instance.add_item_collectable(item);
-            coinMg09go = item.transform;
-            coinMg09go.position = INITIAL_GAMBLER_COIN_POSITION;
-            coinMg09go.Rotate(INITIAL_GAMBLER_COIN_ROTATION.x, INITIAL_GAMBLER_COIN_ROTATION.y, INITIAL_GAMBLER_COIN_ROTATION.z, Space.World);
+            item_transform = item.transform;
+            item_transform.position = INITIAL_GAMBLER_COIN_POSITION;
+            item_transform.Rotate(INITIAL_GAMBLER_COIN_ROTATION.x, INITIAL_GAMBLER_COIN_ROTATION.y, INITIAL_GAMBLER_COIN_ROTATION.z, Space.World);
         }
 
         item = create_item("Gift");
@@ -262,9 +262,9 @@ public class MachineCasino : Machine, ICDNamedValueRegistry
         if (item != null)
         {
             MonoBehaviourSingleton<ItemStorage>.Instance.add_item_collectable(item);
-            coinMg09go = item.transform;
-            coinMg09go.position = INITIAL_GIFT_COIN_POSITION;
-            coinMg09go.Rotate(INITIAL_GIFT_COIN_ROTATION.x, INITIAL_GIFT_COIN_ROTATION.y, INITIAL_GIFT_COIN_ROTATION.z, Space.World);
+            item_transform = item.transform;
+            item_transform.position = INITIAL_GIFT_COIN_POSITION;
+            item_transform.Rotate(INITIAL_GIFT_COIN_ROTATION.x, INITIAL_GIFT_COIN_ROTATION.y, INITIAL_GIFT_COIN_ROTATION.z, Space.World);
         }
 
         item = create_item("Slots");
@@ -272,9 +272,9 @@ public class MachineCasino : Machine, ICDNamedValueRegistry
         if (item != null)
         {
             MonoBehaviourSingleton<ItemStorage>.Instance.add_item_collectable(item);
-            coinMg09go = item.transform;
-            coinMg09go.position = INITIAL_SPIN_COIN_POSITION;
-            coinMg09go.Rotate(INITIAL_SPIN_COIN_ROTATION.x, INITIAL_SPIN_COIN_ROTATION.y, INITIAL_SPIN_COIN_ROTATION.z, Space.World);
+            item_transform = item.transform;
+            item_transform.position = INITIAL_SPIN_COIN_POSITION;
+            item_transform.Rotate(INITIAL_SPIN_COIN_ROTATION.x, INITIAL_SPIN_COIN_ROTATION.y, INITIAL_SPIN_COIN_ROTATION.z, Space.World);
         }
 
         item = create_item("Silver", "4");
@@ -282,9 +282,9 @@ public class MachineCasino : Machine, ICDNamedValueRegistry
         if (item != null)
         {
             MonoBehaviourSingleton<ItemStorage>.Instance.add_item_collectable(item);
-            coinMg09go = item.transform;
-            coinMg09go.position = INITIAL_CHIP_STACK_A_POSITION;
-            coinMg09go.Rotate(INITIAL_CHIP_STACK_A_ROTATION.x, INITIAL_CHIP_STACK_A_ROTATION.y, INITIAL_CHIP_STACK_A_ROTATION.z, Space.World);
+            item_transform = item.transform;
+            item_transform.position = INITIAL_CHIP_STACK_A_POSITION;
+            item_transform.Rotate(INITIAL_CHIP_STACK_A_ROTATION.x, INITIAL_CHIP_STACK_A_ROTATION.y, INITIAL_CHIP_STACK_A_ROTATION.z, Space.World);
         }
 
         item = create_item("Silver", "4");
@@ -292,16 +292,16 @@ public class MachineCasino : Machine, ICDNamedValueRegistry
         if (item != null)
         {
             MonoBehaviourSingleton<ItemStorage>.Instance.add_item_collectable(item);
-            coinMg09go = item.transform;
-            coinMg09go.position = INITIAL_CHIP_STACK_B_POSITION;
-            coinMg09go.Rotate(INITIAL_CHIP_STACK_B_ROTATION.x, INITIAL_CHIP_STACK_B_ROTATION.y, INITIAL_CHIP_STACK_B_ROTATION.z, Space.World);
+            item_transform = item.transform;
+            item_transform.position = INITIAL_CHIP_STACK_B_POSITION;
+            item_transform.Rotate(INITIAL_CHIP_STACK_B_ROTATION.x, INITIAL_CHIP_STACK_B_ROTATION.y, INITIAL_CHIP_STACK_B_ROTATION.z, Space.World);
         }
 
         ItemCollectable prize = s_collections_manager.create_item("FancyBear", "Pink");
         MonoBehaviourSingleton<ItemStorage>.Instance.add_item_collectable(prize);
-        coinMg09go = prize.transform;
-        coinMg09go.position = INITIAL_PRIZE_POSITION;
-        coinMg09go.rotation = INITIAL_PRIZE_ROTATION;
+        item_transform = prize.transform;
+        item_transform.position = INITIAL_PRIZE_POSITION;
+        item_transform.rotation = INITIAL_PRIZE_ROTATION;
 
         if (s_regen_manager.CoinsToMaxRegen > 0)
         {

@@ -94,39 +94,39 @@ public class AspectRatios : MonoBehaviour
     /// provided or MPTKAspectRatio.AspectOthers if the RATIOS array is empty. </returns>
     private static MPTKAspectRatio FindNearestAspectRatio(float calculated_aspect_ratio)
     {
-        float current_ratio = float.MinValue;
-        float closest_ratio = float.MaxValue;
+        float nearest_ratio = float.MinValue;
+        float smallest_difference = float.MaxValue;
         for (int i = 0; i < RATIOS.Length; i++)
         {
-            float num = Mathf.Abs(calculated_aspect_ratio - RATIOS[i]);
-            if (num < closest_ratio)
+            float difference = Mathf.Abs(calculated_aspect_ratio - RATIOS[i]);
+            if (difference < smallest_difference)
             {
-                current_ratio = RATIOS[i];
-                closest_ratio = num;
+                nearest_ratio = RATIOS[i];
+                smallest_difference = difference;
             }
         }
 
-        if (current_ratio == ASPECT_3_BY_4_RATIO)
+        if (nearest_ratio == ASPECT_3_BY_4_RATIO)
         {
             return MPTKAspectRatio.a_3_x_4;
         }
-        else if (current_ratio == ASPECT_4_BY_5_RATIO)
+        else if (nearest_ratio == ASPECT_4_BY_5_RATIO)
         {
             return MPTKAspectRatio.a_4_x_5;
         }
-        else if (current_ratio == ASPECT_9_BY_16_RATIO)
+        else if (nearest_ratio == ASPECT_9_BY_16_RATIO)
         {
             return MPTKAspectRatio.a_9_x_16;
         }
-        else if (current_ratio == ASPECT_10_BY_16_RATIO)
+        else if (nearest_ratio == ASPECT_10_BY_16_RATIO)
         {
             return MPTKAspectRatio.a_10_x_16;
         }
-        else if (current_ratio == ASPECT_2_BY_3_RATIO)
+        else if (nearest_ratio == ASPECT_2_BY_3_RATIO)
         {
             return MPTKAspectRatio.a_2_x_3;
         }
-        else if (current_ratio == ASPECT_3_BY_5_RATIO)
+        else if (nearest_ratio == ASPECT_3_BY_5_RATIO)
         {
             return MPTKAspectRatio.a_3_x_5;
         }

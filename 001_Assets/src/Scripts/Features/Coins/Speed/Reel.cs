@@ -62,27 +62,27 @@ public class Reel : MonoBehaviour
             available_rewards[j] = temp;
         }
 
-        int counter = 0;
-        int c2 = 0;
+        int slot_index = 0;
+        int reward_index = 0;
 
-        while (counter < m_reel_slots.Length)
+        while (slot_index < m_reel_slots.Length)
         {
-            if (c2 >= available_rewards.Count)
+            if (reward_index >= available_rewards.Count)
             {
-                c2 = 0;
+                reward_index = 0;
             }
 
-            GameObject v = available_rewards[c2];
+            GameObject icon_prefab = available_rewards[reward_index];
 
             //avoid losing 2 rewards and winning 2 rewards in the same game
-            if (counter == m_reel_slots.Length-1 && c2 == 0)
+            if (slot_index == m_reel_slots.Length-1 && reward_index == 0)
             {
-                v = available_rewards[c2+1];
+                icon_prefab = available_rewards[reward_index+1];
             }
 
-            m_reel_slot_icons[counter] = create_icon(v, m_reel_slots[counter].transform);
-            counter++;
-            c2++;
+            m_reel_slot_icons[slot_index] = create_icon(icon_prefab, m_reel_slots[slot_index].transform);
+            slot_index++;
+            reward_index++;
         }
     }
 

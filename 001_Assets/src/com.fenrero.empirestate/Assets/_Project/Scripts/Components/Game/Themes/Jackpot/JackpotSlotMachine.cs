@@ -347,7 +347,7 @@ public class JackpotSlotMachine : MonoBehaviourSingleton<JackpotSlotMachine>
 	{
 		for (int i = 0; i < m_queued_spins.Count; i++)
 		{
-			if ((int)m_queued_spins[i].Icons[0] >= 12 && (int)m_queued_spins[i].Icons[0] <= 18)
+			if (m_queued_spins[i].Icons[0] >= JackpotSlotMachineIconType.LetterJ && m_queued_spins[i].Icons[0] <= JackpotSlotMachineIconType.LetterT)
 			{
 				return true;
 			}
@@ -425,22 +425,22 @@ public class JackpotSlotMachine : MonoBehaviourSingleton<JackpotSlotMachine>
 	{
 		JackpotSlotMachinePayout.WeightType = JackpotSlotMachineWeightType.FreeSpinsSequence;
 		JackpotSlotMachineIcon.WeightType = JackpotSlotMachineWeightType.FreeSpinsSequence;
-		int num = m_queued_spins.FindIndex((JackpotSlotMachineResult x) => x.ResultType == JackpotSlotMachineResultType.FreeSpins);
+		int queued_spin_index = m_queued_spins.FindIndex((JackpotSlotMachineResult x) => x.ResultType == JackpotSlotMachineResultType.FreeSpins);
 		FinalIcons = null;
-		bool flag;
-		if (winning_payout == null && num >= 0)
+		bool is_win;
+		if (winning_payout == null && queued_spin_index >= 0)
 		{
-			winning_payout = get_payout(m_queued_spins[num].Icons);
-			FinalIcons = m_queued_spins[num].Icons;
-			flag = winning_payout != null;
-			m_queued_spins.RemoveAt(num);
+			winning_payout = get_payout(m_queued_spins[queued_spin_index].Icons);
+			FinalIcons = m_queued_spins[queued_spin_index].Icons;
+			is_win = winning_payout != null;
+			m_queued_spins.RemoveAt(queued_spin_index);
 		}
 		else
 		{
-			flag = ((!(winning_payout == null)) ? true : GameHelper.chance_check(LastWinPercentageCalibration));
+			is_win = winning_payout != null || GameHelper.chance_check(LastWinPercentageCalibration);
 		}
 		EndTypeData endTypeData = WeightedObjectHelper.get_random_weighted_entry(m_spin_end_type_weights);
-		if (flag)
+		if (is_win)
 		{
 			if (winning_payout == null)
 			{
@@ -461,31 +461,31 @@ public class JackpotSlotMachine : MonoBehaviourSingleton<JackpotSlotMachine>
 		MonoBehaviourSingleton<JackpotMachineAnimation>.Instance.spin(spinIcons, endTypeData.EndType);
 		if (on_spin_result != null)
 		{
-			on_spin_result(flag, true, winning_payout, endTypeData.EndType);
+			on_spin_result(is_win, true, winning_payout, endTypeData.EndType);
 		}
 	}
 
 	public void spin_double_or_nothing()
 	{
-		bool flag;
+		bool is_double;
 		if (DoubleOrNothingSpinCount == 0)
 		{
-			flag = true;
+			is_double = true;
 		}
 		else if (m_queued_spins.Count > 0 && m_queued_spins[0].ResultType == JackpotSlotMachineResultType.DoubleOrNothing)
 		{
-			flag = m_queued_spins[0].Icons[0] == JackpotSlotMachineIconType.Double;
+			is_double = m_queued_spins[0].Icons[0] == JackpotSlotMachineIconType.Double;
 			m_queued_spins.RemoveAt(0);
 		}
 		else
 		{
-			flag = get_next_double_or_nothing_result();
+			is_double = get_next_double_or_nothing_result();
 		}
 		if (on_spin_result_double_or_nothing != null)
 		{
-			on_spin_result_double_or_nothing(flag, m_last_payout);
+			on_spin_result_double_or_nothing(is_double, m_last_payout);
 		}
-		MonoBehaviourSingleton<JackpotMachineAnimation>.Instance.spin_double_or_nothing(flag);
+		MonoBehaviourSingleton<JackpotMachineAnimation>.Instance.spin_double_or_nothing(is_double);
 		DoubleOrNothingSpinCount++;
 	}
 
@@ -493,33 +493,33 @@ public class JackpotSlotMachine : MonoBehaviourSingleton<JackpotSlotMachine>
 	{
 		JackpotSlotMachinePayout.WeightType = JackpotSlotMachineWeightType.Default;
 		JackpotSlotMachineIcon.WeightType = JackpotSlotMachineWeightType.Default;
-		int num = m_queued_spins.FindIndex((JackpotSlotMachineResult x) => x.ResultType == JackpotSlotMachineResultType.Spin);
+		int queued_spin_index = m_queued_spins.FindIndex((JackpotSlotMachineResult x) => x.ResultType == JackpotSlotMachineResultType.Spin);
 		FinalIcons = null;
-		bool flag;
+		bool is_win;
 		if (UnityEngine.Debug.isDebugBuild && m_debug_force_loss)
 		{
-			flag = false;
+			is_win = false;
 			m_debug_force_loss = false;
 		}
-		else if (winning_payout == null && num >= 0)
+		else if (winning_payout == null && queued_spin_index >= 0)
 		{
-			JackpotSlotMachineIconType[] icons = m_queued_spins[num].Icons;
+			JackpotSlotMachineIconType[] icons = m_queued_spins[queued_spin_index].Icons;
 			winning_payout = get_payout(icons);
 			FinalIcons = icons;
-			flag = (winning_payout != null && !icons.Contains(JackpotSlotMachineIconType.FreeSpins));
-			m_queued_spins.RemoveAt(num);
+			is_win = (winning_payout != null && !icons.Contains(JackpotSlotMachineIconType.FreeSpins));
+			m_queued_spins.RemoveAt(queued_spin_index);
 			add_free_spins_points(Array.FindAll(FinalIcons, (JackpotSlotMachineIconType x) => x == JackpotSlotMachineIconType.FreeSpins).Length);
-			for (int num2 = num - 1; num2 >= 0; num2--)
+			for (int i = queued_spin_index - 1; i >= 0; i--)
 			{
-				if (m_queued_spins[num2].ResultType == JackpotSlotMachineResultType.DoubleOrNothing)
+				if (m_queued_spins[i].ResultType == JackpotSlotMachineResultType.DoubleOrNothing)
 				{
-					m_queued_spins.RemoveAt(num2);
+					m_queued_spins.RemoveAt(i);
 				}
 			}
 		}
 		else
 		{
-			flag = ((!(winning_payout == null)) ? true : GameHelper.chance_check(LastWinPercentageCalibration));
+			is_win = winning_payout != null || GameHelper.chance_check(LastWinPercentageCalibration);
 		}
 		EndTypeData endTypeData = null;
 		if (end_type == SlotMachineAnimationEndType.Invalid)
@@ -536,7 +536,7 @@ public class JackpotSlotMachine : MonoBehaviourSingleton<JackpotSlotMachine>
 		}
 		WinningsPrimaryCurrency = 0;
 		WinningsPremiumCurrency = 0;
-		if (flag)
+		if (is_win)
 		{
 			if (winning_payout == null)
 			{
@@ -566,31 +566,31 @@ public class JackpotSlotMachine : MonoBehaviourSingleton<JackpotSlotMachine>
 		CameraZoomOutType = zoom_out_type;
 		MonoBehaviourSingleton<JackpotCameraAnimation>.Instance.play_slot_machine_zoom_in(zoom_in_type);
 		Spins--;
-		if (num < 0)
+		if (queued_spin_index < 0)
 		{
 			SpinCount++;
-			int num3 = SpinCount % RecalibrationFrequency;
-			if (num3 == 0)
+			int samples_in_window = SpinCount % RecalibrationFrequency;
+			if (samples_in_window == 0)
 			{
-				num3 = RecalibrationFrequency;
+				samples_in_window = RecalibrationFrequency;
 			}
-			WinPercentage = (WinPercentage * (float)(num3 - 1) + (flag ? 1f : 0f)) / (float)num3;
-			if (flag)
+			WinPercentage = (WinPercentage * (samples_in_window - 1) + (is_win ? 1f : 0f)) / samples_in_window;
+			if (is_win)
 			{
 				WinningSpinCount++;
-				num3 = WinningSpinCount % RecalibrationFrequency;
-				if (num3 == 0)
+				samples_in_window = WinningSpinCount % RecalibrationFrequency;
+				if (samples_in_window == 0)
 				{
-					num3 = RecalibrationFrequency;
+					samples_in_window = RecalibrationFrequency;
 				}
-				WinValueAverage = (WinValueAverage * (float)(num3 - 1) + (float)winning_payout.WinValue) / (float)num3;
+				WinValueAverage = (WinValueAverage * (samples_in_window - 1) + winning_payout.WinValue) / samples_in_window;
 			}
-			update_value_recalibration(flag);
+			update_value_recalibration(is_win);
 		}
 		m_last_payout = winning_payout;
 		if (on_spin_result != null)
 		{
-			on_spin_result(flag, false, winning_payout, endTypeData.EndType);
+			on_spin_result(is_win, false, winning_payout, endTypeData.EndType);
 		}
 	}
 
@@ -604,7 +604,7 @@ public class JackpotSlotMachine : MonoBehaviourSingleton<JackpotSlotMachine>
 		}
 		if (winning_spin_count_changed && WinningSpinCount != 0 && WinningSpinCount % RecalibrationFrequency == 0)
 		{
-			LastWinValueModifier = (DesiredWinValueAverage - WinValueAverage) * 0.01f;
+			LastWinValueModifier = (DesiredWinValueAverage - WinValueAverage) * WIN_VALUE_WEIGHT_MODIFIER_CONVERSION_FACTOR;
 			WinValueAverage = 0f;
 			for (int i = 0; i < Payouts.Length; i++)
 			{
@@ -613,7 +613,7 @@ public class JackpotSlotMachine : MonoBehaviourSingleton<JackpotSlotMachine>
 				{
 					continue;
 				}
-				if ((float)jackpotSlotMachinePayout.WinValue >= DesiredWinValueAverage)
+				if (jackpotSlotMachinePayout.WinValue >= DesiredWinValueAverage)
 				{
 					jackpotSlotMachinePayout.Weight *= 1f + LastWinValueModifier;
 				}
@@ -684,35 +684,35 @@ public class JackpotSlotMachine : MonoBehaviourSingleton<JackpotSlotMachine>
 
 	private JackpotSlotMachineIconType[] generate_losing_payout_icons()
 	{
-		JackpotSlotMachineIconType[] array = new JackpotSlotMachineIconType[3];
-		bool flag = false;
+		JackpotSlotMachineIconType[] icons = new JackpotSlotMachineIconType[3];
+		bool is_losing = false;
 		do
 		{
-			array[0] = WeightedObjectHelper.get_random_weighted_entry(m_icons).IconType;
-			array[1] = WeightedObjectHelper.get_random_weighted_entry(m_icons).IconType;
-			array[2] = WeightedObjectHelper.get_random_weighted_entry(m_icons).IconType;
-			flag = true;
+			icons[0] = WeightedObjectHelper.get_random_weighted_entry(m_icons).IconType;
+			icons[1] = WeightedObjectHelper.get_random_weighted_entry(m_icons).IconType;
+			icons[2] = WeightedObjectHelper.get_random_weighted_entry(m_icons).IconType;
+			is_losing = true;
 			JackpotSlotMachinePayout[] payouts = Payouts;
 			foreach (JackpotSlotMachinePayout jackpotSlotMachinePayout in payouts)
 			{
-				if (jackpotSlotMachinePayout.is_equal(array))
+				if (jackpotSlotMachinePayout.is_equal(icons))
 				{
-					flag = false;
+					is_losing = false;
 				}
 			}
 		}
-		while (!flag);
-		return array;
+		while (!is_losing);
+		return icons;
 	}
 
 	private JackpotSlotMachineIcon[,] generate_spin_icons(JackpotSlotMachineIconType[] final_icons, EndTypeData end_type_data)
 	{
-		JackpotSlotMachineIcon[,] array = new JackpotSlotMachineIcon[3, 30];
-		for (int i = 0; i < array.GetLength(0); i++)
+		JackpotSlotMachineIcon[,] spin_icons = new JackpotSlotMachineIcon[3, 30];
+		for (int i = 0; i < spin_icons.GetLength(0); i++)
 		{
-			for (int j = 2; j < array.GetLength(1); j++)
+			for (int j = 2; j < spin_icons.GetLength(1); j++)
 			{
-				array[i, j] = WeightedObjectHelper.get_random_weighted_entry(m_icons);
+				spin_icons[i, j] = WeightedObjectHelper.get_random_weighted_entry(m_icons);
 			}
 		}
 		if (final_icons != null)
@@ -720,10 +720,10 @@ public class JackpotSlotMachine : MonoBehaviourSingleton<JackpotSlotMachine>
 			for (int k = 0; k < 3; k++)
 			{
 				JackpotSlotMachineIcon jackpotSlotMachineIcon = m_icons.FirstOrDefault((JackpotSlotMachineIcon x) => x.IconType == final_icons[k]);
-				array[end_type_data.FinalIconColumns[k], end_type_data.FinalIconRows[k]] = jackpotSlotMachineIcon;
+				spin_icons[end_type_data.FinalIconColumns[k], end_type_data.FinalIconRows[k]] = jackpotSlotMachineIcon;
 			}
 		}
-		return array;
+		return spin_icons;
 	}
 
 	private void on_main_screen_to_slot_machine_listener()
@@ -743,36 +743,36 @@ public class JackpotSlotMachine : MonoBehaviourSingleton<JackpotSlotMachine>
 
 	private bool get_next_double_or_nothing_result()
 	{
-		int num = m_double_or_nothing_results_index++;
-		if (!m_double_or_nothing_results.is_index_valid(num))
+		int result_index = m_double_or_nothing_results_index++;
+		if (!m_double_or_nothing_results.is_index_valid(result_index))
 		{
 			reset_double_or_nothing_results();
-			num = m_double_or_nothing_results_index;
+			result_index = m_double_or_nothing_results_index;
 		}
-		return m_double_or_nothing_results[num];
+		return m_double_or_nothing_results[result_index];
 	}
 
 	private void reset_double_or_nothing_results()
 	{
 		m_double_or_nothing_results_index = 0;
 		m_double_or_nothing_results.Clear();
-		for (int i = 0; i < 4; i++)
+		for (int i = 0; i < DOUBLE_OR_NOTHING_RESULTS_COUNT; i++)
 		{
-			bool item;
-			int num = 2;
-			if (m_double_or_nothing_results.FindAll((bool x) => x == true).Count >= num)
+			bool result;
+			int max_same_results = 2;
+			if (m_double_or_nothing_results.FindAll((bool x) => x == true).Count >= max_same_results)
 			{
-				item = false;
+				result = false;
 			}
-			else if (m_double_or_nothing_results.FindAll((bool x) => !x).Count >= num)
+			else if (m_double_or_nothing_results.FindAll((bool x) => !x).Count >= max_same_results)
 			{
-				item = true;
+				result = true;
 			}
 			else
 			{
-				item = GameHelper.chance_check(0.5f);
+				result = GameHelper.chance_check(DOUBLE_OR_NOTHING_CHANCE);
 			}
-			m_double_or_nothing_results.Add(item);
+			m_double_or_nothing_results.Add(result);
 		}
 	}
 
@@ -784,26 +784,26 @@ public class JackpotSlotMachine : MonoBehaviourSingleton<JackpotSlotMachine>
 		}
 		else
 		{
-			int @int = PlayerPrefs.GetInt("SlotMachine::NumQueuedPayouts", 0);
-			for (int i = 0; i < @int; i++)
+			int num_queued_payouts = PlayerPrefs.GetInt(NUM_QUEUED_PAYOUTS_SAVE_KEY, 0);
+			for (int i = 0; i < num_queued_payouts; i++)
 			{
 				m_queued_spins.Add(new JackpotSlotMachineResult(i.ToString()));
 			}
 		}
-		Spins = PlayerPrefs.GetInt("SlotMachine::Spins", 0);
-		FreeSpinsPoints = PlayerPrefs.GetInt("SlotMachine::FreeSpinsPoints", 0);
+		Spins = PlayerPrefs.GetInt(SPINS_SAVE_KEY, 0);
+		FreeSpinsPoints = PlayerPrefs.GetInt(FREE_SPINS_POINTS_SAVE_KEY, 0);
 		FreeSpinsPointsPrevious = FreeSpinsPoints;
 		RecalibrationFrequency = 10;
 		DesiredWinValueAverage = 10f;
 		FreeSpinsPointsMax = 50;
-		DoubleOrNothingSpinCount = PlayerPrefs.GetInt("SlotMachine::DoubleOrNothingSpinCount", 0);
-		SpinCount = PlayerPrefs.GetInt("SlotMachine::SpinCount", 0);
-		WinningSpinCount = PlayerPrefs.GetInt("SlotMachine::WinningSpinCount", 0);
-		WinPercentage = PlayerPrefs.GetFloat("SlotMachine::WinPercentage", DesiredWinPercentage);
-		LastWinPercentageCalibration = PlayerPrefs.GetFloat("SlotMachine::LastWinPercentageCalibration", DesiredWinPercentage);
-		WinValueAverage = PlayerPrefs.GetFloat("SlotMachine::WinValueAverage", DesiredWinValueAverage);
-		DesiredWinValueAverage = PlayerPrefs.GetFloat("SlotMachine::DesiredValueAverage", DesiredWinValueAverage);
-		LastWinValueModifier = PlayerPrefs.GetFloat("SlotMachine::LastWinValueModifier", 0f);
+		DoubleOrNothingSpinCount = PlayerPrefs.GetInt(DOUBLE_OR_NOTHING_SPIN_COUNT_SAVE_KEY, 0);
+		SpinCount = PlayerPrefs.GetInt(SPIN_COUNT_SAVE_KEY, 0);
+		WinningSpinCount = PlayerPrefs.GetInt(WINNING_SPIN_COUNT_SAVE_KEY, 0);
+		WinPercentage = PlayerPrefs.GetFloat(WIN_PERCENTAGE_SAVE_KEY, DesiredWinPercentage);
+		LastWinPercentageCalibration = PlayerPrefs.GetFloat(LAST_WIN_PERCENTAGE_SAVE_KEY, DesiredWinPercentage);
+		WinValueAverage = PlayerPrefs.GetFloat(WIN_VALUE_AVERAGE_SAVE_KEY, DesiredWinValueAverage);
+		DesiredWinValueAverage = PlayerPrefs.GetFloat(DESIRED_VALUE_AVERAGE_SAVE_KEY, DesiredWinValueAverage);
+		LastWinValueModifier = PlayerPrefs.GetFloat(LAST_WIN_VALUE_MODIFIER_SAVE_KEY, 0f);
 		Array.ForEach(Payouts, delegate(JackpotSlotMachinePayout x)
 		{
 			x.load();
@@ -822,12 +822,12 @@ public class JackpotSlotMachine : MonoBehaviourSingleton<JackpotSlotMachine>
 				break;
 			}
 		}
-		if (PlayerPrefs.HasKey("SlotMachine::DoubleOrNothingResults::Index"))
+		if (PlayerPrefs.HasKey(DOUBLE_OR_NOTHING_RESULTS_INDEX_SAVE_KEY))
 		{
-			m_double_or_nothing_results_index = PlayerPrefs.GetInt("SlotMachine::DoubleOrNothingResults::Index", 0);
-			for (int k = 0; k < 4; k++)
+			m_double_or_nothing_results_index = PlayerPrefs.GetInt(DOUBLE_OR_NOTHING_RESULTS_INDEX_SAVE_KEY, 0);
+			for (int k = 0; k < DOUBLE_OR_NOTHING_RESULTS_COUNT; k++)
 			{
-				m_double_or_nothing_results.Add(PlayerPrefHelper.load_bool(string.Format("SlotMachine::DoubleOrNothingResults::Array{0}", k.ToString())));
+				m_double_or_nothing_results.Add(PlayerPrefHelper.load_bool(string.Format(DOUBLE_OR_NOTHING_RESULTS_ARRAY_SAVE_KEY, k.ToString())));
 			}
 		}
 		else
@@ -838,29 +838,29 @@ public class JackpotSlotMachine : MonoBehaviourSingleton<JackpotSlotMachine>
 
 	private void save()
 	{
-		PlayerPrefs.SetInt("SlotMachine::NumQueuedPayouts", m_queued_spins.Count);
+		PlayerPrefs.SetInt(NUM_QUEUED_PAYOUTS_SAVE_KEY, m_queued_spins.Count);
 		for (int i = 0; i < m_queued_spins.Count; i++)
 		{
 			m_queued_spins[i].save(i.ToString());
 		}
-		PlayerPrefs.SetInt("SlotMachine::Spins", Spins);
-		PlayerPrefs.SetInt("SlotMachine::FreeSpinsPoints", FreeSpinsPoints);
-		PlayerPrefs.SetInt("SlotMachine::DoubleOrNothingSpinCount", DoubleOrNothingSpinCount);
-		PlayerPrefs.SetInt("SlotMachine::SpinCount", SpinCount);
-		PlayerPrefs.SetInt("SlotMachine::WinningSpinCount", WinningSpinCount);
-		PlayerPrefs.SetFloat("SlotMachine::WinPercentage", WinPercentage);
-		PlayerPrefs.SetFloat("SlotMachine::LastWinPercentageCalibration", LastWinPercentageCalibration);
-		PlayerPrefs.SetFloat("SlotMachine::WinValueAverage", WinValueAverage);
-		PlayerPrefs.SetFloat("SlotMachine::DesiredValueAverage", DesiredWinValueAverage);
-		PlayerPrefs.SetFloat("SlotMachine::LastWinValueModifier", LastWinValueModifier);
+		PlayerPrefs.SetInt(SPINS_SAVE_KEY, Spins);
+		PlayerPrefs.SetInt(FREE_SPINS_POINTS_SAVE_KEY, FreeSpinsPoints);
+		PlayerPrefs.SetInt(DOUBLE_OR_NOTHING_SPIN_COUNT_SAVE_KEY, DoubleOrNothingSpinCount);
+		PlayerPrefs.SetInt(SPIN_COUNT_SAVE_KEY, SpinCount);
+		PlayerPrefs.SetInt(WINNING_SPIN_COUNT_SAVE_KEY, WinningSpinCount);
+		PlayerPrefs.SetFloat(WIN_PERCENTAGE_SAVE_KEY, WinPercentage);
+		PlayerPrefs.SetFloat(LAST_WIN_PERCENTAGE_SAVE_KEY, LastWinPercentageCalibration);
+		PlayerPrefs.SetFloat(WIN_VALUE_AVERAGE_SAVE_KEY, WinValueAverage);
+		PlayerPrefs.SetFloat(DESIRED_VALUE_AVERAGE_SAVE_KEY, DesiredWinValueAverage);
+		PlayerPrefs.SetFloat(LAST_WIN_VALUE_MODIFIER_SAVE_KEY, LastWinValueModifier);
 		Array.ForEach(Payouts, delegate(JackpotSlotMachinePayout x)
 		{
 			x.save();
 		});
-		PlayerPrefs.SetInt("SlotMachine::DoubleOrNothingResults::Index", m_double_or_nothing_results_index);
-		for (int j = 0; j < 4; j++)
+		PlayerPrefs.SetInt(DOUBLE_OR_NOTHING_RESULTS_INDEX_SAVE_KEY, m_double_or_nothing_results_index);
+		for (int j = 0; j < DOUBLE_OR_NOTHING_RESULTS_COUNT; j++)
 		{
-			PlayerPrefHelper.save_bool(string.Format("SlotMachine::DoubleOrNothingResults::Array{0}", j.ToString()), m_double_or_nothing_results[j]);
+			PlayerPrefHelper.save_bool(string.Format(DOUBLE_OR_NOTHING_RESULTS_ARRAY_SAVE_KEY, j.ToString()), m_double_or_nothing_results[j]);
 		}
 	}
 

@@ -202,7 +202,7 @@ public class JackpotSlotMachinePayout : MonoBehaviour, IWeightedObject
 
 		for (int i = 0; i < payout_icons.Length; i++)
 		{
-			if ((int)payout_icons[i] == 0)
+			if (payout_icons[i] == JackpotSlotMachineIconType.Invalid)
 			{
 				payout_icons[i] = m_filler_icons.get_random_entry();
 			}

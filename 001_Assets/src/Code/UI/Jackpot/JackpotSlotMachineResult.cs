@@ -58,7 +58,7 @@ public class JackpotSlotMachineResult
 		var icon_1 = load_icon(save_id, ICON_1_SAVE_KEY);
 		var icon_2 = load_icon(save_id, ICON_2_SAVE_KEY);
 
-		if ((int)icon_1 == 0 || (int)icon_2 == 0)
+		if (icon_1 == JackpotSlotMachineIconType.Invalid || icon_2 == JackpotSlotMachineIconType.Invalid)
 		{
 			Icons = new JackpotSlotMachineIconType[] { icon_0 };
 		}

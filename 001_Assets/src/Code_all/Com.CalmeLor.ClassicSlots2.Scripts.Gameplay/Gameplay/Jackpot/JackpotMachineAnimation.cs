@@ -76,10 +76,10 @@ public class JackpotMachineAnimation : MonoBehaviourSingleton<JackpotMachineAnim
 	private Color m_lights_free_spins_color = default(Color);
 
 	[SerializeField]
-	private SpriteRenderer[] m_primary_reel_icons = new SpriteRenderer[3];
+	private SpriteRenderer[] m_primary_reel_icons = new SpriteRenderer[SLOT_MACHINE_ICONS_COLUMNS];
 
 	[SerializeField]
-	private SpriteRenderer[] m_secondary_reel_icons = new SpriteRenderer[3];
+	private SpriteRenderer[] m_secondary_reel_icons = new SpriteRenderer[SLOT_MACHINE_ICONS_COLUMNS];
 
 	[SerializeField]
 	private TweenScale m_free_spins_icon_tween;
@@ -112,7 +112,7 @@ public class JackpotMachineAnimation : MonoBehaviourSingleton<JackpotMachineAnim
 
 	private JackpotSlotMachineIcon[,] m_slot_machine_icons;
 
-	private int[] m_current_rows = new int[3];
+	private int[] m_current_rows = new int[SLOT_MACHINE_ICONS_COLUMNS];
 
 	private bool m_reset_icons_on_spin;
 
@@ -139,24 +139,24 @@ public class JackpotMachineAnimation : MonoBehaviourSingleton<JackpotMachineAnim
 	private void Awake()
 	{
 		MonoBehaviourSingleton<JackpotMachineAnimation>.Instance = this;
-		MeshRenderer[] componentsInChildren = GetComponentsInChildren<MeshRenderer>();
-		for (int i = 0; i < componentsInChildren.Length; i++)
+		MeshRenderer[] mesh_renderers = GetComponentsInChildren<MeshRenderer>();
+		for (int i = 0; i < mesh_renderers.Length; i++)
 		{
-			if (componentsInChildren[i].sharedMaterial.mainTexture == m_lights_default_texture)
+			if (mesh_renderers[i].sharedMaterial.mainTexture == m_lights_default_texture)
 			{
-				m_lights_materials.Add(componentsInChildren[i].sharedMaterial);
+				m_lights_materials.Add(mesh_renderers[i].sharedMaterial);
 			}
 		}
-		Animation[] componentsInChildren2 = GetComponentsInChildren<Animation>();
-		for (int j = 0; j < componentsInChildren2.Length; j++)
+		Animation[] animations = GetComponentsInChildren<Animation>();
+		for (int j = 0; j < animations.Length; j++)
 		{
-			foreach (AnimationState item in componentsInChildren2[j])
+			foreach (AnimationState item in animations[j])
 			{
-				m_animation_table[item.clip] = componentsInChildren2[j];
+				m_animation_table[item.clip] = animations[j];
 			}
 		}
 		m_lights_animation = GetComponent<Animation>();
-		m_icon_tweens = new TweenScale[2, 3]
+		m_icon_tweens = new TweenScale[2, SLOT_MACHINE_ICONS_COLUMNS]
 		{
 			{
 				m_primary_reel_icons[0].GetComponent<TweenScale>(),
@@ -582,26 +582,26 @@ public class JackpotMachineAnimation : MonoBehaviourSingleton<JackpotMachineAnim
 
 	private void reset_icon_sprites()
 	{
-		Sprite[] array = new Sprite[3]
+		Sprite[] primary_sprites = new Sprite[SLOT_MACHINE_ICONS_COLUMNS]
 		{
 			m_primary_reel_icons[0].sprite,
 			m_primary_reel_icons[1].sprite,
 			m_primary_reel_icons[2].sprite
 		};
-		Vector3[] array2 = new Vector3[3]
+		Vector3[] primary_positions = new Vector3[SLOT_MACHINE_ICONS_COLUMNS]
 		{
 			m_primary_reel_icons[0].transform.position,
 			m_primary_reel_icons[1].transform.position,
 			m_primary_reel_icons[2].transform.position
 		};
-		for (int i = 0; i < 3; i++)
+		for (int i = 0; i < SLOT_MACHINE_ICONS_COLUMNS; i++)
 		{
 			if (m_slot_machine_end_type != SlotMachineAnimationEndType.Anticipation02 || i != 1)
 			{
 				m_primary_reel_icons[i].sprite = m_secondary_reel_icons[i].sprite;
-				m_secondary_reel_icons[i].sprite = array[i];
+				m_secondary_reel_icons[i].sprite = primary_sprites[i];
 				m_primary_reel_icons[i].transform.position = m_secondary_reel_icons[i].transform.position;
-				m_secondary_reel_icons[i].transform.position = array2[i];
+				m_secondary_reel_icons[i].transform.position = primary_positions[i];
 			}
 		}
 		m_reset_icons_on_spin = false;

@@ -340,12 +340,12 @@ public class Collection : MonoBehaviour
 
 	private int calculate_tier_from_counts()
 	{
-		int num = int.MaxValue;
+		int lowest_count = int.MaxValue;
 		for (int ix = 0; ix < COLLECTION_SIZE; ++ix)
 		{
-			num = Mathf.Min(num, m_prize_counts[ix]);
+			lowest_count = Mathf.Min(lowest_count, m_prize_counts[ix]);
 		}
-		return Mathf.Min(num, TierLimit);
+		return Mathf.Min(lowest_count, TierLimit);
 	}
 
 	/// <summary>
@@ -399,13 +399,13 @@ public class Collection : MonoBehaviour
 	/// <param name="index">Index.</param>
 	public void sell_trinket(int index)
 	{
-		int num = m_prize_counts[index];
+		int prize_count = m_prize_counts[index];
 
 		// can only sell if there is more than 0
-		if (num > 0)
+		if (prize_count > 0)
 		{
 			modify_prize_count(get_item_id_from_index(index), -1);
-			num = m_prize_counts[index];
+			prize_count = m_prize_counts[index];
 
 			int sellValue = ItemPrefabs[index].SellValue;
 			MonoBehaviourSingleton<CoinManager>.Instance.add_coin_to_player(sellValue, PlayerResourceChangeSource.SellPrize);

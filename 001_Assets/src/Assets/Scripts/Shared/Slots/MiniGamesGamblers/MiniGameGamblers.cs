@@ -85,33 +85,33 @@ public class MiniGameGamblers : MiniGame
 	protected override void update_available_rewards()
 	{
 		base.update_available_rewards();
-		IEnumerable<MiniGameReward> enumerable = from item in AvailableRewards
+		IEnumerable<MiniGameReward> leveled_rewards = from item in AvailableRewards
 			where item.gameObject.GetComponent<FeaturePrerequisiteXpLevel>() != null
 			select item;
-		Dictionary<string, MiniGameReward> dictionary = new Dictionary<string, MiniGameReward>();
-		foreach (MiniGameReward item2 in enumerable)
+		Dictionary<string, MiniGameReward> reward_by_identifier = new Dictionary<string, MiniGameReward>();
+		foreach (MiniGameReward reward in leveled_rewards)
 		{
-			MiniGameReward value = null;
-			if (dictionary.TryGetValue(item2.Reward.Identifier, out value))
+			MiniGameReward kept_reward = null;
+			if (reward_by_identifier.TryGetValue(reward.Reward.Identifier, out kept_reward))
 			{
-				FeaturePrerequisiteXpLevel component = item2.GetComponent<FeaturePrerequisiteXpLevel>();
-				FeaturePrerequisiteXpLevel component2 = value.GetComponent<FeaturePrerequisiteXpLevel>();
-				if (component != null && component2 != null && component.XpMinLevel >= component2.XpMinLevel)
+				FeaturePrerequisiteXpLevel level_prerequisite = reward.GetComponent<FeaturePrerequisiteXpLevel>();
+				FeaturePrerequisiteXpLevel kept_level_prerequisite = kept_reward.GetComponent<FeaturePrerequisiteXpLevel>();
+				if (level_prerequisite != null && kept_level_prerequisite != null && level_prerequisite.XpMinLevel >= kept_level_prerequisite.XpMinLevel)
 				{
-					dictionary[item2.Reward.Identifier] = item2;
+					reward_by_identifier[reward.Reward.Identifier] = reward;
 				}
 			}
 			else
 			{
-				dictionary.Add(item2.Reward.Identifier, item2);
+				reward_by_identifier.Add(reward.Reward.Identifier, reward);
 			}
 		}
-		for (int num = AvailableRewards.Count - 1; num >= 0; num--)
+		for (int index = AvailableRewards.Count - 1; index >= 0; index--)
 		{
-			MiniGameReward miniGameReward = AvailableRewards[num];
-			if (dictionary.ContainsKey(miniGameReward.Reward.Identifier) && miniGameReward != dictionary[miniGameReward.Reward.Identifier])
+			MiniGameReward reward = AvailableRewards[index];
+			if (reward_by_identifier.ContainsKey(reward.Reward.Identifier) && reward != reward_by_identifier[reward.Reward.Identifier])
 			{
-				AvailableRewards.RemoveAt(num);
+				AvailableRewards.RemoveAt(index);
 			}
 		}
 	}
@@ -153,25 +153,25 @@ public class MiniGameGamblers : MiniGame
 
 	protected override void load_data()
 	{
-		for (int num = PlayerPrefs.GetInt(GameSaveKeys.get_save_key(GameSaveKeys.Ids.MiniGameChanceChipForcedRewardQueueCount), 0), i = 0; i < num; i++)
+		for (int queue_count = PlayerPrefs.GetInt(GameSaveKeys.get_save_key(GameSaveKeys.Ids.MiniGameChanceChipForcedRewardQueueCount), 0), i = 0; i < queue_count; i++)
 		{
-			string text = PlayerPrefs.GetString(build_forced_reward_queue_item_save_key(i), string.Empty);
-			if (!string.IsNullOrEmpty(text))
+			string reward_identifier = PlayerPrefs.GetString(build_forced_reward_queue_item_save_key(i), string.Empty);
+			if (!string.IsNullOrEmpty(reward_identifier))
 			{
-				m_forced_reward_result_queue.Enqueue(text);
+				m_forced_reward_result_queue.Enqueue(reward_identifier);
 			}
 		}
 	}
 
 	protected override void save_data()
 	{
-		int num = 0;
+		int index = 0;
 		foreach (string item in m_forced_reward_result_queue)
 		{
-			string key = build_forced_reward_queue_item_save_key(num);
+			string key = build_forced_reward_queue_item_save_key(index);
 			PlayerPrefs.SetString(key, item);
-			num++;
+			index++;
 		}
-		PlayerPrefs.SetInt(GameSaveKeys.get_save_key(GameSaveKeys.Ids.MiniGameChanceChipForcedRewardQueueCount), num);
+		PlayerPrefs.SetInt(GameSaveKeys.get_save_key(GameSaveKeys.Ids.MiniGameChanceChipForcedRewardQueueCount), index);
 	}
 }

@@ -45,8 +45,8 @@ public class GhostHuntChest : MonoBehaviour
 		{
 			return 0f;
 		}
-		float num = Mathf.Abs(chestAnimationData.SpeedMultiplier);
-		m_chest_animation[chestAnimationData.Clip.name].speed = ((!reverse) ? num : (num * -1f));
+		float speed = Mathf.Abs(chestAnimationData.SpeedMultiplier);
+		m_chest_animation[chestAnimationData.Clip.name].speed = (reverse ? -speed : speed);
 		m_chest_animation[chestAnimationData.Clip.name].time = ((!reverse) ? 0f : m_chest_animation[chestAnimationData.Clip.name].length);
 		m_animation_reversing = reverse;
 		m_chest_animation.Play(chestAnimationData.Clip.name);
@@ -62,7 +62,7 @@ public class GhostHuntChest : MonoBehaviour
 				}
 			}
 		}
-		return clip.length / num;
+		return clip.length / speed;
 	}
 
 	public void reset_chest_position()

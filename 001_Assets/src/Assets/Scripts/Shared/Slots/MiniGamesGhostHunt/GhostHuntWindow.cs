@@ -156,8 +156,8 @@ public class GhostHuntWindow : MonoBehaviour
 		{
 			return 0f;
 		}
-		float num = Mathf.Abs(windowAnimationData.SpeedMultiplier);
-		m_window_animation[windowAnimationData.Clip.name].speed = num;
+		float speed = Mathf.Abs(windowAnimationData.SpeedMultiplier);
+		m_window_animation[windowAnimationData.Clip.name].speed = speed;
 		m_window_animation.Play(windowAnimationData.Clip.name);
 		if (play_sounds)
 		{
@@ -171,7 +171,7 @@ public class GhostHuntWindow : MonoBehaviour
 				}
 			}
 		}
-		float clipLength = clip.length / num;
+		float clipLength = clip.length / speed;
 		if (IsRevealed && !HasGhost && type != GhostHuntWindowAnimationType.WindowGhostIdle)
 		{
 			GameHelper.wait_to_call(this, delegate

@@ -16,7 +16,7 @@ public class PrizelineTierPitCollider : MonoBehaviour
         update_position();
     }
 
-    private void on_prize_bonus_level_changed_listener(string arg1, int arg2, int arg3)
+    private void on_prize_bonus_level_changed_listener(string prize_line_type, int bonus_level_before, int bonus_level_after)
     {
         update_position();
     }

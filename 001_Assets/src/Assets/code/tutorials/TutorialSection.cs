@@ -209,7 +209,7 @@ public class TutorialSection : MonoBehaviour
     activate_tutorial_in_section();
   }
 
-  private void coin_collected_event_listener(Coin arg1, int arg2, bool arg3)
+  private void coin_collected_event_listener(Coin coin, int coins_earned, bool rescued_from_gutter)
   {
     CoinManager.on_coin_collected_event -= coin_collected_event_listener;
     activate_tutorial_in_section();

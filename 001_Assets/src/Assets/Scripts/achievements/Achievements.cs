@@ -485,7 +485,7 @@ public class Achievements : MonoBehaviourSingleton<Achievements>
         AchievementsManager.update_progress(ACHIEVEMENT_PRIZE_STREAK_10.Id, HighestPrizeStreak);
     }
 
-    private void on_prize_guttered_listener(string mericsId, int shake_points, int ftue_index)
+    private void on_prize_guttered_listener(string metrics_id, int shake_points, int ftue_index)
     {
         CurrentPrizeStreak = 0;
     }

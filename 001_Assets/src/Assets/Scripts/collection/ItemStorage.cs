@@ -223,9 +223,9 @@ public class ItemStorage : MonoBehaviourSingleton<ItemStorage> {
 		// These special cases are temporary, keeping the data legacy-save in case things go wrong with the new data methods
 		// V1.5.2 Coin Save
 		if (PlayerPrefs.HasKey("s_nb_coins_saved")) {
-			int savedNbCoins = PlayerPrefs.GetInt("s_nb_coins_saved", 0);
+			int saved_coin_count = PlayerPrefs.GetInt("s_nb_coins_saved", 0);
 			MachineProxy.CurrentMachine.IsFirstInit = true;
-			for (int index = 0; index < savedNbCoins; index++) {
+			for (int index = 0; index < saved_coin_count; index++) {
 				Vector3 coin_position = new Vector3(
 					PlayerPrefs.GetFloat("s_nbCoinx" + index, 0f),
 					PlayerPrefs.GetFloat("s_nbCoiny" + index, 0f),
@@ -244,16 +244,16 @@ public class ItemStorage : MonoBehaviourSingleton<ItemStorage> {
 				spawned_coin.enable_box_collider(false);
 				spawned_coin.HasLanded = true;
 			}
-			PlayerPrefs.SetInt("s_nb_coins_saved_archived", savedNbCoins);
+			PlayerPrefs.SetInt("s_nb_coins_saved_archived", saved_coin_count);
 			PlayerPrefs.DeleteKey("s_nb_coins_saved");
 		}
 
 		// V1.5.2 Big Coins Save
 		// Only used on the Gold upgraded machine until v1.5.5
 		if (PlayerPrefs.HasKey("s_b_coins_saved")) {
-			int savedBCoins = PlayerPrefs.GetInt("s_b_coins_saved", 0);
+			int saved_big_coin_count = PlayerPrefs.GetInt("s_b_coins_saved", 0);
 			MachineProxy.CurrentMachine.IsFirstInit = true;
-			for (int index = 0; index < savedBCoins; index++) {
+			for (int index = 0; index < saved_big_coin_count; index++) {
 				Vector3 coin_position = new Vector3(
 					PlayerPrefs.GetFloat("s_bCoinx" + index, 0f),
 					PlayerPrefs.GetFloat("s_bCoiny" + index, 0f),
@@ -272,15 +272,15 @@ public class ItemStorage : MonoBehaviourSingleton<ItemStorage> {
 				spawned_coin.enable_box_collider(true);
 				spawned_coin.HasLanded = true;
 			}
-			PlayerPrefs.SetInt("s_b_coins_saved_archived", savedBCoins);
+			PlayerPrefs.SetInt("s_b_coins_saved_archived", saved_big_coin_count);
 			PlayerPrefs.DeleteKey("s_b_coins_saved");
 		}
 		
 		// V1.5.1 latest and greatest coin save
 		if (PlayerPrefs.HasKey("sp_coins_saved")) {
-			int savedNbSpecialCoins = PlayerPrefs.GetInt("sp_coins_saved", 0);
+			int saved_special_coin_count = PlayerPrefs.GetInt("sp_coins_saved", 0);
 			MachineProxy.CurrentMachine.IsFirstInit = true;
-			for (int index = 0; index < savedNbSpecialCoins; index++) {
+			for (int index = 0; index < saved_special_coin_count; index++) {
 				int coin_type_index = PlayerPrefs.GetInt("s_sp_coin_type" + index, 1);
 				coin_type_index = legacy_patch_coin_type_per_platform(coin_type_index);
 				string coin_type = Coin.legacy_index_to_type(coin_type_index);
@@ -308,7 +308,7 @@ public class ItemStorage : MonoBehaviourSingleton<ItemStorage> {
 				// Needed to make sure physics doesn't end until the position is right
 				MachineProxy.CurrentMachine.on_item_loaded_listener(spawned_coin);
 			}
-			PlayerPrefs.SetInt("sp_coins_saved_archived", savedNbSpecialCoins);
+			PlayerPrefs.SetInt("sp_coins_saved_archived", saved_special_coin_count);
 			PlayerPrefs.DeleteKey("sp_coins_saved");
 		}
 	}
@@ -364,9 +364,9 @@ public class ItemStorage : MonoBehaviourSingleton<ItemStorage> {
 		// Build the dictionary this way as it cannot be initialized in-engine
 		MonoBehaviourSingleton<PuzzleManager>.Instance.build_legacy_id_identifier_dictionary();
 		
-		int savedNbPuzzles = PlayerPrefs.GetInt("puzzles_saved");
+		int saved_puzzle_count = PlayerPrefs.GetInt("puzzles_saved");
 		string puzzle_key = "s_puzzle";
-		for (int index = 0; index < savedNbPuzzles; index++) {
+		for (int index = 0; index < saved_puzzle_count; index++) {
 			if (index > 0) {
 				puzzle_key = "s_puzzle[" + index + "]";
 			}

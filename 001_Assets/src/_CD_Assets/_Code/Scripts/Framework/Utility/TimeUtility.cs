@@ -23,9 +23,9 @@ public static class TimeUtility
 	public static DateTime get_date_from_key(string key, DateTime default_date)
 	{
 		long dateBinary = default_date.ToBinary();
-		string timetStampString = UnityEngine.PlayerPrefs.GetString(key, dateBinary.ToString());
+		string timeStampString = UnityEngine.PlayerPrefs.GetString(key, dateBinary.ToString());
 		
-		if(long.TryParse(timetStampString, out dateBinary))
+		if(long.TryParse(timeStampString, out dateBinary))
 		{
 			try 
 			{

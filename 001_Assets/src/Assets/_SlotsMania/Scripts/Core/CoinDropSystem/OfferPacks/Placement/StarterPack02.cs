@@ -47,13 +47,13 @@ public class StarterPack02 : OfferPackBase
 			TimeSpan timeSinceInstall = now - installTime;
 
 			// Check if current day/hour is one of the many valid windows. 
-			bool isFormtulaFriday = now.DayOfWeek == DayOfWeek.Friday && now.Hour >= m_requirement_friday_minimum_hour;
+			bool isFormulaFriday = now.DayOfWeek == DayOfWeek.Friday && now.Hour >= m_requirement_friday_minimum_hour;
 			bool isFormulaSaturday = now.DayOfWeek == DayOfWeek.Saturday;
 			bool isFormulaSunday = now.DayOfWeek == DayOfWeek.Sunday;
 
 			// Return true, if any main time requirement is met.
 			return timeSinceInstall > TimeSpan.FromDays(m_requirement_days_installed) ||
-				   isFormtulaFriday ||
+				   isFormulaFriday ||
 				   isFormulaSaturday ||
 				   isFormulaSunday;
 		}

@@ -41,12 +41,12 @@ public class ValuePack01 : OfferPackBase
 			DateTime now = DateTime.Now;
 
 			// Check if current day/hour is one of the many valid windows. 
-			bool isFormtulaFriday = now.DayOfWeek == DayOfWeek.Friday && now.Hour >= m_requirement_friday_minimum_hour;
+			bool isFormulaFriday = now.DayOfWeek == DayOfWeek.Friday && now.Hour >= m_requirement_friday_minimum_hour;
 			bool isFormulaSaturday = now.DayOfWeek == DayOfWeek.Saturday;
 			bool isFormulaSunday = now.DayOfWeek == DayOfWeek.Sunday;
 
 			// Return true, if any main time requirement is met.
-			return isFormtulaFriday ||
+			return isFormulaFriday ||
 				   isFormulaSaturday ||
 				   isFormulaSunday;
 		}

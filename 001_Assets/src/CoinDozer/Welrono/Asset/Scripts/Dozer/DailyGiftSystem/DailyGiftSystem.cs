@@ -57,17 +57,17 @@ public class DailyGiftSystem : MonoBehaviourSingleton<DailyGiftSystem>
 
   public int TotalGiftsCollectedCount
   {
-    get => PlayerPrefs.GetInt("DailyGiftSystem::TotalGiftsCollectedCount", 0);
-    set => PlayerPrefs.SetInt("DailyGiftSystem::TotalGiftsCollectedCount", value);
+    get => PlayerPrefs.GetInt(NUM_REWARDS_COLLECTED_COUNT_SAVE_KEY, 0);
+    set => PlayerPrefs.SetInt(NUM_REWARDS_COLLECTED_COUNT_SAVE_KEY, value);
   }
 
   public string SystemStatus
   {
     get
     {
-      if (!((ABVariable<bool>) ABVariables.DAILY_GIFT_ENABLED).Value)
+      if (!ABVariables.DAILY_GIFT_ENABLED.Value)
         return "Disabled";
-      return MonoBehaviourSingleton<Progression>.Instance.CurrentLevel < ((ABVariable<int>) ABVariables.DAILY_GIFT_UNLOCK_LEVEL).Value ? "Locked Until L" + ((ABVariable<int>) ABVariables.DAILY_GIFT_UNLOCK_LEVEL).Value.ToString() : (this.m_gifts_collected_count >= 1 ? string.Format("Capped! ({0}), Reset: {1}H", (object) 1, (object) (DateTime.UtcNow - this.m_last_reset_date).TotalHours.ToString("0.0")) : "Ready");
+      return MonoBehaviourSingleton<Progression>.Instance.CurrentLevel < ABVariables.DAILY_GIFT_UNLOCK_LEVEL.Value ? "Locked Until L" + ABVariables.DAILY_GIFT_UNLOCK_LEVEL.Value.ToString() : (this.m_gifts_collected_count >= DAILY_GIFT_COLLECTION_LIMIT ? string.Format("Capped! ({0}), Reset: {1}H", DAILY_GIFT_COLLECTION_LIMIT, (DateTime.UtcNow - this.m_last_reset_date).TotalHours.ToString("0.0")) : "Ready");
     }
   }
 
@@ -89,10 +89,10 @@ public class DailyGiftSystem : MonoBehaviourSingleton<DailyGiftSystem>
     this.m_is_available = NamedValueRegistry.Root.set_bool("DailyGiftSystem::IsGiftAvailable", false);
     this.m_time_until_reset = NamedValueRegistry.Root.set_string("DailyGiftSystem::TimeUntilReset", string.Empty);
     this.m_reward_description = NamedValueRegistry.Root.set_string("DailyGiftSystem::RewardDescription", string.Empty);
-    NamedValueRegistry.Root.set_int("DailyGiftSystem.UnlockLevel", ((ABVariable<int>) ABVariables.DAILY_GIFT_UNLOCK_LEVEL).Value);
-    this.m_rewards_collected_reset_time_span = TimeSpan.FromHours((double) ((ABVariable<int>) ABVariables.DAILY_GIFT_RESET_TIME_HOURS).Value);
+    NamedValueRegistry.Root.set_int("DailyGiftSystem.UnlockLevel", ABVariables.DAILY_GIFT_UNLOCK_LEVEL.Value);
+    this.m_rewards_collected_reset_time_span = TimeSpan.FromHours(ABVariables.DAILY_GIFT_RESET_TIME_HOURS.Value);
     this.load();
-    if (!((ABVariable<bool>) ABVariables.DAILY_GIFT_ENABLED).Value)
+    if (!ABVariables.DAILY_GIFT_ENABLED.Value)
       return;
     DefaultCallbackRegistry.Instance.register_callback("DailyGiftSystem.OpenDailyGiftDialog", new CallbackRegistryDelegate(this.on_open_daily_gift_dialog));
     DefaultCallbackRegistry.Instance.register_callback("DailyGiftSystem.WatchVideo", new CallbackRegistryDelegate(this.on_watch_video));
@@ -100,7 +100,7 @@ public class DailyGiftSystem : MonoBehaviourSingleton<DailyGiftSystem>
     Main.on_before_save_event += new System.Action(this.on_before_save_listener);
     IncentiveRewardDailyGift.on_video_complete_event += new System.Action(this.on_video_complete_listener);
     IncentiveRewardDailyGift.on_video_failed_event += new System.Action(this.on_video_failed_listener);
-    this.WillShowTutorial = !this.m_tutorial_shown && MonoBehaviourSingleton<Progression>.Instance.CurrentLevel >= ((ABVariable<int>) ABVariables.DAILY_GIFT_UNLOCK_LEVEL).Value;
+    this.WillShowTutorial = !this.m_tutorial_shown && MonoBehaviourSingleton<Progression>.Instance.CurrentLevel >= ABVariables.DAILY_GIFT_UNLOCK_LEVEL.Value;
     if (this.WillShowTutorial)
     {
       this.StartCoroutine(this.show_tutorial_coroutine());
@@ -108,12 +108,12 @@ public class DailyGiftSystem : MonoBehaviourSingleton<DailyGiftSystem>
     else
     {
       this.update_status();
-      if (MonoBehaviourSingleton<Progression>.Instance.CurrentLevel < ((ABVariable<int>) ABVariables.DAILY_GIFT_UNLOCK_LEVEL).Value)
+      if (MonoBehaviourSingleton<Progression>.Instance.CurrentLevel < ABVariables.DAILY_GIFT_UNLOCK_LEVEL.Value)
         Progression.on_level_change_event += new System.Action<int, int>(this.on_level_change_listener);
     }
     if (this.m_tutorial_shown)
       this.StartCoroutine(this.update_coroutine());
-    if (!(bool) (UnityEngine.Object) this.CurrentReward)
+    if (!this.CurrentReward)
       return;
     MonoBehaviourSingleton<DialogManager>.Instance.open_from_id(this.m_reward_dialog);
   }
@@ -122,30 +122,30 @@ public class DailyGiftSystem : MonoBehaviourSingleton<DailyGiftSystem>
   {
     while (true)
     {
-      if (MonoBehaviourSingleton<Progression>.Instance.CurrentLevel >= ((ABVariable<int>) ABVariables.DAILY_GIFT_UNLOCK_LEVEL).Value && this.m_gifts_collected_count >= 1)
+      if (MonoBehaviourSingleton<Progression>.Instance.CurrentLevel >= ABVariables.DAILY_GIFT_UNLOCK_LEVEL.Value && this.m_gifts_collected_count >= DAILY_GIFT_COLLECTION_LIMIT)
       {
         this.update_status();
         TimeSpan timeUntilReset = this.TimeUntilReset;
-        this.m_time_until_reset.Value = string.Format("{0:00}:{1:00}:{2:00}", (object) timeUntilReset.Hours, (object) timeUntilReset.Minutes, (object) timeUntilReset.Seconds);
+        this.m_time_until_reset.Value = string.Format("{0:00}:{1:00}:{2:00}", timeUntilReset.Hours, timeUntilReset.Minutes, timeUntilReset.Seconds);
       }
-      yield return (object) new WaitForSeconds(this.m_update_coroutine_interval);
+      yield return new WaitForSeconds(this.m_update_coroutine_interval);
     }
   }
 
   private void save()
   {
-    PlayerPrefHelper.save_bool("DailyGiftSystem::TutorialShown", this.m_tutorial_shown);
-    PlayerPrefs.SetInt("DailyGiftSystem::RewardsCollectedCount", this.m_gifts_collected_count);
-    PlayerPrefHelper.set_date("DailyGiftSystem::LastResetDate", this.m_last_reset_date);
-    PlayerPrefs.SetString("DailyGiftSystem::CurrentReward", (UnityEngine.Object) this.CurrentReward == (UnityEngine.Object) null ? string.Empty : this.CurrentReward.Identifier);
+    PlayerPrefHelper.save_bool(TUTORIAL_SHOWN_SAVE_KEY, this.m_tutorial_shown);
+    PlayerPrefs.SetInt(REWARDS_COLLECTED_COUNT_SAVE_KEY, this.m_gifts_collected_count);
+    PlayerPrefHelper.set_date(LAST_RESET_DATE_SAVE_KEY, this.m_last_reset_date);
+    PlayerPrefs.SetString(CURRENT_REWARD_SAVE_KEY, this.CurrentReward == null ? string.Empty : this.CurrentReward.Identifier);
   }
 
   private void load()
   {
-    this.m_tutorial_shown = PlayerPrefHelper.load_bool("DailyGiftSystem::TutorialShown", false);
-    this.m_gifts_collected_count = PlayerPrefs.GetInt("DailyGiftSystem::RewardsCollectedCount", 0);
-    this.m_last_reset_date = PlayerPrefHelper.get_date("DailyGiftSystem::LastResetDate", DateTime.MinValue);
-    this.CurrentReward = ((IEnumerable<RewardBase>) this.m_rewards).FirstOrDefault<RewardBase>((Func<RewardBase, bool>) (x => x.Identifier == PlayerPrefs.GetString("DailyGiftSystem::CurrentReward", (string) null)));
+    this.m_tutorial_shown = PlayerPrefHelper.load_bool(TUTORIAL_SHOWN_SAVE_KEY, false);
+    this.m_gifts_collected_count = PlayerPrefs.GetInt(REWARDS_COLLECTED_COUNT_SAVE_KEY, 0);
+    this.m_last_reset_date = PlayerPrefHelper.get_date(LAST_RESET_DATE_SAVE_KEY, DateTime.MinValue);
+    this.CurrentReward = this.m_rewards.FirstOrDefault(x => x.Identifier == PlayerPrefs.GetString(CURRENT_REWARD_SAVE_KEY, null));
     for (int index = 0; index < this.m_rewards.Length; ++index)
     {
       this.m_rewards[index].Weight = this.get_daily_gift_weight(this.m_rewards[index].Identifier);
@@ -158,12 +158,12 @@ public class DailyGiftSystem : MonoBehaviourSingleton<DailyGiftSystem>
 
   private float get_daily_gift_weight(string identifier)
   {
-    return ABVariables.get_float(string.Format("DailyGift.Weights.{0}", (object) identifier), new float?());
+    return ABVariables.get_float(string.Format("DailyGift.Weights.{0}", identifier), new float?());
   }
 
   private int get_daily_gift_amount(string identifier)
   {
-    return ABVariables.get_int(string.Format("DailyGift.Amounts.{0}", (object) identifier), new int?());
+    return ABVariables.get_int(string.Format("DailyGift.Amounts.{0}", identifier), new int?());
   }
 
   private void on_before_save_listener() => this.save();
@@ -175,13 +175,13 @@ public class DailyGiftSystem : MonoBehaviourSingleton<DailyGiftSystem>
     this.update_status();
     if (Platforms.IsVanilla && MachineProxy.HasCurrentMachine && MachineProxy.CurrentMachine.MachineType == MachineType.Second)
     {
-      List<RewardBase> list = ((IEnumerable<RewardBase>) this.m_rewards).ToList<RewardBase>();
-      list.RemoveAll((Predicate<RewardBase>) (x => x.GetType() == typeof (RewardSilverBurst)));
+      List<RewardBase> list = this.m_rewards.ToList();
+      list.RemoveAll(x => x.GetType() == typeof (RewardSilverBurst));
       this.CurrentReward = WeightedObjectHelper.get_random_weighted_entry<RewardBase>(list);
     }
     else
       this.CurrentReward = WeightedObjectHelper.get_random_weighted_entry<RewardBase>(this.m_rewards);
-    this.m_reward_description.Value = string.Format("You won {0}\n{1} !", (object) this.CurrentReward.get_reward_amount(0), this.CurrentReward.get_reward_amount(0) > 1 ? (object) this.CurrentReward.NamePlural : (object) this.CurrentReward.NameSingular);
+    this.m_reward_description.Value = string.Format("You won {0}\n{1} !", this.CurrentReward.get_reward_amount(0), this.CurrentReward.get_reward_amount(0) > 1 ? this.CurrentReward.NamePlural : this.CurrentReward.NameSingular);
     MonoBehaviourSingleton<DialogManager>.Instance.open_from_id(this.m_reward_dialog);
     if (DailyGiftSystem.on_daily_gift_collected_event == null)
       return;
@@ -200,8 +200,8 @@ public class DailyGiftSystem : MonoBehaviourSingleton<DailyGiftSystem>
       this.m_last_reset_date = DateTime.UtcNow;
       this.m_gifts_collected_count = 0;
     }
-    this.IsLocked.Value = MonoBehaviourSingleton<Progression>.Instance.CurrentLevel < ((ABVariable<int>) ABVariables.DAILY_GIFT_UNLOCK_LEVEL).Value;
-    this.m_is_available.Value = this.m_gifts_collected_count < 1 && !this.IsLocked.Value;
+    this.IsLocked.Value = MonoBehaviourSingleton<Progression>.Instance.CurrentLevel < ABVariables.DAILY_GIFT_UNLOCK_LEVEL.Value;
+    this.m_is_available.Value = this.m_gifts_collected_count < DAILY_GIFT_COLLECTION_LIMIT && !this.IsLocked.Value;
     if (DailyGiftSystem.on_daily_gift_status_updated_event == null)
       return;
     DailyGiftSystem.on_daily_gift_status_updated_event(this.m_is_available.Value);
@@ -218,14 +218,14 @@ public class DailyGiftSystem : MonoBehaviourSingleton<DailyGiftSystem>
   {
     if (Application.isEditor)
     {
-      GameHelper.wait_to_call((MonoBehaviour) this, new System.Action(this.on_video_complete_listener), 2f);
+      GameHelper.wait_to_call(this, new System.Action(this.on_video_complete_listener), 2f);
     }
     else
     {
       if (!NetworkStateManager.isConnected)
       {
         this.on_video_failed_listener();
-        StatusMessage.show_message("Internet Connection Required", 3f, false, false);
+        StatusMessage.show_message(MultipleLanguageDatabaseAssets.InternetConnectionRequiredLocKey, Constants.STATUS_MESSAGE_SHORT_TIME, false, false);
       }
       else
       {
@@ -238,15 +238,15 @@ public class DailyGiftSystem : MonoBehaviourSingleton<DailyGiftSystem>
 
   private void on_claim_reward(int index_in, GameObject object_in)
   {
-    if ((UnityEngine.Object) this.CurrentReward == (UnityEngine.Object) null)
+    if (this.CurrentReward == null)
       return;
     this.CurrentReward.give_reward();
-    this.CurrentReward = (RewardBase) null;
+    this.CurrentReward = null;
   }
 
   private void on_level_change_listener(int current_level, int previous_level)
   {
-    if (current_level < ((ABVariable<int>) ABVariables.DAILY_GIFT_UNLOCK_LEVEL).Value)
+    if (current_level < ABVariables.DAILY_GIFT_UNLOCK_LEVEL.Value)
       return;
     Progression.on_level_change_event -= new System.Action<int, int>(this.on_level_change_listener);
     this.StartCoroutine(this.show_tutorial_coroutine());
@@ -255,7 +255,7 @@ public class DailyGiftSystem : MonoBehaviourSingleton<DailyGiftSystem>
   private IEnumerator show_tutorial_coroutine()
   {
     while (MonoBehaviourSingleton<PopupManager>.Instance.IsPopupShowing || Menus.CurrentScreen != ScreenType.Main || MonoBehaviourSingleton<DialogManager>.Instance.NumDialogs != 0)
-      yield return (object) new WaitForSeconds(this.m_show_tutorial_coroutine_interval);
+      yield return new WaitForSeconds(this.m_show_tutorial_coroutine_interval);
     this.update_status();
     this.m_last_reset_date = DateTime.UtcNow;
     this.StartCoroutine(this.update_coroutine());

@@ -13,11 +13,11 @@ public class DetectorCollection : MonoBehaviour
     if (!collider.enabled)
       return;
     ItemCollectable component = collider.GetComponent<ItemCollectable>();
-    if ((UnityEngine.Object) component == (UnityEngine.Object) null)
+    if (component == null)
       return;
     if (DetectorCollection.on_collection_event != null)
       DetectorCollection.on_collection_event(component);
-    if (!((UnityEngine.Object) this.m_item_collection_fx != (UnityEngine.Object) null) || this.m_item_collection_fx.IsAlive(true))
+    if (this.m_item_collection_fx == null || this.m_item_collection_fx.IsAlive(true))
       return;
     this.m_item_collection_fx.Play();
   }

@@ -22,19 +22,19 @@ public class DetectorGutter : MonoBehaviour
     if (!collider.enabled)
       return;
     ItemCollectable component = collider.GetComponent<ItemCollectable>();
-    if ((UnityEngine.Object) component == (UnityEngine.Object) null)
+    if (component == null)
       return;
-    if (!((UnityEngine.Object) this.m_on_gutter_particle_prefab == (UnityEngine.Object) null))
+    if (this.m_on_gutter_particle_prefab != null)
     {
-      ParticleSystem particleSystem = this.m_particle_pool.FirstOrDefault<ParticleSystem>((Func<ParticleSystem, bool>) (x => !x.isPlaying));
-      if ((UnityEngine.Object) particleSystem == (UnityEngine.Object) null && this.m_particle_pool.Count < this.m_particle_pool_max)
+      ParticleSystem particleSystem = this.m_particle_pool.FirstOrDefault(x => !x.isPlaying);
+      if (particleSystem == null && this.m_particle_pool.Count < this.m_particle_pool_max)
       {
-        GameObject gameObject = UnityEngine.Object.Instantiate((UnityEngine.Object) this.m_on_gutter_particle_prefab, this.m_on_gutter_particle_prefab.transform.localPosition, this.m_on_gutter_particle_prefab.transform.localRotation) as GameObject;
+        GameObject gameObject = UnityEngine.Object.Instantiate(this.m_on_gutter_particle_prefab, this.m_on_gutter_particle_prefab.transform.localPosition, this.m_on_gutter_particle_prefab.transform.localRotation);
         particleSystem = gameObject.GetComponent<ParticleSystem>();
         this.m_particle_pool.Add(particleSystem);
         particleSystem.transform.parent = this.transform;
       }
-      if ((UnityEngine.Object) particleSystem != (UnityEngine.Object) null)
+      if (particleSystem != null)
       {
         Vector3 position = collider.transform.position;
         position.Set(position.x, position.y + this.m_particle_offset_y, position.z);

@@ -14,11 +14,11 @@ public class DiceManager : MonoBehaviourSingleton<DiceManager>
 
   public void collect_item(ItemCollectable item)
   {
-    if ((UnityEngine.Object) item == (UnityEngine.Object) null)
+    if (item == null)
       return;
-    Activator.activate_all_activators((Component) item, Activator.TriggerType.OnCollection);
+    Activator.activate_all_activators(item, Activator.TriggerType.OnCollection);
     MonoBehaviourSingleton<ItemStorage>.Instance.remove_item_collectable(item);
-    UnityEngine.Object.Destroy((UnityEngine.Object) item.gameObject);
+    UnityEngine.Object.Destroy(item.gameObject);
     if (DiceManager.on_dice_collected_event == null)
       return;
     DiceManager.on_dice_collected_event();
@@ -26,11 +26,11 @@ public class DiceManager : MonoBehaviourSingleton<DiceManager>
 
   public void gutter_item(ItemCollectable item)
   {
-    if ((UnityEngine.Object) item == (UnityEngine.Object) null)
+    if (item == null)
       return;
-    Activator.activate_all_activators((Component) item, Activator.TriggerType.OnGutter);
+    Activator.activate_all_activators(item, Activator.TriggerType.OnGutter);
     MonoBehaviourSingleton<ItemStorage>.Instance.remove_item_collectable(item);
-    UnityEngine.Object.Destroy((UnityEngine.Object) item.gameObject);
+    UnityEngine.Object.Destroy(item.gameObject);
     if (DiceManager.on_dice_guttered_event == null)
       return;
     DiceManager.on_dice_guttered_event();
@@ -39,29 +39,29 @@ public class DiceManager : MonoBehaviourSingleton<DiceManager>
   public ItemCollectable create_item(string group_id, string item_id, bool display_only = false)
   {
     if (!MachineProxy.HasCurrentMachine)
-      return (ItemCollectable) null;
+      return null;
     if (display_only)
       return this.m_die_prefab;
-    GameObject gameObject = UnityEngine.Object.Instantiate((UnityEngine.Object) this.m_die_prefab.gameObject, MathHelper.VECTOR3_ZERO, Quaternion.identity) as GameObject;
+    GameObject gameObject = UnityEngine.Object.Instantiate(this.m_die_prefab.gameObject, MathHelper.VECTOR3_ZERO, Quaternion.identity);
     return gameObject.GetComponent<ItemCollectable>();
   }
 
   public void discard_item(ItemCollectable item)
   {
-    if ((UnityEngine.Object) item == (UnityEngine.Object) null)
+    if (item == null)
       return;
-    UnityEngine.Object.Destroy((UnityEngine.Object) item.gameObject);
+    UnityEngine.Object.Destroy(item.gameObject);
   }
 
   public Transform spawn_die()
   {
     if (!MachineProxy.HasCurrentMachine)
-      return (Transform) null;
+      return null;
     ItemCollectable itemCollectable = this.create_item(this.m_die_prefab.GroupId, this.m_die_prefab.ItemId);
-    if ((UnityEngine.Object) itemCollectable == (UnityEngine.Object) null)
-      return (Transform) null;
+    if (itemCollectable == null)
+      return null;
     MonoBehaviourSingleton<ItemStorage>.Instance.add_item_collectable(itemCollectable);
-    Activator.activate_all_activators((Component) itemCollectable, Activator.TriggerType.OnSpawn);
+    Activator.activate_all_activators(itemCollectable, Activator.TriggerType.OnSpawn);
     return itemCollectable.transform;
   }
 

@@ -74,8 +74,8 @@ public class IAPHelper : MonoBehaviourSingleton<IAPHelper>
                                        false);
         }
         else {
-            StatusMessage.show_message("Internet Connection Required",
-                                       3f, 
+            StatusMessage.show_message(MultipleLanguageDatabaseAssets.InternetConnectionRequiredLocKey,
+                                       Constants.STATUS_MESSAGE_SHORT_TIME,
                                        false);
         }
     }

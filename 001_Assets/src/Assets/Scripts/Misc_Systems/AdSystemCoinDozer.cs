@@ -348,7 +348,7 @@ public class AdSystemCoinDozer : MonoBehaviourSingleton<AdSystemCoinDozer>
         {
             if (!NetworkStateManager.isConnected)
             {
-                StatusMessage.show_message("Internet Connection Required", 3.0f);
+                StatusMessage.show_message(MultipleLanguageDatabaseAssets.InternetConnectionRequiredLocKey, Constants.STATUS_MESSAGE_SHORT_TIME);
                 return false;
             }
         }
@@ -385,7 +385,7 @@ public class AdSystemCoinDozer : MonoBehaviourSingleton<AdSystemCoinDozer>
 
         if (!NetworkStateManager.isConnected)
         {
-            StatusMessage.show_message("Internet Connection Required", 3.0f);
+            StatusMessage.show_message(MultipleLanguageDatabaseAssets.InternetConnectionRequiredLocKey, Constants.STATUS_MESSAGE_SHORT_TIME);
             return false;
         }
 
@@ -685,7 +685,7 @@ public class AdSystemCoinDozer : MonoBehaviourSingleton<AdSystemCoinDozer>
     {
         if (!NetworkStateManager.isConnected)
         {
-            StatusMessage.show_message("Internet Connection Required", 3.0f);
+            StatusMessage.show_message(MultipleLanguageDatabaseAssets.InternetConnectionRequiredLocKey, Constants.STATUS_MESSAGE_SHORT_TIME);
         }
     }
 }

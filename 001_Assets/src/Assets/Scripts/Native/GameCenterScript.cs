@@ -69,7 +69,7 @@ public class GameCenterScript : MonoBehaviourSingleton<GameCenterScript>
 	{
 		if (NetworkStateManager.isConnected == false)
 		{
-			StatusMessage.show_message("Internet Connection Required", 3.0f);
+			StatusMessage.show_message(MultipleLanguageDatabaseAssets.InternetConnectionRequiredLocKey, Constants.STATUS_MESSAGE_SHORT_TIME);
 			return;
 		}
 

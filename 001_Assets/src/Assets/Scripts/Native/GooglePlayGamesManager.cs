@@ -20,7 +20,7 @@ public class GooglePlayGamesManager : MonoBehaviour
 	{
 		if (NetworkStateManager.isConnected == false)
 		{
-			StatusMessage.show_message("Internet Connection Required", 3.0f);
+			StatusMessage.show_message(MultipleLanguageDatabaseAssets.InternetConnectionRequiredLocKey, Constants.STATUS_MESSAGE_SHORT_TIME);
 			return;
 		}
 		
@@ -38,7 +38,7 @@ public class GooglePlayGamesManager : MonoBehaviour
 	{ 
 		if (NetworkStateManager.isConnected == false)
 		{
-			StatusMessage.show_message("Internet Connection Required", 3.0f);
+			StatusMessage.show_message(MultipleLanguageDatabaseAssets.InternetConnectionRequiredLocKey, Constants.STATUS_MESSAGE_SHORT_TIME);
 			return;
 		}
 		
@@ -52,7 +52,7 @@ public class GooglePlayGamesManager : MonoBehaviour
 	{
 		if (NetworkStateManager.isConnected == false)
 		{
-			StatusMessage.show_message("Internet Connection Required", 3.0f);
+			StatusMessage.show_message(MultipleLanguageDatabaseAssets.InternetConnectionRequiredLocKey, Constants.STATUS_MESSAGE_SHORT_TIME);
 			return;
 		}
 		
@@ -70,7 +70,7 @@ public class GooglePlayGamesManager : MonoBehaviour
 	{
 		if (NetworkStateManager.isConnected == false)
 		{
-			StatusMessage.show_message("Internet Connection Required", 3.0f);
+			StatusMessage.show_message(MultipleLanguageDatabaseAssets.InternetConnectionRequiredLocKey, Constants.STATUS_MESSAGE_SHORT_TIME);
 			return;
 		}
 
@@ -88,7 +88,7 @@ public class GooglePlayGamesManager : MonoBehaviour
 	{
 		if (NetworkStateManager.isConnected == false)
 		{
-			StatusMessage.show_message("Internet Connection Required", 3.0f);
+			StatusMessage.show_message(MultipleLanguageDatabaseAssets.InternetConnectionRequiredLocKey, Constants.STATUS_MESSAGE_SHORT_TIME);
 			return;
 		}
 		

@@ -89,7 +89,7 @@ public class BonusItemSlideInButtonCrossPromo : BonusItemSlideInButton
 
     if (!NetworkStateManager.isConnected)
     {
-      StatusMessage.show_message("Internet Connection Required", 3f, false, false);
+      StatusMessage.show_message(MultipleLanguageDatabaseAssets.InternetConnectionRequiredLocKey, Constants.STATUS_MESSAGE_SHORT_TIME, false, false);
       return;
     }
 

@@ -280,7 +280,7 @@ public class SpinWheelManager : MonoBehaviourSingleton<SpinWheelManager>
 
 		if (!NetworkStateManager.isConnected)
 		{
-			StatusMessage.show_message("Internet Connection Required");
+			StatusMessage.show_message(MultipleLanguageDatabaseAssets.InternetConnectionRequiredLocKey);
 			return;
 		}
 

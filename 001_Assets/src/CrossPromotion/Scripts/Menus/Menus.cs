@@ -639,7 +639,7 @@ public class Menus : MonoBehaviourSingleton<Menus>
 		// Show toasty message when there is no internet
 		if ( !NetworkStateManager.isConnected )
 		{
-			StatusMessage.show_message( "Internet Connection Required", 3.0f, false, false );
+			StatusMessage.show_message( MultipleLanguageDatabaseAssets.InternetConnectionRequiredLocKey, Constants.STATUS_MESSAGE_SHORT_TIME, false, false );
 			return;
 		}
 

@@ -40,7 +40,7 @@ public class OnClickOpenStoreURL : MonoBehaviour, IDialogCallbacks
         if(!NetworkStateManager.isConnected && 
            !MarketUtilities.is_application_installed(URLData.Instance.get_package_by_app_type(m_internal_ad_type)))
         {
-            StatusMessage.show_message("Internet Connection Required", 3.0f, false, false);
+            StatusMessage.show_message(MultipleLanguageDatabaseAssets.InternetConnectionRequiredLocKey, Constants.STATUS_MESSAGE_SHORT_TIME, false, false);
         }
         else
         {

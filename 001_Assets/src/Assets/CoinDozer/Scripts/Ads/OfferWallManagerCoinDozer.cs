@@ -56,7 +56,7 @@ public class OfferWallManagerCoinDozer : MonoBehaviourSingleton<OfferWallManager
 
             if (!NetworkStateManager.isConnected)
             {
-                StatusMessage.show_message("Internet Connection Required", 3.0f);
+                StatusMessage.show_message(MultipleLanguageDatabaseAssets.InternetConnectionRequiredLocKey, Constants.STATUS_MESSAGE_SHORT_TIME);
                 return;
             }
 

@@ -17,7 +17,7 @@ public class OnClickOpenURL : MonoBehaviour
     {
 		if (!NetworkStateManager.isConnected)
 		{
-			StatusMessage.show_message("Internet Connection Required", 3.0f, false, false);
+			StatusMessage.show_message(MultipleLanguageDatabaseAssets.InternetConnectionRequiredLocKey, Constants.STATUS_MESSAGE_SHORT_TIME, false, false);
 			return;
 		}
 

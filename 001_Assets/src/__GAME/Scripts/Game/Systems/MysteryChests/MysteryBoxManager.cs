@@ -173,7 +173,7 @@ public class MysteryBoxManager : MonoBehaviourSingleton<MysteryBoxManager> {
       return m_mystery_box_prefab;
     }
 
-    GameObject item = GameObject.Instantiate(m_mystery_box_prefab.gameObject, spawn_transform.position, Quaternion.identity) as GameObject;
+    GameObject item = GameObject.Instantiate(m_mystery_box_prefab.gameObject, spawn_transform.position, Quaternion.identity);
 
     return item.GetComponent<ItemCollectable>();
   }
@@ -218,7 +218,7 @@ public class MysteryBoxManager : MonoBehaviourSingleton<MysteryBoxManager> {
     // Check internet connectivity
     if (!NetworkStateManager.isConnected) {
       on_video_failed_listener();
-      StatusMessage.show_message("Internet Connection Required", 3);
+      StatusMessage.show_message(MultipleLanguageDatabaseAssets.InternetConnectionRequiredLocKey, Constants.STATUS_MESSAGE_SHORT_TIME);
       return;
     }
 

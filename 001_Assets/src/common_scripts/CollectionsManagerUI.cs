@@ -150,7 +150,7 @@ public class CollectionsManagerUI : MonoBehaviourSingleton<CollectionsManagerUI>
     {
         m_prizes_received_queue++;
         PrizeButtonParticlesActive = true;
-        yield return new WaitForSeconds(2.0f);
+        yield return new WaitForSeconds(TRINKET_RECEIVED_PRIZE_BUTTON_PARTICLES_DURATION);
         m_prizes_received_queue--;
         if (m_prizes_received_queue <= 0)
         {
@@ -168,7 +168,7 @@ public class CollectionsManagerUI : MonoBehaviourSingleton<CollectionsManagerUI>
         // Same as trinket.
         m_prizes_received_queue++;
         PrizeButtonParticlesActive = true;
-        yield return new WaitForSeconds(3.0f);
+        yield return new WaitForSeconds(TREASURE_RECEIVED_PRIZE_BUTTON_PARTICLES_DURATION);
         m_prizes_received_queue--;
         if (m_prizes_received_queue <= 0)
         {

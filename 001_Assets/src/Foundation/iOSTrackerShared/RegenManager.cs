@@ -61,7 +61,7 @@ public class RegenManager : MonoBehaviourSingleton<RegenManager>
 	
 	public System.DateTime time_to_max_regen_offline()
 	{
-		float minutes = (float)OfflineRegenRate / 60 * CoinsToMaxRegen;
+		float minutes = OfflineRegenRate / Utility.SECONDS_PER_MINUTE * CoinsToMaxRegen;
 		return System.DateTime.Now.AddMinutes(Mathf.CeilToInt(minutes));
 	}
 	

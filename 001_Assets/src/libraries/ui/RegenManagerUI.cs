@@ -53,9 +53,9 @@ public class RegenManagerUI : MonoBehaviourSingleton<RegenManagerUI>
 
 	public void update_regen_while_offline_info(int regened_coins)
 	{
-		if (m_regen_manager.OfflineRegenRate > 60f)
+		if (m_regen_manager.OfflineRegenRate > Utility.SECONDS_PER_MINUTE)
 		{
-			m_offline_regen_rate_text.Value = (m_regen_manager.OfflineRegenRate / 60f).ToString() + " Minutes";
+			m_offline_regen_rate_text.Value = (m_regen_manager.OfflineRegenRate / Utility.SECONDS_PER_MINUTE).ToString() + " Minutes";
 		}
 		else
 		{

@@ -412,7 +412,7 @@ public class MachineHaunted : Machine {
 			}
 		}
 
-		bool isCurrentSpecialCoinBelowMax = currentNonSilverSpecialCoinsInPlay < 4;
+		bool isCurrentSpecialCoinBelowMax = currentNonSilverSpecialCoinsInPlay < MAX_NON_SILVER_SPECIAL_COINS_IN_PLAY;
 		int trinket_spawn_counter = PlayerPrefs.GetInt(SPECIAL_DROP_COUNTER_SAVE_KEY, 2);
 
 		GameObject prefab = null;

@@ -195,8 +195,8 @@ public sealed class InternalBanner : AdWrapperBase, IBanner, IInputLayer
     public override void initialize(string callback_handler)
     {
         m_normalized_banner_height = BANNER_HEIGHT / (ATLAS_HEIGHT - 1.0f);
-        m_normalized_true_height = 1.0f / (float)NUM_BANNERS_PER_ATLAS;
-        m_display_rect.width = (float)Screen.width;            // needs to be screen width for pixel precision rendering
+        m_normalized_true_height = 1.0f / NUM_BANNERS_PER_ATLAS;
+        m_display_rect.width = Screen.width;            // needs to be screen width for pixel precision rendering
         m_display_rect.height = (BANNER_HEIGHT / BANNER_WIDTH) * Screen.width; // maintain proper aspect ratio
         m_display_rect.x = 0.0f;
         m_source_rect = new Rect();
@@ -219,7 +219,7 @@ public sealed class InternalBanner : AdWrapperBase, IBanner, IInputLayer
 
     static public IEnumerator debug_display_placeholder_banner(Texture texture)
     {
-        float normalized_banner_height = 80.0f / 255.0f;
+        float normalized_banner_height = BANNER_HEIGHT / (ATLAS_HEIGHT - 1.0f);
         Rect source_rect = new Rect();
         source_rect.width = 1.0f;
         source_rect.height = -normalized_banner_height;
@@ -228,7 +228,7 @@ public sealed class InternalBanner : AdWrapperBase, IBanner, IInputLayer
 
         Rect display_rect = new Rect();
         display_rect.width  = Screen.width;
-        display_rect.height = (80.0f / 512.0f) * Screen.width;
+        display_rect.height = (BANNER_HEIGHT / BANNER_WIDTH) * Screen.width;
         display_rect.x = 0.0f;
 
         while (true)

@@ -40,8 +40,8 @@ public class WelcomeScreenDisplay : MonoBehaviour {
 			m_bonus_system.init_welcome_screen ();
 
 			string offline_regen_rate;
-			if (OfflineRegenRate > 60) {
-				offline_regen_rate = (OfflineRegenRate / 60.0f).ToString () + " Minutes";
+			if (OfflineRegenRate > Utility.SECONDS_PER_MINUTE) {
+				offline_regen_rate = (OfflineRegenRate / Utility.SECONDS_PER_MINUTE).ToString () + " Minutes";
 			} else {
 				offline_regen_rate = OfflineRegenRate.ToString () + " Seconds";
 			}

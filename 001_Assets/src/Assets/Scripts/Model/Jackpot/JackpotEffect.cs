@@ -184,12 +184,12 @@ public class JackpotEffect : MonoBehaviourSingleton<JackpotEffect>
   // Selects the currency spawn from those given, filling the 'worst-case' requested budget, and adding as many 1-stack coins fill the gap if required
   private void get_primary_currency_coin(ref ItemCollectableID id, ref int currency_value, int currency_remaining, int object_budget = 1)
   {
-    if (currency_remaining >= 4)
+    if (currency_remaining >= PRIMARY_CURRENCY_HIGHEST_STACK_VALUE)
     {
-      if ((currency_remaining / object_budget) < 4)
+      if ((currency_remaining / object_budget) < PRIMARY_CURRENCY_HIGHEST_STACK_VALUE)
       {
         // Reduce it to fit the object budget
-        int stack_value = UnityEngine.Random.Range(Mathf.Max(1, currency_remaining % 4), 5);	// Max value excluded by method
+        int stack_value = UnityEngine.Random.Range(Mathf.Max(1, currency_remaining % PRIMARY_CURRENCY_HIGHEST_STACK_VALUE), PRIMARY_CURRENCY_HIGHEST_STACK_VALUE + 1);	// Max value excluded by method
 
         get_primary_currency_coin(ref id, ref currency_value, stack_value, 1);
       }

@@ -247,7 +247,7 @@ public class MiniGameGhostHunt : MiniGame
 	    {
 		    if (m_spawn_positions == null)
 		    {
-		        m_spawn_positions = new Vector3[3];
+		        m_spawn_positions = new Vector3[NUM_SPAWN_POSITIONS];
 				m_spawn_positions[0] = MachineProxy.CurrentMachine.get_named_transform(NAMED_TRANSFORM_GHOST_HUNT_ITEM_SPAWN_POSITION_CENTER).position;
 				m_spawn_positions[1] = MachineProxy.CurrentMachine.get_named_transform(NAMED_TRANSFORM_GHOST_HUNT_ITEM_SPAWN_POSITION_LEFT).position;
 				m_spawn_positions[2] = MachineProxy.CurrentMachine.get_named_transform(NAMED_TRANSFORM_GHOST_HUNT_ITEM_SPAWN_POSITIO_RIGHT).position;
@@ -637,8 +637,7 @@ public class MiniGameGhostHunt : MiniGame
 			{
 				try
 				{
-					ValueArrayType value = (ValueArrayType)Enum.Parse(typeof(ValueArrayType), values[TimesPlayedCurrentGame]);
-					return value;
+					return (ValueArrayType)Enum.Parse(typeof(ValueArrayType), values[TimesPlayedCurrentGame]);
 				}
 				catch (Exception)
 				{
@@ -692,14 +691,12 @@ public class MiniGameGhostHunt : MiniGame
 			values = arr[UnityEngine.Random.Range(0, arr.Count)].ValueArray;
 		}
 		
-		List<int> v = WeightedObjectHelper.get_random_weighted_entry(values).m_value_array;
-		return v;
+		return WeightedObjectHelper.get_random_weighted_entry(values).m_value_array;
 	}
 	
 	private List<int> get_lucky_values()
 	{
-		List<int> values = WeightedObjectHelper.get_random_weighted_entry(m_lucky_ghost_values).m_value_array;
-		return values;
+		return WeightedObjectHelper.get_random_weighted_entry(m_lucky_ghost_values).m_value_array;
 	}
 	
 	private void start_game()
@@ -1161,7 +1158,7 @@ public class MiniGameGhostHunt : MiniGame
 	IEnumerator reveal_ghost_coroutine(GhostHuntWindow window)
 	{
 		m_selected_windows.Add(window);
-		bool is_last_ghost = (m_selected_windows.Count == 3);
+		bool is_last_ghost = (m_selected_windows.Count == WINDOW_REVEAL_LIMIT);
 
 		window.set_ghost_value(m_current_point_values_queue.Dequeue(), DoublePointsActive);
 		float anim_length = window.open_and_show_ghost_from_click();

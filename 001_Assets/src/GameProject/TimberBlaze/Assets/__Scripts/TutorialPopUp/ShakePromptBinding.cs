@@ -26,13 +26,13 @@ public class ShakePromptBinding : MonoBehaviour
 		if(m_is_starting_prompt)
 		{
 			int shakeTutorialShown = PlayerPrefs.GetInt(SHAKE_TUTORIAL_PLAYED_PLAYER_PREF, 0);
-			if (1 == shakeTutorialShown)
+			if (SHAKE_TUTORIAL_HAS_BEEN_DISPLAYED == shakeTutorialShown)
 			{
 				return;
 			}
 			else
 			{
-				PlayerPrefs.SetInt(SHAKE_TUTORIAL_PLAYED_PLAYER_PREF, 1);
+				PlayerPrefs.SetInt(SHAKE_TUTORIAL_PLAYED_PLAYER_PREF, SHAKE_TUTORIAL_HAS_BEEN_DISPLAYED);
 			}
 		}
 		gameObject.SetActive(true);

@@ -109,10 +109,10 @@ public class GCMetricsAdapter : MetricsAdapterBase
 		m_json_packet_header["app_id"] = AppIDs.InternalCrossPromotionID;
 		m_json_packet_header["device_id"] = DeviceUtilities.get_vendor_id();
 		
-		m_json_packet_header["user_id"] = string.Empty;
+		m_json_packet_header[USER_ID_KEY] = string.Empty;
 		
 		// This one is needed as a failsafe in case players don't use our icon to boot up applications.
-		m_json_packet_header["session_num"] = SessionManager.get_num_sessions_played();
+		m_json_packet_header[SESSION_NUM_KEY] = SessionManager.get_num_sessions_played();
 		
 		m_advertiser_id = advertiser_id;
 		
@@ -126,7 +126,7 @@ public class GCMetricsAdapter : MetricsAdapterBase
 			"Client ID: ", m_json_packet_header["app_id"],
 			"\nAdvertiser ID: ", advertiser_id,
 			"\nDevice UUID: ", m_json_packet_header["device_id"],
-			"\nGCMetrics Session #: ", m_json_packet_header["session_num"]
+			"\nGCMetrics Session #: ", m_json_packet_header[SESSION_NUM_KEY]
 		);
 	}
 	
@@ -289,7 +289,7 @@ public class GCMetricsAdapter : MetricsAdapterBase
 
 	public override void set_user_id(string user_id)
 	{
-		m_json_packet_header["user_id"] = user_id;
+		m_json_packet_header[USER_ID_KEY] = user_id;
 		
 		flush_event_buffer_to_memory_queue();
 	}
@@ -550,7 +550,7 @@ public class GCMetricsAdapter : MetricsAdapterBase
 	private string build_json_packet_from_event_buffer()
 	{
 		// Build the header first.
-		m_json_packet_header["session_num"] = SessionManager.get_num_sessions_played();
+		m_json_packet_header[SESSION_NUM_KEY] = SessionManager.get_num_sessions_played();
 		m_json_packet_header["packet_id"] = m_metric_event_buffer.Last().ID;
 		
 		StringBuilder packet_builder = new StringBuilder();

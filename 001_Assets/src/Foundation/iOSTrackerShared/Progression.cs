@@ -394,7 +394,7 @@ public class Progression : MonoBehaviourSingleton<Progression>
     [System.Diagnostics.Conditional("DEBUG")]
     private void debug_increase_level()
     {
-        int progression_needed = Mathf.CeilToInt((float)NextLevelXPRequirement) - CurrentXP;
+        int progression_needed = NextLevelXPRequirement - CurrentXP;
         add_xp(progression_needed, false);
     }
 	

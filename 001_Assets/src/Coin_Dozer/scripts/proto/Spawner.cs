@@ -180,14 +180,14 @@ public class Spawner : MonoBehaviourSingleton<Spawner>
             //6 columns
             int reduced_count = i - INITIAL_SPAWN_SIXTH_ROW_IPAD;
             new_spawn_pos.x += ((reduced_count  % 7) * DISTANCE_BETWEEN_COIN_SPAWNS_IPAD + (DISTANCE_BETWEEN_COIN_SPAWNS_IPAD  / 2.0f)); /* 0.31 is the scale of the coin so 0.155 is half the width */
-            new_spawn_pos.z += ((float)(INITIAL_SPAWN_ROW_WIDTH_IPAD - 1) * DISTANCE_BETWEEN_COIN_SPAWNS_IPAD);
+            new_spawn_pos.z += ((INITIAL_SPAWN_ROW_WIDTH_IPAD - 1) * DISTANCE_BETWEEN_COIN_SPAWNS_IPAD);
         }
         else
         {
             //7 columns
             int reduced_count = i - INITIAL_SPAWN_SEVENTH_ROW_IPAD;
             new_spawn_pos.x += ((reduced_count % 7) * DISTANCE_BETWEEN_COIN_SPAWNS_IPAD + DISTANCE_BETWEEN_COIN_SPAWNS_IPAD);
-            new_spawn_pos.z += ((float)(INITIAL_SPAWN_ROW_WIDTH_IPAD) * DISTANCE_BETWEEN_COIN_SPAWNS_IPAD);
+            new_spawn_pos.z += (INITIAL_SPAWN_ROW_WIDTH_IPAD * DISTANCE_BETWEEN_COIN_SPAWNS_IPAD);
         }        
 
 

@@ -74,7 +74,7 @@ public static class GameHelper
         }
         else
         {
-            new_obj = (GameObject)GameObject.Instantiate(prefab);
+            new_obj = GameObject.Instantiate(prefab);
             clone = new_obj.GetComponent<T>();
         }
         if (new_obj != null)
@@ -447,7 +447,7 @@ public static class GameHelper
 
     public static T clone<T> (this T comp, bool in_place = true) where  T : Component
     {
-        GameObject new_clone = GameObject.Instantiate(comp.gameObject) as GameObject;
+        GameObject new_clone = GameObject.Instantiate(comp.gameObject);
 
         if (new_clone == null)
             return null;

@@ -199,7 +199,7 @@ public class JackpotLetterManager : MonoBehaviourSingleton<JackpotLetterManager>
       return letter.Prefab;
     }
 
-    GameObject item_go = Instantiate(letter.Prefab.gameObject, MathHelper.VECTOR3_ZERO, Quaternion.identity) as GameObject;
+    GameObject item_go = Instantiate(letter.Prefab.gameObject, MathHelper.VECTOR3_ZERO, Quaternion.identity);
     ItemCollectable item = item_go.GetComponent<ItemCollectable>();
 
     //Send on_spawn events

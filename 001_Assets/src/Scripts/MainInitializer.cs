@@ -567,7 +567,7 @@ public class Main : MonoBehaviourSingleton<Main>
 		if (PlayerPrefs.HasKey(save_key))
 		{
 			int alert_enabled = PlayerPrefs.GetInt(save_key, 1);
-			notifications_manager.NotificationsEnabled = (alert_enabled != 0)? true : false;
+			notifications_manager.NotificationsEnabled = (alert_enabled != 0);
 			PlayerPrefs.DeleteKey(save_key);
 		}
 	}

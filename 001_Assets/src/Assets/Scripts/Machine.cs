@@ -143,7 +143,7 @@ public abstract class Machine : MonoBehaviour
 
 
         // Has this board been played yet?
-        IsFirstInit = PlayerPrefs.GetInt(build_save_key(MACHINE_FIRST_INIT_KEY), 0) == 1 ? true : false;
+        IsFirstInit = PlayerPrefs.GetInt(build_save_key(MACHINE_FIRST_INIT_KEY), 0) == 1;
 
         // Remember where we were last playing - for boot ups.
         MachineInfo.Instance.LastMachinePlayed = Identifier;

@@ -25,7 +25,7 @@ public class ResourceID
 	// -------------------------------------------------------------------------------
 	public int			ID					{ get { return this.m_id; } }
 	public int			PreloadCount		{ get { return this.m_preload_count; } }
-	public bool			IsValid				{ get { return this.m_id > 0 ? true : false; } }
+	public bool			IsValid				{ get { return this.m_id > 0; } }
 	public string		BackupRecoveryPath	{ get { return this.m_backup_recovery_path; } }
 	public string		BackupRecoveryExtension	{ get { return this.m_backup_recovery_extension; } }
 	

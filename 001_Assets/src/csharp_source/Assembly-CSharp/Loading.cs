@@ -45,7 +45,7 @@ public class Loading : MonoBehaviour {
 			ErrorDisplay.Instance.initialize();
 		}
 
-		if ( PlayerPrefHelper.load_bool( GameSaveKeys.get_save_key(GameSaveKeys.Ids.QuitInterstitialDisplayed), false) == true )
+		if ( PlayerPrefHelper.load_bool( GameSaveKeys.get_save_key(GameSaveKeys.Ids.QuitInterstitialDisplayed), false) )
 		{
 			PlayerPrefHelper.save_bool( GameSaveKeys.get_save_key(GameSaveKeys.Ids.QuitInterstitialDisplayed), false);
 			Main.quit_game();
@@ -89,7 +89,7 @@ public class Loading : MonoBehaviour {
 			else
 			{
 				is_newLeanplumConversion = !StateScript.IsNewPlayer;
-				PlayerPrefs.SetInt(GameSaveKeys.get_save_key(GameSaveKeys.Ids.LeanplumConvert), (is_newLeanplumConversion == true) ? 1 : 0);
+				PlayerPrefs.SetInt(GameSaveKeys.get_save_key(GameSaveKeys.Ids.LeanplumConvert), is_newLeanplumConversion ? 1 : 0);
 			}
 
 			Dictionary<string, object> startArguments = new Dictionary<string, object>
@@ -166,7 +166,7 @@ public class Loading : MonoBehaviour {
 	{
 		while (!s_metric_called)
 		{
-			if ((s_downloads_finished == true) && (s_metric_called == false))
+			if (s_downloads_finished && !s_metric_called)
 			{
 				s_metric_called = true;
 				s_ended_at      = DateTime.UtcNow;

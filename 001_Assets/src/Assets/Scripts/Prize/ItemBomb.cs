@@ -135,7 +135,7 @@ public class ItemBomb : Saveable
 		
 		string save_key = save_key_base + EXPLODED_SAVE_KEY_SUFFIX;
 		int exploded = PlayerPrefs.GetInt(save_key, 1);
-		m_exploded = (exploded == 0) ? false : true;
+		m_exploded = exploded != 0;
 		
 		save_key = save_key_base + LAYER_SAVE_KEY_SUFFIX;
 		m_layer = PlayerPrefs.GetInt(save_key, 2);

@@ -393,7 +393,7 @@ public class PuzzleBoard : MonoBehaviour
             percent_complete = 100;
 
         m_percent_complete.Value = percent_complete;
-        m_is_complete.Value = ((int)m_percent_complete < 100 ? false : true);
+        m_is_complete.Value = ((int)m_percent_complete >= 100);
     }
     
     public void collect_item(ItemCollectable item)

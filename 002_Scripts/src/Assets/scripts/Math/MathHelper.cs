@@ -150,7 +150,7 @@ public static class MathHelper
 
     public static bool bitwise_value_get(uint value, int index)
     {
-        return ((value & (1 << index)) != 0) ? true : false;
+        return (value & (1 << index)) != 0;
     }
     #endregion
     #region float

@@ -200,10 +200,7 @@ public static class PlayerPrefHelper
 
     public static bool load_bool(string key_name, bool default_value = false)
     {
-        int int_default_value = default_value == true ? 1 : 0;
-        int int_load_value = PlayerPrefs.GetInt(key_name, int_default_value);
-        bool load_value = int_load_value == 1 ? true : false;
-        return load_value;
+        return PlayerPrefs.GetInt(key_name, default_value ? 1 : 0) == 1;
     }
 
     public static T get_enum<T>(string save_key, T default_value = default(T)) where T : struct, IConvertible

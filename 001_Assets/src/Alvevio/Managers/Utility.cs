@@ -265,9 +265,7 @@ public static class Utility
     /// <returns></returns>
     public static String get_function_name(int num_stack_rewinds = 0) {
         System.Diagnostics.StackFrame stack_frame = new System.Diagnostics.StackFrame(1 + num_stack_rewinds);
-        var current_method = stack_frame.GetMethod();
-        var method_name = current_method.Name;
-        return method_name;
+        return stack_frame.GetMethod().Name;
     }
 
     public static String get_qualified_function_name(int num_stack_rewinds = 0) {

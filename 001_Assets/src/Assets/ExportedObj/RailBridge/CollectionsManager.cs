@@ -516,8 +516,7 @@ public class CollectionsManager : MonoBehaviourSingleton<CollectionsManager>
         else
             trinket_choices = collection.ItemPrefabs.Where(x => x.IsRare == true).ToList();
 
-        ItemTypePrize ret_val = trinket_choices.get_random_entry();
-        return ret_val;
+        return trinket_choices.get_random_entry();
     }
 
     public ItemTypePrize get_rare_prize_prefab_for_group(string group_id, PrizeSpawnType spawn_type)

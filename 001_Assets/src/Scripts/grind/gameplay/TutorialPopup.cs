@@ -278,8 +278,7 @@ public class TutorialPopup : MonoBehaviourSingleton<TutorialPopup>
   private TutorialSection open_tutorial_section(ResourceLoader[] tutorial_section_array, int tutorial_section_index)
   {
     GameObject game_object = m_dialog_manager.open_from_loader(tutorial_section_array[tutorial_section_index]);
-    TutorialSection temp_section = game_object.GetComponent<TutorialSection>();
-    return temp_section;
+    return game_object.GetComponent<TutorialSection>();
   }
 
   public void ftue_tutorial_screen_complete(int index_in = 0, GameObject object_in = null)

@@ -158,7 +158,7 @@ public class CollectionsManagerUI : MonoBehaviourSingleton<CollectionsManagerUI>
         }
     }
 
-    void on_treasure_received_listener(KompuGacha.Treasure treasuer)
+    void on_treasure_received_listener(KompuGacha.Treasure treasure)
     {
         StartCoroutine(treasure_received_coroutine());
     }

@@ -68,6 +68,6 @@ public class DiceManager : MonoBehaviourSingleton<DiceManager>
   private void Awake()
   {
     MonoBehaviourSingleton<DiceManager>.Instance = this;
-    NamedValueRegistry.Root.set_int("Jackpot.Die.RewardPrimaryCurrency", ABVariables.get_int("Jackpot.Die.RewardPrimaryCurrency", new int?()));
+    NamedValueRegistry.Root.set_int(LEANPLUM_COIN_REWARD_ID, ABVariables.get_int(LEANPLUM_COIN_REWARD_ID, new int?()));
   }
 }

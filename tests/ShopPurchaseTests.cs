@@ -162,8 +162,9 @@ public class ShopPurchaseTests : IClassFixture<ShopPurchaseTests.Game>
 		}
 	}
 
-	// the game, started once: a new player without the first-time tutorial (an A/B override in the data folder), on
-	// the board once the store is set up
+	// the game, started once: a new player without the first-time tutorial and without the offer packs (A/B overrides
+	// in the data folder; the weekend's value pack, offered once a purchase is made, would open over the shop on a
+	// Friday evening or a weekend), on the board once the store is set up
 	public sealed class Game : IDisposable
 	{
 		private const int DEADLINE_MS = 30000;
@@ -173,7 +174,7 @@ public class ShopPurchaseTests : IClassFixture<ShopPurchaseTests.Game>
 		public Game()
 		{
 			m_data_folder = HostRun.new_data_folder();
-			Saves.set_ab_overrides(m_data_folder, Saves.NO_TUTORIAL_OVERRIDES);
+			Saves.set_ab_overrides(m_data_folder, Saves.NO_TUTORIAL_OVERRIDES + ", \"STARTER_PACK_ENABLED\": false");
 			Environment.SetEnvironmentVariable("COIN_DOZER_APP", "standard");
 			Environment.SetEnvironmentVariable("COIN_DOZER_STORE", "google");
 			Engine.init(m_data_folder, false);

@@ -26,6 +26,13 @@ public class FlyoffTextUp : FlyoffBase {
     }
 
     //=========================================================================
+    // Plays along the path that a variant has already chosen
+    //=========================================================================
+    protected void play_on_chosen_path(Choreography.Options options) {
+        base.play(options);
+    }
+
+    //=========================================================================
     //=========================================================================
     protected void build_paths() {
         Vector3 shift = m_bezier.Points[0] - m_bezier.Points[m_bezier.Points.Length - 1];

@@ -219,9 +219,9 @@ public class Loading : MonoBehaviour {
 
 			if ( diff.TotalSeconds > m_var_loaded_timeout )
 			{
-				#if !DEBUG_NO_METRIC_EVENT_SENT
 				s_ended_at      = now;
 				s_timeout_called= true;
+				#if !DEBUG_NO_METRIC_EVENT_SENT
 				Metrics.track_event( new MetricEventData("VariableDownloadTimeout", "Performance", "LeanPlum", new Dictionary<string, string>() { { "Count", diff.TotalSeconds.ToString() }}), MetricsLevel.Medium);
 				#endif
 			}

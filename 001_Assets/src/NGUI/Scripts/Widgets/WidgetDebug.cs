@@ -25,7 +25,7 @@ public abstract class WidgetDebug : MonoBehaviourSingleton<WidgetDebug> {
 	private FPSCounter m_fps_counter;
 	private Stack<FunctionMenu> m_menu_stack = new Stack<FunctionMenu>();
 	private List<Func<string>> m_info_functions = new List<Func<string>>();
-	private UISprite m_background_info;
+	[SerializeField] private UISprite m_background_info;
 	private float m_last_refresh_time;
 
 	private int m_function_index;

@@ -54,7 +54,7 @@ public class MachineProxy : MonoBehaviourSingleton<MachineProxy>
         }
         else
         {
-            find_machine_and_deactivate_others(machine_id);
+            load_machine(machine_id, "HUD");
         }
     }
 

@@ -67,12 +67,6 @@ public class CallbackRegistry : ICallbackRegistry
             {
                 result = find_next_registry(ref game_object_transform);
             }
-
-            // we start finding the parent here of the starting registry
-            if (game_object_transform != null)
-            {
-                game_object_transform = game_object_transform.parent;
-            }
         }
 
         return find_next_registry(ref game_object_transform);

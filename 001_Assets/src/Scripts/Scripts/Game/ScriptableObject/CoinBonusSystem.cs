@@ -99,11 +99,11 @@ public class CoinBonusSystem : MonoBehaviour
     {
       if (m_collections_manager.HasSpawnedBefore == true)
       {
-        m_bonus_counter_requirement = COIN_BONUS_REQUIREMENT_IPAD;
+        m_bonus_counter_requirement = COIN_BONUS_REQUIREMENT_AFTER_HAS_SPAWNED_PRIZE_MAX_IPAD;
       }
       else
       {
-        m_bonus_counter_requirement = COIN_BONUS_REQUIREMENT_AFTER_HAS_SPAWNED_PRIZE_MAX_IPAD;
+        m_bonus_counter_requirement = COIN_BONUS_REQUIREMENT_IPAD;
       }
     }
     else if (Platforms.platform == Platform.IosTablet || Platforms.platform == Platform.Iphone)
